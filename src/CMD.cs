@@ -1,0 +1,11 @@
+/// <summary>
+/// Values are implicit from zero, so inserting a member shifts every later value.
+/// </summary>
+public enum CMD
+{
+	Click,
+	Talk,
+	HideNextBtn,
+	Anim,
+	Other
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class LotteryInfo : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,4 @@
+public class NetEvent
+{
+	public const string RESPONSE_EVENT = "RESPONSE_EVENT";
+}

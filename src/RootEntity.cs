@@ -1,0 +1,9 @@
+public class RootEntity<T>
+{	
+	public RootEntity(){
+		
+	}
+	
+	public T root { get; set;}
+	
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Image whose clicks register only inside its PolygonCollider2D shape.
+/// </summary>
+[RequireComponent(typeof(PolygonCollider2D))]
+public class UIPolygon : Image
+{
+    private PolygonCollider2D _polygon;
+    private PolygonCollider2D polygon
+    {
+        get
+        {
+            if (_polygon == null)
+            {
+                _polygon = GetComponent<PolygonCollider2D>();
+            }
+            return _polygon;
+        }
+    }
+
+    protected UIPolygon()
+    {
+        raycastTarget = true;
+        useLegacyMeshGeneration = true;
+    }
+
+    override public bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)
+    {
+        // Needs a camera. A screen-space overlay canvas passes null for eventCamera.
+        return polygon.OverlapPoint(eventCamera.ScreenToWorldPoint(screenPoint));
+    }
+}

@@ -1,0 +1,84 @@
+using UnityEngine;
+
+public class UIScrollViewMoveHelper : MonoBehaviour {
+
+	public UIScrollView scrollView;
+
+	public UIPanel panel;
+
+	private Vector3 initPos;
+
+	public void Init()
+	{
+		if(scrollView == null)
+		{
+			scrollView = gameObject.GetComponent<UIScrollView>();
+		}
+
+		if(panel == null)
+		{
+			panel = gameObject.GetComponent<UIPanel>();
+		}
+	}
+
+	public float MoveTo
+	{
+		get
+		{
+			Init();
+			if(scrollView.movement == UIScrollView.Movement.Horizontal)
+			{
+				// Content scrolls opposite to the clip offset, so the offset is negated to get a
+				// positive scroll distance.
+				return -panel.clipOffset.x;
+			}
+			else
+			{
+				return -panel.clipOffset.y;
+			}
+		}
+		set
+		{
+			Init();
+			// Resets first so the new position is absolute, not added to earlier scrolling.
+			scrollView.ResetPosition();
+			Vector3 mpos = new Vector3();
+
+			if(scrollView.movement == UIScrollView.Movement.Horizontal)
+			{
+				mpos.x = value;
+				mpos.y = scrollView.gameObject.transform.localPosition.y;
+			}
+			else if(scrollView.movement == UIScrollView.Movement.Vertical)
+			{
+				mpos.y = value;
+				mpos.x = scrollView.gameObject.transform.localPosition.x;
+			}
+			mpos.z = scrollView.gameObject.transform.localPosition.z;
+
+			scrollView.gameObject.transform.localPosition = mpos + initPos;
+			
+			Vector2 co = panel.clipOffset;
+			// The clip offset moves opposite to the transform, so the clip region stays fixed on
+			// screen.
+			co.x = -mpos.x;
+			co.y = - mpos.y;
+			panel.clipOffset = co;
+			
+			scrollView.UpdateScrollbars(false);
+		}
+	}
+
+	public float GetScrollViewSize()
+	{
+		Vector4 clipRegion = panel.finalClipRegion;
+		if(scrollView.movement == UIScrollView.Movement.Horizontal)
+		{
+			// finalClipRegion is (center x, center y, width, height): width for horizontal lists,
+			// height otherwise.
+			return clipRegion.z;
+		}
+		else
+			return clipRegion.w;
+	}
+}
