@@ -2,7 +2,6 @@ using System.Collections.Generic;
  
 using UnityEngine;
 using SystemDelegate;
-using ProtoBuf;
 /// <summary>
 /// Holds every ad network helper, sorted by server weight, and plays the first ready one.
 /// </summary>

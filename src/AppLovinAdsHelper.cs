@@ -8,6 +8,7 @@ public class AppLovinAdsHelper : SimpleAdsHelper
 	private bool isVideoReady = false;
 	private bool isRewardedVideoReady = false;
 	private static AppLovinAdsHelper instance;
+	private static Action _handleFinished;
 	
 	public static AppLovinAdsHelper GetInstance()
 	{

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Model;
 
 /// <summary>
 /// Bag screen with three tabs: all entries, equipment only, and other items. At most one of

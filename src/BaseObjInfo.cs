@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// State machine base: every state set through UpdateState must have a StateAction registered,
-/// except NullState.
+/// except None.
 /// </summary>
 public abstract class BaseObjInfo
 {
@@ -16,14 +16,14 @@ public abstract class BaseObjInfo
 
     public void UpdateState(QuavaNixObjState newState)
     {
-        // While banStateChange is set every request is ignored, including NullState.
+        // While banStateChange is set every request is ignored, including None.
         if (banStateChange)
         {
             return;
         }
 
         //如果新的状态是空，直接赋值
-        if (newState == QuavaNixObjState.NullState)
+        if (newState == QuavaNixObjState.None)
         {
             nextState = newState;
 
@@ -52,7 +52,7 @@ public abstract class BaseObjInfo
 
     public virtual void Update()
     {
-        if (currentState != QuavaNixObjState.NullState)
+        if (currentState != QuavaNixObjState.None)
         {
             // Throws if currentState has no registered action.
             stateAction[currentState].OnUpdate();

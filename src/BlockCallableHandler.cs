@@ -1,3 +1,5 @@
+using Executors;
+
 public class BlockCallableHandler : SimpleCallableHandler
 {
     public BlockCallableHandler(SocketNetCommand command) : base(command) {

@@ -102,7 +102,7 @@ public class BtnGridPanel : MonoBehaviour {
 		}
 	}
 
-	public void End(GameObject obj) {
+	public void End(GameObject obj = null) {
 		this.gameObject.GetComponent<UIComponent>().End();
 	}
 

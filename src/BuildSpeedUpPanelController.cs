@@ -107,9 +107,9 @@ public class BuildSpeedUpPanelController : MonoBehaviour
         diamondItem.Init(KnapsackManager.GetInstance().GetItem(KnapsackType.Diamond), mInfo);
         items.Add(diamondItem);
 
-        // Relies on BuildAccelerationG through BuildAccelerationA being contiguous in the enum;
+        // Relies on BuildAccelerationG through BuildAccelerationO being contiguous in the enum;
         // every type in between gets a row.
-        for (KnapsackType t = KnapsackType.BuildAccelerationG; t <= KnapsackType.BuildAccelerationA; t++)
+        for (KnapsackType t = KnapsackType.BuildAccelerationG; t <= KnapsackType.BuildAccelerationO; t++)
         {
             BuildSpeedUpItem item = NGUITools.AddChild(grid.gameObject, child).GetComponent<BuildSpeedUpItem>();
             item.Init(KnapsackManager.GetInstance().GetItem(t), mInfo);

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using QuavaNix;
 using UnityEngine;
-using JsonValue=Newtonsoft.Json.Linq.JToken;
 
 public class BuildingManager : BaseManager, IBaseManager
 {

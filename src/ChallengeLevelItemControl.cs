@@ -1,4 +1,3 @@
-using SmartLocalization;
 using Newtonsoft.Json;
 using DG.Tweening;
 using System.Collections;

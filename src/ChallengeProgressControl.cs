@@ -284,7 +284,7 @@ public class ChallengeProgressControl : MonoBehaviour
     {
         startTime = challengeInstance.SetChallengeStartTime();
 
-        SocketNetCommand cmd = new SocketNetCommand((short)CommandID.START_CHALLENGE_TIME,
+        SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.START_CHALLENGE_TIME,
             new SystemDelegate.NetDelegate(_StartTimeSuccess));
         cmd.AddField("operaTime", startTime);
         SocketDelayManager.Instance.SendDelay(cmd, true);

@@ -10,7 +10,7 @@ public class ChatItemBtnGrid : MonoBehaviour {
 	private static ChatInfo mInfo;
 	private static SystemDelegate.VoidDelegate mRefresh;
 
-	public static void Create(ChatInfo other, SystemDelegate.VoidDelegate refreshDel) {
+	public static void Create(ChatInfo other, SystemDelegate.VoidDelegate refreshDel = null) {
 		Vector3 touchPos = GameManager.GetInstance().mTouchPos;
 		// Tapping your own chat entry opens no menu.
 		if (other.gpId_ == PlayerInfo.GetInstance().GetGpId())	return;
@@ -49,7 +49,7 @@ public class ChatItemBtnGrid : MonoBehaviour {
 			WeakTip.CreateTip(GetText("shielded_success"));
 			return;
 		}
-		SocketNetCommand command = new SocketNetCommand((short)CommandID2.msgUserShieldChatUserRequest, SuccessShield, Fail);
+		SocketNetCommand command = new SocketNetCommand((short)NetProtocol.ON_SHIELD_MEMBER, SuccessShield, Fail);
 		command.AddField("targetGpId", mInfo.gpId_);
 		SocketDelayManager.Instance.SendDelay(command);
 	}
@@ -78,7 +78,7 @@ public class ChatItemBtnGrid : MonoBehaviour {
 			WeakTip.CreateTip(GetText("report_success"));
 			return;
 		}
-		SocketNetCommand command = new SocketNetCommand((short)CommandID2.msgUserReportChatUserRequest, SuccessReport, Fail);
+		SocketNetCommand command = new SocketNetCommand((short)NetProtocol.ON_REPORT_MEMBER, SuccessReport, Fail);
 		command.AddField("targetGpId", mInfo.gpId_);
 		SocketDelayManager.Instance.SendDelay(command);
 	}

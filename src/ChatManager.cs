@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SimpleJson;
 
 using System;
 
@@ -466,7 +465,7 @@ public class ChatManager : BaseManager, IBaseManager
 
     /// </summary>
 
-    private void Fail(SimpleJson.JsonValue json)
+    private void Fail(JsonValue json)
 
     {
 

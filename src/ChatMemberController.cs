@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SimpleJson;
 
 
 using System.Collections.Generic;
@@ -121,9 +120,9 @@ public class ChatMemberController : MonoBehaviour
 
         mStarTitle.text = GetText("star_staff");
 
-        JsonValue data = mPlayerInfo.societyDetail_;
+        SocietyInfo data = mPlayerInfo.societyDetail_;
 
-        bool noneSociety = data.IsNull();
+        bool noneSociety = string.IsNullOrEmpty(data.societyId);
 
         mNoneSocietyLab.enabled = noneSociety;
 
@@ -215,9 +214,9 @@ public class ChatMemberController : MonoBehaviour
 
         mStarTitle.text = GetText("star_staff");
 
-        JsonValue data = mPlayerInfo.societyDetail_;
+        SocietyInfo data = mPlayerInfo.societyDetail_;
 
-        bool noneSociety = data.IsNull();
+        bool noneSociety = string.IsNullOrEmpty(data.societyId);
 
         mNoneSocietyLab.enabled = noneSociety;
 

@@ -4,7 +4,6 @@ using System.Text;
 
 
 
-using SimpleJson;
 
 
 

@@ -1,4 +1,3 @@
-using Boomlagoon.JSON;
 
 /// <summary>
 /// One sign-in day of a month. Every field is required; a missing key throws in the constructor.

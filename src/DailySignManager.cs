@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Boomlagoon.JSON;
 
 /// <summary>
 /// Sign-in configs grouped by month, plus the player's sign-in state taken from the server.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FastEnumUtility;
 using UnityEngine;
 
 // 日常任务组合数据

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DynamicProperty;
 
 /// <summary>
 /// 钻石充值,商品条目控制

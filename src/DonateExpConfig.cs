@@ -1,4 +1,3 @@
-using Boomlagoon.JSON;
 
 /// <summary>
 /// Per-level settings for a collection building type. Every key is required, or the constructor

@@ -3,21 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-//装备属性条类型
-public enum AttType
-{
-    /// <summary>
-    /// Values are matched against EquipAttConfig.attrType when the attribute table is grouped, so
-    /// the order here has to follow that config's encoding.
-    /// </summary>
-    enum_ability,
-    enum_efficiency,
-    enum_charm,
-    enum_max_energy,
-    enum_max_mood,
-    enum_none
-}
-
 /// <summary>
 /// Holds the static equipment config and the player's owned items, with the items indexed three
 /// ways: by equipId, by wear slot and by quality. An add or remove has to touch all three indexes
@@ -355,7 +340,7 @@ public class EquipManager : BaseManager, IBaseManager
         {
             EquipConfig config = EquipManager.GetEquipConfig(item.configId);
             if (config.LimitWorkerType == clerkInfo.config.type
-                || config.LimitWorkerType == ClerkType.ClerkType_None)
+                || config.LimitWorkerType == ClerkType.Common)
             {
                 if (!clerkInfo.IsEquipOfWearPos(config.WearPos))
                 {
@@ -377,7 +362,7 @@ public class EquipManager : BaseManager, IBaseManager
         {
             EquipConfig config = EquipManager.GetEquipConfig(item.configId);
             if ((config.LimitWorkerType == clerkInfo.config.type
-                || config.LimitWorkerType == ClerkType.ClerkType_None)
+                || config.LimitWorkerType == ClerkType.Common)
                 && config.WearPos == pos)
             {
                 return true;
@@ -499,8 +484,8 @@ public class EquipManager : BaseManager, IBaseManager
             return new List<EquipInfo>();
         }
 
-        // ClerkType_None skips the filter and returns the live slot list unfiltered.
-        if (type == ClerkType.ClerkType_None)
+        // ClerkType.Common skips the filter and returns the live slot list unfiltered.
+        if (type == ClerkType.Common)
         {
             return list;
         }
@@ -510,7 +495,7 @@ public class EquipManager : BaseManager, IBaseManager
         {
             EquipInfo equipInfo = list[i];
             EquipConfig equipConfig = EquipManager.GetEquipConfig(equipInfo.configId);
-            if (equipConfig.LimitWorkerType == ClerkType.ClerkType_None || equipConfig.LimitWorkerType == type)
+            if (equipConfig.LimitWorkerType == ClerkType.Common || equipConfig.LimitWorkerType == type)
             {
                 temp.Add(equipInfo);
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LANDING;
 using System.Linq;
 using UnityEngine;
 

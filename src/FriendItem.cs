@@ -1,4 +1,3 @@
-using LANDING;
 using UnityEngine;
 
 /// <summary>

@@ -173,13 +173,13 @@ public class FriendPanelManager : BaseManager, IBaseManager
     FriendInfo info = FriendInfo.Create(json.Get("friendInfo"));
     switch (friendType)
     {
-      case (int)ChangeFriendType.deleted:
+      case (int)FriendType.delete:
         Remove(info.gpId);
         break;
-      case (int)ChangeFriendType.Apply:
+      case (int)FriendType.request:
         AddInfo(info, FriendType.request);
         break;
-      case (int)ChangeFriendType.accepted:
+      case (int)FriendType.friend:
         // Removal from every bucket first keeps a gpId out of the request and sendrequest lists
         // once it becomes a friend.
         Remove(info.gpId);

@@ -325,13 +325,6 @@ public enum ThirdPayType
 }
 
 
-public enum TipOffset
-{
-    Top,
-    Center,
-    Bottom
-}
-
 public enum PromoteType
 {
     Diamond = 0,//钻石

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using enum2int;
 
 /// <summary>
 /// Unity component that fronts the native store and channel SDKs for the game; everything else

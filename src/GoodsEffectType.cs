@@ -16,4 +16,5 @@ public enum GoodsEffectType
     ClerkMoodAdd, //心情提升nn%
     PatientComingIn, //病人流入提升nn%
     EfficiencyUp,//医护人员心情提升对疗效的影响度
+    None = -1,//无效果
 }

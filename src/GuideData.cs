@@ -1,15 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-/// <summary>
-/// Values are powers of two, but the shown code only compares and casts them.
-/// </summary>
-public enum GuideType: int
-{
-    SystemOperation = 1,
-    RehabilitationHospital = 2,
-    AmusementPark = 4
-}
-
 public class GuideTask
 {
     public int taskId_ { get; private set; }

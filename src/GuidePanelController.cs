@@ -1,11 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using DG.Tweening;
 using QuavaNix;
-using BJFramework;
-using MapEvent;
 using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

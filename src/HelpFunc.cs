@@ -120,11 +120,11 @@ public class HelpFunc
 	}
 
     /// <summary>
-    /// Unlike the backgrounds, this one maps N and any unknown value to the grey floor.
+    /// Unlike the backgrounds, this one maps Grey and any unknown value to the grey floor.
     /// </summary>
     public static string GetEquipQualitySx(int quality)
     {
-        if (quality == (int)Quality.N) { return sxGray; }
+        if (quality == (int)Quality.Grey) { return sxGray; }
         if (quality == (int)Quality.D) { return sxGreen; }
         if (quality == (int)Quality.C) { return sxBlue1; }
         if (quality == (int)Quality.B) { return sxPurple1; }

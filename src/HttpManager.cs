@@ -1,4 +1,3 @@
-using JsonFx.Json;
 using SystemDelegate;
 using UnityEngine;
 using System.Collections;

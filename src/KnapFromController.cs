@@ -68,13 +68,13 @@ public class KnapFromController : MonoBehaviour {
 			PatientConfig config = PatientManager.GetInstance().GetPatientConfig((QuavaNixObjType)patientWay[i], 1);
 			// A patient is listed when the first reward of its level-1 config is this item.
 			// Otherwise the level-2 config is checked, and that one may be null.
-			if (config.rewardInfo.GetItems().Count > 0 && config.rewardInfo.GetItems () [0].type == (ItemType)mItemId) {
+			if (config.rewardInfo.GetItems().Count > 0 && config.rewardInfo.GetItems () [0].type == (KnapsackType)mItemId) {
 				GameObject temp = NGUITools.AddChild(mPatientParent.gameObject, mPatientChild);
 				PatientItemControl control = temp.GetComponent<PatientItemControl>();
 				control.Init (config);
 			} else {
 				config = PatientManager.GetInstance().GetPatientConfig((QuavaNixObjType)patientWay[i], 2);
-				if(config != null && config.rewardInfo.GetItems().Count > 0 && config.rewardInfo.GetItems () [0].type == (ItemType)mItemId) {
+				if(config != null && config.rewardInfo.GetItems().Count > 0 && config.rewardInfo.GetItems () [0].type == (KnapsackType)mItemId) {
 					GameObject temp = NGUITools.AddChild(mPatientParent.gameObject, mPatientChild);
 					PatientItemControl control = temp.GetComponent<PatientItemControl>();
 					control.Init (config);

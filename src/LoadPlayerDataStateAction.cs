@@ -1,4 +1,3 @@
-using HSGameStateMachine;
 
 public class LoadPlayerDataStateAction : StateAction
 {

@@ -292,7 +292,7 @@ public class MainLinePanelController : MonoBehaviour
     private void ToSkip(GameObject go)
     {
         // Skipping uses the same request as claiming, with isSkip set to 1.
-        SocketNetCommand cmd = new SocketNetCommand((short)Protocol.REWARD_TASK, SkipSuccess, Fail);
+        SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.ON_MAINLINE_RECV, SkipSuccess, Fail);
         cmd.AddField("id", mLineId);
         cmd.AddField("isSkip", 1);
         SocketDelayManager.Instance.SendDelay(cmd);
@@ -345,7 +345,7 @@ public class MainLinePanelController : MonoBehaviour
     }
     private void OnClick(GameObject go)
     {
-        SocketNetCommand cmd = new SocketNetCommand((short)Protocol.REWARD_TASK, RevSuccess, Fail);
+        SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.ON_MAINLINE_RECV, RevSuccess, Fail);
         // The claim request sends the id held by the panel, which is set on Init and after each
         // successful reply.
         cmd.AddField("id", mLineId);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SPacketFrame.Client;
 /// <summary>
 /// One row of the main-line task table. Title and content are stored as text keys and resolved
 /// through LanguageManager when read.

@@ -105,7 +105,7 @@ public class MasteryInfoController : MonoBehaviour
 
             // Command 22112 carries the worker's uId and the mastery's buildId, sent as skillId.
             SocketNetCommand cmd = new SocketNetCommand(22112, NetRemoveMasterySucced, NetRemoveMasteryFail);
-            cmd.AddField<int>("workerId", mClerkInfo.uId);
+            cmd.AddField("workerId", mClerkInfo.uId);
             cmd.AddField<int>("skillId", (int)mMasteryItem.buildId);
             SocketDelayManager.Instance.SendDelay(cmd, true);
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJson;
 
 /// <summary>
 /// 医疗任务按钮Contoller

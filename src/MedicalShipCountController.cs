@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleJson;
 
 /// <summary>
 /// 医疗任务排行读议程controller

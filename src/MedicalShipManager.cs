@@ -166,7 +166,7 @@ public class MedicalShipManager : BaseManager, IBaseManager
     }
 
     //添加
-    public void AddMedicalShipTask(MedicalShipTaskAllType type, int subType, int num)
+    public void AddMedicalShipTask(MedicalShipTaskAllType type, int subType = 0, int num = 1)
     {
         //当前进度+=数量
         if (GetMedicakShipTaskInfoNowOne() != null && GetMedicakShipConfigById(GetMedicakShipTaskInfoNowOne().mTaskId) != null)

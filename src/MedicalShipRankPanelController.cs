@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SmileUtil;
-using LuaInterface;
 
 
 /// <summary>
@@ -149,7 +148,7 @@ public class MedicalShipRankPanelController : MonoBehaviour {
     //排行榜请求，向服务器发请求
     private void GetRankOnline()
     {
-        SocketNetCommand tmpNetCommand = new SocketNetCommand(CommandID.AskMedicalShipSocietyRank, new SystemDelegate.NetDelegate(OnRankSuccess), new SystemDelegate.NetDelegate(OnFail));
+        SocketNetCommand tmpNetCommand = new SocketNetCommand(NetProtocol.ON_GET_MEDICAL_SCHEDULE_RANKING, new SystemDelegate.NetDelegate(OnRankSuccess), new SystemDelegate.NetDelegate(OnFail));
         SocketDelayManager.Instance.SendDelay(tmpNetCommand);
     }
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SmileUtil;
-using LuaInterface;
 
 /// <summary>
 /// Milestone reward screen: builds one row per milestone score, tracks the player's picks and sends
@@ -117,7 +116,7 @@ public class MedicalShipRewardPanelController : MonoBehaviour
           
             // Counts sent claims; zero means nothing picked, which shows a hint.
             ++wrongNum;
-            SocketNetCommand cmd = new SocketNetCommand(CommandID.RecieveMedicalShipPrize, Success, null);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_GET_MEDICAL_SCHEDULE_REV, Success, null);
             // The server's progress is one-based, the local index zero-based.
             cmd.AddField("progress", i + 1);
             cmd.AddField("type", rewardSelect[tmpScore]);

@@ -1087,7 +1087,7 @@ public class MedicalShipTaskPanelController : MonoBehaviour
 	bool isFirst = true;//刷新任务需要用到
 	private void GetTaskOnline()
 	{
-		SocketNetCommand command = new SocketNetCommand((short)NetCommand.medical_societyInfo, OnTaskSuccess, OntaskFail);
+		SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_MEDICAL_TASK, OnTaskSuccess, OntaskFail);
 		SocketDelayManager.Instance.SendDelay(command, true);
 	}
 	/// <summary>
@@ -1235,7 +1235,7 @@ public class MedicalShipTaskPanelController : MonoBehaviour
 	}
 	private void GetTask(GameObject go)
 	{
-		SocketNetCommand command = new SocketNetCommand((short)NetCommand.medical_getOneTask, OnGetTaskSuccess,GetTaskFail);
+		SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_START_MEDICAL_TASK, OnGetTaskSuccess,GetTaskFail);
 		// The server finds the task by config id plus create time, not by uId.
 		command.AddField("taskId", MedicalShipManager.GetInstance().GetMedicakShipTaskInfoById(mTaskIdSelect).mTaskId);
 		command.AddField ("createTime", MedicalShipManager.GetInstance ().GetMedicakShipTaskInfoById (mTaskIdSelect).mCreateTime);
@@ -1291,7 +1291,7 @@ public class MedicalShipTaskPanelController : MonoBehaviour
 	void Delete(GameObject go)
 	{
 		BJDebug.Log("删除");
-		SocketNetCommand command = new SocketNetCommand((short)NetCommand.medical_leaveTask, OnDeleteSuccess,OntaskFail);
+		SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_MEDICAL_SCHEDULE_DELETE, OnDeleteSuccess,OntaskFail);
 		command.AddField("taskId", MedicalShipManager.GetInstance().GetMedicakShipTaskInfoById(mTaskIdSelect).mTaskId);
 			command.AddField ("createTime", MedicalShipManager.GetInstance ().GetMedicakShipTaskInfoById (mTaskIdSelect).mCreateTime);
 		SocketDelayManager.Instance.SendDelay(command, true);
@@ -1332,7 +1332,7 @@ public class MedicalShipTaskPanelController : MonoBehaviour
 	void OnGiveUp(GameObject go)
 	{
 		BJDebug.Log("放弃");
-		SocketNetCommand command = new SocketNetCommand((short)NetCommand.medical_updateTask, OnGiveUpSuccess,OntaskFail);
+		SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_COMPELETE_MEDICAL_TASK, OnGiveUpSuccess,OntaskFail);
 		// Status 3 gives up the own task. Status 2 below completes it.
 		command.AddField("status", 3);
 		SocketDelayManager.Instance.SendDelay(command, true);
@@ -1362,7 +1362,7 @@ public class MedicalShipTaskPanelController : MonoBehaviour
 	void OnmCompeleteBtn(GameObject go)
 	{
 		BJDebug.Log("完成");
-		SocketNetCommand command = new SocketNetCommand((short)NetCommand.medical_updateTask, OnCompeleteSuccess,OntaskFail);
+		SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_COMPELETE_MEDICAL_TASK, OnCompeleteSuccess,OntaskFail);
 		command.AddField("status", 2);
 		SocketDelayManager.Instance.SendDelay(command, true);
 	}
@@ -1413,7 +1413,7 @@ public class MedicalShipTaskPanelController : MonoBehaviour
 	void RefreshCd(GameObject go)
 	{
 		BJDebug.Log("刷新");
-		SocketNetCommand command = new SocketNetCommand((short)NetCommand.medical_realodTask, OnRefreshTaskSuccess, OnRefreshTaskFail);
+		SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_MEDICAL_SCHEDULE_REFRESH, OnRefreshTaskSuccess, OnRefreshTaskFail);
 		command.AddField("taskId", MedicalShipManager.GetInstance().GetMedicakShipTaskInfoById(mTaskIdSelect).mTaskId);
 		command.AddField ("createTime", MedicalShipManager.GetInstance ().GetMedicakShipTaskInfoById (mTaskIdSelect).mCreateTime);
 		SocketDelayManager.Instance.SendDelay(command, true);
@@ -1448,7 +1448,7 @@ public class MedicalShipTaskPanelController : MonoBehaviour
 	//------查看任务日志------
 	private void OnShowCount(GameObject go)
 	{
-		SocketNetCommand command = new SocketNetCommand((short)NetCommand.medical_taskLog, OnShowCountTaskSuccess,OntaskFail);
+		SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_MEDICAL_COUNT, OnShowCountTaskSuccess,OntaskFail);
 		SocketDelayManager.Instance.SendDelay(command, true);
 	}
 
@@ -1524,7 +1524,7 @@ public class MedicalShipTaskPanelController : MonoBehaviour
 		{
 			return;
 		}
-		SocketNetCommand command = new SocketNetCommand((short)NetCommand.medical_setMinScore, SetMinScoreSuccess,SetMinScoreFail);
+		SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_SET_MIN_MEDICAL_TASK_SCORE, SetMinScoreSuccess,SetMinScoreFail);
 		command.AddField("minScore", curTaskMinScore);
 		SocketDelayManager.Instance.SendDelay(command, true);
 	}
@@ -1550,7 +1550,7 @@ public class MedicalShipTaskPanelController : MonoBehaviour
     {
         // There is no failure handler, so a failed auto-delete stays silent. The check in Update
         // may send it again on the next frame.
-        SocketNetCommand command = new SocketNetCommand((short)NetCommand.medical_autoDetetTask, AutoDelTaskSuccess,null);
+        SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_AUTO_DEL_MEDICAL_TASK, AutoDelTaskSuccess,null);
         SocketDelayManager.Instance.SendDelay(command, true);
 	}
     private void AutoDelTaskSuccess(JsonValue json)

@@ -146,8 +146,8 @@ public class MedicalShipTopItemController : MonoBehaviour
     /// separate patient sprite, every other type uses the plain sprite.
     /// </summary>
     private void SetSpriteAndText(UISprite showSpr, UISprite showSprPatient, UILabel lab) {
-        if (MedicalShipManager.GetInstance().GetMedicakShipConfigById(mInfo.mTaskId).mType == (int) MedicalTaskType.patientTask ||
-        MedicalShipManager.GetInstance().GetMedicakShipConfigById(mInfo.mTaskId).mType == (int) MedicalTaskType.QuickTask)
+        if (MedicalShipManager.GetInstance().GetMedicakShipConfigById(mInfo.mTaskId).mType == (int) MedicalTaskType.patient ||
+        MedicalShipManager.GetInstance().GetMedicakShipConfigById(mInfo.mTaskId).mType == (int) MedicalTaskType.getPatient)
         {
             showSprPatient.gameObject.SetActive(true);
             showSpr.gameObject.SetActive(false);

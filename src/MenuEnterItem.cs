@@ -292,7 +292,7 @@ public class MenuEnterItem : MonoBehaviour
             {
                 // Science opens only at the building's unlock level; below it a tip names the
                 // required level and the building, and nothing opens.
-                int level = BuildingManager.GetInstance().GetFixBuilding(enums.FixBuildingType.Science).openLevel_;
+                int level = BuildingManager.GetInstance().GetFixBuilding(FixBuildingType.Science).openLevel_;
                 if (PlayerInfo.GetInstance().GetLevel() < level)
                 {
                     WeakTip.CreateTip(string.Format(LanguageManager.GetInstance().GetText("building_level_not_enough"), level, GlobalFormat.GetBuildingName(-2, false)));
@@ -337,7 +337,7 @@ public class MenuEnterItem : MonoBehaviour
             else if (_index == 4)
             {
                 BJDebug.Log("----------------紧急救援------------------");
-                int level = BuildingManager.GetInstance().GetFixBuilding(enums.FixBuildingType.Ambulance).openLevel_;
+                int level = BuildingManager.GetInstance().GetFixBuilding(FixBuildingType.Ambulance).openLevel_;
                 if (PlayerInfo.GetInstance().GetLevel() < level)
                 {
                     WeakTip.CreateTip(string.Format(LanguageManager.GetInstance().GetText("building_level_not_enough"), level, GlobalFormat.GetBuildingName(-6, false)));
@@ -359,7 +359,7 @@ public class MenuEnterItem : MonoBehaviour
             {
                 // The activity entry opens no panel; it only shows either the level requirement or
                 // the no activity tip.
-                int level = BuildingManager.GetInstance().GetFixBuilding(enums.FixBuildingType.Activity).openLevel_;
+                int level = BuildingManager.GetInstance().GetFixBuilding(FixBuildingType.Activity).openLevel_;
                 if (PlayerInfo.GetInstance().GetLevel() < level)
                 {
                     WeakTip.CreateTip(string.Format(LanguageManager.GetInstance().GetText("building_level_not_enough"), level, GlobalFormat.GetBuildingName(-10, false)));
@@ -379,7 +379,7 @@ public class MenuEnterItem : MonoBehaviour
             {
                 // The recruiting room's function tip is hidden first. If no elites are left to
                 // recruit, only a tip is shown.
-                BuildingFuncTipController.instance.HideTip(enums.FixBuildingType.RecruitingRoom);
+                BuildingFuncTipController.instance.HideTip(FixBuildingType.RecruitingRoom);
                 if (ClerkManager.GetInstance().GetNotRecruitEliteCount() == 0)
                 {
                     BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("have_recruit_all"), true);

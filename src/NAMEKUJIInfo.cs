@@ -61,7 +61,7 @@ public class NAMEKUJIInfo : PatientInfo
                 {
                     _parentInfo._rubbishCounter = 0;
 
-                    EventNotificationCenter.GetInstance().Broadcast<int>("show_point_out", (int)PatientOutReason.HolyShit);
+                    EventNotificationCenter.GetInstance().Broadcast<int>("show_point_out", (int)PointOutKind.Diarrhea);
                     // The patient leaves the wait list before the behaviour tree is told to soil
                     // the floor.
                     HospitalManagerSystem.instance.RemoveAPatientFromWaitlist(_parentInfo.patient ,false);

@@ -55,7 +55,7 @@ public class NarcolepsyInfo : PatientInfo
                 {
                     (_parentInfo as NarcolepsyInfo)._sleepTimeCounter = 0;
 
-                    EventNotificationCenter.GetInstance().Broadcast<int>("show_point_out", (int)PatientOutReason.NarcolepsySleep);
+                    EventNotificationCenter.GetInstance().Broadcast<int>("show_point_out", (int)PointOutKind.Sleep);
                     VirtualHospitalManagerSystem.HospitalManagerSystem.instance.RemoveAPatientFromWaitlist(_parentInfo.patient, false);
                     (_parentInfo as NarcolepsyInfo)._narcolepsy.Sleep();
                     // Returns so no litter is dropped on the frame the patient falls asleep.

@@ -1,5 +1,3 @@
-using JsonFx.Json;
-using JsonFx.Serialization;
 
 /// <summary>
 /// 网络数据的数据协议
@@ -53,7 +51,7 @@ public class NetCommand
     /// </summary>
     /// <param name="key">键</param>
     /// <param name="value">值</param>
-    public void AddField(string key, object value)
+    public void AddField<T>(string key, T value)
     {
         fieldMap_.Add(key, value);
     }

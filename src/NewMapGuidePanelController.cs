@@ -1,4 +1,5 @@
 using UnityEngine;
+using QuavaNix;
 using System.Collections;
 
 /// <summary>

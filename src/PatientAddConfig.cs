@@ -1,4 +1,3 @@
-using Boomlagoon.JSON;
 
 /// <summary>
 /// Config for one patient purchase option, parsed from JSON; fields missing in the data keep their

@@ -55,7 +55,7 @@ public class PatientFinishInfoController : MonoBehaviour
             {
                 reasonLabel.text = LanguageManager.GetInstance().GetText("failedreason_kickout");
             }
-            else if (info.GetCureFailedReason() == PatientInfo.CureFailedReason.Failed)
+            else if (info.GetCureFailedReason() == PatientInfo.CureFailedReason.CureFailed)
             {
                 reasonLabel.text = LanguageManager.GetInstance().GetText("failedreason_failed");
             }

@@ -976,7 +976,7 @@ public class PatientInfo : BaseObjInfo
 						// The server reply hands out rewards; special patients receive a buff box
 						// reward instead of regular currency and equipment. Only the first entry
 						// of rewardInfo is given to the building.
-						SocketNetCommand command = new SocketNetCommand(SocketMsgType.CureEnd, j => 
+						SocketNetCommand command = new SocketNetCommand(NetProtocol.NEW_CURE_PATIENT, j => 
 							{
 								if (_parentInfo._specialInfo == null)
 								{
@@ -1139,7 +1139,7 @@ public class PatientInfo : BaseObjInfo
 				return;
 			}
 
-			SocketNetCommand command = new SocketNetCommand(SocketMsgType.CureEnd, PatientManager.GetInstance()._SuccessFunc, null);
+			SocketNetCommand command = new SocketNetCommand(NetProtocol.NEW_CURE_PATIENT, PatientManager.GetInstance()._SuccessFunc, null);
 			command.AddField("patientId", _parentInfo.patient.data.uId);
 			command.AddField("operaTime", GameManager.GetInstance().GetCurrentTime());
 			if (reason == CureFailedReason.Angry)

@@ -81,7 +81,7 @@ public class PatientManager : BaseManager, IBaseManager
             if (isTip)
             {
                 EventNotificationCenter.GetInstance().Broadcast<int>("show_point_out",
-                    (int) ReminderType.Death);
+                    (int) PointOutKind.Death);
             }
             ++_deathCount;
             if (!QuavaNixPatient.posRecorderState)
@@ -178,7 +178,7 @@ public class PatientManager : BaseManager, IBaseManager
         ot.level = 1;
         CreateAPatientInfo(dPerson, ot, info);
         AddToMyPatientData(dPerson.data);
-        var command = new SocketNetCommand((short) CommandId.NPC_VISIT, _SuccessFunc);
+        var command = new SocketNetCommand((short) NetProtocol.CREATE_PATIENT, _SuccessFunc);
         command.AddField("patientId", dPerson.data.uId);
         command.AddField("configId", dPerson.data.config.id);
         command.AddField("operaTime", GameManager.GetInstance().GetCurrentTime());
@@ -239,7 +239,7 @@ public class PatientManager : BaseManager, IBaseManager
 
     private void _CreateSpecialPatientMsg(SpecialPatientInfo info)
     {
-        var command = new SocketNetCommand((short) CommandId.SPCIAL_PATIENT,
+        var command = new SocketNetCommand((short) NetProtocol.ON_CREATE_SPECIAL_PATIENT_MSG,
             CreateSpecialPatientMsgSuccess);
         command.AddField("patientId", (int) info.patientType_);
         command.AddField("buffInfo", info.buffInfo);
@@ -605,7 +605,7 @@ public class PatientManager : BaseManager, IBaseManager
         // unlock record exists.
         ot.level = GetUnlockPatientInfo(type).current;
         CreateAPatientInfo(dPerson, ot);
-        var command = new SocketNetCommand((short) CommandId.NPC_VISIT, _SuccessFunc);
+        var command = new SocketNetCommand((short) NetProtocol.CREATE_PATIENT, _SuccessFunc);
         command.AddField("patientId", dPerson.data.uId);
         command.AddField("configId", dPerson.data.config.id);
         command.AddField("operaTime", GameManager.GetInstance().GetCurrentTime());
@@ -649,7 +649,7 @@ public class PatientManager : BaseManager, IBaseManager
         ot.medical = false;
         ot.level = 1;
         CreateAPatientInfo(dPerson, ot);
-        var command = new SocketNetCommand((short)CommandId.EMERGENCY_VISIT,
+        var command = new SocketNetCommand((short)NetProtocol.CREATE_EMERGENCY_PATIENT,
             _SuccessFunc);
         command.AddField("patientId", dPerson.data.uId);
         command.AddField("operaTime", GameManager.GetInstance().GetCurrentTime());
@@ -683,7 +683,7 @@ public class PatientManager : BaseManager, IBaseManager
             CreateAPatientInfo(dPerson, ot);
             // Ship-task patients are worth value times medicalPatientPlus, truncated to an int.
             dPerson.data.value = (int)(dPerson.data.value*GlobalConfig.GetInstance().medicalPatientPlus);
-            var command = new SocketNetCommand((short)CommandId.MEDICAL_TASK_VISIT,
+            var command = new SocketNetCommand((short)NetProtocol.ON_ADD_MEDICAL_TASK_PATIENT,
                 _SuccessFunc);
             command.AddField("patientId", dPerson.data.uId);
             command.AddField("configId", dPerson.data.config.id);
@@ -709,7 +709,7 @@ public class PatientManager : BaseManager, IBaseManager
         ot.medical = false;
         ot.level = 1;
         CreateAPatientInfo(dPerson, ot);
-        var command = new SocketNetCommand((short)CommandId.CHALLENGE_START, _SuccessFunc);
+        var command = new SocketNetCommand((short)NetProtocol.CREATE_CHALLENGE_PATIENT, _SuccessFunc);
         command.AddField("patientId", dPerson.data.uId);
         command.AddField("configId", dPerson.data.config.id);
         command.AddField("operaTime", GameManager.GetInstance().GetCurrentTime());

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using QuavaNix;
 #if !UNITY_EDITOR
-using StatisticsAnalyticsSDK;
 #endif
 
 public class PatientMapInfoController : MonoBehaviour {
@@ -256,7 +255,7 @@ public class PatientMapInfoController : MonoBehaviour {
 	}
 
 	private void ChangePatientType() {
-		SocketNetCommand command = new SocketNetCommand ((short)CmdType.CURE_PATIENT_ACTIVISE, ChangePatientTypeSuccess, null);
+		SocketNetCommand command = new SocketNetCommand ((short)NetProtocol.CHANGE_PATIENT_TYPE, ChangePatientTypeSuccess, null);
 		command.AddField ("patientId", _config.id);
 		command.AddField ("level", normalToggle.value ? 1 : 2);
 		SocketDelayManager.Instance.SendDelay (command, true);
@@ -271,7 +270,7 @@ public class PatientMapInfoController : MonoBehaviour {
 		if (!canUnlock) {
 			WeakTip.CreateTip (LanguageManager.GetInstance ().GetText ("patient_cannot_unlock_tip"));
 		} else {
-			SocketNetCommand command = new SocketNetCommand ((short)CmdType.UNLOCK_CURE_PATIENT, UnlockPatientSuccess, null);
+			SocketNetCommand command = new SocketNetCommand ((short)NetProtocol.UNLOCK_PATIENT_TYPE, UnlockPatientSuccess, null);
 			command.AddField ("patientId", _config.id);
 			command.AddField ("level",2);
 			SocketDelayManager.Instance.SendDelay (command, true);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using QuavaNix;
 #if !UNITY_EDITOR
-using StatisticsAnalyticsSDK;
 #endif
 
 public class PatientMapItem : MonoBehaviour {

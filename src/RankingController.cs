@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Util2Future;
 /// <summary>
 /// Leaderboard panel with three tabs; each tab's list and own rank are fetched once and then served
 /// from the cache.

@@ -46,7 +46,7 @@ public class S_ApplyChild : MonoBehaviour {
             return;
 
         NetEvening = true;
-        SocketNetCommand command = new SocketNetCommand((short)(CsBaseMessage.Command.S2C_RESPONDSOCIETYJOININFO), AgreeSuccess, Fail);
+        SocketNetCommand command = new SocketNetCommand((short)(NetProtocol.AUDIT_MEMBER), AgreeSuccess, Fail);
         command.AddField("memberId", mInfo.gpid_);
         // The server reads type 2 as accept and 1 as refuse.
         command.AddField("type", mAgree ? 2 : 1);

@@ -47,7 +47,7 @@ public class S_ApplyPanelController : MonoBehaviour {
             return;
 
         NetEvening = true;
-        SocketNetCommand command = new SocketNetCommand((short)CsBaseMessage.Command.S2C_GETAPPLYINFO, MemberSuccess, Fail);
+        SocketNetCommand command = new SocketNetCommand((short)NetProtocol.LOAD_APPLY, MemberSuccess, Fail);
         SocketDelayManager.Instance.SendDelay(command, true);
     }
 

@@ -139,7 +139,7 @@ public class S_CheckPanelController : MonoBehaviour {
             return;
 
         NetEvening = true;
-        SocketNetCommand command = new SocketNetCommand((short)(CsBaseMessage.Command.S2C_APPLYSOCIETY), ApplySuccess, Fail);
+        SocketNetCommand command = new SocketNetCommand((short)(NetProtocol.SOCIETY_APPLY_JOIN), ApplySuccess, Fail);
         command.AddField("societyId", mSocietyId);
         SocketDelayManager.Instance.SendDelay(command, true);
     }
@@ -149,7 +149,7 @@ public class S_CheckPanelController : MonoBehaviour {
             return;
 
         NetEvening = true;
-        SocketNetCommand command = new SocketNetCommand((short)(CsBaseMessage.Command.S2C_CANCELAPPLY), CancelSuccess, Fail);
+        SocketNetCommand command = new SocketNetCommand((short)(NetProtocol.CANCEL_APPLY), CancelSuccess, Fail);
         command.AddField("societyId", mSocietyId);
         SocketDelayManager.Instance.SendDelay(command, true);
     }

@@ -181,7 +181,7 @@ public class S_CreatePanelController : MonoBehaviour {
             return;
 
         NetEvening = true;
-        SocketNetCommand command = new SocketNetCommand((short)(CsBaseMessage.Command.S2C_MODIFYSOCIETY), CreateOrEditSuccess, Fail);
+        SocketNetCommand command = new SocketNetCommand((short)(NetProtocol.SOCIETY_EDIT_INFO), CreateOrEditSuccess, Fail);
         command.AddField("desc", CryptUtility.DESEncrypt(mDescValue.text));
         command.AddField("type", (int)mInfo.societyType);
         command.AddField("logoInfo", mInfo.logoInfo.ToJson());
@@ -275,7 +275,7 @@ public class S_CreatePanelController : MonoBehaviour {
             return;
 
         NetEvening = true;
-        SocketNetCommand command = new SocketNetCommand((short)(CsBaseMessage.Command.S2C_CREATESOCIETY), CreateOrEditSuccess, Fail);
+        SocketNetCommand command = new SocketNetCommand((short)(NetProtocol.SOCIETY_FOUND), CreateOrEditSuccess, Fail);
         command.AddField("name", mNameValue.text);
         command.AddField("desc", CryptUtility.DESEncrypt(mDescValue.text));
         command.AddField("type", (int)mInfo.societyType);

@@ -283,14 +283,14 @@ public class SalePanelController : MonoBehaviour {
 	}
 
 	private void OnSale(GameObject go) {
-		SocketNetCommand command = new SocketNetCommand((short)CommandID2.msgUserKnapGoodsSale, SaleSuccess, Fail);
+		SocketNetCommand command = new SocketNetCommand((short)NetProtocol.SALE_ITEM, SaleSuccess, Fail);
 		command.AddField("resourceId", (int)this.mItem.type);
 		command.AddField("num", mCurrentValue);
 		SocketDelayManager.Instance.SendDelay(command);
 	}
 
 	private void OnSaleKnap(GameObject go) {
-		SocketNetCommand command = new SocketNetCommand((short)CommandID2.msgUserKnapEquipSale, SaleSuccess, Fail);
+		SocketNetCommand command = new SocketNetCommand((short)NetProtocol.ON_SALE_EQUIP, SaleSuccess, Fail);
 		command.AddField("equipId", this.mInfo.equipId);
 		SocketDelayManager.Instance.SendDelay(command);
 	}
@@ -316,7 +316,7 @@ public class SalePanelController : MonoBehaviour {
 		// One request is sent per quality. SaleSuccess runs once per reply, and the first reply
 		// closes the panel.
 		for (int i = 0; i < this.mChoose.Count; i++) {
-			SocketNetCommand command = new SocketNetCommand((short)CommandID2.msgUserBatchSaleEquip, SaleSuccess, Fail);
+			SocketNetCommand command = new SocketNetCommand((short)NetProtocol.ON_BATCH_SALE_EQUIP, SaleSuccess, Fail);
 			command.AddField("quality", (int)mChoose[i]);
 			SocketDelayManager.Instance.SendDelay(command);
 		}

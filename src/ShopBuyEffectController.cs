@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fast;
 
 public class ShopBuyEffectController : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Fast;
 
 public class ShopManager : BaseManager, IBaseManager
 {

@@ -1,4 +1,3 @@
-using SimpleJson;
 
 public class SimpleCallableHandler : NetCallableHandler
 {

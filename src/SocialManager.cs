@@ -116,7 +116,7 @@ public class SocialManager : BaseManager, IBaseManager {
         }
     }
 
-    public void ShareLink(string msg, string fileName, byte[] bytes) {
+    public void ShareLink(string msg, string fileName, byte[] bytes = null) {
         if (currentSDKType == 102) {
             string imageUrl = string.Format(GlobalConfig.GetInstance().fbImageUrlFormat, fileName);
             Debug.Log("FB ShareLink----" + imageUrl + "----fileName----:" + fileName + "---description---:" + msg);

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SimpleJson;
 using System;
-using UnityEngine.Profiling;
 using System.Security.Cryptography;
 
 using Executors;

@@ -59,7 +59,7 @@ public class SocketNetCommand : NetCommand
         this.Init(mono, code, successFun, errorFun, true);
     }
 
-    public SocketNetCommand(short code, SystemDelegate.NetDelegate successFun, SystemDelegate.NetDelegate errorFun = null)
+    public SocketNetCommand(short code, SystemDelegate.NetDelegate successFun = null, SystemDelegate.NetDelegate errorFun = null)
     {
         this.Init(null, code, successFun, errorFun, false);
     }
@@ -123,7 +123,7 @@ public class SocketNetCommand : NetCommand
         EventNotificationCenter.GetInstance().Broadcast<JsonValue>("RESPONSE_EVENT", jsonValue);
         if (this.IsDestroy() || this.IsInvalid())
         {
-            Debug.Log("[SocketNetCommand] Invalid SocketNetCommand");
+            UnityEngine.Debug.Log("[SocketNetCommand] Invalid SocketNetCommand");
             return;
         }
         // The server day, time, time zone and weekday are applied before any handler runs, so
@@ -264,7 +264,7 @@ public class SocketNetCommand : NetCommand
     public void UseSign()
     {
         this.isSign_ = true;
-        this.AddField("sign", SocketManager.GetInstance().GetSign((int)this.GetCommandCode()));
+        this.AddField("sign", SocketManager.GetInstance().GetSign(this.GetCommandCode()));
         this.AddItemHandler(1003, new SystemDelegate.NetDelegate(this.OnDataNew));
     }
 
@@ -272,7 +272,7 @@ public class SocketNetCommand : NetCommand
     {
         if (this.isSign_ && !jsonData.Get("sign").IsNull())
         {
-            SocketManager.GetInstance().AddSign((int)this.GetCommandCode(), jsonData.Get("sign").GetString());
+            SocketManager.GetInstance().AddSign(this.GetCommandCode(), jsonData.Get("sign").GetString());
         }
         if (this.defaultFailFunc_ != null)
         {

@@ -55,11 +55,11 @@ public class StateBarUIController : MonoBehaviour
         {
             if (type == 0 || type == (int)BuildType.TreeBuild)
             {
-                if (greenType == (int)StateType.V4)
+                if (greenType == (int)StateType.Greate)
                 {
                     EventNotificationCenter.GetInstance().Broadcast(MsgType.HighAfforestation.ToString());
                 }
-                else if (greenType == (int)StateType.V1 && PlayerInfo.GetInstance().GetLevel() >= 2)
+                else if (greenType == (int)StateType.bad && PlayerInfo.GetInstance().GetLevel() >= 2)
                 {
                     EventNotificationCenter.GetInstance().Broadcast(MsgType.LowAfforestation.ToString());
                 }
@@ -69,11 +69,11 @@ public class StateBarUIController : MonoBehaviour
         {
             if (type == 0 || type == (int)BuildType.WarmBuild)
             {
-                if (warmType == (int)StateType.V4)
+                if (warmType == (int)StateType.Greate)
                 {
                     EventNotificationCenter.GetInstance().Broadcast(MsgType.HighTemperature.ToString());
                 }
-                else if (warmType == (int)StateType.V1 && PlayerInfo.GetInstance().GetLevel() >= 2)
+                else if (warmType == (int)StateType.bad && PlayerInfo.GetInstance().GetLevel() >= 2)
                 {
                     EventNotificationCenter.GetInstance().Broadcast(MsgType.LowTemperature.ToString());
                 }

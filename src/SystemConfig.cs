@@ -1,3 +1,4 @@
+using UnityEngine;
 public class SystemConfig
 {
     private const string FILE_NAME_SYS = "system.ini";

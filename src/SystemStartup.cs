@@ -7,7 +7,6 @@ using System.Collections.Generic;
 
 using Newtonsoft.Json;
 using AdColony;
-using Vungle;
 
 public class SystemStartup : MonoBehaviour {
 

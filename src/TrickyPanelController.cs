@@ -120,7 +120,7 @@ public class TrickyPanelController : MonoBehaviour
 
 	private void InitTrickyRank()
 	{
-		SocketNetCommand cmd = new SocketNetCommand((short)NetCmd.TrickyTopRank,loadRank,_OnNetFailed);
+		SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.LOAD_TRICKY_RANK,loadRank,_OnNetFailed);
 		SocketManager.GetInstance().Send(cmd);
 	}
 	
@@ -177,7 +177,7 @@ public class TrickyPanelController : MonoBehaviour
 	//记录
 	private void InitRecord()
 	{
-		SocketNetCommand cmd = new SocketNetCommand((short)NetCmd.TrickyLog,LoadLog,_OnNetFailed);
+		SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.LOAD_TRICKY_LOG,LoadLog,_OnNetFailed);
 		// Sends the time of the previous load before overwriting it; the first request sends 0
 		// because the field starts at zero.
 		cmd.AddField("lastLoadTime",lastLoadLogTime);

@@ -155,7 +155,7 @@ public class UnlockMapController : MonoBehaviour {
 	//静默购买解锁
 	void CallBuyItem(int id)
 	{
-		SocketNetCommand s = new SocketNetCommand((short)NetCmd.PayplotId, CallSuccess, CallFail);
+		SocketNetCommand s = new SocketNetCommand((short)NetProtocol.UNLOCK_MAP, CallSuccess, CallFail);
 		s.AddField("plotId",id);
 		// The second argument makes this a delayed send through SocketDelayManager rather than an
 		// immediate one.

@@ -27,7 +27,7 @@ public class UseEnergyDrinkController : MonoBehaviour {
             // The foreach casts each QuavaNixObj to QuavaNixCreature, so any other object type in
             // the Person list throws here.
             foreach (QuavaNixCreature mapData in mapDataSet){
-                if (mapData.identity == QuavaNixClerk.Identity.BasePerson){
+                if (mapData.identity == QuavaNixClerk.Identity.Clerk){
                     ((QuavaNixClerk)mapData).PlayEnergyEffect();
                 }
             }

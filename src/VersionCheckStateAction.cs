@@ -1,5 +1,4 @@
 using System;
-using HSGameStateMachine;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using BehaviorTree;
 using QuavaNix;
 using VirtualHospitalManagerSystem;
-using GameSystem;
 namespace BehaviorTree
 {
     public class CleanGarbage : BaseBehavior, ISoluble

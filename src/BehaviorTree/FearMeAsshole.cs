@@ -1,9 +1,4 @@
-using SimpleJSON;
-using Spine;
-using MinomexGame;
-using MinomexGame.Core;
 using QuavaNix;
-using STable;
 using UnityEngine;
 
 namespace BehaviorTree

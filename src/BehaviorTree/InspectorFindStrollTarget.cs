@@ -1,5 +1,4 @@
 using QuavaNix;
-using STable;
 
 namespace BehaviorTree
 {

@@ -54,7 +54,7 @@ namespace BehaviorTree
         {
             _mover.Update();
             // Any state that has ended, success or failure, counts as this step's success.
-            if (_mover.state != BehaviorState.Running && _mover.state != BehaviorState.Ready)
+            if (_mover.state != BehaviorState.Running && _mover.state != BehaviorState.Standing)
             {
                 state = BehaviorState.Success;
             }

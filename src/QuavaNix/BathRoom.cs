@@ -1,7 +1,6 @@
 using UnityEngine;
 using LitJson;
-using QuavaNix.Data;
-using QuavaNix.BehaviorTree;
+using BehaviorTree;
 
 namespace QuavaNix {
     /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using QuavaNix.Data;
 using DG.Tweening;
 
 namespace QuavaNix {

@@ -321,6 +321,18 @@ namespace QuavaNix
         /// 左上威胁
         /// </summary>
         ThreatenUpLeft = 178,
+        /// <summary>
+        /// 死神处决（加方向个位）
+        /// </summary>
+        SadWithDie = 180,
+        /// <summary>
+        /// 死神专注（加方向个位）
+        /// </summary>
+        MakeFocus = 190,
+        /// <summary>
+        /// 晕倒（加方向个位）
+        /// </summary>
+        Dizzy = 200,
         #endregion
 
         #region 角色隐藏状态

@@ -1,8 +1,7 @@
 using UnityEngine;
 using LitJson;
-using QuavaNix.Data;
 using DG.Tweening;
-using QuavaNix.BehaviorTree;
+using BehaviorTree;
 
 namespace QuavaNix {
     /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using QuavaNix.Data;
 using System.Collections.Generic;
 
 namespace QuavaNix {

@@ -1,11 +1,9 @@
 using UnityEngine;
 using LitJson;
-using QuavaNix.Data;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
-using QuavaNix.BehaviorTree;
-using QuavaNix.Functional;
+using BehaviorTree;
 
 namespace QuavaNix {
     /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using QuavaNix.Data;
 using UnityEngine.UI;
 
 namespace QuavaNix {

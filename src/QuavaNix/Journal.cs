@@ -1,5 +1,4 @@
-using QuavaNix.BehaviorTree;
-using QuavaNix.Data;
+using BehaviorTree;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using QuavaNix.BehaviorTree;
+using BehaviorTree;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,7 +18,7 @@ namespace QuavaNix
 
         protected override void InitMainAI()
         {
-            mainAI = PoolManager.instance.GetOrCreateInstance<QuavaNix.BehaviorTree.NAMEKUJIOperation, QuavaNixPatient>(this);
+            mainAI = PoolManager.instance.GetOrCreateInstance<BehaviorTree.NAMEKUJIOperation, QuavaNixPatient>(this);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using QuavaNix.BehaviorTree;
+using BehaviorTree;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,7 +36,7 @@ namespace QuavaNix
 
         protected override void InitMainAI()
         {
-            mainAI = PoolManager.instance.GetOrCreateInstance<QuavaNix.BehaviorTree.NarcolepsyOperation, QuavaNixPatient>(this);
+            mainAI = PoolManager.instance.GetOrCreateInstance<BehaviorTree.NarcolepsyOperation, QuavaNixPatient>(this);
         }
 
         protected override void UpdateOperate()
@@ -76,8 +76,8 @@ namespace QuavaNix
         {
             isCanClickAwaken = true;
             awakeBtn.SetActive(true);
-            QuavaNix.BehaviorTree.BehaviorMessageCenter.instance.SendMessage(this,
-                new QuavaNix.BehaviorTree.BehaviorMessageData(QuavaNix.BehaviorTree.BehaviorMsgType.GOOD_NIGHT), true);
+            BehaviorTree.BehaviorMessageCenter.instance.SendMessage(this,
+                new BehaviorTree.BehaviorMessageData(BehaviorTree.BehaviorMsgType.GOOD_NIGHT), true);
         }
 
         public void Awaken(GameObject noUse)
@@ -104,8 +104,8 @@ namespace QuavaNix
         {
             yield return new WaitForSeconds(0.8f);
             HideSleepHud();
-            QuavaNix.BehaviorTree.BehaviorMessageCenter.instance.SendMessage(this,
-                    new QuavaNix.BehaviorTree.BehaviorMessageData(QuavaNix.BehaviorTree.BehaviorMsgType.YOU_BUILDING_UP), false);
+            BehaviorTree.BehaviorMessageCenter.instance.SendMessage(this,
+                    new BehaviorTree.BehaviorMessageData(BehaviorTree.BehaviorMsgType.YOU_BUILDING_UP), false);
         }
     }
 }

@@ -1,4 +1,4 @@
-using QuavaNix.BehaviorTree;
+using BehaviorTree;
 using UnityEngine;
 
 namespace QuavaNix

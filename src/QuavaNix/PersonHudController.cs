@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Spine.Unity;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;

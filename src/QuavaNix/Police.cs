@@ -1,5 +1,5 @@
 using UnityEngine;
-using QuavaNix.BehaviorTree;
+using BehaviorTree;
 
 namespace QuavaNix
 {

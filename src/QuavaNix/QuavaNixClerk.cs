@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using SimpleFramework;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using BehaviorTree;

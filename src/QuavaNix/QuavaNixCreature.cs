@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using BehaviorTree;
-using SimpleFramework;
 using UnityEngine;
 
 namespace QuavaNix

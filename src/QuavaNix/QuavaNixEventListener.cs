@@ -61,8 +61,8 @@ namespace QuavaNix
 
         public override void OnPointerClick(PointerEventData eventData)
         {
-            List<string> limitClicks = QuavaNix.GuideManager.GetInstance().LimitClickName;
-            List<string> enableClicks = QuavaNix.GuideManager.GetInstance().EnableClick;
+            List<string> limitClicks = GuideManager.GetInstance().LimitClickName;
+            List<string> enableClicks = GuideManager.GetInstance().EnableClick;
 
             bool limitName = limitClicks.Contains(gameObject.name);
             bool enableName = enableClicks.Contains(gameObject.name);
@@ -75,7 +75,7 @@ namespace QuavaNix
                 {
                     // A click that is not part of a drag and lands on a non-guide object clears
                     // the selected door.
-                    if (QuavaNix.GuideManager.GetInstance().IsClickDoor && !_isDraging)
+                    if (GuideManager.GetInstance().IsClickDoor && !_isDraging)
                     {
                         //取消选中的门
                         QuavaNixHUDManager.instance.RegisterBuilding(null);
@@ -93,7 +93,7 @@ namespace QuavaNix
 
                 // With a buildable door selected, clicking the limited object moves the guide
                 // panel forward before the handlers run.
-                if (QuavaNix.GuideManager.GetInstance().IsDoorBuild && QuavaNixHUDManager.instance._currentTarget != null &&
+                if (GuideManager.GetInstance().IsDoorBuild && QuavaNixHUDManager.instance._currentTarget != null &&
                     QuavaNixHUDManager.instance._currentTarget.isCanBuild && GuidePanelController.GetInstance() != null)
                 {
                     if (limitName)
@@ -105,7 +105,7 @@ namespace QuavaNix
                     }
                 }
 
-                if (QuavaNix.GuideManager.GetInstance().IsSpeedUp && QuavaNixHUDManager.instance._currentTarget != null)
+                if (GuideManager.GetInstance().IsSpeedUp && QuavaNixHUDManager.instance._currentTarget != null)
                 {
                     if (limitName)
                     {
@@ -387,7 +387,7 @@ namespace QuavaNix
 
             // Runs after the end-drag handlers, so the clerk or wall has been placed before its
             // position is checked.
-            List<string> limitDrags = QuavaNix.GuideManager.GetInstance().LimitDragName;
+            List<string> limitDrags = GuideManager.GetInstance().LimitDragName;
 
             if (GuideManager.GetInstance().IsGuiding() && limitDrags.Contains(gameObject.name))
             {

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using QuavaNix.Astar;
 using System.Collections;
 using SystemDelegate;
 
@@ -118,7 +117,7 @@ namespace QuavaNix
         /// </summary>
         void DoRandomPatientOperation()
         {
-            if (OverviewManager.GetInstance().GetPatientLv() != PatientComeOutLevel.ZeroComeOut
+            if (OverviewManager.GetInstance().GetPatientLv() != PatientLevel.patient_control_0
                     && !PatientManager.banPatientSpawn
                     && !PatientManager.GetInstance().CheckPatientMax())
             {

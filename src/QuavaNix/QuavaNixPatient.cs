@@ -140,7 +140,7 @@ namespace QuavaNix
 
         protected virtual void InitMainAI()
         {
-            mainAI = PoolManager.instance.GetOrCreateInstance<QuavaNix.BehaviorTree.NomalPatient, QuavaNixPatient>(this);
+            mainAI = PoolManager.instance.GetOrCreateInstance<BehaviorTree.NomalPatient, QuavaNixPatient>(this);
         }
         #region Override function
 
@@ -199,8 +199,8 @@ namespace QuavaNix
         {
             if (_currentProcess >= data.config.buildIds.Count)
             {
-                QuavaNix.BehaviorTree.BehaviorMessageCenter.instance.SendMessage(this,
-                    new QuavaNix.BehaviorTree.BehaviorMessageData(QuavaNix.BehaviorTree.BehaviorMsgType.GO_HOME), true);
+                BehaviorTree.BehaviorMessageCenter.instance.SendMessage(this,
+                    new BehaviorTree.BehaviorMessageData(BehaviorTree.BehaviorMsgType.GO_HOME), true);
             }
             else
             {

@@ -230,7 +230,7 @@ namespace QuavaNix
                 return false;
             }
 
-            if(p.identity == QuavaNixCreature.Identity.Doctor)
+            if(p.identity == QuavaNixCreature.Identity.Clerk)
             {
                 if (!IsOperatorMax())
                 {
@@ -256,7 +256,7 @@ namespace QuavaNix
             // Someone who already holds a slot here cannot be admitted a second time.
             if (occupyData.ContainsKey(person))return false;
 
-            if(person.identity == QuavaNixCreature.Identity.Doctor)
+            if(person.identity == QuavaNixCreature.Identity.Clerk)
             {
                 if (!IsOperatorMax())
                 {
@@ -339,7 +339,7 @@ namespace QuavaNix
         {
             if (occupyData.ContainsKey(person)) return false;
 
-            if (person.identity == QuavaNixCreature.Identity.Doctor)
+            if (person.identity == QuavaNixCreature.Identity.Clerk)
             {
                 if (!IsOperatorMax())
                 {
@@ -471,7 +471,7 @@ namespace QuavaNix
                 person.mBuildingInteractionData = null;
                 person.mBuilding = null;
 
-                if (person.identity == QuavaNixCreature.Identity.Doctor)
+                if (person.identity == QuavaNixCreature.Identity.Clerk)
                 {
                     _operators.Remove(person);
 
@@ -497,7 +497,7 @@ namespace QuavaNix
                 occupyData.Remove(person);
                 person.mBuildingInteractionData = null;
 
-                if (person.identity == QuavaNixCreature.Identity.Doctor)
+                if (person.identity == QuavaNixCreature.Identity.Clerk)
                 {
                     var oData = GetOperatorInteractionList()[dataIndex];
                     oData.occupier = person;
@@ -913,7 +913,7 @@ namespace QuavaNix
             }
             else
             {
-                if (person.identity == QuavaNixCreature.Identity.Doctor)
+                if (person.identity == QuavaNixCreature.Identity.Clerk)
                 {
                     return _GetCurrentPos(GetWaitPoint(true), index, type, out type);
                 }

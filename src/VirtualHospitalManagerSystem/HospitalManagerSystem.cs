@@ -1114,7 +1114,7 @@ namespace VirtualHospitalManagerSystem
 			var tempList = QuavaNixUtility.CopyList<QuavaNixObj>(QuavaNixDataManager.instance.GetObjListByType(QuavaNixObjType.Person));
 			if (tempList != null)
 			{
-				foreach (var temp in tempList)
+				foreach (QuavaNixCreature temp in tempList)
 				{
 					if (temp.identity == QuavaNixCreature.Identity.Patient)
 					{

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's log: writes through UnityEngine.Debug while EnableDebug is on (errors always).
+/// LogCR and LogCG colour the line red and green in the console.
+/// </summary>
+public class BJDebug
+{
+    public static bool EnableDebug = true;
+
+    public static void Log(object message)
+    {
+        if (EnableDebug)
+        {
+            Debug.Log(message);
+        }
+    }
+
+    public static void LogCR(object message)
+    {
+        if (EnableDebug)
+        {
+            Debug.Log("<color=red>" + message + "</color>");
+        }
+    }
+
+    public static void LogCG(object message)
+    {
+        if (EnableDebug)
+        {
+            Debug.Log("<color=green>" + message + "</color>");
+        }
+    }
+
+    public static void LogWarning(object message)
+    {
+        if (EnableDebug)
+        {
+            Debug.LogWarning(message);
+        }
+    }
+
+    public static void LogError(object message)
+    {
+        Debug.LogError(message);
+    }
+}
