@@ -250,8 +250,8 @@ public class ApplicationManager : MonoBehaviour
 
     public void SendErrorLog(JsonValue jsonData,int logType)
     {
-        // Returns early when HasSLBIPAddress is true, so nothing is sent in that case.
-        if (SocketManager.GetInstance().HasSLBIPAddress())
+        // The log goes to the SLB, so nothing is sent before its address is known.
+        if (!SocketManager.GetInstance().HasSLBIPAddress())
         {
             return;
         }
