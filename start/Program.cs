@@ -33,6 +33,9 @@ public static class Program
         managers.AddComponent<SocketDelayManager>();
         managers.AddComponent<ServerManager>();
         managers.AddComponent<UIManager>();
+        managers.AddComponent<KnapsackManager>();
+        managers.AddComponent<PlayerInfo>();
+        managers.AddComponent<MessageManager>();
         new GameObject("SystemStartup").AddComponent<SystemStartup>();
         return managers;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -11,16 +12,51 @@ using Xunit;
 /// </summary>
 public static class GameHost
 {
+    static GameHost()
+    {
+        // The tests may run from an output folder outside the clone: the game's Resources are
+        // those beside this file.
+        Environment.SetEnvironmentVariable("GAME_RESOURCES", Path.GetFullPath(Path.Combine(SourceDir(), "..", "..", "src", "Resources")));
+    }
+
+    private static string SourceDir([CallerFilePath] string path = "")
+    {
+        return Path.GetDirectoryName(path);
+    }
+
     /// <summary>
-    /// Runs the program's start, from the first scene to the loaded login scene.
+    /// Runs the program's start, from the first scene to the loaded login scene; with keepSaved
+    /// the run reads what the last one saved, as a second launch of the game does.
     /// </summary>
-    public static void StartToLogin()
+    public static void StartToLogin(bool keepSaved = false)
     {
         EngineLoop.Reset();
-        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA", dir);
+        if (!keepSaved)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA", dir);
+        }
         Program.BuildFirstScene();
         RunUntil(() => GameObject.Find("SystemStartup") == null);
+    }
+
+    /// <summary>
+    /// From the login scene, loads every manager's config as the login's config sync does
+    /// (GameModuleManager.LoadConfigs on the shipped tables).
+    /// </summary>
+    public static void StartAndLoadConfigs()
+    {
+        StartToLogin();
+        bool done = false;
+        GameModuleManager modules = GameModuleManager.GetInstance();
+        modules.StartCoroutine(Then(modules.StartCoroutine(modules.LoadConfigs(progress => { })), () => done = true));
+        RunUntil(() => done);
+    }
+
+    private static System.Collections.IEnumerator Then(Coroutine wait, Action next)
+    {
+        yield return wait;
+        next();
     }
 
     public static void RunUntil(Func<bool> done, int maxFrames = 900)

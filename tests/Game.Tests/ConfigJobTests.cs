@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using Xunit;
+
+public class ConfigJobTests
+{
+    [Fact]
+    public void LoadConfigsFillsEveryManagerFromTheShippedTables()
+    {
+        GameHost.StartAndLoadConfigs();
+
+        KnapsackItem cost = BuildingManager.GetInstance().GetBuildingConfig(11001).GetFirstCostInfo();
+        Assert.Equal(KnapsackType.Coin, cost.type);
+        Assert.Equal(500, cost.num);
+        Assert.Equal(100, PlayerInfo.GetInstance().GetTotalExpByLevel(2));
+        Assert.Equal(2, PlayerInfo.GetInstance().CheckLevelByTotalExp(120, true));
+    }
+
+    [Fact]
+    public void ConfigSyncDownloadsOnlyTablesWhoseMd5Differs()
+    {
+        GameHost.StartAndLoadConfigs();
+        ConfigFileManager manager = ConfigFileManager.GetInstance();
+        manager.Init();
+        string shipped = Md5Sum.Encode(((UnityEngine.TextAsset)UnityEngine.Resources.Load("Config/GameConfigPlots")).text);
+
+        JsonValue list = JsonUtility.ToObject("{\"root\":[{\"configId\":\"GameConfigPlots\",\"md5\":\"" + shipped + "\"},"
+            + "{\"configId\":\"GameConfigWallpaper\",\"md5\":\"0123\"},{\"md5\":\"4567\"}]}");
+        List<string> download = manager.GetDownloadList(list);
+
+        Assert.Equal(new[] { "GameConfigWallpaper" }, download);
+    }
+}
