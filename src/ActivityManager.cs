@@ -123,11 +123,10 @@ public class ActivityManager : BaseManager, IBaseManager
         {
             return;
         }
-        // An event ending exactly at the current time counts as ended.
+        // An event ending exactly at the current time counts as ended. Only the period goes: the
+        // table row stays for the event's next period.
         if (GetConfigDic()[id].endTime <= GameManager.GetInstance().GetCurrentTime())
         {
-            mEffect.Remove((ActivityEffectType)id);
-
             //防止在游戏里，charGusetIcon重新加载后没有活动情况
             configDic.Remove(id);
         }

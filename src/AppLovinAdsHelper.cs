@@ -54,6 +54,8 @@ public class AppLovinAdsHelper : SimpleAdsHelper
 			// The callback is stored only when an ad will play; otherwise a dialog appears and
 			// handleFinished is never called.
 			_handleFinished = handleFinished;
+			// A shown ad is used up: not ready until the reload reports it loaded.
+			isVideoReady = false;
 			AppLovin.ShowInterstitial();
 		}
 		else
@@ -67,6 +69,7 @@ public class AppLovinAdsHelper : SimpleAdsHelper
 		if(AppLovin.IsIncentInterstitialReady())
 		{
 			_handleFinished = handleFinished;
+			isRewardedVideoReady = false;
 			AppLovin.ShowRewardedInterstitial();
 		}
 		else

@@ -339,7 +339,8 @@ public class Audio2DManager : MonoBehaviour
             _soundSyncCache.Dequeue().Run();
         }
 
-        for (int i = 0; i < _soundPlayingPool.Count; i++)
+        // Backwards, since _ClearSoundSource removes the source from this list.
+        for (int i = _soundPlayingPool.Count - 1; i >= 0; i--)
         {
             if (!_soundPlayingPool[i].isPlaying)
             {
@@ -455,6 +456,10 @@ public class Audio2DManager : MonoBehaviour
             source.volume = soundVolume;
             source.mute = muteSound;
             source.Play();
+            if(soundTerminate == true)
+            {
+                _soundDic[clip.name] = source;
+            }
             _soundPlayingPool.Add(source);
         }
     }

@@ -449,6 +449,7 @@ public class BuildingManager : BaseManager, IBaseManager
         _tempWarehouse.Clear();
         _wallpaperInfo.Clear();
         warehouseSize = 0;
+        warehouseBuildingCount = 0;
         _canBuildSet.Clear();
         _hasBuildSet.Clear();
 

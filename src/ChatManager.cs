@@ -519,7 +519,11 @@ public class ChatManager : BaseManager, IBaseManager
 
             {
 
-                MessageManager.Instance.OnMessage(chatData);
+                JsonValue message = JsonValue.Array();
+
+                message.Add(chatData.Get(i));
+
+                MessageManager.Instance.OnMessage(message);
 
             }
 

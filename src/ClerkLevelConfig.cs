@@ -1,7 +1,7 @@
 /// <summary>
 /// One row of the worker level table (GameConfigWorkerLevel). totalExp is the exp a clerk needs to
 /// reach this level; stepExp, filled by RefreshStepExp once every level is loaded, is the exp from
-/// this level to the next.
+/// the level below to this one (ClerkInfo.exp reads GetClerkStepExp(level + 1) as the cost of its next level).
 /// </summary>
 public class ClerkLevelConfig
 {
@@ -18,11 +18,11 @@ public class ClerkLevelConfig
     }
 
     /// <summary>
-    /// Zero at the top level, where no next level exists.
+    /// Zero at the first level, which no level leads to.
     /// </summary>
     public void RefreshStepExp()
     {
-        int nextTotal = ClerkManager.GetInstance().GetClerkLevelExp(level + 1);
-        stepExp = nextTotal > totalExp ? nextTotal - totalExp : 0;
+        int lastTotal = ClerkManager.GetInstance().GetClerkLevelExp(level - 1);
+        stepExp = level > 1 && totalExp > lastTotal ? totalExp - lastTotal : 0;
     }
 }

@@ -107,12 +107,14 @@ public class ClerkManager : BaseManager, IBaseManager
 	/// </summary>
 	public bool IsHasElite(int eliteId)
 	{
+		// Owning the elite's gift counts whether or not any elite is hired yet.
+		if (IsHaveGift(eliteId))
+		{
+			return true;
+		}
 		foreach (var item in _hasRecruitElite)
 		{
-			// The gift check does not depend on item, so any hired elite at all makes this true
-			// when the gift matches; with no hired elites it returns false even if the gift
-			// matches.
-			if (item.id == eliteId || IsHaveGift(eliteId))
+			if (item.id == eliteId)
 			{
 				return true;
 			}
@@ -387,7 +389,7 @@ public class ClerkManager : BaseManager, IBaseManager
 	/// <summary>
 	/// Assumes level keys run from 1 to Count with no gaps. Returns the last level whose total
 	/// experience is reached, e.g. totals {1:0, 2:100, 3:300} and 150 give 2. Experience past the
-	/// last level gives 1, and experience below level 1 gives 0.
+	/// last level gives the last level, and experience below level 1 gives 0.
 	/// </summary>
 	public int GetLevelByTotalExp(int totalExp)
 	{
@@ -400,7 +402,7 @@ public class ClerkManager : BaseManager, IBaseManager
 				return result;
 			}
 		}
-		return 1;
+		return _clerkConfigLevelDic.Count;
 	}
 
 	public SkillLevelConfig GetSkillLevelConfig(int level)

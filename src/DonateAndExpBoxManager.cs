@@ -145,6 +145,8 @@ public class DonateExpManager : BaseManager, IBaseManager
     /// </summary>
     public override IEnumerator Init()
     {
+        // The boxes' state arrives with the player's data, as every manager's does.
+        InitNetData();
         var json = BJUtility.LoadJsonConfig(CONFIG_FILE_NAME);
         if (json == null || json.IsNull())
         {

@@ -6,7 +6,8 @@ namespace Executors
 {
     /// <summary>
     /// Runs submitted network calls one at a time, in order, on a worker thread, and hands each
-    /// outcome back to its handler on the main thread (through Loom).
+    /// outcome back to its handler on the main thread (through Loom): success or failure, then the
+    /// final step.
     /// </summary>
     public class ExecutionManager
     {
@@ -117,6 +118,7 @@ namespace Executors
                     BJDebug.Log("[ExecutionManager] " + callable.GetRequest().Code + " failed: " + error);
                     handler.FailCallback();
                 }
+                handler.FinalCallback();
             });
         }
     }

@@ -67,6 +67,15 @@ public class ExpBoxTimerManager : MonoBehaviour
         EventNotificationCenter.GetInstance().AddListener<int>("donate_value", UpdataDonate);
         EventNotificationCenter.GetInstance().AddListener<int>("exp_box_value", UpdataExpBox);
     }
+
+    private void OnDestroy()
+    {
+        // The bars go with the main scene (a visit, a reload), and their listeners with them.
+        EventNotificationCenter.GetInstance().RemoveListener("upgrade_level", ShowDonateBar);
+        EventNotificationCenter.GetInstance().RemoveListener("upgrade_level", ShowExpBar);
+        EventNotificationCenter.GetInstance().RemoveListener<int>("donate_value", UpdataDonate);
+        EventNotificationCenter.GetInstance().RemoveListener<int>("exp_box_value", UpdataExpBox);
+    }
     #endregion
 
 
@@ -106,11 +115,10 @@ public class ExpBoxTimerManager : MonoBehaviour
     {
         if(DonateExpManager.GetInstance().GetCurDonateExps() > 0)
         {
-            // The coin box is gated here by the experience centre's open level, not the money
-            // box's, and the tip names building -3.
-            if (PlayerInfo.GetInstance().GetLevel() < BuildingManager.GetInstance().GetFixBuilding(FixBuildingType.EXPCenter).openLevel_)
+            // The coin box is gated by the money box's open level, the building the tip names (-3).
+            if (PlayerInfo.GetInstance().GetLevel() < BuildingManager.GetInstance().GetFixBuilding(FixBuildingType.MoneyBox).openLevel_)
             {
-                int unlockLevelLimit = BuildingManager.GetInstance().GetFixBuilding(FixBuildingType.EXPCenter).openLevel_;
+                int unlockLevelLimit = BuildingManager.GetInstance().GetFixBuilding(FixBuildingType.MoneyBox).openLevel_;
                 WeakTip.CreateTip(string.Format(LanguageManager.GetInstance().GetText("building_level_not_enough"), unlockLevelLimit, GlobalFormat.GetBuildingName(-3)));
             }
             else

@@ -71,6 +71,7 @@ public class GameModuleManager : MonoBehaviour {
         _managerList.Add(WorkerSaleManager.GetInstance());
 		_managerList.Add (FriendPanelManager.GetInstance ());
 		_managerList.Add (SocialManager.GetInstance ());
+		_managerList.Add (TrickyManager.GetInstance ());
 		_managerList.Add (ActivityManager.GetInstance ());
 		_managerList.Add (ShopCenterManager.GetInstance ());
 		_managerList.Add (GateManager.GetInstance ());
@@ -88,6 +89,8 @@ public class GameModuleManager : MonoBehaviour {
             IBaseManager im = _managerList[index];
             // start init all steup manager
             if (im != null) {
+                // Listeners for the login's player data go on before it arrives.
+                if (im is BaseManager) ((BaseManager)im).BaseInit ();
                 yield return im.Init ();
             } else {
                 BJDebug.LogCG("[GameModuleManager] Index "+ index + " is null!!");

@@ -67,7 +67,10 @@ public class GuideManager : BaseManager, IBaseManager
 		preTaskId = 0;
 		isGuiding = false;
 		// The singleton is dropped as well, so the next GetInstance builds a fresh manager. That
-		// manager has to be initialized again.
+		// manager has to be initialized again; this one stops listening, or a later level-up would
+		// run its emptied guide and end the new manager's one.
+		EventNotificationCenter.GetInstance().RemoveListener<JsonValue>(EVENT_FETCH_PLAYER_INFO, LoadGuideData);
+		EventNotificationCenter.GetInstance().RemoveListener(EVENT_UPGRADE_LEVEL, StartGuide);
 		instance = null;
 	}
 

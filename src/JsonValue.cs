@@ -146,9 +146,15 @@ public class JsonValue
         return keys.ToArray();
     }
 
-    /// <summary>Sets key to value (a repeated key keeps the last value).</summary>
+    /// <summary>Sets key to value (a repeated key keeps the last value). An array has no keys and
+    /// stays as it is: a batch of commands (SocketDelayManager) goes through SocketManager's field
+    /// filter as one.</summary>
     public void Add(string key, object value)
     {
+        if (token_ is JArray)
+        {
+            return;
+        }
         JObject obj = token_ as JObject;
         if (obj == null)
         {

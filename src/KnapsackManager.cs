@@ -369,8 +369,8 @@ public class KnapsackManager : MonoBehaviour, IBaseManager
 		CostItem(costItem);
 	}
 	/// <summary>
-	/// Adds to an existing entry or stores the given object itself as the new entry, so the caller
-	/// must not reuse it afterwards.
+	/// Adds to an existing entry or stores a copy of the given item as the new entry, so a reward
+	/// taken from a config keeps its own count.
 	/// </summary>
 	public void AddItem(KnapsackItem rewardItem)
 	{
@@ -388,7 +388,7 @@ public class KnapsackManager : MonoBehaviour, IBaseManager
 				EventNotificationCenter.GetInstance().Broadcast("exp_changed");
 			}
 		}else{
-			_mItem.Add(rewardItem.type, rewardItem);
+			_mItem.Add(rewardItem.type, new KnapsackItem(rewardItem.type, rewardItem.num));
 			if(rewardItem.type == KnapsackType.Coin) {
 				EventNotificationCenter.GetInstance().Broadcast<int>("coin_changed", rewardItem.num);
 				EventNotificationCenter.GetInstance().Broadcast<int>("coin_add", rewardItem.num);

@@ -1004,8 +1004,9 @@ public class MedicalShipManager : BaseManager, IBaseManager
     public void RefreshMatchInfo(SystemDelegate.VoidDelegate refreshSuccessDel = null)
     {
         refreshMatchInfoSuccessDel = refreshSuccessDel;
-        // A delayed socket request with command 25204 is sent. Success merges the ranking and then
-        // calls the stored callback. A later call replaces a callback that is still pending.
+        // A delayed socket request with command 25204 is sent. Success refills the ranking in rank
+        // order and then calls the stored callback. A later call replaces a callback that is still
+        // pending.
         SocketNetCommand commad = new SocketNetCommand(25204, _RefreshMatchInfoSuccess, _RefreshMatchInfoFail);
         SocketDelayManager.Instance.SendDelay(commad, true);
     }
@@ -1013,6 +1014,7 @@ public class MedicalShipManager : BaseManager, IBaseManager
     private void _RefreshMatchInfoSuccess(JsonValue json)
     {
         JsonValue jv = json.Get("rankInfo");
+        List<MedicakShipMatckInfo> latest = new List<MedicakShipMatckInfo>();
         for (int i = 0; i < jv.GetLength(); ++i)
         {
             JsonValue one = jv.Get(i);
@@ -1026,11 +1028,15 @@ public class MedicalShipManager : BaseManager, IBaseManager
                 MedicakShipMatckInfo info = new MedicakShipMatckInfo(one);
                 mMatchInfoDic.Add(societyId, info);
             }
-            
+            latest.Add(mMatchInfoDic[societyId]);
         }
 
-        //尝试排序，失败了，不会排序
-        mMatchInfoDic.OrderBy(o => o.Value.rank).ToDictionary(p => p.Key, o => o.Value);
+        //按名次重排，只留本次排名中的公会；面板持有同一个字典，故就地重填
+        mMatchInfoDic.Clear();
+        foreach (MedicakShipMatckInfo info in latest.OrderBy(o => o.rank))
+        {
+            mMatchInfoDic[info.societyId] = info;
+        }
 
         if (refreshMatchInfoSuccessDel != null)
         {

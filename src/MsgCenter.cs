@@ -30,8 +30,7 @@ public class MsgCenter : BaseManager,IBaseManager
     }
 
     /// <summary>
-    /// Must remove every listener that Init adds. The lambda removals make new delegate instances,
-    /// so whether they match the ones added depends on EventNotificationCenter.
+    /// Must remove every listener that Init adds, so every listener is a method of this instance.
     /// </summary>
     public override void Clear()
     {
@@ -51,13 +50,13 @@ public class MsgCenter : BaseManager,IBaseManager
         EventNotificationCenter.GetInstance().RemoveListener<DeadReason, int>(MsgType.PatientDead.ToString(), Log_Dead);
         EventNotificationCenter.GetInstance().RemoveListener<int, int>(MsgType.Emergency_Timeout.ToString(), Log_Emergency_Dead);
         EventNotificationCenter.GetInstance().RemoveListener(MsgType.CureLow.ToString(), Log_CureLow);
-        EventNotificationCenter.GetInstance().RemoveListener(MsgType.HighAfforestation.ToString(), () => { Log_Afforestation(false); });
-        EventNotificationCenter.GetInstance().RemoveListener(MsgType.LowAfforestation.ToString(), () => { Log_Afforestation(true); });
-        EventNotificationCenter.GetInstance().RemoveListener(MsgType.HighTemperature.ToString(), () => { Log_Temperature(false); });
-        EventNotificationCenter.GetInstance().RemoveListener(MsgType.LowTemperature.ToString(), () => { Log_Temperature(true); });
+        EventNotificationCenter.GetInstance().RemoveListener(MsgType.HighAfforestation.ToString(), Log_HighAfforestation);
+        EventNotificationCenter.GetInstance().RemoveListener(MsgType.LowAfforestation.ToString(), Log_LowAfforestation);
+        EventNotificationCenter.GetInstance().RemoveListener(MsgType.HighTemperature.ToString(), Log_HighTemperature);
+        EventNotificationCenter.GetInstance().RemoveListener(MsgType.LowTemperature.ToString(), Log_LowTemperature);
         EventNotificationCenter.GetInstance().RemoveListener<QuavaNixPatient>(MsgType.queue_max.ToString(), Log_Queue);
-        EventNotificationCenter.GetInstance().RemoveListener("hospital_log", () => { hasNewHospitalLog = true; });
-        EventNotificationCenter.GetInstance().RemoveListener("patient_log", () => { hasNewPatientLog = true; });
+        EventNotificationCenter.GetInstance().RemoveListener("hospital_log", OnHospitalLog);
+        EventNotificationCenter.GetInstance().RemoveListener("patient_log", OnPatientLog);
         EventNotificationCenter.GetInstance().RemoveListener(MsgType.Rubbish_much.ToString(), Log_Rubbish);
         EventNotificationCenter.GetInstance().RemoveListener<BuildingConfig>(MsgType.Build_End.ToString(), Log_BuildEnd);
         EventNotificationCenter.GetInstance().RemoveListener<BuildingConfig>(MsgType.Build_Update_End.ToString(), Log_BuildUpdateEnd);
@@ -107,13 +106,13 @@ public class MsgCenter : BaseManager,IBaseManager
         EventNotificationCenter.GetInstance().AddListener<DeadReason, int>(MsgType.PatientDead.ToString(), Log_Dead);
         EventNotificationCenter.GetInstance().AddListener<int, int>(MsgType.Emergency_Timeout.ToString(), Log_Emergency_Dead);
         EventNotificationCenter.GetInstance().AddListener(MsgType.CureLow.ToString(), Log_CureLow);
-        EventNotificationCenter.GetInstance().AddListener(MsgType.HighAfforestation.ToString(), () => { Log_Afforestation(false); });
-        EventNotificationCenter.GetInstance().AddListener(MsgType.LowAfforestation.ToString(), () => { Log_Afforestation(true); });
-        EventNotificationCenter.GetInstance().AddListener(MsgType.HighTemperature.ToString(), () => { Log_Temperature(false); });
-        EventNotificationCenter.GetInstance().AddListener(MsgType.LowTemperature.ToString(), () => { Log_Temperature(true); });
+        EventNotificationCenter.GetInstance().AddListener(MsgType.HighAfforestation.ToString(), Log_HighAfforestation);
+        EventNotificationCenter.GetInstance().AddListener(MsgType.LowAfforestation.ToString(), Log_LowAfforestation);
+        EventNotificationCenter.GetInstance().AddListener(MsgType.HighTemperature.ToString(), Log_HighTemperature);
+        EventNotificationCenter.GetInstance().AddListener(MsgType.LowTemperature.ToString(), Log_LowTemperature);
         EventNotificationCenter.GetInstance().AddListener<QuavaNixPatient>(MsgType.queue_max.ToString(), Log_Queue);
-        EventNotificationCenter.GetInstance ().AddListener ("hospital_log", () => { hasNewHospitalLog = true; });
-        EventNotificationCenter.GetInstance().AddListener("patient_log", () => { hasNewPatientLog = true; });
+        EventNotificationCenter.GetInstance ().AddListener ("hospital_log", OnHospitalLog);
+        EventNotificationCenter.GetInstance().AddListener("patient_log", OnPatientLog);
         EventNotificationCenter.GetInstance().AddListener(MsgType.Rubbish_much.ToString(), Log_Rubbish);
         EventNotificationCenter.GetInstance().AddListener<BuildingConfig>(MsgType.Build_End.ToString(), Log_BuildEnd);
         EventNotificationCenter.GetInstance().AddListener<BuildingConfig>(MsgType.Build_Update_End.ToString(), Log_BuildUpdateEnd);
@@ -350,6 +349,36 @@ public class MsgCenter : BaseManager,IBaseManager
         MsgRecord.GetInstance().Log_CureLow();
         long cd = GetNewCD(type);
         RegisterCD(type, 0, cd);
+    }
+
+    void OnHospitalLog()
+    {
+        hasNewHospitalLog = true;
+    }
+
+    void OnPatientLog()
+    {
+        hasNewPatientLog = true;
+    }
+
+    void Log_HighAfforestation()
+    {
+        Log_Afforestation(false);
+    }
+
+    void Log_LowAfforestation()
+    {
+        Log_Afforestation(true);
+    }
+
+    void Log_HighTemperature()
+    {
+        Log_Temperature(false);
+    }
+
+    void Log_LowTemperature()
+    {
+        Log_Temperature(true);
     }
 
     void Log_Afforestation(bool lowPoint)

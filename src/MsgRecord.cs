@@ -257,9 +257,9 @@ public class MsgRecord
 		MsgRecordItem item = new MsgRecordItem();
 		item.Create(resultKeys, reason, analysis, icon, type);
 
-		// The check runs before the insert and uses ">", so a list can hold record_max + 1 entries
-		// in memory; SaveRecord writes only the first record_max.
-		if(records.Count > GlobalConfig.GetInstance().record_max)
+		// The check runs before the insert, so a full list (record_max entries) drops its oldest
+		// to make room and never holds more than record_max.
+		if(records.Count >= GlobalConfig.GetInstance().record_max)
 		{
 			// The oldest entry sits at the end because new entries are inserted at index 0.
 			records.RemoveAt(records.Count - 1);

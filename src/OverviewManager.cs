@@ -381,8 +381,7 @@ public class OverviewManager : BaseManager,IBaseManager
         }
         EventNotificationCenter.GetInstance().Broadcast("patient_exist", patientInfo);
         EventNotificationCenter.GetInstance().Broadcast("overview_visit", patientInfo);
-		// A new entry from Create already counts this visit, but CallCure below still adds to it,
-		// so the first visit of a type is counted twice in its statistics.
+		// A new entry from Create starts empty; CallCure below counts this visit.
 		if (!mPatientStatisticsDic.ContainsKey(configId))
 		{
 			PatientStatistics data = PatientStatistics.Create(patientInfo, state);
@@ -599,7 +598,7 @@ public class PatientStatistics
     }
 
     /// <summary>
-    /// Starts with one visit already counted from the given outcome.
+    /// Starts with no visit counted; the caller counts the given outcome with CallCure.
     /// </summary>
     public static PatientStatistics Create(QuavaNixPatient info, PatientState state)
     {
@@ -607,11 +606,11 @@ public class PatientStatistics
 
         PatientStatistics patient = new PatientStatistics();
         patient.patientId_ = configId;
-        patient.visitCount_ = 1;
-        patient.cureCount_ = state == PatientState.Cure ? 1 : 0;
-        patient.deathCount_ = state == PatientState.Dead ? 1 : 0;
+        patient.visitCount_ = 0;
+        patient.cureCount_ = 0;
+        patient.deathCount_ = 0;
         patient.income_ = 0;
-        patient.totalCureRate_ = state == PatientState.Cure ? "100%" : "0%";
+        patient.totalCureRate_ = "0%";
         return patient;
     }
 

@@ -73,10 +73,13 @@ public class PlayerInfo : MonoBehaviour , IBaseManager
     }
 
     /// <summary>
-    /// Only add_builder is unregistered on destroy. The other two listeners stay attached.
+    /// All three listeners are unregistered on destroy, so a destroyed instance no longer acts on
+    /// player data or exp changes.
     /// </summary>
     private void OnDestroy()
     {
+        EventNotificationCenter.GetInstance().RemoveListener<JsonValue>("fetch_player_info", NetLoadInfo);
+        EventNotificationCenter.GetInstance().RemoveListener("exp_changed", OnExpChange);
         EventNotificationCenter.GetInstance().RemoveListener<int>("add_builder", OnAddBuilder);
     }
 

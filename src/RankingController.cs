@@ -84,7 +84,7 @@ public class RankingController : MonoBehaviour
         if (!mPlayerData.ContainsKey(type))
         {
             mPlayerData[type] = new List<RankingPlayerInfo>();
-            SocketNetCommand command = new SocketNetCommand(22900, InitNetInfo);
+            SocketNetCommand command = new SocketNetCommand(22900, json => InitNetInfo(json, type));
             command.AddField("type", (int)type);
             SocketDelayManager.Instance.SendDelay(command);
         }
@@ -96,18 +96,22 @@ public class RankingController : MonoBehaviour
         }
     }
 
-    private void InitNetInfo(JsonValue json)
+    private void InitNetInfo(JsonValue json, TabType type)
     {
         JsonValue infoList = json.Get("rankList");
         for (int i = 0, count = infoList.GetLength(); i < count; i++)
         {
             RankingPlayerInfo info = new RankingPlayerInfo(infoList.Get(i));
-            // The reply is stored under the tab selected when it arrives, not the tab that asked;
-            // switching tabs while waiting can file data under the wrong key.
-            mPlayerData[mSelectedTab].Add(info);
+            // The reply is stored under the tab that asked for it; it is shown only if that tab is
+            // still selected when it arrives.
+            mPlayerData[type].Add(info);
         }
         int rank = json.Get("myRank").GetInt();
-        mMyRank[mSelectedTab] = rank;
+        mMyRank[type] = rank;
+        if (type != mSelectedTab)
+        {
+            return;
+        }
         myRankLab.text = string.Format(LanguageManager.GetInstance().GetText("my_rank"), rank + 1);
 
         if (isInit)

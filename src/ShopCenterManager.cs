@@ -237,5 +237,8 @@ public class ShopCenterManager : BaseManager, IBaseManager
     }
 
     public override void ClearData() {
+        // The skins are the logged-out player's own; the next account brings its own from the server.
+        mMySceneSkinId.Clear();
+        mCurrentUseSceneSkinId = 0;
     }
 }

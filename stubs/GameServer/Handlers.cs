@@ -1,12 +1,46 @@
-// Stand-in for the game's server: the answers to the client's commands, by command code.
+// Stand-in for the game's server: the answers to the client's commands, by command code. Each group of
+// commands is in its own file (Handlers.Login.cs, Handlers.Buildings.cs, ...; other areas as <Area>Handlers
+// classes, found here by name). A command without a handler is acknowledged with sc 0.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
-    public static class Handlers
+    public static partial class Handlers
     {
         public static void Register(Server server)
         {
+            RegisterLogin(server);
+            RegisterBuildings(server);
+            RegisterGame(server);
+            // Each other area's answers: a static class named <Area>Handlers with Register(Server).
+            foreach (Type type in typeof(Handlers).Assembly.GetTypes())
+            {
+                MethodInfo register = type.GetMethod("Register", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(Server) }, null);
+                if (type != typeof(Handlers) && type.Name.EndsWith("Handlers", StringComparison.Ordinal) && register != null)
+                {
+                    register.Invoke(null, new object[] { server });
+                }
+            }
+        }
+
+        /// <summary>A failure answer with the status code the client's handlers look for.</summary>
+        public static JObject Status(int sc)
+        {
+            return new JObject { ["sc"] = sc };
+        }
+
+        /// <summary>For commands that need the logged-in player: -2 (bad parameter) when none is found.</summary>
+        private static CommandHandler ForPlayer(CommandHandler handler)
+        {
+            return (player, request) => player == null ? Status(-2) : handler(player, request);
+        }
+
+        private static IEnumerable<KeyValuePair<int, long>> One(int type, long num)
+        {
+            yield return new KeyValuePair<int, long>(type, num);
         }
     }
 }

@@ -20,6 +20,8 @@ namespace GameServer
     {
         public readonly Dictionary<int, CommandHandler> handlers = new Dictionary<int, CommandHandler>();
         public readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
+        /// <summary>Third-party account ("type/account") -> the uid the account logs in with.</summary>
+        public readonly Dictionary<string, string> accounts = new Dictionary<string, string>();
         private readonly TcpListener listener_;
         private readonly object lock_ = new object();
 
@@ -129,7 +131,16 @@ namespace GameServer
             JObject reply;
             if (handlers.TryGetValue(command, out handler))
             {
-                reply = handler(FindPlayer(request), request) ?? new JObject();
+                try
+                {
+                    reply = handler(FindPlayer(request), request) ?? new JObject();
+                }
+                catch (Exception e)
+                {
+                    // A fault in a handler is the server's unknown error (-1), with its message in "er".
+                    Console.Error.WriteLine("[GameServer] " + command + ": " + e);
+                    reply = new JObject { ["sc"] = -1, ["er"] = e.Message };
+                }
             }
             else
             {
@@ -145,6 +156,15 @@ namespace GameServer
             string gpId = (string)request["gpId"];
             Player player;
             if (gpId != null && players.TryGetValue(gpId, out player)) return player;
+            return null;
+        }
+
+        public Player FindByLogin(string loginId, int areaId)
+        {
+            foreach (Player player in players.Values)
+            {
+                if (player.loginId == loginId && player.areaId == areaId) return player;
+            }
             return null;
         }
 

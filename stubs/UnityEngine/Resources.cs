@@ -52,6 +52,9 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
+			// Without a text or settings file the path names a prefab: one asset, however it is asked for.
+			if (systemTypeInstance == typeof(Object) && FindTextFile(path) == null && (Root == null || !File.Exists(Path.Combine(Root, path + ".asset"))))
+				systemTypeInstance = typeof(GameObject);
 			string key = systemTypeInstance.FullName + "|" + path;
 			Object cached;
 			if (s_Loaded.TryGetValue(key, out cached) && cached) return cached;

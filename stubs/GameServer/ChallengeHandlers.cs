@@ -1,0 +1,194 @@
+// Stand-in for the game's server: challenge mode (start, start of the clock, result) and the hospital gates
+// (claiming a gate's reward). Per player: the challenge attempts used today, the best record of each level
+// cleared and the running attempt; the current gate and its tasks. Levels, pass conditions, star times and
+// rewards come from the shipped GameConfigChallangeTask table, gates from GameConfigGate/GameConfigGateItem
+// (an item's "gateId" says which gate it belongs to).
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public static class ChallengeHandlers
+    {
+        /// <summary>"count" (attempts today), "levels" ([{id, clearTime, rank}]), "current" ({id, begin}).</summary>
+        public static readonly ConditionalWeakTable<Player, JObject> challenges = new ConditionalWeakTable<Player, JObject>();
+        /// <summary>"id" (the current gate) and "info" ([{id, value}], its tasks).</summary>
+        public static readonly ConditionalWeakTable<Player, JObject> gates = new ConditionalWeakTable<Player, JObject>();
+
+        private const int TASK_NOT_COMPLETED = 1801;
+
+        public static void Register(Server server)
+        {
+            AddToLogin(server, (player, reply) =>
+            {
+                JObject profile = (JObject)reply["gameProfile"];
+                JObject challenge = Challenge(player);
+                profile["challangeTaskCount"] = challenge["count"];
+                profile["challangeTaskInfo"] = challenge["levels"].DeepClone();
+                JObject gate = Gate(player);
+                profile["missionId"] = gate["id"];
+                profile["missionInfo"] = gate["info"].DeepClone();
+            });
+
+            // 25000 start a level: free while today's attempts last, then for diamonds.
+            server.handlers[25000] = (player, request) =>
+            {
+                if (player == null) return Handlers.Status(-2);
+                JObject row = Row("GameConfigChallangeTask", (int?)request["id"] ?? 0);
+                if (row == null) return Handlers.Status(-2);
+                JObject challenge = Challenge(player);
+                JObject reply = new JObject();
+                if ((int)challenge["count"] >= Tables.Value("dailyChallangeFreeCount", 4))
+                {
+                    var cost = new[] { new KeyValuePair<int, long>(Player.DIAMOND, Tables.Value("buyChallangeCountMoneyCost", 4)) };
+                    int sc = player.Pay(cost);
+                    if (sc != 0) return Handlers.Status(sc);
+                    reply["costInfo"] = new JArray(new JObject { ["type"] = Player.DIAMOND, ["num"] = cost[0].Value });
+                }
+                challenge["count"] = (int)challenge["count"] + 1;
+                challenge["current"] = new JObject { ["id"] = row["id"], ["begin"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+                return reply;
+            };
+
+            // 25005 the clock of the running attempt starts at the client's time.
+            server.handlers[25005] = (player, request) =>
+            {
+                JObject current = player == null ? null : Challenge(player)["current"] as JObject;
+                if (current == null) return Handlers.Status(-2);
+                current["begin"] = (long?)request["operaTime"] ?? (long)current["begin"];
+                return null;
+            };
+
+            // 25006 the result: both pass conditions met gives the clear time, the stars (one for each star
+            // time beaten) and the reward of that many stars; otherwise the run's patients, as failed.
+            server.handlers[25006] = (player, request) =>
+            {
+                JObject challenge = player == null ? null : Challenge(player);
+                JObject current = challenge == null ? null : challenge["current"] as JObject;
+                if (current == null) return Handlers.Status(-2);
+                challenge["current"] = null;
+                JObject row = Row("GameConfigChallangeTask", (int)current["id"]);
+                if (!Passed((string)row["condition1"], (int?)request["value1"] ?? 0) || !Passed((string)row["condition2"], (int?)request["value2"] ?? 0))
+                {
+                    JArray patients = new JArray();
+                    foreach (JToken one in JArray.Parse((string)row["patients"])) patients.Add(new JObject { ["configId"] = one["id"], ["num"] = one["num"] });
+                    return new JObject { ["sc"] = TASK_NOT_COMPLETED, ["patientInfo"] = patients };
+                }
+                int clearTime = (int)Math.Max(0, ((long?)request["operaTime"] ?? 0) - (long)current["begin"]);
+                int stars = 0;
+                foreach (JToken time in JArray.Parse((string)row["starTime"])) if (clearTime < (int)time) stars++;
+                JObject level = null;
+                foreach (JObject one in (JArray)challenge["levels"]) if ((int)one["id"] == (int)row["id"]) level = one;
+                if (level == null)
+                {
+                    level = new JObject { ["id"] = row["id"], ["clearTime"] = clearTime, ["rank"] = 1 };
+                    ((JArray)challenge["levels"]).Add(level);
+                }
+                level["clearTime"] = Math.Min((int)level["clearTime"], clearTime);
+                JObject reply = new JObject { ["clearTime"] = clearTime, ["stars"] = stars, ["rank"] = level["rank"] };
+                JArray rewards = JArray.Parse((string)row["reward"]);
+                if (stars > 0 && stars <= rewards.Count)
+                {
+                    player.Add((int)rewards[stars - 1]["type"], (long)rewards[stars - 1]["num"]);
+                    reply["rewardInfo"] = new JArray(rewards[stars - 1]);
+                }
+                return reply;
+            };
+
+            // 25100 claim the current gate's reward; the next gate is the one whose preId is this one (after the
+            // last, the last stays current with no tasks left).
+            server.handlers[25100] = (player, request) =>
+            {
+                if (player == null) return Handlers.Status(-2);
+                JObject gate = Gate(player);
+                if ((int?)request["missionId"] != (int)gate["id"] || ((JArray)gate["info"]).Count == 0) return Handlers.Status(TASK_NOT_COMPLETED);
+                JObject row = Row("GameConfigGate", (int)gate["id"]);
+                JArray rewards = JArray.Parse((string)row["rewardInfo"]);
+                foreach (JToken one in rewards) player.Add((int)one["type"], (long)one["num"]);
+                int next = Next((int)gate["id"]);
+                if (next != 0) SetGate(gate, next);
+                else gate["info"] = new JArray();
+                return new JObject { ["rewardInfo"] = rewards, ["missionId"] = gate["id"], ["missionInfo"] = gate["info"].DeepClone() };
+            };
+        }
+
+        /// <summary>
+        /// Adds an area's fields to the login replies (20002 login, 20003 create) of the player they carry, as
+        /// the real server sends the whole player at login.
+        /// </summary>
+        public static void AddToLogin(Server server, Action<Player, JObject> fill)
+        {
+            foreach (int code in new[] { 20002, 20003 })
+            {
+                CommandHandler inner;
+                if (!server.handlers.TryGetValue(code, out inner)) continue;
+                server.handlers[code] = (player, request) =>
+                {
+                    JObject reply = inner(player, request);
+                    Player owner = null;
+                    string gpId = reply == null ? null : (string)reply.SelectToken("gameProfile.gpId");
+                    if (gpId != null && server.players.TryGetValue(gpId, out owner)) fill(owner, reply);
+                    return reply;
+                };
+            }
+        }
+
+        private static JObject Challenge(Player player)
+        {
+            JObject state = challenges.GetOrCreateValue(player);
+            if (state["count"] == null)
+            {
+                state["count"] = 0;
+                state["levels"] = new JArray();
+            }
+            return state;
+        }
+
+        private static JObject Gate(Player player)
+        {
+            JObject state = gates.GetOrCreateValue(player);
+            if (state["id"] == null) SetGate(state, Next(0));
+            return state;
+        }
+
+        private static void SetGate(JObject gate, int id)
+        {
+            JArray info = new JArray();
+            foreach (JObject item in Tables.Rows("GameConfigGateItem"))
+            {
+                if ((int)item["gateId"] == id) info.Add(new JObject { ["id"] = item["id"], ["value"] = 0 });
+            }
+            gate["id"] = id;
+            gate["info"] = info;
+        }
+
+        /// <summary>The gate that follows preId (the first gate for 0), or 0 when none is.</summary>
+        private static int Next(int preId)
+        {
+            foreach (JObject row in Tables.Rows("GameConfigGate"))
+            {
+                if ((int?)row["preId"] == preId) return (int)row["id"];
+            }
+            return 0;
+        }
+
+        private static JObject Row(string table, int id)
+        {
+            foreach (JObject row in Tables.Rows(table))
+            {
+                if ((int)row["id"] == id) return row;
+            }
+            return null;
+        }
+
+        /// <summary>A pass condition ({conditionType, num}): cures, cure rate and profit must reach num; deaths and leaves stay within it.</summary>
+        private static bool Passed(string condition, int value)
+        {
+            JObject c = JObject.Parse(condition);
+            int type = (int)c["conditionType"];
+            return type == 2 || type == 3 ? value <= (int)c["num"] : value >= (int)c["num"];
+        }
+    }
+}

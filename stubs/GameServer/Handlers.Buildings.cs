@@ -1,0 +1,177 @@
+// Stand-in for the game's server: buildings. The client changes its map and purse at once and sends the
+// command after; the server keeps the same buildings and charges the same prices from the shipped tables,
+// so the next login gives back what the client holds.
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public static partial class Handlers
+    {
+        private static long Now()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
+        private static int Level(JObject building)
+        {
+            return (int?)building["info"]["level"] ?? 0;
+        }
+
+        /// <summary>The costs summed by item, each sum times the return rate percent, fractions dropped (the client's refund rule).</summary>
+        private static void Refund(Player player, List<KeyValuePair<int, long>> costs)
+        {
+            Dictionary<int, long> sums = new Dictionary<int, long>();
+            foreach (KeyValuePair<int, long> cost in costs) sums[cost.Key] = (sums.ContainsKey(cost.Key) ? sums[cost.Key] : 0) + cost.Value;
+            int rate = Tables.Value("buildingProcessCancelReturnRate", 70);
+            foreach (KeyValuePair<int, long> sum in sums) player.Add(sum.Key, sum.Value * rate / 100);
+        }
+
+        /// <summary>Diamonds to finish now: whole units of the time left, plus one.</summary>
+        private static long SpeedUpPrice(long endTime, string unitKey)
+        {
+            return Math.Max(0, endTime - Now()) / Tables.Value(unitKey, 300) + 1;
+        }
+
+        /// <summary>A command on one of the player's buildings: 1203 (invalid building id) when it is not found.</summary>
+        private static CommandHandler ForBuilding(Func<Player, JObject, JObject, JObject> handler)
+        {
+            return ForPlayer((player, request) =>
+            {
+                JObject building = player.FindBuilding((string)request["buildId"]);
+                return building == null ? Status(1203) : handler(player, building, request);
+            });
+        }
+
+        private static void Place(JObject building, JObject request)
+        {
+            building["position"] = new JObject { ["x"] = request["x"] ?? 0, ["y"] = request["y"] ?? 0 };
+            if (request["doorDir"] != null) building["doorDir"] = request["doorDir"];
+            building["isCollect"] = 0;
+        }
+
+        private static void RegisterBuildings(Server server)
+        {
+            // 22001 create: charged the level 0 price; timed builds end at buildEndTime.
+            server.handlers[22001] = ForPlayer((player, request) =>
+            {
+                string buildId = (string)request["buildId"];
+                int configId = (int?)request["configId"] ?? 0;
+                JObject row = Tables.BuildingLevel(configId, 0);
+                if (string.IsNullOrEmpty(buildId) || row == null) return Status(1203);
+                if (player.FindBuilding(buildId) != null) return Status(1201);
+                int sc = player.Pay(Tables.Costs(row));
+                if (sc != 0) return Status(sc);
+                int time = (int?)row["costTime"] ?? 0;
+                JObject building = new JObject
+                {
+                    ["buildId"] = buildId, ["configId"] = configId, ["isCompleted"] = time == 0 ? 1 : 0,
+                    ["buildEndTime"] = time == 0 ? 0 : Now() + time, ["info"] = new JObject { ["level"] = 0, ["levelUpEndTime"] = 0 },
+                };
+                Place(building, request);
+                player.buildings.Add(building);
+                return null;
+            });
+
+            // 22002 move, 22005 back from the warehouse, 22021 back from the temporary warehouse.
+            CommandHandler place = ForBuilding((player, building, request) => { Place(building, request); return null; });
+            server.handlers[22002] = place;
+            server.handlers[22005] = place;
+            server.handlers[22021] = place;
+
+            // 22003 into the warehouse.
+            server.handlers[22003] = ForBuilding((player, building, request) => { building["isCollect"] = 1; return null; });
+
+            // 22004 upgrade: charged the next level's price.
+            server.handlers[22004] = ForBuilding((player, building, request) =>
+            {
+                JObject row = Tables.BuildingLevel((int)building["configId"], Level(building) + 1);
+                if (row == null) return Status(1204);
+                int sc = player.Pay(Tables.Costs(row));
+                if (sc != 0) return Status(sc);
+                int time = (int?)row["costTime"] ?? 0;
+                if (time == 0) building["info"]["level"] = Level(building) + 1;
+                else
+                {
+                    building["info"]["levelUpEndTime"] = Now() + time;
+                    building["isCompleted"] = 0;
+                }
+                return null;
+            });
+
+            // 22017 build complete, 22020 upgrade complete.
+            server.handlers[22017] = ForBuilding((player, building, request) => { building["isCompleted"] = 1; return null; });
+            server.handlers[22020] = ForBuilding((player, building, request) => { FinishUpgrade(building); return null; });
+
+            // 22006 / 22007 finish a build / an upgrade now for diamonds.
+            server.handlers[22006] = ForBuilding((player, building, request) =>
+            {
+                int sc = player.Pay(One(Player.DIAMOND, SpeedUpPrice((long)building["buildEndTime"], "buildingSpeedUpBuildMoneyCostUnit")));
+                if (sc != 0) return Status(sc);
+                building["buildEndTime"] = 0;
+                building["isCompleted"] = 1;
+                return null;
+            });
+            server.handlers[22007] = ForBuilding((player, building, request) =>
+            {
+                int sc = player.Pay(One(Player.DIAMOND, SpeedUpPrice((long?)building["info"]["levelUpEndTime"] ?? 0, "buildingSpeedUpUpgradeMoneyCostUnit")));
+                if (sc != 0) return Status(sc);
+                FinishUpgrade(building);
+                return null;
+            });
+
+            // 22009 cancel a build: part of the price back, the building gone.
+            server.handlers[22009] = ForBuilding((player, building, request) =>
+            {
+                Refund(player, Tables.Costs(Tables.BuildingLevel((int)building["configId"], 0)));
+                building.Remove();
+                return null;
+            });
+
+            // 22010 cancel an upgrade: part of the next level's price back.
+            server.handlers[22010] = ForBuilding((player, building, request) =>
+            {
+                Refund(player, Tables.Costs(Tables.BuildingLevel((int)building["configId"], Level(building) + 1)));
+                building["info"]["levelUpEndTime"] = 0;
+                return null;
+            });
+
+            // 22008 one more warehouse place: the price list's entry for the places bought so far (the last one repeats).
+            server.handlers[22008] = ForPlayer((player, request) =>
+            {
+                int init = Tables.Value("warehouseInitCapacity", 2);
+                int capacity = Math.Max(player.warehouseCapacity, init);
+                JArray prices = null;
+                foreach (JObject row in Tables.Rows("GameConfigValues"))
+                {
+                    if ((string)row["key"] == "warehouseUnlockMoney") prices = JArray.Parse((string)row["value"]);
+                }
+                if (prices == null || prices.Count == 0) return Status(-10);
+                long price = (long)prices[Math.Min(capacity - init, prices.Count - 1)];
+                int sc = player.Pay(One(Player.DIAMOND, price));
+                if (sc != 0) return Status(sc);
+                player.warehouseCapacity = capacity + 1;
+                return new JObject { ["warehouseCapacity"] = player.warehouseCapacity, ["costInfo"] = Items(One(Player.DIAMOND, price)) };
+            });
+
+            // 22011 discard: part of everything spent up to its level back.
+            server.handlers[22011] = ForBuilding((player, building, request) =>
+            {
+                List<KeyValuePair<int, long>> spent = new List<KeyValuePair<int, long>>();
+                for (int level = 0; level <= Level(building); level++) spent.AddRange(Tables.Costs(Tables.BuildingLevel((int)building["configId"], level)));
+                Refund(player, spent);
+                building.Remove();
+                return null;
+            });
+        }
+
+        private static void FinishUpgrade(JObject building)
+        {
+            if (((long?)building["info"]["levelUpEndTime"] ?? 0) == 0) return;
+            building["info"]["level"] = Level(building) + 1;
+            building["info"]["levelUpEndTime"] = 0;
+            building["isCompleted"] = 1;
+        }
+    }
+}

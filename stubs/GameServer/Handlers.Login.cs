@@ -1,0 +1,110 @@
+// Stand-in for the game's server: version check, server list, account and player login, config sync.
+using System;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public static partial class Handlers
+    {
+        public const int AREA_ID = 1;
+        public const long START_COIN = 5000;
+        public const long START_DIAMOND = 50;
+
+        private static void RegisterLogin(Server server)
+        {
+            // 304 version check: the server knows no newer version than the client's own.
+            server.handlers[304] = (player, request) => new JObject
+            {
+                ["versionCode"] = request["versionCode"] ?? 0,
+                ["force"] = 0,
+                ["upgradeUrl"] = string.Empty,
+                ["openSocial"] = 1,
+            };
+
+            // 200 server list: one area, this server itself on 127.0.0.1, as both its SLB and its game server.
+            server.handlers[200] = (player, request) =>
+            {
+                JObject area = new JObject
+                {
+                    ["id"] = AREA_ID, ["order"] = 1, ["name"] = "127.0.0.1", ["host"] = "127.0.0.1", ["port"] = server.Port,
+                    ["slbHost"] = "127.0.0.1", ["slbPort"] = server.Port, ["state"] = 1, ["isNew"] = 0, ["isAudit"] = 0, ["region"] = 3,
+                };
+                Player known = server.FindByLogin((string)request["loginId"], AREA_ID);
+                if (known != null)
+                {
+                    area["playerName"] = known.name;
+                    area["icon"] = known.icon;
+                }
+                return new JObject { ["areaList"] = new JArray(area) };
+            };
+
+            // 470 notices: none.
+            server.handlers[470] = (player, request) => new JObject { ["notices"] = new JArray() };
+
+            // 450 account login: one uid per third-party account and type, made on first sight.
+            server.handlers[450] = (player, request) =>
+            {
+                string account = (string)request["account"];
+                int accountType = (int?)request["accountType"] ?? 0;
+                if (string.IsNullOrEmpty(account)) return Status(-2);
+                string key = accountType + "/" + account;
+                string uid;
+                if (!server.accounts.TryGetValue(key, out uid))
+                {
+                    uid = "u" + (server.accounts.Count + 1);
+                    server.accounts[key] = uid;
+                }
+                return new JObject
+                {
+                    ["uid"] = uid,
+                    ["loginAccounts"] = new JArray(new JObject { ["accountType"] = accountType, ["account"] = account }),
+                };
+            };
+
+            // 20006 config list: empty, so the client keeps the tables it ships with.
+            server.handlers[20006] = (player, request) => new JObject { ["root"] = new JArray() };
+
+            // 20002 player login (by account), or a resync of the logged-in player (by gpId): the profile,
+            // or exist 0 when the account has no player in the area yet.
+            server.handlers[20002] = (player, request) =>
+            {
+                Player found = request["loginId"] == null ? player : server.FindByLogin((string)request["loginId"], (int?)request["areaId"] ?? 0);
+                if (found == null) return new JObject { ["exist"] = 0 };
+                return new JObject { ["exist"] = 1, ["gameProfile"] = found.Profile() };
+            };
+
+            // 20003 create the player, with the starting coins and diamonds.
+            server.handlers[20003] = (player, request) =>
+            {
+                string loginId = (string)request["loginId"];
+                int areaId = (int?)request["areaId"] ?? 0;
+                if (string.IsNullOrEmpty(loginId)) return Status(-2);
+                if (server.FindByLogin(loginId, areaId) != null) return Status(1104);
+                Player created = new Player
+                {
+                    gpId = "p" + (server.players.Count + 1),
+                    loginId = loginId,
+                    areaId = areaId,
+                    icon = ((int?)request["icon"] ?? 0).ToString(),
+                    profileVersion = (int?)request["profileVersion"] ?? 2,
+                    createdAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                };
+                created.name = "Doctor" + created.gpId;
+                created.Add(Player.COIN, START_COIN);
+                created.Add(Player.DIAMOND, START_DIAMOND);
+                server.players[created.gpId] = created;
+                return new JObject { ["createdAt"] = created.createdAt, ["gameProfile"] = created.Profile() };
+            };
+
+            // 20018 back from the background: the profile again.
+            server.handlers[20018] = ForPlayer((player, request) => new JObject { ["gameProfile"] = player.Profile() });
+
+            // 20004 old profiles brought to the current version.
+            server.handlers[20004] = ForPlayer((player, request) =>
+            {
+                player.profileVersion = 2;
+                return new JObject { ["buildingInfo"] = player.buildings.DeepClone(), ["tempWarehouse"] = new JArray(), ["workerInfo"] = player.workers.DeepClone() };
+            });
+        }
+    }
+}

@@ -1,0 +1,126 @@
+// Stand-in for the game's server: tasks and rewards. Each player's main line, sign-in and donate box are kept
+// as the client reads them from the profile ("mainlineId", "mainlineValue", "skipTimes", "isSigned",
+// "signInCount", "donateCoinBoxInfo"); rewards and limits come from the shipped tables.
+using System;
+using System.Runtime.CompilerServices;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public static class TaskHandlers
+    {
+        private static readonly ConditionalWeakTable<Player, JObject> states = new ConditionalWeakTable<Player, JObject>();
+
+        /// <summary>The player's task fields, as they go into the profile.</summary>
+        public static JObject State(Player player)
+        {
+            return states.GetValue(player, p => new JObject
+            {
+                ["mainlineId"] = 1,
+                ["mainlineValue"] = 0,
+                ["skipTimes"] = 0,
+                ["isSigned"] = 0,
+                ["signInCount"] = 0,
+                ["donateCoinBoxInfo"] = new JObject { ["level"] = 1, ["produceCoin"] = 0, ["lastProduceCoinTime"] = Now(), ["nextStealTime"] = 0 },
+            });
+        }
+
+        public static void Register(Server server)
+        {
+            // 21303 main line: claim (isSkip 0) or skip (isSkip 1, a limited number a day) the current task;
+            // the next one is the row whose preId is the current id.
+            server.handlers[21303] = (player, request) =>
+            {
+                if (player == null) return Handlers.Status(-2);
+                JObject state = State(player);
+                int id = (int?)request["id"] ?? 0;
+                JObject row = Row("GameConfigMainlineTask", "id", id);
+                if (row == null || id != (int)state["mainlineId"]) return Handlers.Status(-2);
+                JObject reply = new JObject();
+                if ((int?)request["isSkip"] == 1)
+                {
+                    if ((int)state["skipTimes"] >= Tables.Value("maxSkipTaskCountPerDay", 1)) return Handlers.Status(-2);
+                    state["skipTimes"] = (int)state["skipTimes"] + 1;
+                }
+                else
+                {
+                    reply["rewardInfo"] = Give(player, (string)row["rewardInfo"]);
+                }
+                JObject next = Row("GameConfigMainlineTask", "preId", id);
+                state["mainlineId"] = next != null ? (int)next["id"] : id + 1;
+                state["mainlineValue"] = 0;
+                reply["mainlineId"] = state["mainlineId"];
+                reply["mainlineValue"] = 0;
+                reply["skipTimes"] = state["skipTimes"];
+                return reply;
+            };
+
+            // 21304 daily sign-in: once a day, the next day of this month's calendar.
+            server.handlers[21304] = (player, request) =>
+            {
+                if (player == null) return Handlers.Status(-2);
+                JObject state = State(player);
+                int date = (int)state["signInCount"] + 1;
+                JObject row = null;
+                foreach (JObject r in Tables.Rows("GameConfigSignIn"))
+                {
+                    if ((int)r["month"] == DateTime.UtcNow.Month && (int)r["date"] == date) row = r;
+                }
+                if ((int)state["isSigned"] != 0 || row == null) return Handlers.Status(-2);
+                state["isSigned"] = 1;
+                state["signInCount"] = date;
+                return new JObject { ["isSigned"] = 1, ["signInCount"] = date, ["rewardInfo"] = Give(player, (string)row["rewardInfo"]) };
+            };
+
+            // 22600 empty the donate box: what it made since it was last emptied, up to its level's limit.
+            server.handlers[22600] = (player, request) =>
+            {
+                if (player == null) return Handlers.Status(-2);
+                JObject box = (JObject)State(player)["donateCoinBoxInfo"];
+                JObject row = null;
+                foreach (JObject r in Tables.Rows("GameConfigDonateBox"))
+                {
+                    if ((int)r["type"] == 1 && (int)r["level"] == (int)box["level"]) row = r;
+                }
+                if (row == null) return Handlers.Status(-2);
+                long now = Now();
+                long made = (long)box["produceCoin"] + (now - (long)box["lastProduceCoinTime"]) / (int)row["produceUnit"] * (int)row["produceSpeed"];
+                made = Math.Min(made, (long)row["produceLimit"]);
+                if (made <= 0) return Handlers.Status(-2);
+                player.Add(Player.COIN, made);
+                box["produceCoin"] = 0;
+                box["lastProduceCoinTime"] = now;
+                return new JObject
+                {
+                    ["rewardInfo"] = new JArray(new JObject { ["type"] = Player.COIN, ["num"] = made }),
+                    ["donateCoinBoxInfo"] = box.DeepClone(),
+                };
+            };
+
+            // 21803 redeem code: the stand-in issues no codes, so every code is invalid (8501).
+            server.handlers[21803] = (player, request) => Handlers.Status(8501);
+        }
+
+        private static JObject Row(string table, string key, int value)
+        {
+            foreach (JObject row in Tables.Rows(table))
+            {
+                if ((int)row[key] == value) return row;
+            }
+            return null;
+        }
+
+        /// <summary>A table's reward text ([{type, num}]) added to the bag, as the reply's rewardInfo.</summary>
+        private static JArray Give(Player player, string rewardInfo)
+        {
+            JArray items = JArray.Parse(rewardInfo);
+            foreach (JObject item in items) player.Add((int)item["type"], (long)item["num"]);
+            return items;
+        }
+
+        private static long Now()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+    }
+}

@@ -1,0 +1,191 @@
+using System;
+using System.Linq;
+using GameServer;
+using Hospital;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job 14, challenge mode and gates: a challenge level started and finished against the server stand-in,
+/// its record, stars and reward, and the hospital gates whose tasks the challenge and the hospital advance.
+/// </summary>
+public class ChallengeJobTests : IDisposable
+{
+    Server server;
+
+    /// <summary>
+    /// Configs loaded, a player on the server stand-in, the game pointed at it, and the login reply of the
+    /// server given to the managers as the login does (offline info, then "fetch_player_info").
+    /// </summary>
+    internal static Server Login(Action<Player> setUp = null)
+    {
+        GameHost.StartAndLoadConfigs();
+        var tips = (GameObject)Resources.Load("GuiPrefab/Tip/TipPanel");
+        if (tips.GetComponent<WeakTip>() == null)
+        {
+            // The reward tip panel every server reward shows (a prefab: engine asset, not in the project).
+            tips.AddComponent<UIPanel>();
+            WeakTip tip = tips.AddComponent<WeakTip>();
+            tip.mOffsetTop = Part(tips, "Top");
+            tip.mOffsetTop.AddComponent<UIGrid>();
+            tip.mOffsetBottom = Part(tips, "Bottom");
+            tip.mOffsetCenter = Part(tips, "Center");
+            tip.mRewardParent = Part(tips, "Reward");
+        }
+        if (TipManager.GetInstance() == null)
+        {
+            new GameObject("TipManager").AddComponent<TipManager>();
+        }
+        var server = new Server(0);
+        server.Start();
+        SceneContent.Prepare(server);
+        var player = new Player { gpId = "p1", loginId = "jc", name = "Doctor" };
+        player.Add(Player.COIN, 1000);
+        server.players[player.gpId] = player;
+        if (setUp != null)
+        {
+            setUp(player);
+        }
+        SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
+        JObject reply = server.handlers[20002](null, new JObject { ["loginId"] = "jc", ["areaId"] = 0 });
+        if (reply["offlineInfo"] != null)
+        {
+            EventNotificationCenter.GetInstance().Broadcast("off_linei_nfo", JsonValue.Parse(reply["offlineInfo"].ToString()));
+        }
+        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(reply["gameProfile"].ToString()));
+        return server;
+    }
+
+    internal static GameObject Part(GameObject parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go;
+    }
+
+    /// <summary>
+    /// Ends the session as the game's logout does (GameModuleManager.Clear), so the managers, which live
+    /// for the process, start the next login empty; then stops the server.
+    /// </summary>
+    internal static void Logout(Server server)
+    {
+        GameModuleManager.GetInstance().Clear(true);
+        if (server != null)
+        {
+            server.Stop();
+        }
+    }
+
+    public void Dispose()
+    {
+        Logout(server);
+    }
+
+    static void Finish(ChallengeManager challenge)
+    {
+        bool done = false;
+        challenge.CompleteChallenge(false, () => done = true);
+        SceneContent.RunUntil(() => done, 3000);
+    }
+
+    [Fact]
+    public void AQuickClearRecordsThreeStarsPaysTheirRewardAndAdvancesTheGate()
+    {
+        server = Login();
+        ChallengeManager challenge = ChallengeManager.GetInstance();
+        Assert.Equal(4, challenge.GetCurFreeTimes());
+        Assert.False(challenge.IsClearPreviousGate(2));
+
+        bool started = false;
+        challenge.StartChallenge(challenge.GetChallengeConfigById(1), () => started = true);
+        SceneContent.RunUntil(() => started, 3000);
+        // Level 1: cure 5, at most 2 deaths.
+        challenge.patientTotalCureCount = 5;
+        challenge.patientTotalDeathCount = 1;
+        Finish(challenge);
+
+        Assert.True(challenge.IsClearPreviousGate(2));
+        Assert.Equal(3, challenge.GetChallengeLevelById(1).star);
+        Assert.Equal(5, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+        // Gate 1's task 102 is three stars on challenge level 1 (task id 2000 + level).
+        Assert.Equal(1, GateManager.GetInstance().GetGateItemValue(102));
+    }
+
+    [Fact]
+    public void AFailedRunRecordsNothingAndStarsFollowTheBestRecord()
+    {
+        server = Login(player => ChallengeHandlers.challenges.GetOrCreateValue(player).Merge(JObject.Parse(
+            "{\"count\":1,\"levels\":[{\"id\":1,\"clearTime\":250,\"rank\":3}]}")));
+        ChallengeManager challenge = ChallengeManager.GetInstance();
+        Assert.Equal(3, challenge.GetCurFreeTimes());
+        ChallengeLevelInfo level = challenge.GetChallengeLevelById(1);
+        Assert.Equal(1, level.star);
+
+        challenge.StartChallenge(challenge.GetChallengeConfigById(2));
+        SceneContent.RunUntil(() => ChallengeHandlers.challenges.GetOrCreateValue(server.players["p1"])["current"] != null, 3000);
+        // Level 2 allows at most 2 deaths.
+        challenge.patientTotalCureCount = 10;
+        challenge.patientTotalDeathCount = 3;
+        Finish(challenge);
+        Assert.Null(challenge.GetChallengeLevelById(2));
+        Assert.False(challenge.IsClearPreviousGate(3));
+        Assert.Equal(0, GateManager.GetInstance().GetGateItemValue(102));
+
+        // A faster time raises the stars; a slower one keeps the best.
+        level.RefreshRecord(150);
+        level.RefreshRecord(280);
+        Assert.Equal(150, level.bestRecord);
+        Assert.Equal(2, level.star);
+    }
+
+    [Fact]
+    public void ACompleteGateIsClaimedForItsRewardAndTheNextGate()
+    {
+        server = Login();
+        GateManager gates = GateManager.GetInstance();
+        Assert.Equal(1, gates.GetGateId());
+        Assert.Equal(new[] { 101, 102 }, gates.GetGateItemIds().OrderBy(id => id));
+        // Task 101, hospital score 50, is cumulative: it keeps the best score seen.
+        gates.AddGateValue(GateType.BuildingScore, 60);
+        gates.AddGateValue(GateType.BuildingScore, 40);
+        Assert.Equal(60, gates.GetGateItemValue(101));
+
+        bool claimed = false;
+        gates.GetGateReward(() => claimed = true);
+        EngineLoop.RunFrames(30);
+        Assert.False(claimed);
+        gates.AddGateValue(2001);
+        Assert.True(gates.IsGateComplete());
+        gates.GetGateReward(() => claimed = true);
+        SceneContent.RunUntil(() => claimed, 3000);
+
+        Assert.Equal(1500, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(2, gates.GetGateId());
+        Assert.Equal(new[] { 201, 202 }, gates.GetGateItemIds().OrderBy(id => id));
+        Assert.False(gates.IsGateComplete());
+    }
+
+    [Fact]
+    public void GateTasksCountTheHospitalButNotAChallengeRun()
+    {
+        server = Login(player => ChallengeHandlers.gates.GetOrCreateValue(player).Merge(JObject.Parse(
+            "{\"id\":2,\"info\":[{\"id\":201,\"value\":19},{\"id\":202,\"value\":0}]}")));
+        GateManager gates = GateManager.GetInstance();
+        OverviewInfo overview = OverviewManager.GetInstance().GetOverviewInfo();
+
+        // Task 201, 20 cures, counts each cure outside a challenge; task 202, 5 doctors, keeps the most seen.
+        overview.CallCure(PatientState.Cure, 31001);
+        Assert.Equal(20, gates.GetGateItemValue(201));
+        ChallengeManager.GetInstance().SetChallengeMode(true);
+        overview.CallCure(PatientState.Cure, 31001);
+        Assert.Equal(20, gates.GetGateItemValue(201));
+        for (int i = 0; i < 5; i++)
+        {
+            overview.CallRecruit();
+        }
+        overview.CallFire();
+        Assert.Equal(5, gates.GetGateItemValue(202));
+        Assert.True(gates.IsGateComplete());
+    }
+}

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job 12, friends and visits: FriendPanelManager (friends, requests, gifts), TrickyManager (the thief)
+/// and the ranking, against the server stand-in.
+/// </summary>
+public class FriendJobTests : IDisposable
+{
+    GameServer.Server server;
+    GameServer.Player me;
+
+    public void Dispose()
+    {
+        if (server != null)
+        {
+            server.Stop();
+        }
+    }
+
+    /// <summary>p2 is a friend already (in the profile); p3 has asked to be one.</summary>
+    static void TwoFriendsToBe(GameServer.Server server, GameServer.Player me, JObject profile)
+    {
+        GameServer.Player p2 = SocietyJobTests.AddPlayer(server, "p2");
+        GameServer.Player p3 = SocietyJobTests.AddPlayer(server, "p3");
+        SocietyJobTests.Command(server, NetProtocol.ON_ADD_FRIEND, p2, new JObject { ["friendId"] = "p1" });
+        JObject friend = SocietyJobTests.Command(server, NetProtocol.ON_ADD_FRIEND, me, new JObject { ["friendId"] = "p2" });
+        SocietyJobTests.Command(server, NetProtocol.ON_ADD_FRIEND, p3, new JObject { ["friendId"] = "p1" });
+        profile["friendInfo"] = new JArray(friend["friendInfo"]);
+    }
+
+    [Fact]
+    public void FriendsComeWithTheProfileARequestIsAnsweredAndAGiftIsSent()
+    {
+        server = SocietyJobTests.Login(out me, TwoFriendsToBe);
+        FriendPanelManager friends = FriendPanelManager.GetInstance();
+        Assert.Equal(1, friends.GetFriendCount());
+        SocietyJobTests.Await(() => friends.GetRequestCount() == 1);
+
+        friends.AddFriend("p3");
+        SocietyJobTests.Await(() => friends.GetFriendCount() == 2);
+        Assert.Equal(0, friends.GetRequestCount());
+
+        bool sent = false;
+        friends.SendGift("p2", string.Empty, false, () => sent = true);
+        SocietyJobTests.Await(() => sent);
+        Assert.Equal(1, friends.SendGiftCount);
+        Assert.Equal((int)FriendInfoState.Complete, friends.GetFriendDicByType(FriendType.friend)["p2"].SendGift);
+        JObject received = SocietyJobTests.Command(server, NetProtocol.ON_GET_FRIEND_GIFT, server.players["p2"], new JObject { ["friendId"] = "p1" });
+        Assert.Equal(1, (int)received["recvFriendGiftCount"]);
+    }
+
+    [Fact]
+    public void AskingWaitsForTheOtherAndGiftsAndRecommendationsAreHeldBackAtTheirLimits()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            TwoFriendsToBe(s, p, profile);
+            SocietyJobTests.AddPlayer(s, "p4");
+            SocietyJobTests.AddPlayer(s, "p5");
+            profile["sentGiftCount"] = GlobalConfig.GetInstance().dailyGiftMaxCount;
+        });
+        FriendPanelManager friends = FriendPanelManager.GetInstance();
+        bool added = false;
+        friends.AddFriend("p4", () => added = true);
+        SocietyJobTests.Await(() => added);
+        Assert.True(friends.IsSendQuest("p4"));
+        Assert.False(friends.IsFriend("p4"));
+        JObject asked = SocietyJobTests.Command(server, NetProtocol.ON_GET_EQUEST_LIST, server.players["p4"], new JObject());
+        Assert.Equal("p1", (string)asked["friendInfo"][0]["gpId"]);
+
+        friends.SendGift("p2", string.Empty);
+        EngineLoop.RunFrames(30);
+        JObject received = SocietyJobTests.Command(server, NetProtocol.ON_GET_FRIEND_GIFT, server.players["p2"], new JObject { ["friendId"] = "p1" });
+        Assert.Equal(2306, (int)received["sc"]);
+
+        int answers = 0;
+        friends.GetRecommendFriend(() => answers++);
+        SocietyJobTests.Await(() => answers == 1);
+        Assert.Equal("p5", Assert.Single(friends.GetRecommend().Keys));
+        friends.GetRecommendFriend(() => answers++);
+        EngineLoop.RunFrames(30);
+        Assert.Equal(1, answers);
+        Assert.Equal("p5", Assert.Single(friends.GetRecommend().Keys));
+    }
+
+    [Fact]
+    public void TheThiefBringsBackCoinsCoolsDownAndItsCooldownCanBeBoughtOff()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            SocietyJobTests.AddPlayer(s, "p2").Add(GameServer.Player.COIN, 40000);
+            p.Add(GameServer.Player.DIAMOND, 50);
+            profile["ratKingInfo"] = new JObject { ["cdTime"] = 0 };
+            profile["securityData"] = new JObject();
+        });
+        TrickyManager tricky = TrickyManager.GetInstance();
+        long coins = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin);
+        Assert.False(tricky.isThiefCDing);
+
+        bool back = false;
+        tricky.SendThief("p2", json => back = true);
+        SocietyJobTests.Await(() => back);
+        Assert.True(tricky.isThiefCDing);
+        Assert.Equal(1, tricky.mischiefCount);
+        Assert.Equal(coins + 900, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+
+        back = false;
+        tricky.SpeedThiefCooling(json => back = true);
+        SocietyJobTests.Await(() => back);
+        Assert.False(tricky.isThiefCDing);
+        Assert.True(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond) < 50);
+    }
+
+    /// <summary>The ranking panel as its prefab holds it: its tabs and the list of ranking rows.</summary>
+    static void AuthorRankingPrefab()
+    {
+        RankingController prefab = SocietyJobTests.AuthorPrefab<RankingController>("GuiPrefab/Panel_Ranking");
+        if (prefab.mEndLess != null)
+        {
+            return;
+        }
+        SocietyJobTests.Fill(prefab, 3);
+        prefab.tab1.group = prefab.tab2.group = prefab.tab3.group = 1;
+        UIEndlessList list = prefab.mEndLess;
+        list.buildCount = 10;
+        list.itemSize = 100;
+        list.scrollView.gameObject.AddComponent<UIPanel>();
+        list.preBuildObj = SocietyJobTests.Author<RankingItem>().gameObject;
+    }
+
+    static List<string> Rows(RankingController ranking)
+    {
+        var names = new List<string>();
+        foreach (RankingItem item in ranking.mEndLess.moreContainer.GetComponentsInChildren<RankingItem>())
+        {
+            names.Add(item.roleNameLab.text);
+        }
+        return names;
+    }
+
+    [Fact]
+    public void EachRankingTabKeepsItsOwnListWhenTabsChangeBeforeTheReplies()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            SocietyJobTests.AddPlayer(s, "p2").Add(GameServer.Player.COIN, 40000);
+            p.Add(GameServer.Player.EXP, 500);
+        });
+        AuthorRankingPrefab();
+        RankingController ranking = RankingController.Create();
+        SocietyJobTests.Await(() => Rows(ranking).Count == 2);
+
+        // The level tab, then the coin tab, both before either answer arrives.
+        ranking.tab2.value = true;
+        ranking.tab3.value = true;
+        SocietyJobTests.Await(() => Rows(ranking).IndexOf("Doctorp2") == 0);
+        Assert.Equal(new[] { "Doctorp2", "Doctorp1" }, Rows(ranking));
+        ranking.tab2.value = true;
+        Assert.Equal(new[] { "Doctorp1", "Doctorp2" }, Rows(ranking));
+    }
+}

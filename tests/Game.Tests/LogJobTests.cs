@@ -1,0 +1,112 @@
+using QuavaNix;
+using UnityEngine;
+using Xunit;
+
+public class LogJobTests
+{
+    const int PatientType = 31001;
+
+    static void Login(string profile)
+    {
+        GameHost.StartAndLoadConfigs();
+        JobScene.GiveProfile(profile);
+    }
+
+    static QuavaNixPatient Patient()
+    {
+        var patient = new GameObject("Patient").AddComponent<QuavaNixPatient>();
+        patient.objType = (QuavaNixObjType)PatientType;
+        patient.InitMyInfo(new IsOtherPatient { level = 1 }, null);
+        return patient;
+    }
+
+    [Fact]
+    public void PlayerDataFillsTheOverviewAndTheDailyReportFollowsCures()
+    {
+        Login("{\"overviewInfo\":{\"departmentCount\":2,\"workerCount\":3,\"patientVisitCount\":4,\"totalCureCount\":3,\"income\":500},"
+            + "\"todayTreatInfo\":{\"income\":100,\"visitCount\":4,\"cureCount\":3},\"staffChangeInfo\":[],"
+            + "\"patientStatistics\":[{\"patientId\":" + PatientType + ",\"visitCount\":2,\"cureCount\":1,\"income\":40}]}");
+        OverviewManager overview = OverviewManager.GetInstance();
+        Assert.Equal(3, overview.GetOverviewInfo().workerCount_);
+        Assert.Equal(50, overview.GetPatientCureRate(PatientType));
+        DailyReportInfo today = overview.GetDailyReportInfo();
+        Assert.Equal(GlobalFormat.GetRate(0.75f), today.GetCurePercent());
+
+        EventNotificationCenter.GetInstance().Broadcast("cure_income", 60);
+        Assert.False(overview.CallIncome(60, PatientType));
+        overview.CallCure(PatientState.Cure, Patient(), false);
+        Assert.Equal(160, today.income_);
+        Assert.Equal(560, overview.GetOverviewInfo().income_);
+        Assert.Equal(4, today.totalCureCount_);
+        Assert.Equal(GlobalFormat.GetRate(0.8f), today.GetCurePercent());
+        Assert.Equal(66, overview.GetPatientCureRate(PatientType));
+    }
+
+    [Fact]
+    public void TheFirstVisitOfAPatientTypeCountsOnce()
+    {
+        Login("{\"overviewInfo\":{},\"todayTreatInfo\":{}}");
+        OverviewManager overview = OverviewManager.GetInstance();
+        overview.CallCure(PatientState.Dead, Patient(), false);
+        PatientStatistics stats = overview.GetPatientStatisticsInfo().Find(s => s.patientId_ == PatientType);
+        Assert.Equal(1, stats.visitCount_);
+        Assert.Equal(1, stats.deathCount_);
+        Assert.Equal(1, overview.GetOverviewInfo().deadCount_);
+    }
+
+    [Fact]
+    public void ANewPatientTypeIsShownOnlyTheFirstTimeAndRemembered()
+    {
+        Login("{\"overviewInfo\":{},\"todayTreatInfo\":{},\"patientStatistics\":[{\"patientId\":" + PatientType + "}]}");
+        OverviewManager overview = OverviewManager.GetInstance();
+        overview.ClearNewPatientInfo();
+        Assert.False(overview.isShowNewPatient(PatientType));
+        Assert.True(overview.isShowNewPatient(31002));
+        Assert.False(overview.isShowNewPatient(31002));
+        JsonValue saved = BJUtility.ReadJsonFromFile(OverviewManager.DataFileName);
+        Assert.Equal(31002, saved.Get(0).GetInt());
+    }
+}
+
+/// <summary>
+/// Scene content the jobs of helper "jl" need, and the player's data given as the login gives it.
+/// </summary>
+public static class JobScene
+{
+    public static GameServer.Server server;
+
+    /// <summary>
+    /// The loading mask prefab (Prefab/LoadingMaskLayer: a panel with its controller) that every
+    /// blocking command shows, the signing keys' holder, the main scene's tip manager, the game
+    /// pointed at the server stand-in, then the login's gameProfile broadcast as "fetch_player_info".
+    /// </summary>
+    public static void GiveProfile(string profile)
+    {
+        var mask = (GameObject)Resources.Load("Prefab/LoadingMaskLayer");
+        if (mask.GetComponent<LoadingMaskLayerController>() == null)
+        {
+            mask.AddComponent<UIPanel>();
+            mask.AddComponent<LoadingMaskLayerController>();
+        }
+        if (SeekletManager.GetInstance() == null)
+        {
+            // The signing key is scene data shared with the server; the stand-in does not check it.
+            var keys = new GameObject("SeekletManager");
+            keys.SetActive(false);
+            keys.AddComponent<SeekletManager>().ysArray = new[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "test" } };
+            keys.SetActive(true);
+        }
+        if (TipManager.GetInstance() == null)
+        {
+            new GameObject("TipManager").AddComponent<TipManager>();
+        }
+        if (server == null)
+        {
+            server = new GameServer.Server(0);
+            server.Start();
+        }
+        PlatformMetaData.Instance.topSLBPort = server.Port;
+        SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
+        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(profile));
+    }
+}

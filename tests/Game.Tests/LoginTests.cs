@@ -1,0 +1,235 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job 2, login and server choice: the login states run against the server stand-in.
+/// </summary>
+public class LoginTests
+{
+    [Fact]
+    public void LoginRunsFromVersionCheckToThePlayersData()
+    {
+        GameServer.Server server = SceneContent.StartServer();
+        try
+        {
+            FirstLogin(server);
+
+            GameServer.Player player = server.FindByLogin(SessionManager.GetInstance().GetLoginId(), GameServer.Handlers.AREA_ID);
+            Assert.Equal(player.gpId, PlayerInfo.GetInstance().GetGpId());
+            Assert.Equal(GameServer.Handlers.START_COIN, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void ASecondLaunchLogsTheSavedAccountIntoTheLastServer()
+    {
+        GameServer.Server server = SceneContent.StartServer();
+        try
+        {
+            FirstLogin(server);
+            string gpId = PlayerInfo.GetInstance().GetGpId();
+
+            // The saved account and server: no account panel, no server choice, no new player.
+            GameHost.StartToLogin(true);
+            SceneContent.Prepare(server);
+            LoginManager login = SceneContent.Build<LoginManager>();
+            SceneContent.RunUntil(() => login.IsIdleState());
+            Assert.Equal(GameServer.Handlers.AREA_ID, SessionManager.GetInstance().GetCurrentServerId());
+            login.OnStartGame(null);
+
+            SceneContent.RunUntil(() => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()), 3000);
+            Assert.Equal(gpId, PlayerInfo.GetInstance().GetGpId());
+            Assert.Single(server.players);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    /// <summary>
+    /// A first launch: the login states from the start to the new player's data loaded.
+    /// </summary>
+    private static void FirstLogin(GameServer.Server server)
+    {
+        SceneContent.StartToLogin(server);
+        LoginManager login = SceneContent.Build<LoginManager>();
+
+        // Init -> VersionCheck (304) -> LoadServer (200) -> AccountLogin, waiting for the account.
+        SceneContent.RunUntil(() => SessionManager.GetInstance().GetFirstServer() != null);
+        Assert.Equal(server.Port, SessionManager.GetInstance().GetFirstServer().GetPort());
+
+        // The account panel's quick login, then the player picks the listed server and starts.
+        UserLoginController panel = SceneContent.Build<UserLoginController>(typeof(UIPanel), typeof(UIComponent));
+        SceneContent.Click(panel.quickLoginBtn);
+        Assert.True(login.IsIdleState());
+        SessionManager.GetInstance().SetCurrentServer(SessionManager.GetInstance().GetFirstServer());
+        login.OnStartGame(null);
+
+        // DorberioLogin (450) -> SyncConfig (20006, the shipped tables loaded) -> PlayerLogin (20002,
+        // then 20003 for a new player) -> the data is loaded.
+        SceneContent.RunUntil(() => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()), 3000);
+    }
+}
+
+/// <summary>
+/// What a scene or prefab holds, built in code: a script on its object with its widget fields set.
+/// </summary>
+public static class SceneContent
+{
+    public static GameServer.Server StartServer()
+    {
+        GameServer.Server server = new GameServer.Server(0);
+        server.Start();
+        return server;
+    }
+
+    /// <summary>
+    /// The program's start to the login scene, with the game's server address pointing at the stand-in.
+    /// </summary>
+    public static void StartToLogin(GameServer.Server server)
+    {
+        GameHost.StartToLogin();
+        Prepare(server);
+    }
+
+    /// <summary>
+    /// First-scene content and prefabs the network path needs, and the game's server address
+    /// pointing at the stand-in.
+    /// </summary>
+    public static void Prepare(GameServer.Server server)
+    {
+        // The holder of the request-signing key is first-scene content too; the key is scene data,
+        // shared with the server, which the stand-in does not check.
+        if (SeekletManager.GetInstance() == null)
+        {
+            GameObject holder = new GameObject("SeekletManager");
+            holder.SetActive(false);
+            SeekletManager keys = holder.AddComponent<SeekletManager>();
+            keys.ysArray = new[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = string.Empty } };
+            UnityEngine.Object.DontDestroyOnLoad(holder);
+            holder.SetActive(true);
+        }
+        PlatformMetaData.Instance.topSLBPort = server.Port;
+        if (GameObject.Find("KnapsackTools") == null)
+        {
+            // The item-group ranges (inspector data): equipment ids 5xxxx as in GameConfigEquip.
+            GameObject tools = new GameObject("KnapsackTools");
+            tools.SetActive(false);
+            tools.AddComponent<KnapsackTools>().Group = new System.Collections.Generic.List<KnapsackGroup>
+            {
+                new KnapsackGroup { type = KnapGroup.Equip, id = 50000, maxId = 59999 },
+            };
+            tools.SetActive(true);
+        }
+        // Prefabs the network path instantiates: the loading mask over blocking requests and the login's config sync panel.
+        AuthorPrefab<UIPanel>("Prefab/LoadingMaskLayer");
+        AuthorPrefab<LoadingMaskLayerController>("Prefab/LoadingMaskLayer");
+        AuthorPrefab<GameModuleLoadController>("Base/GameModuleLoadPanel");
+    }
+
+    private static void AuthorPrefab<T>(string path) where T : Component
+    {
+        GameObject prefab = (GameObject)Resources.Load(path);
+        if (prefab.GetComponent<T>() == null)
+        {
+            prefab.AddComponent<T>();
+        }
+    }
+
+    /// <summary>
+    /// The game's dialog prefab, as the network's status handlers open it: a panel with its widgets.
+    /// </summary>
+    public static void AuthorDialogPrefab()
+    {
+        GameObject prefab = (GameObject)Resources.Load("GuiPrefab/panel_ConfirmDlg");
+        AuthorPrefab<UIPanel>("GuiPrefab/panel_ConfirmDlg");
+        AuthorPrefab<UIComponent>("GuiPrefab/panel_ConfirmDlg");
+        AuthorPrefab<MaskLayerProducer>("GuiPrefab/panel_ConfirmDlg");
+        if (prefab.GetComponent<ConfirmDlg>() == null)
+        {
+            Fill(prefab.AddComponent<ConfirmDlg>(), prefab);
+        }
+    }
+
+    /// <summary>
+    /// Runs frames until done, giving the server's replies real time to arrive between frames.
+    /// </summary>
+    public static void RunUntil(Func<bool> done, int maxFrames = 900)
+    {
+        GameHost.RunUntil(() =>
+        {
+            System.Threading.Thread.Sleep(1);
+            return done();
+        }, maxFrames);
+    }
+
+    /// <summary>
+    /// A tap on a widget, as NGUI's event camera delivers it: an exception in the handler is logged
+    /// and play goes on (closing the login panel here asks for the daily report panel, a missing prefab).
+    /// </summary>
+    public static void Click(GameObject widget)
+    {
+        try
+        {
+            UIEventListener.Get(widget).OnClick();
+        }
+        catch (Exception e)
+        {
+            Debug.LogError(e.ToString());
+        }
+    }
+
+    /// <summary>
+    /// Adds T (after the components it requires) to a new object and fills its empty engine and
+    /// widget fields, as the scene's references would be, before Awake runs.
+    /// </summary>
+    public static T Build<T>(params Type[] requires) where T : MonoBehaviour
+    {
+        GameObject go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        foreach (Type type in requires)
+        {
+            go.AddComponent(type);
+        }
+        T script = go.AddComponent<T>();
+        Fill(script, go);
+        go.SetActive(true);
+        return script;
+    }
+
+    private static void Fill(object owner, GameObject go)
+    {
+        foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            Type type = field.FieldType;
+            object value = field.GetValue(owner);
+            if (value != null && !(value is UnityEngine.Object && !(UnityEngine.Object)value))
+            {
+                continue;
+            }
+            GameObject child = new GameObject(field.Name);
+            child.transform.parent = go.transform;
+            if (type == typeof(GameObject))
+            {
+                field.SetValue(owner, child);
+            }
+            else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type.Assembly != typeof(LoginManager).Assembly)
+            {
+                field.SetValue(owner, type == typeof(Transform) ? child.transform : child.AddComponent(type));
+            }
+            else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !type.IsAbstract && type.Assembly == typeof(LoginManager).Assembly)
+            {
+                object pair = Activator.CreateInstance(type);
+                Fill(pair, child);
+                field.SetValue(owner, pair);
+            }
+        }
+    }
+}

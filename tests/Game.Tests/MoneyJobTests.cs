@@ -1,0 +1,272 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using GameServer;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job 9, money, bag and shops: the player's bag, exp and level as the login fills them, and the
+/// cost and reward rules every shop and reward path goes through.
+/// </summary>
+public class MoneyJobTests : IDisposable
+{
+    Server server;
+
+    /// <summary>
+    /// Configs loaded, a player on the server stand-in, the game pointed at it, and the player's
+    /// profile (with the extra fields given) handed to the managers as the login does
+    /// ("fetch_player_info").
+    /// </summary>
+    public static Server Enter(Player player, JObject extra = null)
+    {
+        GameHost.StartToLogin();
+        // The managers are plain singletons that outlive a test's engine: they are cleared as the
+        // game's logout clears them before the next login loads the configs again.
+        GameModuleManager modules = GameModuleManager.GetInstance();
+        modules.Clear();
+        bool loaded = false;
+        modules.StartCoroutine(LoadConfigs(modules, () => loaded = true));
+        GameHost.RunUntil(() => loaded);
+        var mask = (GameObject)Resources.Load("Prefab/LoadingMaskLayer");
+        if (mask.GetComponent<LoadingMaskLayerController>() == null)
+        {
+            // The loading mask prefab: a panel with its controller.
+            mask.AddComponent<UIPanel>();
+            mask.AddComponent<LoadingMaskLayerController>();
+        }
+        if (SeekletManager.GetInstance() == null)
+        {
+            // The scene's signing settings (serialized in the scene, not in the project): a test value.
+            var seeklets = new GameObject("SeekletManager");
+            seeklets.SetActive(false);
+            seeklets.AddComponent<SeekletManager>().ysArray = new[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "test" } };
+            seeklets.SetActive(true);
+        }
+        if (GameObject.Find("KnapsackTools") == null)
+        {
+            // The main scene's item-group ranges (inspector data, not in the project): equipment
+            // ids 5xxxx as in GameConfigEquip, cards 42xxx as in KnapsackType.
+            var tools = new GameObject("KnapsackTools");
+            tools.SetActive(false);
+            tools.AddComponent<KnapsackTools>().Group = new List<KnapsackGroup>
+            {
+                new KnapsackGroup { type = KnapGroup.Equip, id = 50000, maxId = 59999 },
+                new KnapsackGroup { type = KnapGroup.Card, id = 42001, maxId = 42003 },
+            };
+            tools.SetActive(true);
+        }
+        var server = new Server(0);
+        server.Start();
+        server.players[player.gpId] = player;
+        PlatformMetaData.Instance.topSLBPort = server.Port;
+        SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
+        JObject profile = player.Profile();
+        if (extra != null)
+        {
+            profile.Merge(extra);
+        }
+        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(profile.ToString()));
+        return server;
+    }
+
+    static System.Collections.IEnumerator LoadConfigs(GameModuleManager modules, Action done)
+    {
+        yield return modules.StartCoroutine(modules.LoadConfigs(progress => { }));
+        done();
+    }
+
+    Player Login(long coins, long diamonds, long exp)
+    {
+        var player = new Player { gpId = "p1", name = "Doctor" };
+        long[] counts = { coins, diamonds, exp };
+        int[] types = { Player.COIN, Player.DIAMOND, Player.EXP };
+        for (int i = 0; i < types.Length; i++)
+        {
+            if (counts[i] > 0)
+            {
+                player.Add(types[i], counts[i]);
+            }
+        }
+        server = Enter(player);
+        return player;
+    }
+
+    public void Dispose()
+    {
+        if (server != null)
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void ProfileFillsTheBagAndAServerRewardRaisesTheLevel()
+    {
+        Login(500, 30, 150);
+        KnapsackManager bag = KnapsackManager.GetInstance();
+        Assert.Equal(500, bag.GetItemNum(KnapsackType.Coin));
+        Assert.Equal(2, PlayerInfo.GetInstance().GetLevel());
+
+        // A server reply as the shops and tasks send it: rewards and costs processed together.
+        bag.ProcessCurrency(JsonValue.Parse("{\"rewardInfo\":[{\"type\":101,\"num\":200},{\"type\":100003,\"num\":200}],"
+            + "\"costInfo\":[{\"type\":102,\"num\":10}]}"));
+        Assert.Equal(700, bag.GetItemNum(KnapsackType.Coin));
+        Assert.Equal(20, bag.GetItemNum(KnapsackType.Diamond));
+        Assert.Equal(3, PlayerInfo.GetInstance().GetLevel());
+        Assert.Equal(50, PlayerInfo.GetInstance().GetCurrentStepExp());
+    }
+
+    [Fact]
+    public void AConfigRewardKeepsItsCountOnceInTheBag()
+    {
+        Login(500, 0, 0);
+        KnapsackManager bag = KnapsackManager.GetInstance();
+        // The level-up reward of level 2 (200 coins, 5 diamonds) into a bag holding no diamonds.
+        RewardInfo levelReward = PlayerInfo.GetInstance().GetLevelConfigByLevel(2).rewardInfo;
+        bag.ProcessCurrency(levelReward);
+        bag.CostItem(KnapsackType.Diamond, 3);
+        bag.AddItem(KnapsackType.Diamond, 10);
+
+        Assert.Equal(12, bag.GetItemNum(KnapsackType.Diamond));
+        Assert.Equal(5, levelReward.GetItems().Find(i => i.type == KnapsackType.Diamond).num);
+    }
+
+    [Fact]
+    public void ACostPassesOnlyWhenEveryItemIsHeld()
+    {
+        Login(500, 30, 0);
+        KnapsackManager bag = KnapsackManager.GetInstance();
+        RewardInfo cost = new RewardInfo();
+        cost.AddCostItem(new KnapsackItem(KnapsackType.Coin, 400));
+        cost.AddCostItem(new KnapsackItem(KnapsackType.Diamond, 40));
+
+        Assert.False(bag.IsCostInfoEnough(cost));
+        bag.AddItem(KnapsackType.Diamond, 10);
+        int paid = 0;
+        Assert.True(bag.IsCostInfoEnough(cost, true, go => paid++));
+        Assert.Equal(1, paid);
+
+        // Spending to zero removes the entry, and a later cost of it fails.
+        bag.ProcessCurrency(cost);
+        Assert.Equal(100, bag.GetItemNum(KnapsackType.Coin));
+        Assert.False(bag.HasItem(KnapsackType.Diamond));
+        Assert.False(bag.IsItemEnough(KnapsackType.Diamond, 1));
+    }
+
+    [Fact]
+    public void ACashPackIsOrderedThroughTheStoreAndStaysUnpaid()
+    {
+        Player player = Login(0, 30, 0);
+        // The store SDK's message holder is scene content.
+        new GameObject("MobileSDKPlatformMsgHandler").AddComponent<MobileSDKPlatformMsgHandler>();
+        SocketManager.GetInstance().SetSLBIPAddress("127.0.0.1", server.Port);
+        ShopManager shop = ShopManager.GetInstance();
+        shop.LoadAppShopPrice();
+        GameHost.RunUntil(() => shop.GetCashGoods(CashShopType.DiamondShop).Count > 0, 20000);
+        CashGoodsInfo pack = shop.GetCashGoods(CashShopType.DiamondShop)[0];
+
+        // What the diamond shop's row does: order the pack, then hand the order to the store.
+        JsonValue order = null;
+        shop.CreateOrder(pack.id_, json => order = json, json => order = json);
+        GameHost.RunUntil(() => order != null, 20000);
+        GamePlatform.GetInstance().Pay(order, pack);
+        EngineLoop.RunFrames(60);
+
+        Assert.False(string.IsNullOrEmpty(order.Get("orderNo").GetString()));
+        Assert.Equal(30, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+        Assert.Equal(30, player.Count(Player.DIAMOND));
+    }
+
+    /// <summary>
+    /// A panel prefab as the project's code expects it (prefabs are engine assets, not in the
+    /// project): the given scripts on it, each empty object and widget field a child of its own.
+    /// </summary>
+    internal static GameObject AuthorPrefab(string path, params Type[] scripts)
+    {
+        var prefab = (GameObject)Resources.Load(path);
+        foreach (Type type in scripts)
+        {
+            Component script = prefab.AddComponent(type);
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (field.GetValue(script) as UnityEngine.Object != null)
+                {
+                    continue;
+                }
+                var child = new GameObject(field.Name);
+                child.transform.SetParent(prefab.transform);
+                if (field.FieldType == typeof(GameObject))
+                {
+                    field.SetValue(script, child);
+                }
+                else if (field.FieldType.Assembly == typeof(UILabel).Assembly && typeof(Component).IsAssignableFrom(field.FieldType))
+                {
+                    field.SetValue(script, child.AddComponent(field.FieldType));
+                }
+            }
+        }
+        return prefab;
+    }
+
+    static void Click(GameObject button)
+    {
+        UIEventListener.Get(button).onClick(button);
+    }
+
+    [Fact]
+    public void TheCoinShopSellsItsPacksForDiamonds()
+    {
+        Player player = Login(0, 30, 0);
+        GameObject shopPrefab = AuthorPrefab("GuiPrefab/Shop/CoinShop", typeof(UIPanel), typeof(UIComponent), typeof(CoinShopController));
+        CoinShopController shopPanel = shopPrefab.GetComponent<CoinShopController>();
+        shopPanel.mChild.AddComponent<CoinItemControl>().infoControl = shopPanel.mChild.AddComponent<GoodItemControl>();
+        AuthorPrefab("GuiPrefab/panel_ConfirmDlg", typeof(UIPanel), typeof(UIComponent), typeof(MaskLayerProducer), typeof(ConfirmDlg));
+        AuthorPrefab("GUI/Base/MaskPanel", typeof(UIPanel)).AddComponent<UITexture>();
+        GameObject tip = AuthorPrefab("GuiPrefab/Tip/TipPanel", typeof(UIPanel), typeof(WeakTip));
+        tip.GetComponent<WeakTip>().mOffsetTop.AddComponent<UIGrid>();
+
+        // The shop lists the coin packs of its table; buying the first asks, then pays 10 diamonds.
+        CoinShopController shop = CoinShopController.Create();
+        CoinItemControl[] rows = shop.mParent.GetComponentsInChildren<CoinItemControl>();
+        Assert.Equal(3, rows.Length);
+        Click(rows[0].gameObject);
+        ConfirmDlg confirm = UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<ConfirmDlg>();
+        Click(confirm.mConfirmBtn);
+        GameHost.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) > 0, 20000);
+
+        Assert.Equal(1000, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(20, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+        Assert.Equal(20, player.Count(Player.DIAMOND));
+    }
+
+    [Fact]
+    public void TheShopCenterSellsItsGoodsForTheirCost()
+    {
+        Player player = Login(0, 30, 0);
+        int bought = 0;
+        SystemDelegate.IntDelegate onBuy = id => bought = id;
+        ShopCenterManager.GetInstance().OnBuyEvent += onBuy;
+        ShopCenterManager.GetInstance().BuyShop(1);
+        GameHost.RunUntil(() => bought == 1, 20000);
+        ShopCenterManager.GetInstance().OnBuyEvent -= onBuy;
+
+        Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum(KnapsackType.SmallMoneyGrubber));
+        Assert.Equal(20, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+        Assert.Equal(20, player.Count(Player.DIAMOND));
+    }
+
+    [Fact]
+    public void SkinsStayWithTheAccountThatOwnsThem()
+    {
+        server = Enter(new Player { gpId = "p1", name = "Doctor" }, new JObject { ["sceneInfo"] = new JArray(1), ["sceneId"] = 1 });
+        Assert.True(ShopCenterManager.GetInstance().isExistSceneSkinOfId(1));
+
+        // Another account logs in on the same device, after the logout's clearing.
+        server.Stop();
+        server = Enter(new Player { gpId = "p2", name = "Nurse" });
+        Assert.False(ShopCenterManager.GetInstance().isExistSceneSkinOfId(1));
+        Assert.Equal(0, ShopCenterManager.GetInstance().GetCurrentUseSceneSkinId());
+    }
+}

@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using BehaviorTree;
+using QuavaNix;
+using UnityEngine;
+using UnityEngine.UI;
+using VirtualHospitalManagerSystem;
+using Xunit;
+
+public class WorldTests
+{
+    /// <summary>
+    /// The main scene's map as the scene holds it: the canvas object "Canvas/QuavaNix" with the
+    /// map manager and its layer nodes, the hospital system and the behaviour message centre,
+    /// entered after the configs are loaded and the player's data has come (plots 1 and 3 open).
+    /// </summary>
+    internal static QuavaNixObjManager EnterMap()
+    {
+        GameHost.StartAndLoadConfigs();
+        // Managers the scenes hold beside the game's managers, kept across scenes with them.
+        GameObject managers = GameObject.Find("GameManager");
+        if (RuneManager.instance == null)
+        {
+            managers.AddComponent<RuneManager>();
+        }
+        if (TipManager.GetInstance() == null)
+        {
+            managers.AddComponent<TipManager>();
+        }
+        if (SeekletManager.GetInstance() == null)
+        {
+            // The first scene's key holder that signs every command (its scene values are not in
+            // the project; an empty sign serves the world, which needs no answer).
+            var keys = new GameObject("Seeklet");
+            keys.SetActive(false);
+            keys.AddComponent<SeekletManager>().ysArray = new[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "" } };
+            keys.SetActive(true);
+        }
+        // The loading mask shown while a command is out (its prefab holds the controller).
+        var mask = (GameObject)Resources.Load("Prefab/LoadingMaskLayer");
+        if (mask.GetComponent<LoadingMaskLayerController>() == null)
+        {
+            mask.AddComponent<UIPanel>();
+            mask.AddComponent<LoadingMaskLayerController>();
+        }
+        // The player's profile as the login answer brings it: an empty hospital on plots 1 and 3.
+        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse("{\"plotsInfo\":[1,3],\"buildingInfo\":[]}"));
+
+        var systems = new GameObject("HospitalSystem");
+        systems.AddComponent<NetHeartBeatManager>();
+        systems.AddComponent<HospitalManagerSystem>();
+        systems.AddComponent<BehaviorMessageCenter>();
+        EngineLoop.RunFrame();
+        var canvas = new GameObject("Canvas");
+        var mapGo = new GameObject("QuavaNix");
+        mapGo.transform.SetParent(canvas.transform);
+        // The elite waiting for hire (GameConfigWorker's isElite row) is made from its prefab.
+        FlashMan elite = Prefab<FlashMan>("Clerk/21011", QuavaNixObjType.FlashMan);
+        if (elite.flashEffect == null)
+        {
+            elite.flashEffect = Part(elite.gameObject, "Flash").AddComponent<Anim2DController>();
+            elite.dragPointTip = Part(elite.gameObject, "DragTip").AddComponent<Image>();
+            elite.dragPointRedTip = Part(elite.gameObject, "DragRedTip").AddComponent<Image>();
+            elite.bottomLight = Part(elite.gameObject, "BottomLight");
+            elite.arrowGo = Part(elite.gameObject, "Arrow");
+            elite.skillEffect = Part(elite.gameObject, "Skill").AddComponent<Anim2DController>();
+            elite.energyEffect = Part(elite.gameObject, "Energy").AddComponent<Anim2DController>();
+        }
+        var map = mapGo.AddComponent<QuavaNixObjManager>();
+        map.cameraParent = (RectTransform)Child(mapGo, "Camera").transform;
+        map.underParent = (RectTransform)Child(mapGo, "Under").transform;
+        map.shadowParent = (RectTransform)Child(mapGo, "Shadow").transform;
+        map.objParent = (RectTransform)Child(mapGo, "Obj").transform;
+        map.objTopParent = (RectTransform)Child(mapGo, "ObjTop").transform;
+        map.bgGrid = Child(mapGo, "Bg").AddComponent<GridLayoutGroup>();
+        map.lineObj = Child(mapGo, "Line");
+        map.cheatLabel = Child(mapGo, "Cheat");
+        map.mapCamera = Child(mapGo, "MapCamera").AddComponent<Camera>();
+        map.uiCamera = Child(mapGo, "UICamera").AddComponent<Camera>();
+        map.bgList = new List<Image>();
+        map.wallList = new List<Image>();
+        map.simple3DList = new List<Simple3DEffect>();
+        Child(mapGo, "BuildingFuncTip").AddComponent<BuildingFuncTipController>();
+        // The scalper stands in the scene from the start.
+        var scalper = new GameObject("Scalper");
+        scalper.SetActive(false);
+        scalper.transform.SetParent(map.objParent);
+        scalper.AddComponent<Scalper>().objType = QuavaNixObjType.Scalper;
+        Child(scalper, "Body").AddComponent<Anim2DController>();
+        scalper.SetActive(true);
+        EngineLoop.RunFrames(2);
+        return map;
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go;
+    }
+
+    /// <summary>
+    /// Prefabs are engine assets, not in the project: a loaded prefab is a blank template, so the
+    /// parts the game's creation code reads are put on it here, as the asset holds them.
+    /// </summary>
+    internal static T Prefab<T>(string path, QuavaNixObjType type) where T : QuavaNixCreature
+    {
+        var prefab = (GameObject)Resources.Load(QuavaNixUtility.MY_RESOURCE_PATH + path);
+        T obj = prefab.GetComponent<T>();
+        if (obj == null)
+        {
+            obj = prefab.AddComponent<T>();
+            obj.objType = type;
+            Part(prefab, "Body").AddComponent<Image>().gameObject.AddComponent<Anim2DController>();
+        }
+        return obj;
+    }
+
+    /// <summary>
+    /// The patient prefab "Patient/&lt;type&gt;": its before- and after-cure images (each animated),
+    /// the cured effect and the second-level icon.
+    /// </summary>
+    static void PatientPrefab(QuavaNixObjType type)
+    {
+        var patient = Prefab<QuavaNixPatient>("Patient/" + (int)type, type);
+        if (patient.beforeCured == null)
+        {
+            patient.beforeCured = patient.GetComponentInChildren<Image>();
+            patient.afterCured = Part(patient.gameObject, "After").AddComponent<Image>();
+            patient.afterCured.gameObject.AddComponent<Anim2DController>();
+            patient.afterCured.gameObject.SetActive(false);
+            patient.effect = Part(patient.gameObject, "Effect");
+            patient.secondTypeIcon = Part(patient.gameObject, "SecondType");
+        }
+    }
+
+    /// <summary>
+    /// A patient arriving through PatientManager (the managers are static, so earlier tests' patients
+    /// may still be listed).
+    /// </summary>
+    internal static QuavaNixPatient NewPatient(QuavaNixObjType type)
+    {
+        PatientPrefab(type);
+        PatientManager patients = PatientManager.GetInstance();
+        var before = new HashSet<string>(patients.GetPatientUIdList());
+        patients.CreateAPatient(type);
+        return patients.GetPatientInfoByUid(patients.GetPatientUIdList().Find(id => !before.Contains(id))).patient;
+    }
+
+    internal static GameObject Part(GameObject prefab, string name)
+    {
+        var go = (GameObject)Resources.Load(QuavaNixUtility.MY_RESOURCE_PATH + prefab.name + "/" + name);
+        go.transform.SetParent(prefab.transform);
+        return go;
+    }
+
+    [Fact]
+    public void ArrivingPatientWalksAFoundPathToItsStrollTarget()
+    {
+        EnterMap();
+        QuavaNixPatient patient = NewPatient((QuavaNixObjType)31001);
+        Vector2i born = patient.gridPos;
+        Assert.Contains(born, new[] { new Vector2i(-3, -10), new Vector2i(132, -10), new Vector2i(121, 115) });
+
+        // No department is built, so the tree falls back to strolling: a target in an unlocked
+        // area, reached along an A* path of neighbouring open cells.
+        GameHost.RunUntil(() => patient.curMove != null, 10);
+        Assert.Equal(BehaviorType.Stroll, patient.mainAI.currentState);
+        List<Vector2> path = new List<Vector2>(patient.curMove.pathList);
+        Vector2i target = path[path.Count - 1];
+        Assert.Equal(born, (Vector2i)path[0]);
+        Assert.Contains(QuavaNixDataManager.instance.CheckPosArea(target), new[] { 1, 3 });
+        for (int i = 1; i < path.Count; i++)
+        {
+            Vector2i step = (Vector2i)path[i] - (Vector2i)path[i - 1];
+            Assert.True(Math.Abs(step.x) <= 1 && Math.Abs(step.y) <= 1 && QuavaNixDataManager.instance.IsCanPathThrough(path[i]));
+        }
+        GameHost.RunUntil(() => patient.gridPos == target, 20000);
+        Assert.Equal(QuavaNixObjState.Stroll, patient.data.currentState);
+    }
+
+    [Fact]
+    public void PatientDoneWithItsRouteGoesHomeByTheNearestExitAndTakesNoOtherOrder()
+    {
+        EnterMap();
+        QuavaNixPatient patient = NewPatient((QuavaNixObjType)31001);
+        GameHost.RunUntil(() => patient.curMove != null && patient.curMove.pathIndex > 3, 200);
+
+        // Past its last building the patient is sent home: the stroll is dropped for the exit chain.
+        patient._currentProcess = patient.data.config.buildIds.Count;
+        patient.CheckNext();
+        Assert.Equal(BehaviorType.Destroy, patient.mainAI.currentState);
+        Assert.Equal(BehaviorType.GetNearestExit, patient.mainAI.behavior);
+        Vector2i exit = QuavaNixDataManager.instance.GetNearestExit(patient.gridPos);
+
+        // The way home takes no later order; the next frames end the stroll's walk and start
+        // the walk to the exit.
+        Assert.False(patient.mainAI.HandleMessage(new BehaviorMessageData(BehaviorMsgType.YOU_DIE)));
+        EngineLoop.RunFrames(2);
+        Assert.Equal(BehaviorType.Destroy, patient.mainAI.currentState);
+        Assert.True(exit == (Vector2i)patient.curMove.pathList[patient.curMove.pathList.Count - 1], exit + " " + patient.gridPos + " " + string.Join(" ", patient.curMove.pathList));
+        Vector2i last = patient.gridPos;
+        GameHost.RunUntil(() =>
+        {
+            if (patient == null)
+            {
+                return true;
+            }
+            last = patient.gridPos;
+            return false;
+        }, 20000);
+        Assert.Equal(exit, last);
+    }
+
+    [Fact]
+    public void AStarGoesRoundBlockedCellsNeverCutsACornerAndReportsNoWay()
+    {
+        // A wall at x = 2 from y = -5 to 5 stands between (0,0) and (4,0).
+        Func<Vector2i, bool> open = p => !(p.x == 2 && p.y >= -5 && p.y <= 5) && Math.Abs(p.x) < 20 && Math.Abs(p.y) < 20;
+        List<Vector2> path = new AStarPath.AStar(new Vector2i(0, 0), new Vector2i(4, 0)) { checkPosCanThrough = open }.GetPathList();
+        Assert.Equal(new Vector2(0, 0), path[0]);
+        Assert.Equal(new Vector2(4, 0), path[path.Count - 1]);
+        for (int i = 1; i < path.Count; i++)
+        {
+            Vector2i from = path[i - 1], to = path[i];
+            Assert.True(open(to) && Math.Abs(to.x - from.x) <= 1 && Math.Abs(to.y - from.y) <= 1);
+            // A diagonal step needs both cells beside it open.
+            Assert.True(open(new Vector2i(to.x, from.y)) && open(new Vector2i(from.x, to.y)));
+        }
+        // Round the wall's end at y = 6 (or -6) and back: 6 up/down, 4 across, the rest diagonal.
+        Assert.True(path.Count == 15, string.Join(" ", path));
+
+        // Two cells touching only at a corner do not connect.
+        Func<Vector2i, bool> corner = p => p == new Vector2i(0, 0) || p == new Vector2i(1, 1);
+        Assert.Null(new AStarPath.AStar(new Vector2i(0, 0), new Vector2i(1, 1)) { checkPosCanThrough = corner }.GetPathList());
+        // A blocked end, or one walled off, has no way; standing on the end is a one-cell path.
+        Assert.Null(new AStarPath.AStar(new Vector2i(0, 0), new Vector2i(2, 0)) { checkPosCanThrough = open }.GetPathList());
+        Func<Vector2i, bool> walledIn = p => open(p) && Math.Abs(p.x - 10) != 1 && Math.Abs(p.y - 10) != 1 || p == new Vector2i(10, 10);
+        Assert.Null(new AStarPath.AStar(new Vector2i(0, 0), new Vector2i(10, 10)) { checkPosCanThrough = walledIn }.GetPathList());
+        Assert.Single(new AStarPath.AStar(new Vector2i(2, 0), new Vector2i(2, 0)) { checkPosCanThrough = open }.GetPathList());
+    }
+
+    [Fact]
+    public void MapPositionsConvertBetweenScreenMapAndParentGrids()
+    {
+        QuavaNixObjManager map = EnterMap();
+        map.ChangeCameraSize(0.5f);
+        map.SetCameraPos(new Vector2(300f, 200f));
+        foreach (Vector2 pos in new[] { new Vector2(0f, 0f), new Vector2(10.5f, 20.25f), new Vector2(-3f, -10f), new Vector2(121f, 115f) })
+        {
+            Vector2 back = QuavaNixUtility.ExchangeScreenPosToMinomexPos(QuavaNixUtility.ExchangeMinomexPosToScreenPos(pos));
+            Assert.True(Vector2.Distance(pos, back) < 0.01f, pos + " came back as " + back);
+        }
+
+        // A map object stands on the nearest cell; a grid inside it counts from that cell.
+        PatientPrefab((QuavaNixObjType)31001);
+        QuavaNixObj obj = QuavaNixUtility.CreateObj("Patient/31001", map.objParent, new Vector2(5.4f, 2.5f));
+        Assert.Equal(new Vector2i(5, 3), obj.gridPos);
+        Assert.Equal(new Vector2i(6, 4), QuavaNixUtility.ExchangeAGridPosToBGridPos(obj, map, new Vector2i(1, 1)));
+        Assert.Equal(new Vector2i(1, 1), QuavaNixUtility.ExchangeAGridPosToBGridPos(map, obj, new Vector2i(6, 4)));
+        Assert.Equal(new Vector2(1.5f, -1f), QuavaNixUtility.ExchangeAMinomexPosToBMinomexPos(map, obj, new Vector2(6.5f, 2f)));
+    }
+}
