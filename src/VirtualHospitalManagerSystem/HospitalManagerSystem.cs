@@ -77,8 +77,8 @@ namespace VirtualHospitalManagerSystem
 
 			if (QuavaNixDataManager.instance.GetObjListByType(patient.currentProcess) != null && QuavaNixDataManager.instance.GetObjListByType(patient.currentProcess).Count > 0)
 			{
-				// 如果都满了 通知病人不要等
-				bool hasEmptyRoom = true;
+				// 如果都满了 通知病人不要等: only a room with places left and its operators present counts
+				bool hasEmptyRoom = false;
 				foreach (QuavaNixUsefulBuilding item in QuavaNixDataManager.instance.GetObjListByType(patient.currentProcess))
 				{
 					if (!item.IsTotalWaiterMax() && item.IsOperatorMax())

@@ -48,7 +48,7 @@ namespace GameServer
                     reply["costInfo"] = new JArray(new JObject { ["type"] = Player.DIAMOND, ["num"] = cost[0].Value });
                 }
                 challenge["count"] = (int)challenge["count"] + 1;
-                challenge["current"] = new JObject { ["id"] = row["id"], ["begin"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+                challenge["current"] = new JObject { ["id"] = row["id"], ["begin"] = Server.Now() };
                 return reply;
             };
 

@@ -128,7 +128,7 @@ namespace GameServer
             server.handlers[25500] = ForPlayer((player, request) =>
             {
                 string id = (string)request["targetGpId"];
-                long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                long now = Server.Now();
                 long cd;
                 if (id == null || id == player.gpId || !server.players.ContainsKey(id)) return Handlers.Status(-2);
                 if (thiefCd.TryGetValue(player.gpId, out cd) && cd >= now) return Handlers.Status(2402);
@@ -149,7 +149,7 @@ namespace GameServer
             // 25507 end the thief's cooldown for diamonds: one a started ten minutes left.
             server.handlers[25507] = ForPlayer((player, request) =>
             {
-                long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                long now = Server.Now();
                 long cd;
                 if (!thiefCd.TryGetValue(player.gpId, out cd) || cd < now) return Handlers.Status(2403);
                 long price = (cd - now) / 600 + 1;

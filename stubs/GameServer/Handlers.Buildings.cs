@@ -11,7 +11,7 @@ namespace GameServer
     {
         private static long Now()
         {
-            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            return Server.Now();
         }
 
         private static int Level(JObject building)

@@ -87,7 +87,7 @@ namespace GameServer
                     areaId = areaId,
                     icon = ((int?)request["icon"] ?? 0).ToString(),
                     profileVersion = (int?)request["profileVersion"] ?? 2,
-                    createdAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                    createdAt = Server.Now(),
                 };
                 created.name = "Doctor" + created.gpId;
                 created.Add(Player.COIN, START_COIN);

@@ -22,7 +22,7 @@ namespace GameServer
                 if (SocietyHandlers.SocietyOf(server, player.gpId) == null) return Handlers.Status(1210);
                 if (row == null) return Handlers.Status(-2);
                 if (current.ContainsKey(player.gpId)) return Handlers.Status(2501);
-                long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                long now = Server.Now();
                 JObject task = new JObject
                 {
                     ["uid"] = (string)request["uid"] ?? Guid.NewGuid().ToString("N"), ["taskId"] = row["id"],

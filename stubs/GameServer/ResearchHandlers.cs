@@ -63,7 +63,7 @@ namespace GameServer
 
         private static long Now()
         {
-            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            return Server.Now();
         }
 
         /// <summary>The player's sciences, kept as the client reads them ("technologyInfo").</summary>

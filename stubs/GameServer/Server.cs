@@ -27,6 +27,17 @@ namespace GameServer
 
         public int Port { get { return ((IPEndPoint)listener_.LocalEndpoint).Port; } }
 
+        /// <summary>
+        /// The server's clock in seconds: real time, unless a host that runs the game's time
+        /// faster shares its clock with the server.
+        /// </summary>
+        public static Func<long> Clock;
+
+        public static long Now()
+        {
+            return Clock != null ? Clock() : DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
         public Server(int port)
         {
             listener_ = new TcpListener(IPAddress.Loopback, port);
@@ -111,7 +122,7 @@ namespace GameServer
                 JObject request = root as JObject ?? envelope;
                 reply = Dispatch(code, Merge(envelope, request));
             }
-            reply["tc"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            reply["tc"] = Now();
             return reply;
         }
 

@@ -96,7 +96,7 @@ namespace GameServer
             server.handlers[22113] = (player, request) =>
             {
                 int type = (int?)request["type"] ?? 0;
-                long end = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400;
+                long end = Server.Now() + 86400;
                 return new JObject { ["updateEliteWorkerPromotion"] = new JObject { ["type"] = type, ["endTime"] = end } };
             };
         }

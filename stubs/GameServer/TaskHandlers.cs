@@ -120,7 +120,7 @@ namespace GameServer
 
         private static long Now()
         {
-            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            return Server.Now();
         }
     }
 }

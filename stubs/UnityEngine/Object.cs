@@ -187,6 +187,13 @@ namespace UnityEngine
 				result = dst;
 				return true;
 			}
+			// A plain [Serializable] class of the game's own is serialized by value: the copy gets its own.
+			if (type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && !type.Assembly.GetName().Name.StartsWith("System"))
+			{
+				result = Activator.CreateInstance(v.GetType(), true);
+				CopyFields(v, result, map, false);
+				return true;
+			}
 			return false; // other references (delegates, dictionaries, ...) come from the new object's constructor
 		}
 

@@ -136,7 +136,7 @@ public class BuildingJobTests
     }
 
     /// <summary>Gives a scene or prefab component its unset object and widget parts, as the editor holds them.</summary>
-    static void Fill(Component component)
+    internal static void Fill(Component component)
     {
         foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {

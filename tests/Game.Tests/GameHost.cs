@@ -30,7 +30,21 @@ public static class GameHost
     /// </summary>
     public static void StartToLogin(bool keepSaved = false)
     {
+        // The managers outlive the engine's objects in this one process: the last test's session
+        // ends the way the game's logout ends it before a fresh start.
+        if (GameModuleManager.GetInstance())
+        {
+            try
+            {
+                GameModuleManager.GetInstance().Clear();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
         EngineLoop.Reset();
+        GameServer.Server.Clock = null;
         if (!keepSaved)
         {
             string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -59,6 +73,29 @@ public static class GameHost
         next();
     }
 
+    /// <summary>
+    /// Runs frames until done, giving the server's replies real time (at most 10 s) to arrive.
+    /// </summary>
+    public static void Await(Func<bool> done, float frameSeconds = 1 / 30f)
+    {
+        if (frameSeconds > 1 / 30f)
+        {
+            // The game's time runs faster than real time: the server shares the game's clock, so
+            // its replies don't set the game back to real time.
+            GameServer.Server.Clock = () => GameManager.GetInstance().GetCurrentTime();
+        }
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.ElapsedMilliseconds < 10000)
+        {
+            EngineLoop.RunFrame(frameSeconds);
+            System.Threading.Thread.Sleep(2);
+        }
+        Assert.True(done(), "not reached within 10 s");
+    }
+
+    /// <summary>
+    /// Runs frames until done; past maxFrames, a reply still on its way gets real time to arrive.
+    /// </summary>
     public static void RunUntil(Func<bool> done, int maxFrames = 900)
     {
         for (int i = 0; i < maxFrames; i++)
@@ -69,6 +106,6 @@ public static class GameHost
             }
             EngineLoop.RunFrame();
         }
-        Assert.True(done(), "not reached within " + maxFrames + " frames");
+        Await(done);
     }
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Reflection;
+using BehaviorTree;
 using QuavaNix;
 using UnityEngine;
 using UnityEngine.UI;
@@ -34,5 +36,289 @@ public class HospitalEventTests
         EngineLoop.RunFrames(2);
         Assert.True(garbage == null);
         Assert.Null(QuavaNixDataManager.instance.GetObjListByType(QuavaNixObjType.Garbage));
+    }
+
+    /// <summary>
+    /// A server building's prefab: its working and disabled looks and its repair button.
+    /// </summary>
+    static void ServerBuildingPrefab(int id)
+    {
+        var prefab = Resources.Load<GameObject>(QuavaNixUtility.MY_RESOURCE_PATH + "Building/" + id);
+        if (prefab.GetComponent<ServerBuilding>() == null)
+        {
+            Fill(prefab.AddComponent<ServerBuilding>()).objType = (QuavaNixObjType)id;
+        }
+    }
+
+    /// <summary>Gives a scene or prefab component its unset object and widget parts, as the editor holds them.</summary>
+    static T Fill<T>(T component) where T : Component
+    {
+        foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (field.FieldType == typeof(GameObject) && field.GetValue(component) as GameObject == null)
+            {
+                field.SetValue(component, WorldTests.Part(component.gameObject, field.Name));
+            }
+            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(component) as Component == null)
+            {
+                field.SetValue(component, WorldTests.Part(component.gameObject, field.Name).AddComponent(field.FieldType));
+            }
+        }
+        return component;
+    }
+
+    /// <summary>The reward tip panel every server reward shows (a prefab, not in the project).</summary>
+    static void RewardTip()
+    {
+        var tips = (GameObject)Resources.Load("GuiPrefab/Tip/TipPanel");
+        if (tips.GetComponent<WeakTip>() == null)
+        {
+            tips.AddComponent<UIPanel>();
+            Fill(tips.AddComponent<WeakTip>()).mOffsetTop.AddComponent<UIGrid>();
+        }
+    }
+
+    static JsonValue Placed(string buildId, int configId, int x, int life)
+    {
+        return JsonValue.Parse("{\"buildId\":\"" + buildId + "\",\"configId\":" + configId + ",\"isCollect\":0,\"isCompleted\":1,\"buildEndTime\":0,"
+            + "\"position\":{\"x\":" + x + ",\"y\":20},\"info\":{\"level\":0,\"levelUpEndTime\":0,\"life\":" + life + ",\"updateTime\":0}}");
+    }
+
+    /// <summary>
+    /// A wishing tree gives green and a bath warmth (GameConfigBuildingInfo's stateValue) while in
+    /// service; the state bar level is 1 + value / (patients * coefficient), at most 4. A building
+    /// whose service time runs out stops giving it until repaired; one deleted gives it no more.
+    /// </summary>
+    [Fact]
+    public void TreesAndBathsGiveGreenAndWarmthWhileInService()
+    {
+        WorldTests.EnterMap();
+        // The managers hold the previous session's hospital until the return to the login clears them.
+        StateManager.GetInstance().ClearData();
+        PatientManager.GetInstance().ClearData();
+        if (QuavaNixHUDManager.instance == null)
+        {
+            var hud = new GameObject("HUD");
+            hud.SetActive(false);
+            Fill(hud.AddComponent<QuavaNixHUDManager>());
+            hud.SetActive(true);
+        }
+        ServerBuildingPrefab(14201);
+        ServerBuildingPrefab(14301);
+        JsonValue buildings = JsonValue.Array();
+        buildings.Add(Placed("tree", 14201, 20, 100));
+        buildings.Add(Placed("bath", 14301, 30, 1));
+        buildings.Add(Placed("oldTree", 14201, 40, 0));
+        BuildingManager.GetInstance().ResetBuildingInfoJson(buildings, JsonValue.Array());
+        BuildingManager.GetInstance().InitNetBuilding();
+        EngineLoop.RunFrame();
+        StateManager states = StateManager.GetInstance();
+        Assert.Equal(10f, states.green);
+        Assert.Equal(20f, states.warm);
+        Assert.Equal(QuavaNixObjState.Disable, BuildingManager.GetInstance().GetMyBuildingInfo("oldTree").currentState);
+        Assert.Equal(4, states.GetStateByType(BuildType.TreeBuild));
+        WorldTests.NewPatient((QuavaNixObjType)31001);
+        WorldTests.NewPatient((QuavaNixObjType)31001);
+        // Two patients at coefficient 0.5: green 10 gives 1 + 10 = 11, capped at 4.
+        Assert.Equal(4, states.GetStateByType(BuildType.TreeBuild));
+
+        // The bath's second of service runs out: its warmth goes, and the repair prompt shows.
+        var bath = (ServerBuildingInfo)BuildingManager.GetInstance().GetMyBuildingInfo("bath");
+        GameHost.RunUntil(() => bath.currentState == QuavaNixObjState.Disable, 200);
+        Assert.Equal(0f, states.warm);
+        Assert.True(states.IsShowTips());
+        Assert.Equal(2, states.GetFixBuild().Count);
+        // The repair answer (coins charged, with the reward tip) puts it back in service.
+        RewardTip();
+        states.UpdateBuild(JsonValue.Parse("{\"updateBuildingInfo\":[{\"buildId\":\"bath\",\"info\":{\"life\":600,\"updateTime\":0}}]}"));
+        Assert.Equal(20f, states.warm);
+        Assert.Equal(600f, bath.serverTimeCd);
+
+        // The tree deleted: its green is taken off once, and a second stop changes nothing.
+        var tree = (ServerBuildingInfo)BuildingManager.GetInstance().GetMyBuildingInfo("tree");
+        states.DelInfo(tree);
+        states.UpdateInfo(tree, false);
+        Assert.Equal(0f, states.green);
+        Assert.Equal(1, states.GetStateByType(BuildType.TreeBuild));
+    }
+
+    /// <summary>
+    /// The troublemaker (BadGuy, 31011) counts down on open ground and, on most rolls, sets a fire
+    /// where it stands (the hint 3 shown). The fire does not block the way; clicked, it is put out
+    /// for the length of its quench animation and leaves; one left alone burns out after
+    /// flameBurningTime.
+    /// </summary>
+    [Fact]
+    public void TroublemakerSetsFiresThatArePutOutOrBurnOut()
+    {
+        WorldTests.EnterMap();
+        BadGuy prefabGuy = WorldTests.Prefab<BadGuy>("Patient/31011", QuavaNixObjType.BadGuy);
+        if (prefabGuy.fireObj == null)
+        {
+            prefabGuy.fireObj = WorldTests.Part(prefabGuy.gameObject, "FireTip");
+            prefabGuy.fireTime = WorldTests.Part(prefabGuy.gameObject, "FireTime").AddComponent<Text>();
+        }
+        var firePrefab = (GameObject)Resources.Load(QuavaNixUtility.MY_RESOURCE_PATH + "Building/16001");
+        if (firePrefab.GetComponent<Fire>() == null)
+        {
+            Fire prefabFire = firePrefab.AddComponent<Fire>();
+            prefabFire.objType = QuavaNixObjType.Fire;
+            prefabFire.topBtn = WorldTests.Part(firePrefab, "Top");
+            prefabFire.quenchFire = WorldTests.Part(firePrefab, "Quench").AddComponent<Anim2DController>();
+            var quench = new Anim2DData { state = Anim2DState.Action, frameTime = 0.1f };
+            quench.frameImage.AddRange(new Sprite[12]);
+            prefabFire.quenchFire.animList = new List<Anim2DData> { quench };
+        }
+        var hints = new List<int>();
+        EventNotificationCenter.GetInstance().AddListener<int>("show_point_out", hints.Add);
+        var guy = (BadGuy)WorldTests.NewPatient(QuavaNixObjType.BadGuy);
+
+        GameHost.RunUntil(() => QuavaNixDataManager.instance.GetObjListByType(QuavaNixObjType.Fire) != null, 30000);
+        var fire = (Fire)QuavaNixDataManager.instance.GetObjListByType(QuavaNixObjType.Fire)[0];
+        Assert.Contains(3, hints);
+        Assert.True(QuavaNixDataManager.instance.HasFire(fire.gridPos));
+        Assert.True(QuavaNixDataManager.instance.IsCanPathThrough(fire.gridPos));
+
+        // Clicked: 12 frames of 0.1 s put it out; a second click meanwhile changes nothing.
+        fire.topBtn.GetComponent<QuavaNixEventListener>().onClick(fire.topBtn);
+        Assert.True(fire._isDeleting);
+        Assert.False(QuavaNixDataManager.instance.HasFire(fire.gridPos));
+        fire.topBtn.GetComponent<QuavaNixEventListener>().onClick(fire.topBtn);
+        EngineLoop.RunFrames(30);
+        Assert.True(fire != null);
+        EngineLoop.RunFrames(10);
+        Assert.True(fire == null);
+
+        // The next fire, left alone, is gone flameBurningTime (60 s) after it started.
+        GameHost.RunUntil(() => QuavaNixDataManager.instance.GetObjListByType(QuavaNixObjType.Fire) != null, 30000);
+        fire = (Fire)QuavaNixDataManager.instance.GetObjListByType(QuavaNixObjType.Fire)[0];
+        Vector2i burnt = fire.gridPos;
+        EngineLoop.RunFrames(59 * 30);
+        Assert.True(fire != null);
+        EngineLoop.RunFrames(31);
+        Assert.True(fire == null);
+        Assert.False(QuavaNixDataManager.instance.HasFire(burnt));
+        EventNotificationCenter.GetInstance().RemoveListener<int>("show_point_out", hints.Add);
+    }
+
+    /// <summary>
+    /// The inspector's visit as the car brings it: the car drives in and lays the carpet, the
+    /// inspector walks four rounds, judging greenery, warmth, litter and idle patients (a good or
+    /// bad reaction each; with no patients the last is skipped), hands in its score, walks back
+    /// and leaves; the carpet rolls up and the car drives off.
+    /// </summary>
+    [Fact]
+    public void InspectorJudgesFourThingsThenLeavesWithCarpetAndCar()
+    {
+        WorldTests.EnterMap();
+        PatientManager.GetInstance().ClearData();
+        StateManager.GetInstance().ClearData();
+        var server = new GameServer.Server(0);
+        server.Start();
+        PlatformMetaData.Instance.topSLBPort = server.Port;
+        SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
+        // The map's first commands went out before there was a server: the player confirms the
+        // retry dialog (its prefab is not in the project), which sends the waiting one again.
+        var waiting = (Queue<SocketNetCommand>)typeof(SocketManager).GetField("commands", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SocketManager.GetInstance());
+        if (waiting.Count > 0)
+        {
+            waiting.Peek().SendAgain(null);
+        }
+        RewardTip();
+        var result = (GameObject)Resources.Load(InspectorResultController.OBJ_PATH);
+        if (result.GetComponent<InspectorResultController>() == null)
+        {
+            Fill(result.AddComponent<InspectorResultController>());
+        }
+        var carPrefab = (GameObject)Resources.Load(QuavaNixUtility.MY_RESOURCE_PATH + "Others/InspectorCar");
+        if (carPrefab.GetComponent<InspectorCar>() == null)
+        {
+            Fill(carPrefab.AddComponent<InspectorCar>()).objType = QuavaNixObjType.None;
+            var carpet = (GameObject)Resources.Load(QuavaNixUtility.MY_RESOURCE_PATH + "Carpet");
+            Fill(carpet.AddComponent<InspectorCarpet>());
+            Inspector prefab = WorldTests.Prefab<Inspector>("Others/Inspector", QuavaNixObjType.Inspector);
+            prefab.headTip.gameObject = WorldTests.Part(prefab.gameObject, "HeadTip");
+            prefab.headTip.anim2DCtrl = prefab.headTip.gameObject.AddComponent<Anim2DController>();
+        }
+        InspectorCar.Create(false);
+        GameHost.RunUntil(() => GameObject.Find("Inspector") != null, 300);
+        var inspector = GameObject.Find("Inspector").GetComponent<Inspector>();
+        Assert.NotNull(InspectorCarpet.instance);
+        Assert.True(Inspector.isStartCalculate);
+        Assert.False(Inspector.CreateInspector());
+
+        var reactions = new List<Anim2DState>();
+        bool reacting = false;
+        GameHost.RunUntil(() =>
+        {
+            if (inspector.isExamAnim && !reacting)
+            {
+                reactions.Add(inspector.headTip.anim2DCtrl.currentState);
+            }
+            reacting = inspector.isExamAnim;
+            return inspector.mainAI.currentState == BehaviorType.Destroy;
+        }, 60000);
+        // No trees or baths: greenery and warmth are judged bad; no litter is good.
+        Assert.Equal(new[] { Anim2DState.ActionLeft, Anim2DState.ActionLeft, Anim2DState.ActionRight }, reactions);
+        Assert.False(Inspector.isStartCalculate);
+        // The score handed in: a quarter of greenery's and warmth's 2 each (level 1), litter's full 2,
+        // none for cures, the full 1 for no deaths and 2 for no one leaving: 6.0, shown on the result
+        // and added to the hospital's extra score.
+        GameHost.RunUntil(() => OverviewManager.GetInstance().GetOverviewInfo().extraScore_ == 6, 300);
+        InspectorResultController shown = GameObject.Find(result.name + "(Clone)").GetComponent<InspectorResultController>();
+        Assert.Equal("6.0", shown.score.text);
+        Assert.Equal("+6", shown.addBadge.text);
+        GameHost.RunUntil(() => inspector == null, 20000);
+        GameHost.RunUntil(() => InspectorCarpet.instance == null && InspectorCar.instance == null, 300);
+    }
+
+    /// <summary>
+    /// A theft report (the "be attacked" view) sounds the alarm: the overlay pulses its alpha
+    /// 0 to 1 and back each second at speed 2, with the hint 6; a second report shares the one
+    /// alarm (the hint again); closing a report stops it, and the next report starts a new one.
+    /// The player's own attack result sounds none.
+    /// </summary>
+    [Fact]
+    public void TheftReportSoundsOneAlarmUntilClosed()
+    {
+        GameHost.StartAndLoadConfigs();
+        var alarmPrefab = (GameObject)Resources.Load(AlarmPanelController.GUI_PATH);
+        if (alarmPrefab.GetComponent<AlarmPanelController>() == null)
+        {
+            Fill(alarmPrefab.AddComponent<AlarmPanelController>());
+            var report = (GameObject)Resources.Load(MsgThief.PREFAB_PATH);
+            report.AddComponent<UIComponent>();
+            Fill(report.AddComponent<MsgThief>());
+            RewardTip();
+            // The "forgiven" tip line shown when a report is closed.
+            var line = (GameObject)Resources.Load("GuiPrefab/Tip/TipChild");
+            line.AddComponent<UIPanel>();
+            line.AddComponent<TipOpenAnim>();
+            Fill(line.AddComponent<TipChildController>());
+        }
+        var hints = new List<int>();
+        EventNotificationCenter.GetInstance().AddListener<int>("show_point_out", hints.Add);
+        var coins = new RewardInfo();
+        coins.AddRewardItem(new KnapsackItem(KnapsackType.Coin, 300));
+
+        MsgThief first = MsgThief.Create(new ThiefAttackInfo("Thief", coins, 1));
+        AlarmPanelController alarm = AlarmPanelController.instance;
+        EngineLoop.RunFrame(0.25f);
+        EngineLoop.RunFrame(0.5f);
+        Assert.Equal(0.5f, alarm.alarmSpr.alpha, 3);
+        EngineLoop.RunFrame(0.25f);
+        Assert.Equal(0.5f, alarm.alarmSpr.alpha, 3);
+        MsgThief second = MsgThief.Create(new ThiefAttackInfo("Thief", coins, 1));
+        Assert.Same(alarm, AlarmPanelController.instance);
+        Assert.Equal(new[] { 6, 6 }, hints);
+
+        UIEventListener.Get(first.cancelBtn).onClick(first.cancelBtn);
+        EngineLoop.RunFrames(2);
+        Assert.True(alarm == null && AlarmPanelController.instance == null);
+        MsgThief.Create(new ThiefAttackInfo("Thief", coins, 1));
+        Assert.NotNull(AlarmPanelController.instance);
+        MsgThief.Create(new ThiefAttackInfo("Me", coins, 1), true);
+        Assert.Equal(new[] { 6, 6, 6 }, hints);
+        EventNotificationCenter.GetInstance().RemoveListener<int>("show_point_out", hints.Add);
     }
 }

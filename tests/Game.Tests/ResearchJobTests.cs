@@ -77,13 +77,7 @@ public class ResearchJobTests
     /// <summary>Runs frames until the condition holds, giving the server's replies real time to arrive.</summary>
     internal static void Await(System.Func<bool> done)
     {
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (!done() && clock.ElapsedMilliseconds < 10000)
-        {
-            EngineLoop.RunFrame();
-            System.Threading.Thread.Sleep(2);
-        }
-        Assert.True(done(), "not reached within 10 s");
+        GameHost.Await(done);
     }
 
     /// <summary>
@@ -92,13 +86,7 @@ public class ResearchJobTests
     /// </summary>
     internal static void RunGameTimeUntil(System.Func<bool> done)
     {
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (!done() && clock.ElapsedMilliseconds < 10000)
-        {
-            EngineLoop.RunFrame(1f);
-            System.Threading.Thread.Sleep(2);
-        }
-        Assert.True(done(), "not reached within 10 s");
+        GameHost.Await(done, 1f);
     }
 
     [Fact]

@@ -77,13 +77,7 @@ public class SocietyJobTests : IDisposable
     /// <summary>Runs frames until the condition holds, giving the server's replies real time to arrive.</summary>
     internal static void Await(Func<bool> done)
     {
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (!done() && clock.ElapsedMilliseconds < 10000)
-        {
-            EngineLoop.RunFrame();
-            System.Threading.Thread.Sleep(2);
-        }
-        Assert.True(done(), "not reached within 10 s");
+        GameHost.Await(done);
     }
 
     /// <summary>A command of another player, as the server gets it.</summary>

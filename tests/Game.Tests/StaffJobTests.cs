@@ -47,7 +47,7 @@ public class StaffJobTests : IDisposable
     {
         bool answered = false;
         SocketDelayManager.Instance.SendDelay(new SocketNetCommand(20007, json => answered = true, json => answered = true));
-        GameHost.RunUntil(() => answered, 20000);
+        GameHost.Await(() => answered);
     }
 
     public void Dispose()

@@ -68,7 +68,15 @@ public class TaskJobTests
         // The next period arrives with the player's data on the return from a visit.
         EventNotificationCenter.GetInstance().Broadcast("fetch_player_info",
             JsonValue.Parse("{\"eventInfo\":[{\"eventId\":1000,\"beginTime\":100,\"endTime\":200}]}"));
-        Assert.Equal(1.5f, activity.GetEffect(ActivityEffectType.MoneyIncrease).effectValue);
+        try
+        {
+            Assert.Equal(1.5f, activity.GetEffect(ActivityEffectType.MoneyIncrease).effectValue);
+        }
+        finally
+        {
+            // The logout's clearing: no event of this player stays running for the next test.
+            activity.ClearData();
+        }
     }
 
     [Fact]
@@ -207,10 +215,7 @@ public static class TaskScene
         GameModuleManager modules = GameModuleManager.GetInstance();
         modules.Clear(true);
         // The same player as the last run, known before this run's first request goes out.
-        PlayerInfo.GetInstance().RefreshData(JsonValue.Parse("{\"gpId\":\"p1\",\"name\":\"Dr\"}"));
-        bool loaded = false;
-        modules.StartCoroutine(Load(modules, () => loaded = true));
-        GameHost.RunUntil(() => loaded);
+        PlayerInfo.GetInstance().RefreshData(JsonValue.Parse("{\"gpId\":\"p1\",\"name\":\"Dr\",\"nextResetTime\":" + Tomorrow() + "}"));
         var mask = (GameObject)Resources.Load("Prefab/LoadingMaskLayer");
         if (mask.GetComponent<LoadingMaskLayerController>() == null)
         {
@@ -251,6 +256,9 @@ public static class TaskScene
             };
             tools.SetActive(true);
         }
+        bool loaded = false;
+        modules.StartCoroutine(Load(modules, () => loaded = true));
+        GameHost.RunUntil(() => loaded);
         server = new GameServer.Server(0);
         server.Start();
         var player = new GameServer.Player { gpId = "p1", name = "Dr" };
@@ -258,6 +266,12 @@ public static class TaskScene
         PlatformMetaData.Instance.topSLBPort = server.Port;
         SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
         return player;
+    }
+
+    /// <summary>The next day's reset time, as the server gives it.</summary>
+    static long Tomorrow()
+    {
+        return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 24 * 3600;
     }
 
     static System.Collections.IEnumerator Load(GameModuleManager modules, Action done)
@@ -276,7 +290,7 @@ public static class TaskScene
     /// <summary>The player's data as "fetch_player_info" carries the gameProfile (quotes written as ').</summary>
     public static void GiveProfile(string profile)
     {
-        JsonValue json = JsonValue.Parse(("{'gpId':'p1','name':'Dr','nextResetTime':0," + profile + "}").Replace('\'', '"'));
+        JsonValue json = JsonValue.Parse(("{'gpId':'p1','name':'Dr','nextResetTime':" + Tomorrow() + "," + profile + "}").Replace('\'', '"'));
         // In one run of the game the player's info is the first to hear of the profile (its listener
         // is the first scene's); tests share one process, where earlier runs' managers listen first
         // and may send requests at once, so the player is named before them.

@@ -14,9 +14,14 @@ public class WorldTests
     /// map manager and its layer nodes, the hospital system and the behaviour message centre,
     /// entered after the configs are loaded and the player's data has come (plots 1 and 3 open).
     /// </summary>
-    internal static QuavaNixObjManager EnterMap()
+    internal static QuavaNixObjManager EnterMap(Action loggedIn = null)
     {
         GameHost.StartAndLoadConfigs();
+        // What the login sets before the map is entered (a test's server address).
+        if (loggedIn != null)
+        {
+            loggedIn();
+        }
         // Managers the scenes hold beside the game's managers, kept across scenes with them.
         GameObject managers = GameObject.Find("GameManager");
         if (RuneManager.instance == null)
@@ -125,7 +130,7 @@ public class WorldTests
         var patient = Prefab<QuavaNixPatient>("Patient/" + (int)type, type);
         if (patient.beforeCured == null)
         {
-            patient.beforeCured = patient.GetComponentInChildren<Image>();
+            patient.beforeCured = patient.GetComponentInChildren<Image>(true);
             patient.afterCured = Part(patient.gameObject, "After").AddComponent<Image>();
             patient.afterCured.gameObject.AddComponent<Anim2DController>();
             patient.afterCured.gameObject.SetActive(false);

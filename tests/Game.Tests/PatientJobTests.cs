@@ -1,0 +1,242 @@
+using System.Collections.Generic;
+using GameServer;
+using Newtonsoft.Json.Linq;
+using QuavaNix;
+using UnityEngine;
+using Xunit;
+
+public class PatientJobTests
+{
+    /// <summary>
+    /// The map as WorldTests enters it, the game pointed at the server stand-in with the player's
+    /// id as the login gives it.
+    /// </summary>
+    static Player EnterHospital()
+    {
+        var server = new Server(0);
+        server.Start();
+        var player = new Player { gpId = "1001", name = "Doctor" };
+        server.players[player.gpId] = player;
+        WorldTests.EnterMap(() =>
+        {
+            // The managers hold the previous session's player until the return to the login clears them.
+            GameModuleManager.GetInstance().ClearData();
+            PlatformMetaData.Instance.topSLBPort = server.Port;
+            SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
+        });
+        // The player's id, which the login's profile brings (the map's own profile has none).
+        PlayerInfo.GetInstance().SetGpId(player.gpId);
+        ResearchJobTests.PrepareSceneForReplies();
+        // The main scene's item-group ranges (inspector data): equipment ids 5xxxx as in GameConfigEquip.
+        var tools = new GameObject("KnapsackTools");
+        tools.SetActive(false);
+        tools.AddComponent<KnapsackTools>().Group = new List<KnapsackGroup> { new KnapsackGroup { type = KnapGroup.Equip, id = 50000, maxId = 59999 } };
+        tools.SetActive(true);
+        // The map's HUD, which takes each new building (its parts filled in, as the scene holds them).
+        var hud = new GameObject("HUD");
+        hud.SetActive(false);
+        BuildingJobTests.Fill(hud.AddComponent<QuavaNixHUDManager>());
+        hud.SetActive(true);
+        // The person HUD prefab (state icons over a patient's head).
+        var personHud = Resources.Load<GameObject>("QuavaNixObj/Others/PersonHud");
+        if (personHud.GetComponent<PersonHudController>() == null)
+        {
+            BuildingJobTests.Fill(personHud.AddComponent<PersonHudController>());
+        }
+        // The ghost rising from a patient who dies.
+        var ghost = Resources.Load<GameObject>("QuavaNixObj/Ghost");
+        if (ghost.GetComponent<Ghost>() == null)
+        {
+            BuildingJobTests.Fill(ghost.AddComponent<Ghost>());
+        }
+        return player;
+    }
+
+    /// <summary>A department placed on the map (its prefab authored as the asset holds it).</summary>
+    static QuavaNixUsefulBuilding Department(int type, Vector2 position)
+    {
+        var prefab = (GameObject)Resources.Load("QuavaNixObj/Building/" + type);
+        if (prefab.GetComponent<QuavaNixUsefulBuilding>() == null)
+        {
+            prefab.AddComponent<QuavaNixUsefulBuilding>().objType = (QuavaNixObjType)type;
+            BuildingJobTests.Fill(prefab.GetComponent<QuavaNixUsefulBuilding>());
+        }
+        var room = (QuavaNixUsefulBuilding)BuildingManager.GetInstance().CreateNewBuilding((QuavaNixObjType)type, position);
+        // Put down where it stands, as the HUD's confirm does.
+        room.ConfirmDrag();
+        return room;
+    }
+
+    /// <summary>
+    /// A patient arrives, waits for its department, is cured there and pays: the building's service
+    /// share of the patient's coin plus the level's earning goes into the bag, the patient leaves the
+    /// hospital's list and the server hears the cure.
+    /// </summary>
+    [Fact]
+    public void ArrivingPatientIsCuredInItsDepartmentAndPays()
+    {
+        Player player = EnterHospital();
+        QuavaNixUsefulBuilding room = Department(11002, new Vector2(20, 20));
+        QuavaNixPatient patient = WorldTests.NewPatient((QuavaNixObjType)31001);
+        ResearchJobTests.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).ContainsKey(patient.data.uId));
+        Assert.Equal((QuavaNixObjType)11002, patient.currentProcess);
+        int coins = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin);
+
+        patient.mBuilding = room;
+        patient.data.cureProcess = patient.data.value;
+        patient._currentProcess = patient.data.config.buildIds.Count;
+        patient.data.UpdateState(QuavaNixObjState.CureEnd);
+        Assert.Equal(coins + 50 * 60 / 100 + 50, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(QuavaNixObjState.CureSuccess, patient.data.currentState);
+        Assert.DoesNotContain(patient.data.uId, PatientManager.GetInstance().GetPatientUIdList());
+        ResearchJobTests.Await(() => ((JObject)player.data["patients"]).Count == 0);
+    }
+
+    /// <summary>Cures the patient's last step in the room with the given progress, as the room's operation ends it.</summary>
+    static void EndCure(QuavaNixPatient patient, QuavaNixUsefulBuilding room, int progress)
+    {
+        patient.mBuilding = room;
+        patient.data.cureProcess = progress;
+        patient._currentProcess = patient.data.config.buildIds.Count;
+        patient.data.UpdateState(QuavaNixObjState.CureEnd);
+    }
+
+    /// <summary>
+    /// A patient registering is told when its department is missing, and when every room of it is
+    /// full so that waiting is in vain.
+    /// </summary>
+    [Fact]
+    public void RegistrationTellsOfAMissingDepartmentAndOfFullRooms()
+    {
+        EnterHospital();
+        var noRoom = new List<QuavaNixPatient>();
+        var full = new List<QuavaNixPatient>();
+        EventNotificationCenter.GetInstance().AddListener<QuavaNixPatient>(MsgEvent.NoDepartment, p => noRoom.Add(p));
+        EventNotificationCenter.GetInstance().AddListener<QuavaNixPatient>(MsgType.queue_max.ToString(), p => full.Add(p));
+        QuavaNixPatient first = WorldTests.NewPatient((QuavaNixObjType)31001);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(new[] { first }, noRoom);
+
+        // A room that takes no one yet (no operator, no places) is full.
+        Department(11002, new Vector2(20, 20));
+        QuavaNixPatient second = WorldTests.NewPatient((QuavaNixObjType)31001);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(new[] { first }, noRoom);
+        Assert.Contains(second, full);
+    }
+
+    /// <summary>
+    /// A cure that cannot succeed ends by its reason: without the patient's science it leaves (the
+    /// room is still paid), an emergency patient dies instead, and one whose mood runs out leaves angry;
+    /// each is reported to the server and leaves the hospital's list.
+    /// </summary>
+    [Fact]
+    public void FailedCuresEndByTheirReason()
+    {
+        Player player = EnterHospital();
+        QuavaNixUsefulBuilding room = Department(11002, new Vector2(20, 20));
+        var leaves = new List<LeaveReason>();
+        EventNotificationCenter.GetInstance().AddListener<LeaveReason, int>(MsgType.PatientLeave.ToString(), (reason, id) => leaves.Add(reason));
+
+        QuavaNixPatient noScience = WorldTests.NewPatient((QuavaNixObjType)31002);
+        ResearchJobTests.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).Count == 1);
+        int coins = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin);
+        EndCure(noScience, room, noScience.data.value);
+        Assert.Equal(QuavaNixObjState.CureFailed, noScience.data.currentState);
+        Assert.Equal(PatientInfo.CureFailedReason.Technology, noScience.data.GetCureFailedReason());
+        Assert.Equal(new[] { LeaveReason.CureFailByScience }, leaves);
+        Assert.Equal(coins + 50 * 60 / 100 + 50, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        ResearchJobTests.Await(() => ((JObject)player.data["patients"]).Count == 0);
+
+        QuavaNixPatient angry = WorldTests.NewPatient((QuavaNixObjType)31001);
+        GameHost.RunUntil(() => angry.data.currentState == QuavaNixObjState.Stroll, 20);
+        angry.data.mood.current = 0;
+        EngineLoop.RunFrames(2);
+        Assert.Equal(PatientInfo.CureFailedReason.Angry, angry.data.GetCureFailedReason());
+        Assert.Equal(LeaveReason.Angry, leaves[leaves.Count - 1]);
+        Assert.DoesNotContain(angry.data.uId, PatientManager.GetInstance().GetPatientUIdList());
+    }
+
+    /// <summary>
+    /// Each emergency patient called takes one of the wave's remaining places; the wave is over once
+    /// its cures and deaths together reach its total, an emergency patient whose cure fails dying.
+    /// </summary>
+    [Fact]
+    public void EmergencyWaveCountsItsPlacesCuresAndDeaths()
+    {
+        EnterHospital();
+        QuavaNixUsefulBuilding room = Department(11002, new Vector2(20, 20));
+        PatientManager patients = PatientManager.GetInstance();
+        patients.emergencyInfo.RefreshCurrent(JsonValue.Parse("{\"patientId\":31001,\"restCount\":2,\"totalCount\":2,\"cureCount\":0,\"endTime\":0,\"deathCount\":0}"));
+        int over = 0;
+        patients.emergencyInfo.currentInfo.emergencyTaskOver = () => over++;
+        WorldTests.NewPatient((QuavaNixObjType)31001);
+        var before = new HashSet<string>(patients.GetPatientUIdList());
+        patients.CreateEmergencyPatient();
+        patients.CreateEmergencyPatient();
+        Assert.Equal(0, patients.emergencyInfo.currentInfo.restCount);
+        Assert.Equal(2, patients.GetEmergencyPatient().Count);
+        Assert.All(patients.GetEmergencyPatient(), p => Assert.DoesNotContain(p.uId, before));
+
+        EndCure(patients.GetEmergencyPatient()[0].patient, room, 100000);
+        Assert.Equal(1, patients.emergencyInfo.currentInfo.cureCount);
+        Assert.Equal(0, over);
+        PatientInfo dying = patients.GetEmergencyPatient()[1];
+        EndCure(dying.patient, room, 0);
+        Assert.Equal(QuavaNixObjState.Dead, dying.healthInfo.currentState);
+        Assert.Equal(1, patients.emergencyInfo.currentInfo.deathCount);
+        Assert.Equal(1, over);
+    }
+
+    /// <summary>
+    /// A patient's first level is always open; a higher one is open once unlocked up to it (from the
+    /// login's records or unlocked in play), and a type arrives at the level chosen for it, with that
+    /// level's row.
+    /// </summary>
+    [Fact]
+    public void PatientLevelsUnlockAndArriveAtTheChosenLevel()
+    {
+        EnterHospital();
+        PatientManager patients = PatientManager.GetInstance();
+        var phone = (QuavaNixObjType)31001;
+        Assert.True(patients.IsPatientUnlock(phone, 1));
+        Assert.False(patients.IsPatientUnlock(phone, 2));
+        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse("{\"unlockPatientInfo\":[{\"id\":31001,\"level\":2,\"current\":1}]}"));
+        Assert.True(patients.IsPatientUnlock(phone, 2));
+        Assert.False(patients.IsPatientUnlock(phone, 3));
+        patients.UnlockPatient((QuavaNixObjType)31002, 1);
+        Assert.False(patients.IsPatientUnlock((QuavaNixObjType)31002, 2));
+
+        Assert.Equal(100, WorldTests.NewPatient(phone).data.value);
+        patients.ChangePatientCurrentLevel(phone, 2);
+        QuavaNixPatient second = WorldTests.NewPatient(phone);
+        Assert.Equal(2, second.data.config.level);
+        Assert.Equal(200, second.data.value);
+    }
+
+    /// <summary>
+    /// Arrivals stop once the day's recruits reach the level's number plus those added (bought), or
+    /// when the map holds the level's upper limit; each arrival counts as a recruit.
+    /// </summary>
+    [Fact]
+    public void ArrivalsStopAtTheDaysNumberPlusAddedPatients()
+    {
+        EnterHospital();
+        PatientManager patients = PatientManager.GetInstance();
+        // Level 1: 10 a day, 25 on the map at most.
+        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse("{\"recruitedPatientCount\":9,\"addedPatientCount\":1}"));
+        Assert.Equal(2, patients.GetLastPatientNum());
+        WorldTests.NewPatient((QuavaNixObjType)31001);
+        Assert.False(patients.CheckPatientMax());
+        WorldTests.NewPatient((QuavaNixObjType)31001);
+        Assert.Equal(0, patients.GetLastPatientNum());
+        Assert.True(patients.CheckPatientMax());
+        OverviewManager.GetInstance().AddForeverPatient(30);
+        Assert.False(patients.CheckPatientMax());
+        while (patients.GetAllPatientCount() < 25)
+        {
+            WorldTests.NewPatient((QuavaNixObjType)31001);
+        }
+        Assert.True(patients.CheckPatientMax());
+    }
+}
