@@ -111,20 +111,7 @@ public class BuildingJobTests
         var canvas = new GameObject("Canvas");
         var mapGo = new GameObject("QuavaNix");
         mapGo.transform.SetParent(canvas.transform);
-        var map = mapGo.AddComponent<QuavaNixObjManager>();
-        map.cameraParent = (RectTransform)Child(mapGo, "Camera").transform;
-        map.underParent = (RectTransform)Child(mapGo, "Under").transform;
-        map.shadowParent = (RectTransform)Child(mapGo, "Shadow").transform;
-        map.objParent = (RectTransform)Child(mapGo, "Obj").transform;
-        map.objTopParent = (RectTransform)Child(mapGo, "ObjTop").transform;
-        map.bgGrid = Child(mapGo, "Bg").AddComponent<GridLayoutGroup>();
-        map.lineObj = Child(mapGo, "Line");
-        map.cheatLabel = Child(mapGo, "Cheat");
-        map.mapCamera = Child(mapGo, "MapCamera").AddComponent<Camera>();
-        map.uiCamera = Child(mapGo, "UICamera").AddComponent<Camera>();
-        map.bgList = new List<Image>();
-        map.wallList = new List<Image>();
-        map.simple3DList = new List<Simple3DEffect>();
+        var map = WorldTests.MapManager(mapGo);
         EngineLoop.RunFrames(2);
     }
 

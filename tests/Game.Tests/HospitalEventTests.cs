@@ -113,14 +113,16 @@ public class HospitalEventTests
         BuildingManager.GetInstance().InitNetBuilding();
         EngineLoop.RunFrame();
         StateManager states = StateManager.GetInstance();
-        Assert.Equal(10f, states.green);
+        Assert.Equal(1f, states.green);
         Assert.Equal(20f, states.warm);
         Assert.Equal(QuavaNixObjState.Disable, BuildingManager.GetInstance().GetMyBuildingInfo("oldTree").currentState);
+        // With no patients any green is the top level.
         Assert.Equal(4, states.GetStateByType(BuildType.TreeBuild));
         WorldTests.NewPatient((QuavaNixObjType)31001);
         WorldTests.NewPatient((QuavaNixObjType)31001);
-        // Two patients at coefficient 0.5: green 10 gives 1 + 10 = 11, capped at 4.
-        Assert.Equal(4, states.GetStateByType(BuildType.TreeBuild));
+        // Two patients at coefficient 0.5: green 1 gives 1 + 1 = 2; warmth 20 gives 21, capped at 4.
+        Assert.Equal(2, states.GetStateByType(BuildType.TreeBuild));
+        Assert.Equal(4, states.GetStateByType(BuildType.WarmBuild));
 
         // The bath's second of service runs out: its warmth goes, and the repair prompt shows.
         var bath = (ServerBuildingInfo)BuildingManager.GetInstance().GetMyBuildingInfo("bath");
@@ -171,7 +173,7 @@ public class HospitalEventTests
         }
         var hints = new List<int>();
         EventNotificationCenter.GetInstance().AddListener<int>("show_point_out", hints.Add);
-        var guy = (BadGuy)WorldTests.NewPatient(QuavaNixObjType.BadGuy);
+        WorldTests.NewPatient(QuavaNixObjType.BadGuy);
 
         GameHost.RunUntil(() => QuavaNixDataManager.instance.GetObjListByType(QuavaNixObjType.Fire) != null, 30000);
         var fire = (Fire)QuavaNixDataManager.instance.GetObjListByType(QuavaNixObjType.Fire)[0];
@@ -270,12 +272,13 @@ public class HospitalEventTests
         Assert.Equal("+6", shown.addBadge.text);
         GameHost.RunUntil(() => inspector == null, 20000);
         GameHost.RunUntil(() => InspectorCarpet.instance == null && InspectorCar.instance == null, 300);
+        server.Stop();
     }
 
     /// <summary>
     /// A theft report (the "be attacked" view) sounds the alarm: the overlay pulses its alpha
     /// 0 to 1 and back each second at speed 2, with the hint 6; a second report shares the one
-    /// alarm (the hint again); closing a report stops it, and the next report starts a new one.
+    /// alarm (the hint again); closing the reports stops it, and the next report starts a new one.
     /// The player's own attack result sounds none.
     /// </summary>
     [Fact]
@@ -313,6 +316,7 @@ public class HospitalEventTests
         Assert.Equal(new[] { 6, 6 }, hints);
 
         UIEventListener.Get(first.cancelBtn).onClick(first.cancelBtn);
+        UIEventListener.Get(second.cancelBtn).onClick(second.cancelBtn);
         EngineLoop.RunFrames(2);
         Assert.True(alarm == null && AlarmPanelController.instance == null);
         MsgThief.Create(new ThiefAttackInfo("Thief", coins, 1));
@@ -320,5 +324,26 @@ public class HospitalEventTests
         MsgThief.Create(new ThiefAttackInfo("Me", coins, 1), true);
         Assert.Equal(new[] { 6, 6, 6 }, hints);
         EventNotificationCenter.GetInstance().RemoveListener<int>("show_point_out", hints.Add);
+    }
+
+    /// <summary>
+    /// Death called (as the challenge's timer does, with no hint) turns on the patients' position
+    /// record it scans; finding no strolling patient for deathLingerTime (60 s) it vanishes and,
+    /// the last Death gone, the record goes off.
+    /// </summary>
+    [Fact]
+    public void DeathWithNoVictimLeavesAfterLingering()
+    {
+        WorldTests.EnterMap();
+        PatientManager.GetInstance().ClearData();
+        WorldTests.Prefab<Death>("Others/Death", QuavaNixObjType.Death);
+        PatientManager.GetInstance().deathState._DeathComing(false);
+        EngineLoop.RunFrame();
+        var death = GameObject.Find("Death").GetComponent<Death>();
+        Assert.True(QuavaNixPatient.posRecorderState);
+        EngineLoop.RunFrames(55 * 30);
+        Assert.True(death != null);
+        GameHost.RunUntil(() => death == null, 30 * 30);
+        Assert.False(QuavaNixPatient.posRecorderState);
     }
 }

@@ -71,6 +71,22 @@ public class WorldTests
             elite.skillEffect = Part(elite.gameObject, "Skill").AddComponent<Anim2DController>();
             elite.energyEffect = Part(elite.gameObject, "Energy").AddComponent<Anim2DController>();
         }
+        var map = MapManager(mapGo);
+        Child(mapGo, "BuildingFuncTip").AddComponent<BuildingFuncTipController>();
+        // The scalper stands in the scene from the start.
+        var scalper = new GameObject("Scalper");
+        scalper.SetActive(false);
+        scalper.transform.SetParent(map.objParent);
+        scalper.AddComponent<Scalper>().objType = QuavaNixObjType.Scalper;
+        Child(scalper, "Body").AddComponent<Anim2DController>();
+        scalper.SetActive(true);
+        EngineLoop.RunFrames(2);
+        return map;
+    }
+
+    /// <summary>The map manager with its layer nodes, as the main scene holds it.</summary>
+    internal static QuavaNixObjManager MapManager(GameObject mapGo)
+    {
         var map = mapGo.AddComponent<QuavaNixObjManager>();
         map.cameraParent = (RectTransform)Child(mapGo, "Camera").transform;
         map.underParent = (RectTransform)Child(mapGo, "Under").transform;
@@ -85,15 +101,6 @@ public class WorldTests
         map.bgList = new List<Image>();
         map.wallList = new List<Image>();
         map.simple3DList = new List<Simple3DEffect>();
-        Child(mapGo, "BuildingFuncTip").AddComponent<BuildingFuncTipController>();
-        // The scalper stands in the scene from the start.
-        var scalper = new GameObject("Scalper");
-        scalper.SetActive(false);
-        scalper.transform.SetParent(map.objParent);
-        scalper.AddComponent<Scalper>().objType = QuavaNixObjType.Scalper;
-        Child(scalper, "Body").AddComponent<Anim2DController>();
-        scalper.SetActive(true);
-        EngineLoop.RunFrames(2);
         return map;
     }
 
