@@ -118,7 +118,7 @@ public class FriendJobTests : IDisposable
     /// <summary>The ranking panel as its prefab holds it: its tabs and the list of ranking rows.</summary>
     static void AuthorRankingPrefab()
     {
-        RankingController prefab = SocietyJobTests.AuthorPrefab<RankingController>("GuiPrefab/Panel_Ranking");
+        RankingController prefab = GameHost.AuthorPrefab<RankingController>("GuiPrefab/Panel_Ranking");
         if (prefab.mEndLess != null)
         {
             return;

@@ -55,16 +55,35 @@ public static class GameHost
     }
 
     /// <summary>
-    /// From the login scene, loads every manager's config as the login's config sync does
-    /// (GameModuleManager.LoadConfigs on the shipped tables).
+    /// The program's start to the login scene, then every manager's config loaded.
     /// </summary>
     public static void StartAndLoadConfigs()
     {
         StartToLogin();
+        LoadConfigs();
+    }
+
+    /// <summary>
+    /// Loads every manager's config as the login's config sync does (GameModuleManager.LoadConfigs
+    /// on the shipped tables).
+    /// </summary>
+    public static void LoadConfigs()
+    {
         bool done = false;
         GameModuleManager modules = GameModuleManager.GetInstance();
         modules.StartCoroutine(Then(modules.StartCoroutine(modules.LoadConfigs(progress => { })), () => done = true));
         RunUntil(() => done);
+    }
+
+    /// <summary>
+    /// A prefab (an engine asset, not in the project: a blank template here) holding its script,
+    /// as the editor would have made it.
+    /// </summary>
+    public static T AuthorPrefab<T>(string path) where T : Component
+    {
+        GameObject prefab = (GameObject)Resources.Load(path);
+        T component = prefab.GetComponent<T>();
+        return component != null ? component : prefab.AddComponent<T>();
     }
 
     private static System.Collections.IEnumerator Then(Coroutine wait, Action next)

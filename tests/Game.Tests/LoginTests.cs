@@ -129,18 +129,9 @@ public static class SceneContent
             tools.SetActive(true);
         }
         // Prefabs the network path instantiates: the loading mask over blocking requests and the login's config sync panel.
-        AuthorPrefab<UIPanel>("Prefab/LoadingMaskLayer");
-        AuthorPrefab<LoadingMaskLayerController>("Prefab/LoadingMaskLayer");
-        AuthorPrefab<GameModuleLoadController>("Base/GameModuleLoadPanel");
-    }
-
-    private static void AuthorPrefab<T>(string path) where T : Component
-    {
-        GameObject prefab = (GameObject)Resources.Load(path);
-        if (prefab.GetComponent<T>() == null)
-        {
-            prefab.AddComponent<T>();
-        }
+        GameHost.AuthorPrefab<UIPanel>("Prefab/LoadingMaskLayer");
+        GameHost.AuthorPrefab<LoadingMaskLayerController>("Prefab/LoadingMaskLayer");
+        GameHost.AuthorPrefab<GameModuleLoadController>("Base/GameModuleLoadPanel");
     }
 
     /// <summary>
@@ -149,9 +140,9 @@ public static class SceneContent
     public static void AuthorDialogPrefab()
     {
         GameObject prefab = (GameObject)Resources.Load("GuiPrefab/panel_ConfirmDlg");
-        AuthorPrefab<UIPanel>("GuiPrefab/panel_ConfirmDlg");
-        AuthorPrefab<UIComponent>("GuiPrefab/panel_ConfirmDlg");
-        AuthorPrefab<MaskLayerProducer>("GuiPrefab/panel_ConfirmDlg");
+        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/panel_ConfirmDlg");
+        GameHost.AuthorPrefab<UIComponent>("GuiPrefab/panel_ConfirmDlg");
+        GameHost.AuthorPrefab<MaskLayerProducer>("GuiPrefab/panel_ConfirmDlg");
         if (prefab.GetComponent<ConfirmDlg>() == null)
         {
             Fill(prefab.AddComponent<ConfirmDlg>(), prefab);

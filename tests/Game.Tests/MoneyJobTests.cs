@@ -26,9 +26,7 @@ public class MoneyJobTests : IDisposable
         // game's logout clears them before the next login loads the configs again.
         GameModuleManager modules = GameModuleManager.GetInstance();
         modules.Clear();
-        bool loaded = false;
-        modules.StartCoroutine(LoadConfigs(modules, () => loaded = true));
-        GameHost.RunUntil(() => loaded);
+        GameHost.LoadConfigs();
         var mask = (GameObject)Resources.Load("Prefab/LoadingMaskLayer");
         if (mask.GetComponent<LoadingMaskLayerController>() == null)
         {
@@ -71,11 +69,6 @@ public class MoneyJobTests : IDisposable
         return server;
     }
 
-    static System.Collections.IEnumerator LoadConfigs(GameModuleManager modules, Action done)
-    {
-        yield return modules.StartCoroutine(modules.LoadConfigs(progress => { }));
-        done();
-    }
 
     Player Login(long coins, long diamonds, long exp)
     {

@@ -46,10 +46,10 @@ public class ResearchJobTests
             seeklets.AddComponent<SeekletManager>().ysArray = new[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "test" } };
             seeklets.SetActive(true);
         }
-        AuthorPrefab<UIPanel>("Prefab/LoadingMaskLayer");
-        AuthorPrefab<LoadingMaskLayerController>("Prefab/LoadingMaskLayer");
-        AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipPanel");
-        WeakTip tip = AuthorPrefab<WeakTip>("GuiPrefab/Tip/TipPanel");
+        GameHost.AuthorPrefab<UIPanel>("Prefab/LoadingMaskLayer");
+        GameHost.AuthorPrefab<LoadingMaskLayerController>("Prefab/LoadingMaskLayer");
+        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipPanel");
+        WeakTip tip = GameHost.AuthorPrefab<WeakTip>("GuiPrefab/Tip/TipPanel");
         if (tip.mOffsetTop == null)
         {
             tip.mOffsetTop = Child(tip.gameObject, "Top");
@@ -58,13 +58,6 @@ public class ResearchJobTests
             tip.mOffsetCenter = Child(tip.gameObject, "Center");
             tip.mRewardParent = Child(tip.gameObject, "Reward");
         }
-    }
-
-    static T AuthorPrefab<T>(string path) where T : Component
-    {
-        var prefab = (GameObject)Resources.Load(path);
-        T component = prefab.GetComponent<T>();
-        return component != null ? component : prefab.AddComponent<T>();
     }
 
     static GameObject Child(GameObject parent, string name)

@@ -24,21 +24,18 @@ public class SocietyJobTests : IDisposable
     {
         var server = SceneContent.StartServer();
         SceneContent.StartToLogin(server);
-        bool loaded = false;
-        GameModuleManager modules = GameModuleManager.GetInstance();
-        modules.StartCoroutine(LoadConfigs(modules, () => loaded = true));
-        GameHost.RunUntil(() => loaded);
-        AuthorPrefab<UIPanel>("Prefab/LoadingMaskLayer");
-        AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipPanel");
-        if (AuthorPrefab<WeakTip>("GuiPrefab/Tip/TipPanel").mOffsetTop == null)
+        GameHost.LoadConfigs();
+        GameHost.AuthorPrefab<UIPanel>("Prefab/LoadingMaskLayer");
+        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipPanel");
+        if (GameHost.AuthorPrefab<WeakTip>("GuiPrefab/Tip/TipPanel").mOffsetTop == null)
         {
-            Fill(AuthorPrefab<WeakTip>("GuiPrefab/Tip/TipPanel"), 1);
-            AuthorPrefab<WeakTip>("GuiPrefab/Tip/TipPanel").mOffsetTop.AddComponent<UIGrid>();
+            Fill(GameHost.AuthorPrefab<WeakTip>("GuiPrefab/Tip/TipPanel"), 1);
+            GameHost.AuthorPrefab<WeakTip>("GuiPrefab/Tip/TipPanel").mOffsetTop.AddComponent<UIGrid>();
         }
-        AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
-        AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
-        Fill(AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild"), 1);
-        AuthorPrefab<LoadingMaskLayerController>("Prefab/LoadingMaskLayer");
+        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
+        GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
+        Fill(GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild"), 1);
+        GameHost.AuthorPrefab<LoadingMaskLayerController>("Prefab/LoadingMaskLayer");
         SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
         me = AddPlayer(server, "p1");
         var extra = new JObject();
@@ -52,19 +49,6 @@ public class SocietyJobTests : IDisposable
         return server;
     }
 
-    static System.Collections.IEnumerator LoadConfigs(GameModuleManager modules, Action done)
-    {
-        yield return modules.StartCoroutine(modules.LoadConfigs(p => { }));
-        done();
-    }
-
-    /// <summary>A prefab (engine asset, not in the project) holding its controller.</summary>
-    internal static T AuthorPrefab<T>(string path) where T : Component
-    {
-        var prefab = (GameObject)Resources.Load(path);
-        T component = prefab.GetComponent<T>();
-        return component != null ? component : prefab.AddComponent<T>();
-    }
 
     internal static GameServer.Player AddPlayer(GameServer.Server server, string gpId)
     {

@@ -1,7 +1,9 @@
 using System;
 using GameServer;
+using QuavaNix;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -145,5 +147,68 @@ public class StaffJobTests : IDisposable
         Assert.NotNull(WorkerSaleController.instance);
         Assert.Equal(22016, sale.GetPromoteInfo().goodType);
         Assert.Equal(22016, (int)sale.GetPromoteInfo().GetReward().GetItems()[0].type);
+    }
+
+    /// <summary>
+    /// The main map as WorldTests enters it, logged in to the server stand-in with the given workers;
+    /// the clerks are put on the map by ClerkManager.InitNetInfo as the main scene's start does.
+    /// </summary>
+    Player EnterMapWith(params JObject[] workers)
+    {
+        var player = new Player { gpId = "p1", name = "Doctor" };
+        player.Add(Player.COIN, 5000);
+        foreach (JObject worker in workers)
+        {
+            player.workers.Add(worker);
+        }
+        WorldTests.EnterMap(() =>
+        {
+            GameModuleManager.GetInstance().ClearData();
+            server = new Server(0);
+            server.Start();
+            server.players[player.gpId] = player;
+            SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
+            EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(player.Profile().ToString()));
+        });
+        foreach (int id in new[] { 21001, 22001 })
+        {
+            QuavaNixClerk clerk = WorldTests.Prefab<QuavaNixClerk>("Clerk/" + id, (QuavaNixObjType)id);
+            if (clerk.skillEffect == null)
+            {
+                clerk.dragPointTip = WorldTests.Part(clerk.gameObject, "DragTip").AddComponent<Image>();
+                clerk.dragPointRedTip = WorldTests.Part(clerk.gameObject, "DragRedTip").AddComponent<Image>();
+                clerk.bottomLight = WorldTests.Part(clerk.gameObject, "BottomLight");
+                clerk.arrowGo = WorldTests.Part(clerk.gameObject, "Arrow");
+                clerk.skillEffect = WorldTests.Part(clerk.gameObject, "Skill").AddComponent<Anim2DController>();
+                clerk.energyEffect = WorldTests.Part(clerk.gameObject, "Energy").AddComponent<Anim2DController>();
+            }
+        }
+        ClerkManager.GetInstance().InitNetInfo();
+        EngineLoop.RunFrames(2);
+        return player;
+    }
+
+    /// <summary>A worker row as the server keeps it, with its state fields.</summary>
+    static JObject OnDuty(string id, int configId, int energy, int mood)
+    {
+        JObject worker = Worker(id, configId, 0);
+        worker["status"] = 1;
+        worker["energy"] = energy;
+        worker["mood"] = mood;
+        worker["lastAddTime"] = 0;
+        worker["lastMinusTime"] = GameManager.GetInstance().GetCurrentTime();
+        return worker;
+    }
+
+    [Fact]
+    public void Probe()
+    {
+        Player player = EnterMapWith(OnDuty("w1", 21001, 40, 100));
+        ClerkInfo info = ClerkManager.GetInstance().GetClerkInfo("w1");
+        for (int i = 0; i < 20; i++)
+        {
+            Console.WriteLine(info.currentState + " " + info.energy + " " + info.mood.current + " " + info.clerk.gridPos + " " + (info.clerk.mainAI == null ? "" : info.clerk.mainAI.currentState.ToString()));
+            EngineLoop.RunFor(10, 1f);
+        }
     }
 }

@@ -256,9 +256,7 @@ public static class TaskScene
             };
             tools.SetActive(true);
         }
-        bool loaded = false;
-        modules.StartCoroutine(Load(modules, () => loaded = true));
-        GameHost.RunUntil(() => loaded);
+        GameHost.LoadConfigs();
         server = new GameServer.Server(0);
         server.Start();
         var player = new GameServer.Player { gpId = "p1", name = "Dr" };
@@ -274,11 +272,6 @@ public static class TaskScene
         return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 24 * 3600;
     }
 
-    static System.Collections.IEnumerator Load(GameModuleManager modules, Action done)
-    {
-        yield return modules.StartCoroutine(modules.LoadConfigs(progress => { }));
-        done();
-    }
 
     static GameObject Part(GameObject parent, string name)
     {
