@@ -10,6 +10,7 @@ public class RuneManager : MonoBehaviour
     private void Awake()
     {
         instance = this;
+        BaseInit();
     }
 
     public void BaseInit()

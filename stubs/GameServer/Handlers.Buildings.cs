@@ -3,6 +3,7 @@
 // so the next login gives back what the client holds.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -164,6 +165,49 @@ namespace GameServer
                 building.Remove();
                 return null;
             });
+
+            server.handlers[22016] = ForPlayer(UnlockPlot);
+            server.handlers[22012] = ForPlayer(BuyWallpaper);
+
+            // 22018 put an owned wallpaper on a building, free.
+            server.handlers[22018] = ForBuilding((player, building, request) =>
+            {
+                int id = (int?)request["paperId"] ?? 0;
+                if (!player.wallpapers.Any(p => (int)p == id)) return Status(-2);
+                building["info"]["wallpaper"] = id;
+                return null;
+            });
+        }
+
+        /// <summary>22016 unlock a map area (GameConfigPlots): once, from its unlock level, for its price.</summary>
+        private static JObject UnlockPlot(Player player, JObject request)
+        {
+            int id = (int?)request["plotId"] ?? 0;
+            JObject row = null;
+            foreach (JObject one in Tables.Rows("GameConfigPlots")) if ((int)one["id"] == id) row = one;
+            if (row == null || player.plots.Any(p => (int)p == id)) return Status(-2);
+            int level = 1;
+            foreach (JObject one in Tables.Rows("GameConfigPlayerLevel")) if (player.Count(Player.EXP) >= (long)one["totalExp"]) level = (int)one["level"];
+            if (level < (int)row["unlockLevel"]) return Status(-2);
+            List<KeyValuePair<int, long>> costs = Tables.Costs(row);
+            int sc = player.Pay(costs);
+            if (sc != 0) return Status(sc);
+            player.plots.Add(id);
+            return new JObject { ["rewardInfo"] = new JArray(), ["costInfo"] = Items(costs) };
+        }
+
+        /// <summary>22012 buy a wallpaper (GameConfigWallpaper) once, for its price.</summary>
+        private static JObject BuyWallpaper(Player player, JObject request)
+        {
+            int id = (int?)request["paperId"] ?? 0;
+            JObject row = null;
+            foreach (JObject one in Tables.Rows("GameConfigWallpaper")) if ((int)one["id"] == id) row = one;
+            if (row == null || player.wallpapers.Any(p => (int)p == id)) return Status(-2);
+            List<KeyValuePair<int, long>> costs = Tables.Costs(row);
+            int sc = player.Pay(costs);
+            if (sc != 0) return Status(sc);
+            player.wallpapers.Add(id);
+            return new JObject { ["rewardInfo"] = new JArray(), ["costInfo"] = Items(costs) };
         }
 
         private static void FinishUpgrade(JObject building)

@@ -215,4 +215,207 @@ public class BuildingJobTests
         Assert.Equal(9, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
         Assert.Equal(9, player.Count(Player.DIAMOND));
     }
+
+    /// <summary>
+    /// A built room lifted and put down elsewhere keeps its id, frees its old cells and takes the
+    /// new ones, the server moving it too; discarded, it gives back the return rate of all it cost
+    /// up to its level and leaves its cells free.
+    /// </summary>
+    [Fact]
+    public void BuildingMovedFreesItsOldCellsAndDiscardedRefundsPartOfItsCost()
+    {
+        Player player = Login(new JArray(), 3);
+        EnterMap();
+        QuavaNixBuilding building = PlaceAndBuild(new Vector2(20, 20));
+        ResearchJobTests.RunGameTimeUntil(() => building.data.currentState == QuavaNixObjState.Normal);
+        QuavaNixDataManager cells = QuavaNixDataManager.instance;
+        Assert.True(cells.IsBuildingMapContain(new Vector2i(20, 20)));
+
+        building.data.UpdateState(QuavaNixObjState.Up);
+        GameHost.RunUntil(() => !cells.IsBuildingMapContain(new Vector2i(20, 20)), 30);
+        building.minomexPos = new Vector2(26, 20);
+        building.data.UpdateState(QuavaNixObjState.Down);
+        ResearchJobTests.Await(() => (int)player.buildings[0]["position"]["x"] == 26);
+        Assert.Equal(building.data.uid, (string)player.buildings[0]["buildId"]);
+        Assert.False(cells.IsBuildingMapContain(new Vector2i(20, 20)));
+        Assert.True(cells.IsBuildingMapContain(new Vector2i(26, 20)));
+
+        building.data.UpdateState(QuavaNixObjState.Delete);
+        ResearchJobTests.Await(() => player.buildings.Count == 0);
+        Assert.Equal(4500 + 350, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(4500 + 350, player.Count(Player.COIN));
+        Assert.False(cells.IsBuildingMapContain(new Vector2i(26, 20)));
+        Assert.Empty(BuildingManager.GetInstance().GetMyBuildingList(13001));
+    }
+
+    /// <summary>The line a weak tip shows, as its prefab holds it.</summary>
+    static void AuthorTipLine()
+    {
+        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
+        GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
+        TipChildController line = GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild");
+        if (line.mContent == null)
+        {
+            Fill(line);
+        }
+    }
+
+    /// <summary>The unlock panel as its prefab holds it: the script, its parts and three cost columns.</summary>
+    static void AuthorUnlockPanel()
+    {
+        AuthorTipLine();
+        GameHost.AuthorPrefab<UIComponent>("GuiPrefab/Panel_UnlockMap");
+        UnlockMapController panel = GameHost.AuthorPrefab<UnlockMapController>("GuiPrefab/Panel_UnlockMap");
+        if (panel.closeBtn != null)
+        {
+            return;
+        }
+        Fill(panel);
+        Child(panel.UpdateBtn, "Label").AddComponent<UILabel>();
+        panel.BtnEnough = new GameObject[3];
+        panel.enoughLabel = new UILabel[3];
+        for (int i = 0; i < 3; i++)
+        {
+            panel.BtnEnough[i] = Child(panel.gameObject, "Enough" + i);
+            panel.enoughLabel[i] = Child(panel.gameObject, "EnoughLabel" + i).AddComponent<UILabel>();
+            panel.CostItems[i] = Child(panel.gameObject, "Cost" + i).AddComponent<UISprite>();
+            panel.CostLimit[i] = Child(panel.gameObject, "Limit" + i).AddComponent<UILabel>();
+            panel.Diamonds[i] = Child(panel.gameObject, "Diamond" + i).AddComponent<KnapsackItemController>();
+            panel.BuyBtns[i] = Child(panel.gameObject, "Buy" + i);
+            panel.BuyBtns[i].AddComponent<UISprite>();
+        }
+    }
+
+    /// <summary>
+    /// A locked area offers its unlock only from its level; bought for its price, it is unlocked on
+    /// the client and the server, its lock hides and its cells take buildings.
+    /// </summary>
+    [Fact]
+    public void AreaUnlocksOnlyAtItsLevelForItsPriceAndOpensItsCells()
+    {
+        Player player = Login(new JArray(), 3);
+        player.Add(43001, 2);
+        player.Add(44001, 1);
+        KnapsackManager.GetInstance().AddItem(new KnapsackItem(43001, 2));
+        KnapsackManager.GetInstance().AddItem(new KnapsackItem(44001, 1));
+        EnterMap();
+        AuthorUnlockPanel();
+        var lockGo = new GameObject("Lock4");
+        lockGo.SetActive(false);
+        QuavaNix.LockObj lockObj = lockGo.AddComponent<QuavaNix.LockObj>();
+        lockObj.areaId = 4;
+        lockObj.lockImage = Child(lockGo, "Image").AddComponent<Image>();
+        lockObj.canUnlockTip = Child(lockGo, "Tip");
+        lockGo.SetActive(true);
+        EngineLoop.RunFrame();
+        QuavaNixDataManager cells = QuavaNixDataManager.instance;
+        Assert.False(cells.CheckPosIsAble(new Vector2i(50, 90)));
+
+        // Level 3: the lock offers nothing.
+        Assert.False(lockObj.canUnlockTip.activeSelf);
+        lockObj.OnEventClick(lockGo);
+        Assert.Null(UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<UnlockMapController>());
+
+        player.Add(Player.EXP, 300);
+        KnapsackManager.GetInstance().AddItem(new KnapsackItem(KnapsackType.Exp, 300));
+        Assert.True(lockObj.canUnlockTip.activeSelf);
+        lockObj.OnEventClick(lockGo);
+        UnlockMapController panel = UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<UnlockMapController>();
+        UIEventListener.Get(panel.UpdateBtn).onClick(panel.UpdateBtn);
+        ResearchJobTests.Await(() => player.plots.Count == 1);
+        GameHost.RunUntil(() => !lockGo.activeSelf, 30);
+        Assert.Contains(4, PlayerInfo.GetInstance().GetUnlockArea());
+        Assert.Equal(5000 - 3000, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(5000 - 3000, player.Count(Player.COIN));
+        Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(43001));
+        Assert.True(cells.CheckPosIsAble(new Vector2i(50, 90)));
+    }
+
+    /// <summary>
+    /// The map's fixed buildings (GameConfigBuildingInit) show their tip bubble once the player
+    /// reaches their tip level: at entry, ones already reached count as seen; a level-up shows the
+    /// ones of the new level only, once.
+    /// </summary>
+    [Fact]
+    public void FixedBuildingTipsShowWhenTheirLevelIsReached()
+    {
+        Login(new JArray(), 3);
+        EnterMap();
+        BuildingFuncTipItem item = GameHost.AuthorPrefab<BuildingFuncTipItem>("QuavaNixObj/BuildingFuncTip");
+        if (item.title == null)
+        {
+            Fill(item);
+        }
+        GameObject map = QuavaNixObjManager.instance.gameObject;
+        GameObject tips = Child(map, "BuildingFuncTip");
+        BuildingFuncTipController controller = tips.AddComponent<BuildingFuncTipController>();
+        controller.Init(false);
+        Assert.Equal(0, tips.transform.childCount);
+
+        KnapsackManager.GetInstance().AddItem(new KnapsackItem(KnapsackType.Exp, 300));
+        var shown = new List<string>();
+        foreach (Transform tip in tips.transform)
+        {
+            shown.Add(tip.name);
+        }
+        shown.Sort();
+        Assert.Equal(new List<string> { "Ambulance_tip", "EXPCenter_tip" }, shown);
+        EventNotificationCenter.GetInstance().Broadcast("upgrade_level");
+        Assert.Equal(2, tips.transform.childCount);
+    }
+
+    /// <summary>
+    /// In a room's wallpaper list a wallpaper not owned is bought once for its price (a second tap
+    /// confirms), then put on the room for free, the server keeping both.
+    /// </summary>
+    [Fact]
+    public void WallpaperIsBoughtOnceThenPutOnARoomForFree()
+    {
+        Player player = Login(new JArray(Stored("w1", 13001, 0)), 3);
+        player.Add(Player.DIAMOND, 30);
+        KnapsackManager.GetInstance().AddItem(new KnapsackItem(KnapsackType.Diamond, 30));
+        BuildingManager.GetInstance().InitNetBuilding();
+        BuildingInfo room = BuildingManager.GetInstance().GetMyBuildingInfo("w1");
+        // A room as its prefab holds it: a wall building with its four (animated) doors.
+        QuavaNixWallBuilding wall = new GameObject("Room").AddComponent<QuavaNixWallBuilding>();
+        var doors = new QuavaNixWallBuilding.Door[4];
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject door = Child(wall.gameObject, "Door" + i);
+            door.AddComponent<Multi2DAnimController>();
+            door.AddComponent<QuavaNixObj>();
+            doors[i] = new QuavaNixWallBuilding.Door(door, i, wall);
+        }
+        typeof(QuavaNixWallBuilding).GetField("_door", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wall, doors);
+        room.BindMapBuild(wall);
+        AuthorTipLine();
+        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/panel_wallpaper");
+        GameHost.AuthorPrefab<UIComponent>("GuiPrefab/panel_wallpaper");
+        WallpaperController panelPrefab = GameHost.AuthorPrefab<WallpaperController>("GuiPrefab/panel_wallpaper");
+        if (panelPrefab.grid == null)
+        {
+            Fill(panelPrefab);
+            WallpaperItem itemPrefab = panelPrefab.prefabItem.AddComponent<WallpaperItem>();
+            Fill(itemPrefab);
+            itemPrefab.toggle.gameObject.AddComponent<BoxCollider>();
+            itemPrefab.colliderBg.AddComponent<BoxCollider>();
+            itemPrefab.panel = panelPrefab;
+        }
+        WallpaperController panel = WallpaperController.Create(room);
+        WallpaperItem second = panel.grid.transform.GetChild(1).GetComponent<WallpaperItem>();
+        Assert.True(second.lockGo.activeSelf);
+
+        UIEventListener.Get(second.unlockedBnt).onClick(second.unlockedBnt);
+        UIEventListener.Get(second.unlockedBnt).onClick(second.unlockedBnt);
+        ResearchJobTests.Await(() => player.wallpapers.Count == 1);
+        GameHost.RunUntil(() => !second.lockGo.activeSelf, 30);
+        Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+        Assert.Equal(10, player.Count(Player.DIAMOND));
+
+        second.toggle.value = true;
+        ResearchJobTests.Await(() => (int)player.buildings[0]["info"]["wallpaper"] == 2);
+        GameHost.RunUntil(() => room.wallpaper == 2, 30);
+        Assert.Equal(10, player.Count(Player.DIAMOND));
+        Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+    }
 }

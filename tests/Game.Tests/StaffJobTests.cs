@@ -7,8 +7,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job 7, staff: a worker's level, exp and powers as the server's worker data gives them, and the
-/// equipment the workers wear.
+/// Job 7, staff: a worker's level, exp and powers as the server's worker data gives them, the
+/// equipment the workers wear, and the clerks on the map: their states, hire, bonus and study.
 /// </summary>
 public class StaffJobTests : IDisposable
 {
@@ -155,6 +155,11 @@ public class StaffJobTests : IDisposable
     /// </summary>
     Player EnterMapWith(params JObject[] workers)
     {
+        return EnterMapWith(new JObject(), workers);
+    }
+
+    Player EnterMapWith(JObject profile, JObject[] workers)
+    {
         var player = new Player { gpId = "p1", name = "Doctor" };
         player.Add(Player.COIN, 5000);
         foreach (JObject worker in workers)
@@ -163,14 +168,20 @@ public class StaffJobTests : IDisposable
         }
         WorldTests.EnterMap(() =>
         {
-            GameModuleManager.GetInstance().ClearData();
             server = new Server(0);
             server.Start();
             server.players[player.gpId] = player;
             SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
-            EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(player.Profile().ToString()));
+            GameManager.GetInstance().SetCurrentTime(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
         });
-        foreach (int id in new[] { 21001, 22001 })
+        // The player's own profile (the map's plots 1 and 3 open), after the managers are cleared
+        // as the logout clears them.
+        GameModuleManager.GetInstance().ClearData();
+        player.plots.Add(1);
+        player.plots.Add(3);
+        profile.Merge(player.Profile());
+        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(profile.ToString()));
+        foreach (int id in new[] { 21001, 22001, 23001 })
         {
             QuavaNixClerk clerk = WorldTests.Prefab<QuavaNixClerk>("Clerk/" + id, (QuavaNixObjType)id);
             if (clerk.skillEffect == null)
@@ -183,32 +194,149 @@ public class StaffJobTests : IDisposable
                 clerk.energyEffect = WorldTests.Part(clerk.gameObject, "Energy").AddComponent<Anim2DController>();
             }
         }
+        // The person HUD prefab (state icons over a clerk's head).
+        var personHud = Resources.Load<GameObject>("QuavaNixObj/Others/PersonHud");
+        if (personHud.GetComponent<PersonHudController>() == null)
+        {
+            BuildingJobTests.Fill(personHud.AddComponent<PersonHudController>());
+        }
+        // The tip panel a server's cost or reward shows.
+        if (Resources.Load<GameObject>("GuiPrefab/Tip/TipPanel").GetComponent<WeakTip>() == null)
+        {
+            GameObject tip = MoneyJobTests.AuthorPrefab("GuiPrefab/Tip/TipPanel", typeof(UIPanel), typeof(WeakTip));
+            tip.GetComponent<WeakTip>().mOffsetTop.AddComponent<UIGrid>();
+        }
         ClerkManager.GetInstance().InitNetInfo();
         EngineLoop.RunFrames(2);
         return player;
     }
 
     /// <summary>A worker row as the server keeps it, with its state fields.</summary>
-    static JObject OnDuty(string id, int configId, int energy, int mood)
+    static JObject OnDuty(string id, int configId)
     {
         JObject worker = Worker(id, configId, 0);
         worker["status"] = 1;
-        worker["energy"] = energy;
-        worker["mood"] = mood;
+        worker["energy"] = 100;
+        worker["mood"] = 100;
         worker["lastAddTime"] = 0;
-        worker["lastMinusTime"] = GameManager.GetInstance().GetCurrentTime();
+        worker["lastMinusTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         return worker;
     }
 
+    /// <summary>
+    /// On the map, a working clerk's energy falls a point a drain period until it is under the rest
+    /// level and must rest; one whose mood falls under the strike threshold strikes (the server told)
+    /// until a bonus, charged as the server says, lifts its mood and sends it back to its duties.
+    /// </summary>
     [Fact]
-    public void Probe()
+    public void AWorkingClerkTiresUntilItMustRestAndOneOutOfMoodStrikesUntilABonus()
     {
-        Player player = EnterMapWith(OnDuty("w1", 21001, 40, 100));
+        Player player = EnterMapWith(OnDuty("w1", 21001), OnDuty("w2", 22001));
+        ClerkInfo tired = ClerkManager.GetInstance().GetClerkInfo("w1");
+        ClerkInfo moody = ClerkManager.GetInstance().GetClerkInfo("w2");
+        int rest = (int)OverviewManager.GetInstance().GetRestLv();
+        tired.energy = rest + 1;
+        moody.mood.current = GlobalConfig.GetInstance().moodScarceThreshold + 2;
+        // What a department does with the clerks put in it.
+        tired.UpdateState(QuavaNixObjState.Work);
+        moody.UpdateState(QuavaNixObjState.Work);
+
+        ResearchJobTests.RunGameTimeUntil(() => tired.currentState != QuavaNixObjState.Work);
+        Assert.Equal(QuavaNixObjState.Tied, tired.currentState);
+        Assert.Equal(rest - 1, tired.energy);
+        Assert.Equal(QuavaNixObjState.Work, moody.currentState);
+
+        ResearchJobTests.RunGameTimeUntil(() => moody.currentState != QuavaNixObjState.Work);
+        Assert.Equal(QuavaNixObjState.Strike, moody.currentState);
+        Assert.True(moody.isStrike);
+        ResearchJobTests.Await(() => (int)player.workers[1]["status"] == 4);
+
+        Assert.True(ClerkManager.GetInstance().PrizeClerk(moody));
+        ResearchJobTests.Await(() => moody.currentState == QuavaNixObjState.Normal);
+        Assert.False(moody.isStrike);
+        Assert.Equal(moody.config.maxMood, moody.mood.current);
+        Assert.Equal(5000 - PlayerInfo.GetInstance().GetCurrentWorkerReward(), KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+    }
+
+    /// <summary>
+    /// A clerk taken out of its building to go to another stops working and walks (Move); the server
+    /// is told it left that building, and it belongs to none until it is put in the next.
+    /// </summary>
+    [Fact]
+    public void AClerkTakenFromItsBuildingWalksAndTheServerFreesIt()
+    {
+        Player player = EnterMapWith(OnDuty("w1", 21001));
         ClerkInfo info = ClerkManager.GetInstance().GetClerkInfo("w1");
-        for (int i = 0; i < 20; i++)
-        {
-            Console.WriteLine(info.currentState + " " + info.energy + " " + info.mood.current + " " + info.clerk.gridPos + " " + (info.clerk.mainAI == null ? "" : info.clerk.mainAI.currentState.ToString()));
-            EngineLoop.RunFor(10, 1f);
-        }
+        player.workers[0]["buildId"] = info.myBuildId = "b1";
+        info.UpdateState(QuavaNixObjState.Work);
+
+        ClerkManager.GetInstance().StopWork(info.clerk);
+        Assert.Equal(QuavaNixObjState.Move, info.currentState);
+        Assert.Equal(string.Empty, info.myBuildId);
+        ResearchJobTests.Await(() => (string)player.workers[0]["buildId"] == "");
+    }
+
+    /// <summary>
+    /// Hiring an offered clerk from the recruit list charges the price of its GameConfigWorker row
+    /// and puts the clerk on the map.
+    /// </summary>
+    [Fact]
+    public void HiringAnOfferedClerkChargesItsTablePriceAndPutsItOnTheMap()
+    {
+        Player player = EnterMapWith();
+        JObject offer = Worker("w9", 23001, 0);
+        ClerkHandlers.Offers(player).Add(offer);
+        // The recruit panel and its row template (prefab parts).
+        var panel = new GameObject("Panel_Recruit");
+        panel.AddComponent<UIComponent>();
+        var template = new GameObject("Item");
+        BuildingJobTests.Fill(template.AddComponent<RecruitItemController>());
+        RecruitItemController item = RecruitItemController.Create(template, panel, panel.AddComponent<PanelRecruitController>(),
+            new PanelRecruitController.RecruitData(JsonValue.Parse(offer.ToString())));
+
+        item.OnRecruitClick(null);
+        ResearchJobTests.Await(() => ClerkManager.GetInstance().GetMyTotalClerkNum() == 1);
+        ClerkInfo info = ClerkManager.GetInstance().GetClerkInfo("w9");
+        Assert.NotNull(info.clerk);
+        Assert.Equal(5000 - 300, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(5000 - 300, player.Count(Player.COIN));
+        Assert.Single(player.workers);
+    }
+
+    /// <summary>
+    /// A study under way comes back from the server's begin and end times: its length, the time
+    /// studied so far (no more than its length once past the end) and the skill it trains.
+    /// </summary>
+    [Fact]
+    public void AStudyComesBackFromTheServersTimesCappedAtItsLength()
+    {
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        JArray skills = JArray.Parse("[{buildId:11001,exp:0},{buildId:11002,exp:0}]");
+        JObject running = OnDuty("w1", 21001), over = OnDuty("w2", 21001);
+        running["skillInfo"] = skills;
+        running["studyInfo"] = new JObject { ["skillId"] = 11002, ["studyBeginTime"] = now - 600, ["studyEndTime"] = now + 3000 };
+        over["skillInfo"] = skills.DeepClone();
+        over["studyInfo"] = new JObject { ["skillId"] = 11001, ["studyBeginTime"] = now - 5000, ["studyEndTime"] = now - 1400 };
+        EnterMapWith(running, over);
+
+        ClerkInfo studying = ClerkManager.GetInstance().GetClerkInfo("w1");
+        Assert.Equal(3600, studying.GetStudyTime());
+        Assert.InRange(studying.GetTimeCounter(), 600, 602);
+        Assert.Equal(1, studying.GetStudyIndex());
+        ClerkInfo done = ClerkManager.GetInstance().GetClerkInfo("w2");
+        Assert.Equal(3600, done.GetTimeCounter());
+        Assert.Equal(0, done.GetStudyIndex());
+    }
+
+    /// <summary>A rune the player has running at login (its shop row 43001) is in force until it ends.</summary>
+    [Fact]
+    public void ARuneRunningAtLoginIsInForceUntilItEnds()
+    {
+        long end = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 120;
+        EnterMapWith(new JObject { ["runeInfo"] = new JArray(new JObject { ["id"] = 43001, ["expireAt"] = end }) }, new JObject[0]);
+        Assert.True(RuneManager.instance.HasRune(GoodsEffectType.CureCoinAdd));
+
+        ResearchJobTests.RunGameTimeUntil(() => !RuneManager.instance.HasRune(GoodsEffectType.CureCoinAdd));
+        Assert.True(GameManager.GetInstance().GetCurrentTime() >= end);
     }
 }
