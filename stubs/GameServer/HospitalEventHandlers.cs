@@ -1,6 +1,7 @@
 // Stand-in for the game's server: hospital events. The inspector's visit starts (25303) and ends with the
 // score it gave (25304); the score, rounded, is added to the hospital's extra score ("extraScore" in the
-// player data under "inspector"), which the reply carries.
+// player data under "inspector"), which the reply carries. The scalper is hired (22321) for the patient
+// types asked until operaTime + hours, and stopped (22322); his state ("scalperInfo") is kept under "scalper".
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -25,6 +26,28 @@ namespace GameServer
                     state["extraScore"] = extra;
                 }
                 return new JObject { ["extraScore"] = extra };
+            };
+            server.handlers[22321] = (player, request) =>
+            {
+                var types = new JArray();
+                foreach (JToken type in (JArray)request["patientsInfo"])
+                {
+                    types.Add((int)type);
+                }
+                var info = new JObject { ["patientsInfo"] = types, ["endTime"] = (long)request["operaTime"] + 3600 * (long)request["hours"] };
+                if (player != null)
+                {
+                    player.data["scalper"] = info;
+                }
+                return new JObject { ["scalperInfo"] = info };
+            };
+            server.handlers[22322] = (player, request) =>
+            {
+                if (player != null)
+                {
+                    player.data.Remove("scalper");
+                }
+                return new JObject();
             };
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: tasks and rewards. Each player's main line, sign-in and donate box are kept
 // as the client reads them from the profile ("mainlineId", "mainlineValue", "skipTimes", "isSigned",
-// "signInCount", "donateCoinBoxInfo"); rewards and limits come from the shipped tables.
+// "signInCount", "donateCoinBoxInfo", "donateExpBoxInfo"); rewards and limits come from the shipped tables.
+// The update gifts a player may claim ("gifts": [{id, title, desc, begin, end, rewardInfo}]) are set by whoever runs the server.
 using System;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
@@ -22,6 +23,8 @@ namespace GameServer
                 ["isSigned"] = 0,
                 ["signInCount"] = 0,
                 ["donateCoinBoxInfo"] = new JObject { ["level"] = 1, ["produceCoin"] = 0, ["lastProduceCoinTime"] = Now(), ["nextStealTime"] = 0 },
+                ["donateExpBoxInfo"] = new JObject { ["level"] = 1, ["produceExp"] = 0, ["lastProduceExpTime"] = Now() },
+                ["gifts"] = new JArray(),
             });
         }
 
@@ -95,6 +98,50 @@ namespace GameServer
                     ["rewardInfo"] = new JArray(new JObject { ["type"] = Player.COIN, ["num"] = made }),
                     ["donateCoinBoxInfo"] = box.DeepClone(),
                 };
+            };
+
+            // 21800 the update gifts waiting for the player; 21801 claim one of them.
+            server.handlers[21800] = (player, request) =>
+                player == null ? Handlers.Status(-2) : new JObject { ["gifts"] = State(player)["gifts"].DeepClone() };
+            server.handlers[21801] = (player, request) =>
+            {
+                JObject gift = null;
+                if (player != null)
+                {
+                    foreach (JObject g in (JArray)State(player)["gifts"])
+                    {
+                        if ((string)g["id"] == (string)request["giftId"]) gift = g;
+                    }
+                }
+                if (gift == null || Now() < (long)gift["begin"] || Now() > (long)gift["end"]) return Handlers.Status(-2);
+                gift.Remove();
+                return new JObject { ["rewardInfo"] = Give(player, gift["rewardInfo"].ToString()) };
+            };
+
+            // 22604 the exp box gives all it has made to one of the player's workers.
+            server.handlers[22604] = (player, request) =>
+            {
+                if (player == null) return Handlers.Status(-2);
+                JObject box = (JObject)State(player)["donateExpBoxInfo"];
+                JObject worker = null;
+                foreach (JObject w in player.workers)
+                {
+                    if ((string)w["workerId"] == (string)request["workerId"]) worker = w;
+                }
+                JObject row = null;
+                foreach (JObject r in Tables.Rows("GameConfigDonateBox"))
+                {
+                    if ((int)r["type"] == 2 && (int)r["level"] == (int)box["level"]) row = r;
+                }
+                if (worker == null || row == null) return Handlers.Status(-2);
+                long now = Now();
+                long made = (long)box["produceExp"] + (now - (long)box["lastProduceExpTime"]) / (int)row["produceUnit"] * (int)row["produceSpeed"];
+                made = Math.Min(made, (long)row["produceLimit"]);
+                if (made <= 0) return Handlers.Status(-2);
+                worker["exp"] = (long)worker["exp"] + made;
+                box["produceExp"] = 0;
+                box["lastProduceExpTime"] = now;
+                return new JObject { ["donateExpBoxInfo"] = box.DeepClone(), ["updateWorker"] = worker.DeepClone() };
             };
 
             // 21803 redeem code: the stand-in issues no codes, so every code is invalid (8501).

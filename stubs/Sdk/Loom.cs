@@ -17,9 +17,9 @@ public class Loom : MonoBehaviour
 		Ensure();
 	}
 
+	// Any thread may queue; the hidden object is only ever made on the main thread, by noop.
 	public static void QueueOnMainThread(Action action)
 	{
-		Ensure();
 		lock (gate) queued.Add(action);
 	}
 

@@ -78,6 +78,16 @@ public class HospitalEventTests
         }
     }
 
+    /// <summary>The state icons over a person's head (a prefab, not in the project).</summary>
+    static void PersonHud()
+    {
+        var personHud = Resources.Load<GameObject>("QuavaNixObj/Others/PersonHud");
+        if (personHud.GetComponent<PersonHudController>() == null)
+        {
+            Fill(personHud.AddComponent<PersonHudController>());
+        }
+    }
+
     static JsonValue Placed(string buildId, int configId, int x, int life)
     {
         return JsonValue.Parse("{\"buildId\":\"" + buildId + "\",\"configId\":" + configId + ",\"isCollect\":0,\"isCompleted\":1,\"buildEndTime\":0,"
@@ -345,5 +355,177 @@ public class HospitalEventTests
         Assert.True(death != null);
         GameHost.RunUntil(() => death == null, 30 * 30);
         Assert.False(QuavaNixPatient.posRecorderState);
+    }
+
+    /// <summary>
+    /// The UFO, once bought (special guest 4), comes when more than ufoAppearGarbageCount (20)
+    /// pieces of litter lie about (hint 13): it flies to the nearest piece, wipes it, and goes on
+    /// until none is left; then it flies out and leaves.
+    /// </summary>
+    [Fact]
+    public void BoughtUfoComesForTooMuchLitterWipesItAllAndLeaves()
+    {
+        WorldTests.EnterMap();
+        var litter = (GameObject)Resources.Load(QuavaNixUtility.MY_RESOURCE_PATH + "Building/16000");
+        if (litter.GetComponent<Garbage>() == null)
+        {
+            litter.AddComponent<Garbage>().objType = QuavaNixObjType.Garbage;
+            litter.GetComponent<Garbage>().garbageImage = WorldTests.Part(litter, "Image").AddComponent<Image>();
+        }
+        UFO prefab = WorldTests.Prefab<UFO>("Others/UFO", QuavaNixObjType.UFO);
+        if (prefab.gasAnim == null)
+        {
+            prefab.gasAnim = WorldTests.Part(prefab.gameObject, "Gas").AddComponent<Anim2DController>();
+            WorldTests.Part(WorldTests.Part(prefab.gameObject, "GameObject"), "24004").AddComponent<Anim2DController>();
+        }
+        var hints = new List<int>();
+        EventNotificationCenter.GetInstance().AddListener<int>("show_point_out", hints.Add);
+        QuavaNixPatient patient = WorldTests.NewPatient((QuavaNixObjType)31001);
+        for (int i = 0; i < 22; i++)
+        {
+            patient.ThrownGarbage();
+        }
+        // Not bought: no UFO however much litter there is.
+        Assert.Null(UFO.instance);
+        ShopManager.GetInstance().SetSprcialGuest((int)SpecialGuest.UFO);
+        for (int i = 0; i < 2; i++)
+        {
+            patient.ThrownGarbage();
+        }
+        UFO ufo = UFO.instance;
+        Assert.NotNull(ufo);
+        Assert.Equal(new[] { 13 }, hints);
+        EventNotificationCenter.GetInstance().RemoveListener<int>("show_point_out", hints.Add);
+
+        GameHost.RunUntil(() => QuavaNixDataManager.instance.GetObjListByType(QuavaNixObjType.Garbage) == null
+            || QuavaNixDataManager.instance.GetObjListByType(QuavaNixObjType.Garbage).Count == 0, 60000);
+        Assert.True(ufo != null);
+        GameHost.RunUntil(() => ufo == null, 60000);
+        Assert.True(UFO.instance == null);
+    }
+
+    /// <summary>
+    /// The guard (Police, in the scene) patrols between (87,39) and (87,55) while the security
+    /// time the player paid for runs (TrickyManager.securityCdTime ahead of the game's clock);
+    /// when it runs out he walks to his post at (87,49) and hides.
+    /// </summary>
+    [Fact]
+    public void GuardPatrolsWhileSecurityRunsThenHidesAtHisPost()
+    {
+        QuavaNixObjManager map = WorldTests.EnterMap();
+        TrickyManager.GetInstance().securityCdTime = (int)GameManager.GetInstance().GetCurrentTime() + 40;
+        var go = new GameObject("Police");
+        go.SetActive(false);
+        go.transform.SetParent(map.objParent);
+        Police police = go.AddComponent<Police>();
+        police.objType = QuavaNixObjType.Police;
+        WorldTests.Part(go, "Body").AddComponent<Anim2DController>();
+        police.minomexPos = new Vector2(87, 49);
+        go.SetActive(true);
+
+        var visited = new List<Vector2i>();
+        GameHost.RunUntil(() =>
+        {
+            if (visited.Count == 0 || visited[visited.Count - 1] != police.gridPos)
+            {
+                visited.Add(police.gridPos);
+            }
+            return police.mainAI.currentState == BehaviorType.Rest;
+        }, 60 * 30);
+        Assert.Contains(new Vector2i(87, 39), visited);
+        Assert.Contains(new Vector2i(87, 55), visited);
+        Assert.True(visited.IndexOf(new Vector2i(87, 39)) < visited.IndexOf(new Vector2i(87, 55)));
+        Assert.True(GameManager.GetInstance().GetCurrentTime() >= TrickyManager.GetInstance().securityCdTime);
+        GameHost.RunUntil(() => police.animCtrl.currentState == Anim2DState.Hide, 30 * 30);
+        Assert.Equal(new Vector2i(87, 49), police.gridPos);
+    }
+
+    /// <summary>
+    /// A famous doctor not yet hired (FlashMan, GameConfigWorker's elite row) stands at the elite
+    /// spawn cell (26,44) without strolling. Asked to line up for the hiring view he walks to his
+    /// place below the assist marker (the last in line at the marker itself) and becomes clickable
+    /// (a collider 0.3 s after he is sent); the view closed, the collider goes at once and he walks
+    /// back to the spawn cell.
+    /// </summary>
+    [Fact]
+    public void UnhiredFamousDoctorLinesUpForHiringAndWalksBack()
+    {
+        QuavaNixObjManager map = WorldTests.EnterMap();
+        QuavaNixClerk elite = ClerkManager.GetInstance().GetNotRecruitClerkByType(QuavaNixObjType.FlashMan);
+        var marker = new GameObject("Assist");
+        marker.transform.SetParent(map.objParent);
+        map.assistObj = marker.AddComponent<QuavaNixObj>();
+        map.assistObj.minomexPos = new Vector2(60, 40);
+        EngineLoop.RunFrames(60);
+        Assert.Equal(new Vector2i(26, 44), elite.gridPos);
+        Assert.Equal(BehaviorType.NullBehavior, elite.mainAI.currentState);
+
+        ClerkManager.GetInstance().AskEliteClerkMoveForChoose();
+        GameHost.RunUntil(() => elite.gridPos == new Vector2i(60, 40) && elite.GetComponent<BoxCollider>() != null, 3000);
+        ClerkManager.GetInstance().AskEliteClerkReturnToBornPos();
+        Assert.Null(elite.GetComponent<BoxCollider>());
+        GameHost.RunUntil(() => elite.gridPos == new Vector2i(26, 44), 3000);
+    }
+
+    /// <summary>
+    /// The scalper hired (22321) for a patient kind calls over a waiting patient of that kind,
+    /// walks up and hands them a ticket: the patient becomes a VIP and is let go. Stopped (22322), his hire ends and he walks back to his stand at (81,-9).
+    /// </summary>
+    [Fact]
+    public void HiredScalperMakesWaitingPatientsVipsUntilStopped()
+    {
+        var server = new GameServer.Server(0);
+        WorldTests.EnterMap(() =>
+        {
+            server.Start();
+            SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
+            GameManager.GetInstance().SetCurrentTime(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        });
+        PersonHud();
+        Scalper scalper = Scalper.instance;
+        QuavaNixPatient patient = WorldTests.NewPatient((QuavaNixObjType)31001);
+        bool hired = false;
+        scalper.OnHireScalper(new List<QuavaNixObjType> { (QuavaNixObjType)31001 }, 1, json => hired = true);
+        GameHost.RunUntil(() => hired, 300);
+        Assert.True(scalper.data.isWorking);
+
+        GameHost.RunUntil(() => patient.isVip, 30000);
+        Assert.Null(scalper.target);
+        Assert.Null(patient.myFollower);
+
+        bool stopped = false;
+        scalper.OnStopScalper(json => stopped = true);
+        GameHost.RunUntil(() => stopped, 300);
+        Assert.False(scalper.data.isWorking);
+        GameHost.RunUntil(() => scalper.gridPos == new Vector2i(81, -9), 30000);
+        server.Stop();
+    }
+
+    /// <summary>
+    /// A patient who dies lets out a ghost over its head: never shown mirrored with its (turned)
+    /// body, it rises and fades for 1.8 s, then is gone.
+    /// </summary>
+    [Fact]
+    public void DeadPatientsGhostRisesUnmirroredAndGoesAfterItsFade()
+    {
+        WorldTests.EnterMap();
+        var prefab = (GameObject)Resources.Load("QuavaNixObj/Ghost");
+        if (prefab.GetComponent<Ghost>() == null)
+        {
+            Fill(prefab.AddComponent<Ghost>());
+        }
+        PersonHud();
+        QuavaNixPatient patient = WorldTests.NewPatient((QuavaNixObjType)31001);
+        patient.IMDead();
+        Ghost ghost = patient.GetComponentInChildren<Ghost>();
+        patient.transform.localScale = new Vector3(-1, 1, 1);
+        EngineLoop.RunFrame();
+        Assert.Equal(-1f, ghost.transform.localScale.x);
+        patient.transform.localScale = Vector3.one;
+        EngineLoop.RunFrames(50);
+        Assert.Equal(1f, ghost.transform.localScale.x);
+        Assert.True(ghost.transform.localPosition.y > 0);
+        EngineLoop.RunFrames(5);
+        Assert.True(ghost == null);
     }
 }

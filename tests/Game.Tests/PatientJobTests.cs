@@ -239,4 +239,86 @@ public class PatientJobTests
         }
         Assert.True(patients.CheckPatientMax());
     }
+
+    /// <summary>
+    /// A special patient offer goes to the server and is kept by its notice with up to one distinct
+    /// buff per type; at the level's cap no further offer goes out; a taken offer arrives carrying its
+    /// buffs and the server drops the notice; serious illness raises the value by the buff's factor.
+    /// </summary>
+    [Fact]
+    public void SpecialPatientOffersAreCappedAndArriveWithTheirBuffs()
+    {
+        Player player = EnterHospital();
+        PatientManager patients = PatientManager.GetInstance();
+        patients.CreateSpecialPatientMsg();
+        ResearchJobTests.Await(() => patients.GetBuffNoticeDic().Count == 1);
+        // Level 1 allows one offer at a time.
+        patients.CreateSpecialPatientMsg();
+        EngineLoop.RunFrames(30);
+        Assert.Single(patients.GetBuffNoticeDic());
+        Assert.Single((JObject)player.data["specialPatients"]);
+
+        SpecialPatientInfo offer = new List<SpecialPatientInfo>(patients.GetBuffNoticeDic().Values)[0];
+        Assert.Equal((QuavaNixObjType)31001, offer.patientType_);
+        Assert.InRange(offer.buffConfig.Count, 1, 3);
+        // The type's prefab authored (one already on the map), and the buff icon over the head.
+        var buffIcon = Resources.Load<GameObject>("QuavaNixObj/Buff");
+        if (buffIcon.GetComponent<QuavaNixBuffObj>() == null)
+        {
+            BuildingJobTests.Fill(buffIcon.AddComponent<QuavaNixBuffObj>());
+        }
+        var before = new HashSet<string>(patients.GetPatientUIdList()) { WorldTests.NewPatient(offer.patientType_).data.uId };
+        patients.CreateSpecialPatient(offer);
+        PatientInfo arrived = patients.GetPatientInfoByUid(patients.GetPatientUIdList().Find(id => !before.Contains(id)));
+        Assert.Same(offer, arrived._specialInfo);
+        ResearchJobTests.Await(() => ((JObject)player.data["specialPatients"]).Count == 0);
+
+        // An offer kept from before (the login's notices) with serious illness (factor 50).
+        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse("{\"specialPatientCount\":1,\"buffNoticeInfo\":[{\"noticeId\":\"n1\",\"patientId\":31001,\"buffInfo\":[{\"type\":1,\"level\":1}]}],\"buffRewardInfo\":[]}"));
+        before = new HashSet<string>(patients.GetPatientUIdList());
+        patients.CreateSpecialPatient(patients.GetBuffNoticeDic()["n1"]);
+        Assert.Equal(150, patients.GetPatientInfoByUid(patients.GetPatientUIdList().Find(id => !before.Contains(id))).value);
+    }
+
+    /// <summary>
+    /// Unlocking a type's second level on the patient map keeps it arriving at its first level until
+    /// that level is activated there, and switching back brings the first again.
+    /// </summary>
+    [Fact]
+    public void UnlockedSecondLevelArrivesOnlyOnceActivated()
+    {
+        EnterHospital();
+        PatientManager patients = PatientManager.GetInstance();
+        var phone = (QuavaNixObjType)31001;
+        patients.UnlockPatient(phone, 2);
+        Assert.True(patients.IsPatientUnlock(phone, 2));
+        Assert.Equal(100, WorldTests.NewPatient(phone).data.value);
+        patients.ChangePatientCurrentLevel(phone, 2);
+        Assert.Equal(200, WorldTests.NewPatient(phone).data.value);
+        patients.ChangePatientCurrentLevel(phone, 1);
+        Assert.Equal(100, WorldTests.NewPatient(phone).data.value);
+    }
+
+    /// <summary>
+    /// Random arrivals are drawn from the types whose unlock level the player's exp has reached,
+    /// each as often as its weight; when exp passes the next type's step the pool is drawn afresh.
+    /// </summary>
+    [Fact]
+    public void RandomArrivalsFollowTheExpSteps()
+    {
+        EnterHospital();
+        PatientManager patients = PatientManager.GetInstance();
+        var pool = typeof(PatientManager).GetField("_randomList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        // Both types' prefabs authored (one of each already on the map).
+        WorldTests.NewPatient((QuavaNixObjType)31001);
+        WorldTests.NewPatient((QuavaNixObjType)31002);
+        patients.CreatePatientRandom();
+        Assert.Equal(new[] { 31001, 31001 }, ((List<PatientConfig>)pool.GetValue(patients)).ConvertAll(c => c.id));
+        // Level 2's total exp unlocks 31002 (weight 1).
+        KnapsackManager.GetInstance().AddItem(KnapsackType.Exp, 100 - KnapsackManager.GetInstance().GetItemNum(KnapsackType.Exp));
+        patients.CreatePatientRandom();
+        var ids = ((List<PatientConfig>)pool.GetValue(patients)).ConvertAll(c => c.id);
+        ids.Sort();
+        Assert.Equal(new[] { 31001, 31001, 31002 }, ids);
+    }
 }

@@ -178,6 +178,152 @@ public class TaskJobTests
         Assert.False(day5.selected.activeSelf);
     }
 
+    [Fact]
+    public void AReachedMainTaskIsClaimedForItsRewardAndADailySkipMovesOnWithout()
+    {
+        // Task 1 (upgrade rooms twice, 500 coins) is done; one skip a day.
+        Login("'mainlineId':1,'mainlineValue':2,'skipTimes':0");
+        SceneContent.AuthorDialogPrefab();
+        AuthorPanel<MainLinePanelController>("GuiPrefab/MainLine/Panel_MainLine");
+        MainLinePanelController panel = MainLinePanelController.Create();
+
+        SceneContent.Click(panel.mConfimBtn);
+        GameHost.RunUntil(() => MainLineManager.GetCurMainline() == 2);
+        Assert.Equal(500, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.True(panel.mConfimGrayBtn.activeSelf);
+
+        // Task 2 (5 diamonds) is skipped after a confirmation, with no reward; the day's skip is used up.
+        SceneContent.Click(panel.mSkipAbleBtn);
+        SceneContent.Click(UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<ConfirmDlg>().mConfirmBtn);
+        GameHost.RunUntil(() => MainLineManager.GetCurMainline() == 3);
+        Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+        Assert.False(panel.mSkipAbleBtn.activeSelf);
+        Assert.Equal(0, MainLineManager.GetSkipTimes());
+    }
+
+    [Fact]
+    public void AnInvalidRedeemCodeIsToldAndStaysToBeCorrected()
+    {
+        Login("'bagInfo':[]");
+        AuthorTipLine();
+        AuthorPanel<RedeemCodePanelCtrl>("GuiPrefab/Panel_RedeemCode");
+        RedeemCodePanelCtrl panel = RedeemCodePanelCtrl.Create();
+        panel.input.value = " NOPE1 ";
+
+        SceneContent.Click(panel.confirmBtn);
+        string invalid = LanguageManager.GetInstance().GetText("dialog_cd_key_invalid");
+        GameHost.RunUntil(() => WeakTip.instance != null && WeakTip.instance.mOffsetBottom.GetComponentInChildren<TipChildController>() != null);
+        Assert.Equal(invalid, WeakTip.instance.mOffsetBottom.GetComponentInChildren<TipChildController>().mContent.text);
+        Assert.Equal(" NOPE1 ", panel.input.value);
+    }
+
+    [Fact]
+    public void OnlyAnOpenUpdateGiftIsOfferedAndClaimingTheLastClosesThePanel()
+    {
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        GameServer.Player player = TaskScene.Enter();
+        GameServer.TaskHandlers.State(player)["gifts"] = new JArray(Gift("v1", now - 200, now - 100, 50), Gift("v2", now - 100, now + 3600, 5));
+        TaskScene.GiveProfile("'bagInfo':[]");
+        GameManager.GetInstance().SetCurrentTime(now);
+        GameHost.RunUntil(() => ShopManager.GetInstance().IsHaveGift());
+        AuthorPanel<UpdateGiftController>("GuiPrefab/Panel_UpdateGift");
+
+        UpdateGiftController panel = UpdateGiftController.Create();
+        Assert.Equal("v2", panel.tips.text);
+        EventDelegate.Execute(panel.GetBtn.onClick);
+        GameHost.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond) > 0);
+        Assert.Equal(5, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+        Assert.False(ShopManager.GetInstance().IsHaveGift());
+        EngineLoop.RunFrames(2);
+        Assert.Null(UpdateGiftController.instance);
+    }
+
+    static JObject Gift(string id, long begin, long end, int diamonds)
+    {
+        return new JObject { ["id"] = id, ["title"] = id, ["desc"] = "", ["begin"] = begin, ["end"] = end,
+            ["rewardInfo"] = new JArray(new JObject { ["type"] = 102, ["num"] = diamonds }) };
+    }
+
+    [Fact]
+    public void TheExpBoxGivesItsExpToAWorkerWithinItsLevel()
+    {
+        // A level-3 worker (300 exp to level 3) with 350; the box holds 30. The server counts the
+        // worker's exp in all, the client within its level.
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        GameServer.Player player = TaskScene.Enter();
+        JObject worker = new JObject { ["workerId"] = "xb1", ["configId"] = 21001, ["name"] = 1, ["exp"] = 350, ["equipInfo"] = new JArray() };
+        player.workers.Add(worker);
+        JObject box = new JObject { ["level"] = 1, ["produceExp"] = 30, ["lastProduceExpTime"] = now };
+        GameServer.TaskHandlers.State(player)["donateExpBoxInfo"] = box;
+        TaskScene.GiveProfile("'donateExpBoxInfo':" + box.ToString(Formatting.None));
+        GameManager.GetInstance().SetCurrentTime(now);
+        ClerkInfo info = new ClerkInfo(JsonValue.Parse(worker.ToString()));
+        // The map's build (ClerkManager.InitNetInfo) groups the clerk types before it adds the clerks.
+        typeof(ClerkManager).GetMethod("InitTypeGroupClerk", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(ClerkManager.GetInstance(), null);
+        ClerkManager.GetInstance().CreateAClerk(info);
+        GameObject template = new GameObject("ExpBoxItem");
+        Fill(template.AddComponent<ExpBoxItemController>(), template);
+        template.GetComponent<ExpBoxItemController>().addBt.AddComponent<BoxCollider>();
+
+        ExpBoxItemController row = ExpBoxItemController.Create(template, new GameObject("Grid"), info);
+        SceneContent.Click(row.addBt);
+        GameHost.RunUntil(() => DonateExpManager.GetInstance().GetCurExpBoxExps() == 0);
+        Assert.Equal(380, (int)worker["exp"]);
+        Assert.Equal(3, ClerkManager.GetInstance().GetClerkInfo("xb1").level);
+        Assert.Equal(80, ClerkManager.GetInstance().GetClerkInfo("xb1").exp);
+        Assert.StartsWith("80/", row.expLab.text);
+    }
+
+    /// <summary>
+    /// A panel prefab (an engine asset, not in the project) as the code expects it: the script on the
+    /// root with its UIComponent and its parts.
+    /// </summary>
+    static T AuthorPanel<T>(string path) where T : MonoBehaviour
+    {
+        var prefab = (GameObject)Resources.Load(path);
+        T panel = prefab.GetComponent<T>();
+        if (panel == null)
+        {
+            prefab.AddComponent<UIComponent>();
+            panel = prefab.AddComponent<T>();
+            Fill(panel, prefab);
+        }
+        return panel;
+    }
+
+    /// <summary>Each object field a child carrying a label, each widget field a child with it.</summary>
+    static void Fill(Component owner, GameObject go)
+    {
+        foreach (System.Reflection.FieldInfo field in owner.GetType().GetFields())
+        {
+            var child = new GameObject(field.Name);
+            child.transform.SetParent(go.transform);
+            if (field.FieldType == typeof(GameObject))
+            {
+                child.AddComponent<UILabel>();
+                field.SetValue(owner, child);
+            }
+            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+            {
+                field.SetValue(owner, child.AddComponent(field.FieldType));
+            }
+        }
+    }
+
+    /// <summary>The line a weak tip shows, as its prefab holds it.</summary>
+    static void AuthorTipLine()
+    {
+        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
+        GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
+        TipChildController line = GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild");
+        if (line.mContent == null)
+        {
+            line.mContent = new GameObject("Content").AddComponent<UILabel>();
+            line.mContent.transform.SetParent(line.transform);
+        }
+    }
+
     /// <summary>The main scene's box bars (ExpBoxTimerManager with its two bars and fill images).</summary>
     static ExpBoxTimerManager BuildBars()
     {
