@@ -21,7 +21,7 @@ namespace GameServer
 
         public static void Register(Server server)
         {
-            AddToLogin(server, (player, reply) =>
+            Handlers.AddToLogin(server, (player, reply) =>
             {
                 JObject profile = (JObject)reply["gameProfile"];
                 JObject challenge = Challenge(player);
@@ -112,27 +112,6 @@ namespace GameServer
                 else gate["info"] = new JArray();
                 return new JObject { ["rewardInfo"] = rewards, ["missionId"] = gate["id"], ["missionInfo"] = gate["info"].DeepClone() };
             };
-        }
-
-        /// <summary>
-        /// Adds an area's fields to the login replies (20002 login, 20003 create) of the player they carry, as
-        /// the real server sends the whole player at login.
-        /// </summary>
-        public static void AddToLogin(Server server, Action<Player, JObject> fill)
-        {
-            foreach (int code in new[] { 20002, 20003 })
-            {
-                CommandHandler inner;
-                if (!server.handlers.TryGetValue(code, out inner)) continue;
-                server.handlers[code] = (player, request) =>
-                {
-                    JObject reply = inner(player, request);
-                    Player owner = null;
-                    string gpId = reply == null ? null : (string)reply.SelectToken("gameProfile.gpId");
-                    if (gpId != null && server.players.TryGetValue(gpId, out owner)) fill(owner, reply);
-                    return reply;
-                };
-            }
         }
 
         private static JObject Challenge(Player player)

@@ -26,7 +26,7 @@ namespace GameServer
                 int sc = player.Pay(cost);
                 if (sc != 0) return Handlers.Status(sc);
                 player.workers.Add(offer.DeepClone());
-                return new JObject { ["costInfo"] = CostInfo(cost) };
+                return new JObject { ["costInfo"] = Handlers.Items(cost) };
             };
 
             // 22104 / 22105 a worker starts / stops work in a building.
@@ -43,14 +43,14 @@ namespace GameServer
                 long price = 0;
                 foreach (JObject row in Tables.Rows("GameConfigPlayerLevel"))
                 {
-                    if ((int)row["level"] <= Level(player)) price = (long?)row["workerReward"] ?? 0;
+                    if ((int)row["level"] <= player.Level()) price = (long?)row["workerReward"] ?? 0;
                 }
                 var cost = new[] { new KeyValuePair<int, long>(Player.COIN, price) };
                 int sc = player.Pay(cost);
                 if (sc != 0) return Handlers.Status(sc);
                 worker["status"] = 1;
                 worker["mood"] = (int?)Row((int)worker["configId"])["maxMood"] ?? 100;
-                return new JObject { ["costInfo"] = CostInfo(cost), ["updateWorker"] = worker.DeepClone() };
+                return new JObject { ["costInfo"] = Handlers.Items(cost), ["updateWorker"] = worker.DeepClone() };
             };
         }
 
@@ -70,16 +70,6 @@ namespace GameServer
             return new JObject();
         }
 
-        private static int Level(Player player)
-        {
-            int level = 1;
-            foreach (JObject row in Tables.Rows("GameConfigPlayerLevel"))
-            {
-                if (player.Count(Player.EXP) >= (long)row["totalExp"]) level = (int)row["level"];
-            }
-            return level;
-        }
-
         private static JObject Find(Player player, string id)
         {
             foreach (JObject worker in player.workers)
@@ -96,13 +86,6 @@ namespace GameServer
                 if ((int)row["id"] == configId) return row;
             }
             return null;
-        }
-
-        private static JArray CostInfo(IEnumerable<KeyValuePair<int, long>> costs)
-        {
-            JArray items = new JArray();
-            foreach (var cost in costs) items.Add(new JObject { ["type"] = cost.Key, ["num"] = cost.Value });
-            return items;
         }
     }
 }

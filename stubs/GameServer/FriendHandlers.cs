@@ -52,11 +52,11 @@ namespace GameServer
             Func<string, int> count = gpId => sent.ContainsKey(gpId) ? sent[gpId] : 0;
 
             // 25409 the players asking to be friends.
-            server.handlers[25409] = ForPlayer((player, request) =>
+            server.handlers[25409] = Handlers.ForPlayer((player, request) =>
                 new JObject { ["friendInfo"] = new JArray(requestsOf(player.gpId).Select(id => info(id, null))) });
 
             // 25403 recommend: players who are not friends, with no request either way.
-            server.handlers[25403] = ForPlayer((player, request) =>
+            server.handlers[25403] = Handlers.ForPlayer((player, request) =>
                 new JObject
                 {
                     ["recommendList"] = new JArray(server.players.Keys
@@ -66,7 +66,7 @@ namespace GameServer
                 });
 
             // 25404 add: answering the other's request makes both friends; otherwise the request waits with them.
-            server.handlers[25404] = ForPlayer((player, request) =>
+            server.handlers[25404] = Handlers.ForPlayer((player, request) =>
             {
                 string id = (string)request["friendId"];
                 if (id == null || id == player.gpId || !server.players.ContainsKey(id)) return Handlers.Status(-2);
@@ -83,7 +83,7 @@ namespace GameServer
             });
 
             // 25405 delete, on both sides (or refuse a request).
-            server.handlers[25405] = ForPlayer((player, request) =>
+            server.handlers[25405] = Handlers.ForPlayer((player, request) =>
             {
                 string id = (string)request["friendId"] ?? string.Empty;
                 friendsOf(player.gpId).Remove(id);
@@ -93,7 +93,7 @@ namespace GameServer
             });
 
             // 25407 send a gift: once a day a friend, up to the daily count; the friend can then receive it.
-            server.handlers[25407] = ForPlayer((player, request) =>
+            server.handlers[25407] = Handlers.ForPlayer((player, request) =>
             {
                 string id = (string)request["friendId"] ?? string.Empty;
                 int[] gifts;
@@ -107,7 +107,7 @@ namespace GameServer
             });
 
             // 25408 receive a friend's gift: one lottery ticket (item 104) a gift.
-            server.handlers[25408] = ForPlayer((player, request) =>
+            server.handlers[25408] = Handlers.ForPlayer((player, request) =>
             {
                 string id = (string)request["friendId"] ?? string.Empty;
                 int[] gifts;
@@ -125,7 +125,7 @@ namespace GameServer
             });
 
             // 25500 send the thief to a player: it cools down for thiefCoolDownTime and brings back a share of their coins.
-            server.handlers[25500] = ForPlayer((player, request) =>
+            server.handlers[25500] = Handlers.ForPlayer((player, request) =>
             {
                 string id = (string)request["targetGpId"];
                 long now = Server.Now();
@@ -147,7 +147,7 @@ namespace GameServer
             });
 
             // 25507 end the thief's cooldown for diamonds: one a started ten minutes left.
-            server.handlers[25507] = ForPlayer((player, request) =>
+            server.handlers[25507] = Handlers.ForPlayer((player, request) =>
             {
                 long now = Server.Now();
                 long cd;
@@ -164,7 +164,7 @@ namespace GameServer
             });
 
             // 22900 ranking by type (1 exp, 2 coins, 3 likes), highest first, with the asker's place (from 0).
-            server.handlers[22900] = ForPlayer((player, request) =>
+            server.handlers[22900] = Handlers.ForPlayer((player, request) =>
             {
                 int type = (int?)request["type"] ?? 1;
                 Func<Player, long> score = p => type == 1 ? p.Count(Player.EXP) : type == 2 ? p.Count(Player.COIN) : 0;
@@ -178,12 +178,6 @@ namespace GameServer
                     ["myRank"] = ranked.IndexOf(player),
                 };
             });
-        }
-
-        /// <summary>For commands that need the logged-in player: -2 (bad parameter) when none is found.</summary>
-        private static CommandHandler ForPlayer(CommandHandler handler)
-        {
-            return (player, request) => player == null ? Handlers.Status(-2) : handler(player, request);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace GameServer
 
         public static void Register(Server server)
         {
-            ChallengeHandlers.AddToLogin(server, (player, reply) =>
+            Handlers.AddToLogin(server, (player, reply) =>
             {
                 reply["gameProfile"]["guideInfo"] = guides.GetOrCreateValue(player).DeepClone();
             });

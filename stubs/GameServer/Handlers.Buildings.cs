@@ -10,11 +10,6 @@ namespace GameServer
 {
     public static partial class Handlers
     {
-        private static long Now()
-        {
-            return Server.Now();
-        }
-
         private static int Level(JObject building)
         {
             return (int?)building["info"]["level"] ?? 0;
@@ -32,7 +27,7 @@ namespace GameServer
         /// <summary>Diamonds to finish now: whole units of the time left, plus one.</summary>
         private static long SpeedUpPrice(long endTime, string unitKey)
         {
-            return Math.Max(0, endTime - Now()) / Tables.Value(unitKey, 300) + 1;
+            return Math.Max(0, endTime - Server.Now()) / Tables.Value(unitKey, 300) + 1;
         }
 
         /// <summary>A command on one of the player's buildings: 1203 (invalid building id) when it is not found.</summary>
@@ -68,7 +63,7 @@ namespace GameServer
                 JObject building = new JObject
                 {
                     ["buildId"] = buildId, ["configId"] = configId, ["isCompleted"] = time == 0 ? 1 : 0,
-                    ["buildEndTime"] = time == 0 ? 0 : Now() + time, ["info"] = new JObject { ["level"] = 0, ["levelUpEndTime"] = 0 },
+                    ["buildEndTime"] = time == 0 ? 0 : Server.Now() + time, ["info"] = new JObject { ["level"] = 0, ["levelUpEndTime"] = 0 },
                 };
                 Place(building, request);
                 player.buildings.Add(building);
@@ -95,7 +90,7 @@ namespace GameServer
                 if (time == 0) building["info"]["level"] = Level(building) + 1;
                 else
                 {
-                    building["info"]["levelUpEndTime"] = Now() + time;
+                    building["info"]["levelUpEndTime"] = Server.Now() + time;
                     building["isCompleted"] = 0;
                 }
                 return null;
@@ -186,9 +181,7 @@ namespace GameServer
             JObject row = null;
             foreach (JObject one in Tables.Rows("GameConfigPlots")) if ((int)one["id"] == id) row = one;
             if (row == null || player.plots.Any(p => (int)p == id)) return Status(-2);
-            int level = 1;
-            foreach (JObject one in Tables.Rows("GameConfigPlayerLevel")) if (player.Count(Player.EXP) >= (long)one["totalExp"]) level = (int)one["level"];
-            if (level < (int)row["unlockLevel"]) return Status(-2);
+            if (player.Level() < (int)row["unlockLevel"]) return Status(-2);
             List<KeyValuePair<int, long>> costs = Tables.Costs(row);
             int sc = player.Pay(costs);
             if (sc != 0) return Status(sc);

@@ -26,6 +26,27 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// Adds an area's fields to the login replies (20002 login, 20003 create, 20018 resync) of the player they carry, as
+        /// the real server sends the whole player at login.
+        /// </summary>
+        public static void AddToLogin(Server server, Action<Player, JObject> fill)
+        {
+            foreach (int code in new[] { 20002, 20003, 20018 })
+            {
+                CommandHandler inner;
+                if (!server.handlers.TryGetValue(code, out inner)) continue;
+                server.handlers[code] = (player, request) =>
+                {
+                    JObject reply = inner(player, request);
+                    Player owner = null;
+                    string gpId = reply == null ? null : (string)reply.SelectToken("gameProfile.gpId");
+                    if (gpId != null && server.players.TryGetValue(gpId, out owner)) fill(owner, reply);
+                    return reply;
+                };
+            }
+        }
+
         /// <summary>A failure answer with the status code the client's handlers look for.</summary>
         public static JObject Status(int sc)
         {
@@ -33,14 +54,22 @@ namespace GameServer
         }
 
         /// <summary>For commands that need the logged-in player: -2 (bad parameter) when none is found.</summary>
-        private static CommandHandler ForPlayer(CommandHandler handler)
+        public static CommandHandler ForPlayer(CommandHandler handler)
         {
             return (player, request) => player == null ? Status(-2) : handler(player, request);
         }
 
-        private static IEnumerable<KeyValuePair<int, long>> One(int type, long num)
+        public static IEnumerable<KeyValuePair<int, long>> One(int type, long num)
         {
             yield return new KeyValuePair<int, long>(type, num);
+        }
+
+        /// <summary>Items as the client's RewardInfo reads them: [{type, num}].</summary>
+        public static JArray Items(IEnumerable<KeyValuePair<int, long>> items)
+        {
+            JArray list = new JArray();
+            foreach (KeyValuePair<int, long> item in items) list.Add(new JObject { ["type"] = item.Key, ["num"] = item.Value });
+            return list;
         }
     }
 }

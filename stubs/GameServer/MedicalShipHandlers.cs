@@ -16,7 +16,7 @@ namespace GameServer
             Func<int, JObject> config = id => Tables.Rows("GameConfigSocietyTask").OfType<JObject>().FirstOrDefault(row => (int)row["id"] == id);
 
             // 25201 start a task of the table: it runs for its required hours.
-            server.handlers[25201] = ForPlayer((player, request) =>
+            server.handlers[25201] = Handlers.ForPlayer((player, request) =>
             {
                 JObject row = config((int?)request["taskId"] ?? 0);
                 if (SocietyHandlers.SocietyOf(server, player.gpId) == null) return Handlers.Status(1210);
@@ -33,7 +33,7 @@ namespace GameServer
             });
 
             // 25202 end the task: status 2 completes it for its reward points, 3 gives it up.
-            server.handlers[25202] = ForPlayer((player, request) =>
+            server.handlers[25202] = Handlers.ForPlayer((player, request) =>
             {
                 JObject task;
                 if (!current.TryGetValue(player.gpId, out task)) return Handlers.Status(2502);
@@ -47,7 +47,7 @@ namespace GameServer
             });
 
             // 25204 the match: every society by score, highest first, rank from 0.
-            server.handlers[25204] = ForPlayer((player, request) =>
+            server.handlers[25204] = Handlers.ForPlayer((player, request) =>
             {
                 List<JObject> ranked = SocietyHandlers.Societies.GetOrCreateValue(server).Values
                     .OrderByDescending(s => (int)s["shipScore"]).ThenBy(s => (string)s["id"]).ToList();
@@ -59,12 +59,6 @@ namespace GameServer
                     })),
                 };
             });
-        }
-
-        /// <summary>For commands that need the logged-in player: -2 (bad parameter) when none is found.</summary>
-        private static CommandHandler ForPlayer(CommandHandler handler)
-        {
-            return (player, request) => player == null ? Handlers.Status(-2) : handler(player, request);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace GameServer
 
         public static void Register(Server server)
         {
-            ChallengeHandlers.AddToLogin(server, (player, reply) =>
+            Handlers.AddToLogin(server, (player, reply) =>
             {
                 JObject state = State(player);
                 reply["gameProfile"]["isOfflineMode"] = state["isOfflineMode"];

@@ -56,6 +56,17 @@ namespace GameServer
             return 0;
         }
 
+        /// <summary>The player's level from the exp held, as GameConfigPlayerLevel's totalExp steps give it.</summary>
+        public int Level()
+        {
+            int level = 1;
+            foreach (JObject row in Tables.Rows("GameConfigPlayerLevel"))
+            {
+                if (Count(EXP) >= (long)row["totalExp"]) level = (int)row["level"];
+            }
+            return level;
+        }
+
         public JArray BagInfo()
         {
             JArray items = new JArray();

@@ -34,15 +34,15 @@ namespace GameServer
                 if (science == null) return Handlers.Status(-2);
                 foreach (JObject other in Sciences(player))
                 {
-                    if ((long)other["levelUpEndTime"] > Now()) return Handlers.Status(-2);
+                    if ((long)other["levelUpEndTime"] > Server.Now()) return Handlers.Status(-2);
                 }
                 JObject row = Row((int)science["id"], (int)science["level"] + 1);
                 if (row == null) return Handlers.Status(-2);
                 int sc = player.Pay(Tables.Costs(row));
                 if (sc != 0) return Handlers.Status(sc);
                 science["level"] = (int)science["level"] + 1;
-                science["levelUpEndTime"] = Now() + ((int?)row["costTime"] ?? 0);
-                return new JObject { ["technologyInfo"] = new JArray(science.DeepClone()), ["costInfo"] = CostInfo(Tables.Costs(row)) };
+                science["levelUpEndTime"] = Server.Now() + ((int?)row["costTime"] ?? 0);
+                return new JObject { ["technologyInfo"] = new JArray(science.DeepClone()), ["costInfo"] = Handlers.Items(Tables.Costs(row)) };
             };
 
             // 22402 finish the running research now: diamonds for each started unit of the time left.
@@ -50,20 +50,15 @@ namespace GameServer
             {
                 if (player == null) return Handlers.Status(-2);
                 JObject science = Find(player, (int?)request["id"] ?? 0);
-                if (science == null || (long)science["levelUpEndTime"] <= Now()) return Handlers.Status(-2);
+                if (science == null || (long)science["levelUpEndTime"] <= Server.Now()) return Handlers.Status(-2);
                 long unit = Tables.Value("technologySpeedUpMoneyCostUnit", 300);
-                long price = ((long)science["levelUpEndTime"] - Now() + unit - 1) / unit;
+                long price = ((long)science["levelUpEndTime"] - Server.Now() + unit - 1) / unit;
                 var cost = new[] { new KeyValuePair<int, long>(Player.DIAMOND, price) };
                 int sc = player.Pay(cost);
                 if (sc != 0) return Handlers.Status(sc);
                 science["levelUpEndTime"] = 0;
-                return new JObject { ["technologyInfo"] = new JArray(science.DeepClone()), ["costInfo"] = CostInfo(cost) };
+                return new JObject { ["technologyInfo"] = new JArray(science.DeepClone()), ["costInfo"] = Handlers.Items(cost) };
             };
-        }
-
-        private static long Now()
-        {
-            return Server.Now();
         }
 
         /// <summary>The player's sciences, kept as the client reads them ("technologyInfo").</summary>
@@ -89,13 +84,6 @@ namespace GameServer
                 if ((int)row["id"] == id && (int)row["level"] == level) return row;
             }
             return null;
-        }
-
-        private static JArray CostInfo(IEnumerable<KeyValuePair<int, long>> costs)
-        {
-            JArray items = new JArray();
-            foreach (var cost in costs) items.Add(new JObject { ["type"] = cost.Key, ["num"] = cost.Value });
-            return items;
         }
     }
 }

@@ -78,18 +78,14 @@ namespace GameServer
                 {
                     if ((int)row["id"] == ((int?)request["id"] ?? 0)) good = row;
                 }
-                if (good == null || (int)good["shopType"] == 0) return Handlers.Status(-2);
+                if (good == null) return Handlers.Status(-2);
                 List<KeyValuePair<int, long>> costs = Tables.Costs(good);
                 int sc = player.Pay(costs);
                 if (sc != 0) return Handlers.Status(sc);
-                player.Add((int)good["shopType"], 1);
-                JArray costInfo = new JArray();
-                foreach (KeyValuePair<int, long> cost in costs) costInfo.Add(new JObject { ["type"] = cost.Key, ["num"] = cost.Value });
-                return new JObject
-                {
-                    ["rewardInfo"] = new JArray(new JObject { ["type"] = good["shopType"], ["num"] = 1 }),
-                    ["costInfo"] = costInfo,
-                };
+                List<KeyValuePair<int, long>> rewards = new List<KeyValuePair<int, long>>();
+                if ((int)good["shopType"] != 0) rewards.Add(new KeyValuePair<int, long>((int)good["shopType"], 1));
+                foreach (KeyValuePair<int, long> item in rewards) player.Add(item.Key, item.Value);
+                return new JObject { ["rewardInfo"] = Handlers.Items(rewards), ["costInfo"] = Handlers.Items(costs) };
             };
 
             // 22113 open an elite worker's offer ("type" is the worker's id) for one day.

@@ -87,7 +87,7 @@ namespace GameServer
             };
 
             // 22800 found: the player, in no society, pays the creation coins and becomes its lord.
-            server.handlers[22800] = ForPlayer((player, request) =>
+            server.handlers[22800] = Handlers.ForPlayer((player, request) =>
             {
                 string name = ((string)request["name"] ?? string.Empty).Trim();
                 if (name.Length == 0) return Handlers.Status(-2);
@@ -118,7 +118,7 @@ namespace GameServer
             });
 
             // 22807 edit: the lord's own society.
-            server.handlers[22807] = ForPlayer((player, request) =>
+            server.handlers[22807] = Handlers.ForPlayer((player, request) =>
             {
                 JObject society = societyOf(player);
                 if (society == null || (string)society["lord"] != player.gpId) return Handlers.Status(1205);
@@ -130,7 +130,7 @@ namespace GameServer
             });
 
             // 22801 recommend / 22802 seek by name: societies the player is not in.
-            CommandHandler list = ForPlayer((player, request) =>
+            CommandHandler list = Handlers.ForPlayer((player, request) =>
             {
                 string name = (string)request["name"];
                 JArray found = new JArray();
@@ -146,7 +146,7 @@ namespace GameServer
             server.handlers[22802] = list;
 
             // 22814 detail: the named society, or the player's own with no id; its members.
-            server.handlers[22814] = ForPlayer((player, request) =>
+            server.handlers[22814] = Handlers.ForPlayer((player, request) =>
             {
                 string id = (string)request["societyId"];
                 JObject society = string.IsNullOrEmpty(id) ? societyOf(player) : (societies.ContainsKey(id) ? societies[id] : null);
@@ -159,7 +159,7 @@ namespace GameServer
             });
 
             // 22803 apply: an open society takes the player at once; one needing auditing records the application.
-            server.handlers[22803] = ForPlayer((player, request) =>
+            server.handlers[22803] = Handlers.ForPlayer((player, request) =>
             {
                 string id = (string)request["societyId"];
                 if (id == null || !societies.ContainsKey(id)) return Handlers.Status(1210);
@@ -180,7 +180,7 @@ namespace GameServer
             });
 
             // 22804 cancel an application.
-            server.handlers[22804] = ForPlayer((player, request) =>
+            server.handlers[22804] = Handlers.ForPlayer((player, request) =>
             {
                 JObject society;
                 if (societies.TryGetValue((string)request["societyId"] ?? string.Empty, out society)) ((JArray)society["applicants"]).Drop(player.gpId);
@@ -188,7 +188,7 @@ namespace GameServer
             });
 
             // 22805 the player's applications.
-            server.handlers[22805] = ForPlayer((player, request) =>
+            server.handlers[22805] = Handlers.ForPlayer((player, request) =>
             {
                 JArray applied = new JArray();
                 foreach (JObject society in societies.Values)
@@ -199,7 +199,7 @@ namespace GameServer
             });
 
             // 22806 the applicants to the player's society (lord and vice lords).
-            server.handlers[22806] = ForPlayer((player, request) =>
+            server.handlers[22806] = Handlers.ForPlayer((player, request) =>
             {
                 JObject society = societyOf(player);
                 if (society == null) return Handlers.Status(1210);
@@ -209,7 +209,7 @@ namespace GameServer
             });
 
             // 22808 audit: type 2 takes the applicant in (told by a society-join message), 1 refuses.
-            server.handlers[22808] = ForPlayer((player, request) =>
+            server.handlers[22808] = Handlers.ForPlayer((player, request) =>
             {
                 JObject society = societyOf(player);
                 string memberId = (string)request["memberId"];
@@ -227,7 +227,7 @@ namespace GameServer
             });
 
             // 22809 expel: the lord or a vice lord puts out a member, who is told by a society message with no id.
-            server.handlers[22809] = ForPlayer((player, request) =>
+            server.handlers[22809] = Handlers.ForPlayer((player, request) =>
             {
                 JObject society = societyOf(player);
                 string memberId = (string)request["memberId"];
@@ -240,7 +240,7 @@ namespace GameServer
             });
 
             // 22810 leave: a lord leaves only as the last member, which ends the society.
-            server.handlers[22810] = ForPlayer((player, request) =>
+            server.handlers[22810] = Handlers.ForPlayer((player, request) =>
             {
                 JObject society = societyOf(player);
                 if (society == null) return Handlers.Status(1210);
@@ -253,7 +253,7 @@ namespace GameServer
             });
 
             // 21242 world chat / 21244 society chat: to every other player, or to the other members.
-            Func<int, CommandHandler> chat = type => ForPlayer((player, request) =>
+            Func<int, CommandHandler> chat = type => Handlers.ForPlayer((player, request) =>
             {
                 string msg = (string)request["msg"] ?? string.Empty;
                 JObject society = societyOf(player);
@@ -278,19 +278,13 @@ namespace GameServer
             server.handlers[21244] = chat(SOCIETY_CHAT);
 
             // 21250 fetch: the player's waiting chat and society messages, then the inbox is emptied.
-            server.handlers[21250] = ForPlayer((player, request) =>
+            server.handlers[21250] = Handlers.ForPlayer((player, request) =>
             {
                 JArray box;
                 if (!inbox.TryGetValue(player.gpId, out box)) box = new JArray();
                 inbox.Remove(player.gpId);
                 return new JObject { ["chatInfo"] = box };
             });
-        }
-
-        /// <summary>For commands that need the logged-in player: -2 (bad parameter) when none is found.</summary>
-        private static CommandHandler ForPlayer(CommandHandler handler)
-        {
-            return (player, request) => player == null ? Handlers.Status(-2) : handler(player, request);
         }
 
         private static bool Any(this JArray list, string value)

@@ -22,8 +22,8 @@ namespace GameServer
                 ["skipTimes"] = 0,
                 ["isSigned"] = 0,
                 ["signInCount"] = 0,
-                ["donateCoinBoxInfo"] = new JObject { ["level"] = 1, ["produceCoin"] = 0, ["lastProduceCoinTime"] = Now(), ["nextStealTime"] = 0 },
-                ["donateExpBoxInfo"] = new JObject { ["level"] = 1, ["produceExp"] = 0, ["lastProduceExpTime"] = Now() },
+                ["donateCoinBoxInfo"] = new JObject { ["level"] = 1, ["produceCoin"] = 0, ["lastProduceCoinTime"] = Server.Now(), ["nextStealTime"] = 0 },
+                ["donateExpBoxInfo"] = new JObject { ["level"] = 1, ["produceExp"] = 0, ["lastProduceExpTime"] = Server.Now() },
                 ["gifts"] = new JArray(),
             });
         }
@@ -86,7 +86,7 @@ namespace GameServer
                     if ((int)r["type"] == 1 && (int)r["level"] == (int)box["level"]) row = r;
                 }
                 if (row == null) return Handlers.Status(-2);
-                long now = Now();
+                long now = Server.Now();
                 long made = (long)box["produceCoin"] + (now - (long)box["lastProduceCoinTime"]) / (int)row["produceUnit"] * (int)row["produceSpeed"];
                 made = Math.Min(made, (long)row["produceLimit"]);
                 if (made <= 0) return Handlers.Status(-2);
@@ -113,7 +113,7 @@ namespace GameServer
                         if ((string)g["id"] == (string)request["giftId"]) gift = g;
                     }
                 }
-                if (gift == null || Now() < (long)gift["begin"] || Now() > (long)gift["end"]) return Handlers.Status(-2);
+                if (gift == null || Server.Now() < (long)gift["begin"] || Server.Now() > (long)gift["end"]) return Handlers.Status(-2);
                 gift.Remove();
                 return new JObject { ["rewardInfo"] = Give(player, gift["rewardInfo"].ToString()) };
             };
@@ -134,7 +134,7 @@ namespace GameServer
                     if ((int)r["type"] == 2 && (int)r["level"] == (int)box["level"]) row = r;
                 }
                 if (worker == null || row == null) return Handlers.Status(-2);
-                long now = Now();
+                long now = Server.Now();
                 long made = (long)box["produceExp"] + (now - (long)box["lastProduceExpTime"]) / (int)row["produceUnit"] * (int)row["produceSpeed"];
                 made = Math.Min(made, (long)row["produceLimit"]);
                 if (made <= 0) return Handlers.Status(-2);
@@ -163,11 +163,6 @@ namespace GameServer
             JArray items = JArray.Parse(rewardInfo);
             foreach (JObject item in items) player.Add((int)item["type"], (long)item["num"]);
             return items;
-        }
-
-        private static long Now()
-        {
-            return Server.Now();
         }
     }
 }
