@@ -10,6 +10,17 @@ namespace GameServer
         public const long START_COIN = 5000;
         public const long START_DIAMOND = 50;
 
+        /// <summary>A new player's state (its id a number, as the client parses it), kept on the server.</summary>
+        public static Player NewPlayer(Server server, string gpId, string loginId, int areaId)
+        {
+            Player created = new Player { gpId = gpId, loginId = loginId, areaId = areaId, createdAt = Server.Now() };
+            created.name = "Doctor" + created.gpId;
+            created.Add(Player.COIN, START_COIN);
+            created.Add(Player.DIAMOND, START_DIAMOND);
+            server.players[created.gpId] = created;
+            return created;
+        }
+
         private static void RegisterLogin(Server server)
         {
             // 304 version check: the server knows no newer version than the client's own.
@@ -80,19 +91,9 @@ namespace GameServer
                 int areaId = (int?)request["areaId"] ?? 0;
                 if (string.IsNullOrEmpty(loginId)) return Status(-2);
                 if (server.FindByLogin(loginId, areaId) != null) return Status(1104);
-                Player created = new Player
-                {
-                    gpId = "p" + (server.players.Count + 1),
-                    loginId = loginId,
-                    areaId = areaId,
-                    icon = ((int?)request["icon"] ?? 0).ToString(),
-                    profileVersion = (int?)request["profileVersion"] ?? 2,
-                    createdAt = Server.Now(),
-                };
-                created.name = "Doctor" + created.gpId;
-                created.Add(Player.COIN, START_COIN);
-                created.Add(Player.DIAMOND, START_DIAMOND);
-                server.players[created.gpId] = created;
+                Player created = NewPlayer(server, (server.players.Count + 1).ToString(), loginId, areaId);
+                created.icon = ((int?)request["icon"] ?? 0).ToString();
+                created.profileVersion = (int?)request["profileVersion"] ?? 2;
                 return new JObject { ["createdAt"] = created.createdAt, ["gameProfile"] = created.Profile() };
             };
 
