@@ -1,7 +1,11 @@
 // Stand-in for the game's server: the player's clerks (workers). Each is kept in player.workers as the
-// client reads it from "workerInfo": {workerId, configId, name, exp, equipInfo, buildId, status, mood, energy};
-// status 4 is a strike. Hire prices come from the shipped GameConfigWorker table, the bonus price from
-// GameConfigPlayerLevel's workerReward.
+// client reads it from "workerInfo": {workerId, configId, name, exp, equipInfo, buildId, status, mood, energy,
+// isLocked, studyInfo}; status 4 is a strike. The recruit list (player.data["clerk"]: offers and the next
+// refresh time) is drawn from the shipped GameConfigWorker's plain rows, three a kind, and renewed every
+// workerRecruitRefreshTime minutes or for workerRecruitRefreshCost diamonds; hire prices are the rows'
+// costInfo, elite (famous) clerks are hired by their row's id; a study is charged its GameConfigStudyHour row.
+// The bonus price comes from GameConfigPlayerLevel's workerReward.
+using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
@@ -9,8 +13,24 @@ namespace GameServer
 {
     public static class ClerkHandlers
     {
+        const int LOCK = 100004;
+        static readonly string[] KINDS = { "doctorInfo", "nurseInfo", "cleanerInfo" };
+        static readonly Random random = new Random();
+
         public static void Register(Server server)
         {
+            // 22100 the recruit list, drawn again once its refresh time has passed; 22101 drawn again for diamonds.
+            server.handlers[22100] = Handlers.ForPlayer((player, request) => Recruit(player, false));
+            server.handlers[22101] = Handlers.ForPlayer((player, request) =>
+            {
+                var cost = Handlers.One(Player.DIAMOND, Tables.Value("workerRecruitRefreshCost", 30));
+                int sc = player.Pay(cost);
+                if (sc != 0) return Handlers.Status(sc);
+                JObject reply = Recruit(player, true);
+                reply["costInfo"] = Handlers.Items(cost);
+                return reply;
+            });
+
             // 22102 hire the offered worker: charged its row's costInfo, added to the player's workers.
             server.handlers[22102] = (player, request) =>
             {
@@ -21,17 +41,90 @@ namespace GameServer
                 {
                     if ((string)worker["workerId"] == id) offer = worker;
                 }
-                if (offer == null || Find(player, id) != null) return Handlers.Status(-2);
+                if (offer == null || (int?)offer["isRecruited"] > 0 || Find(player, id) != null) return Handlers.Status(-2);
                 List<KeyValuePair<int, long>> cost = Tables.Costs(Row((int)offer["configId"]));
                 int sc = player.Pay(cost);
                 if (sc != 0) return Handlers.Status(sc);
-                player.workers.Add(offer.DeepClone());
+                offer["isRecruited"] = 1;
+                player.workers.Add(Hired(offer));
                 return new JObject { ["costInfo"] = Handlers.Items(cost) };
             };
 
-            // 22104 / 22105 a worker starts / stops work in a building.
-            server.handlers[22104] = (player, request) => Update(player, request, w => w["buildId"] = request["buildId"]);
-            server.handlers[22105] = (player, request) => Update(player, request, w => w["buildId"] = "");
+            // 22103 hire an elite (famous) clerk by its row's id, once: charged its costInfo, answered with the clerk.
+            server.handlers[22103] = Handlers.ForPlayer((player, request) =>
+            {
+                int configId = (int?)request["configId"] ?? 0;
+                JObject row = Row(configId);
+                if (row == null || (int)row["isElite"] <= 0) return Handlers.Status(-2);
+                foreach (JObject owned in player.workers)
+                {
+                    if ((int)owned["configId"] == configId) return Handlers.Status(-2);
+                }
+                List<KeyValuePair<int, long>> cost = Tables.Costs(row);
+                int sc = player.Pay(cost);
+                if (sc != 0) return Handlers.Status(sc);
+                JObject worker = Hired(new JObject
+                {
+                    ["workerId"] = Guid.NewGuid().ToString("N"), ["configId"] = configId,
+                    ["name"] = JArray.Parse((string)row["nameRand"])[0], ["equipInfo"] = new JArray(),
+                });
+                player.workers.Add(worker);
+                return new JObject { ["addWorker"] = worker.DeepClone(), ["costInfo"] = Handlers.Items(cost) };
+            });
+
+            // 22104 / 22105 a worker starts / stops work in a building, with its energy. A study (skillId,
+            // studyHour) is charged its GameConfigStudyHour row and recorded; a study left early for diamonds
+            // (speedUp) is charged a diamond a speedUpStudyTimePerDiamond seconds left.
+            server.handlers[22104] = (player, request) =>
+            {
+                JObject worker = player == null ? null : Find(player, (string)request["workerId"]);
+                if (worker == null) return Handlers.Status(-2);
+                if (request["skillId"] != null)
+                {
+                    int hours = (int)request["studyHour"];
+                    JObject row = null;
+                    foreach (JObject each in Tables.Rows("GameConfigStudyHour"))
+                    {
+                        if ((int)each["hour"] == hours) row = each;
+                    }
+                    if (row == null) return Handlers.Status(-2);
+                    int sc = player.Pay(Tables.Costs(row));
+                    if (sc != 0) return Handlers.Status(sc);
+                    long begin = (long?)request["operaTime"] ?? Server.Now();
+                    worker["studyInfo"] = new JObject { ["skillId"] = request["skillId"], ["studyBeginTime"] = begin, ["studyEndTime"] = begin + hours * 3600 };
+                }
+                worker["buildId"] = request["buildId"];
+                worker["energy"] = request["energy"] ?? worker["energy"];
+                return new JObject();
+            };
+            server.handlers[22105] = (player, request) =>
+            {
+                JObject worker = player == null ? null : Find(player, (string)request["workerId"]);
+                if (worker == null) return Handlers.Status(-2);
+                JToken study = worker["studyInfo"];
+                if (study != null && (int?)request["speedUp"] > 0)
+                {
+                    double left = Math.Max(0, (long)study["studyEndTime"] - Server.Now());
+                    int sc = player.Pay(Handlers.One(Player.DIAMOND, (long)Math.Ceiling(left / Tables.Value("speedUpStudyTimePerDiamond", 300))));
+                    if (sc != 0) return Handlers.Status(sc);
+                }
+                worker.Remove("studyInfo");
+                worker["buildId"] = "";
+                worker["energy"] = request["energy"] ?? worker["energy"];
+                return new JObject();
+            };
+            // 22106 a worker is fired: what it wore goes back to the bag.
+            server.handlers[22106] = (player, request) =>
+            {
+                JObject worker = player == null ? null : Find(player, (string)request["workerId"]);
+                if (worker == null) return Handlers.Status(-2);
+                foreach (JToken equip in (JArray)worker["equipInfo"] ?? new JArray()) EquipHandlers.Bag(player).Add(equip.DeepClone());
+                worker.Remove();
+                return new JObject();
+            };
+            // 22108 lock a worker for one Lock item; 22109 unlock it.
+            server.handlers[22108] = (player, request) => Lock(player, request, true);
+            server.handlers[22109] = (player, request) => Lock(player, request, false);
             // 22110 a worker goes on strike.
             server.handlers[22110] = (player, request) => Update(player, request, w => w["status"] = 4);
 
@@ -50,7 +143,7 @@ namespace GameServer
                 if (sc != 0) return Handlers.Status(sc);
                 worker["status"] = 1;
                 worker["mood"] = (int?)Row((int)worker["configId"])["maxMood"] ?? 100;
-                return new JObject { ["costInfo"] = Handlers.Items(cost), ["updateWorker"] = worker.DeepClone() };
+                return new JObject { ["costInfo"] = Handlers.Items(cost), ["updateWorker"] = Worker(worker) };
             };
         }
 
@@ -62,7 +155,75 @@ namespace GameServer
             return (JArray)area["offers"];
         }
 
-        private static JObject Update(Player player, JObject request, System.Action<JObject> change)
+        /// <summary>The recruit list as the panel reads it ("recruitInfo"), drawn anew when asked or when its time is up.</summary>
+        private static JObject Recruit(Player player, bool draw)
+        {
+            JArray offers = Offers(player);
+            JObject area = (JObject)player.data["clerk"];
+            long now = Server.Now();
+            if (draw || now >= ((long?)area["nextRefreshTime"] ?? 0))
+            {
+                offers.Clear();
+                for (int kind = 21; kind <= 23; kind++)
+                {
+                    List<JObject> rows = new List<JObject>();
+                    foreach (JObject row in Tables.Rows("GameConfigWorker"))
+                    {
+                        if ((int)row["id"] / 1000 == kind && (int)row["isElite"] == 0) rows.Add(row);
+                    }
+                    for (int i = 0; i < 3 && rows.Count > 0; i++)
+                    {
+                        JObject row = rows[random.Next(rows.Count)];
+                        JArray names = JArray.Parse((string)row["nameRand"]);
+                        offers.Add(new JObject
+                        {
+                            ["workerId"] = Guid.NewGuid().ToString("N"), ["configId"] = row["id"], ["name"] = names[random.Next(names.Count)],
+                            ["equipInfo"] = new JArray(), ["isRecruited"] = 0,
+                        });
+                    }
+                }
+                area["nextRefreshTime"] = now + Tables.Value("workerRecruitRefreshTime", 180) * 60;
+            }
+            JObject info = new JObject { ["nextRefreshTime"] = area["nextRefreshTime"] };
+            foreach (string kind in KINDS) info[kind] = new JArray();
+            foreach (JObject offer in offers) ((JArray)info[KINDS[(int)offer["configId"] / 1000 - 21]]).Add(offer.DeepClone());
+            return new JObject { ["recruitInfo"] = info };
+        }
+
+        /// <summary>A hired worker as the server keeps it: full energy and mood of its row, in no building.</summary>
+        private static JObject Hired(JObject offer)
+        {
+            JObject worker = (JObject)offer.DeepClone();
+            worker.Remove("isRecruited");
+            long now = Server.Now();
+            worker["buildId"] = "";
+            worker["status"] = 1;
+            worker["lastAddTime"] = now;
+            worker["lastMinusTime"] = now;
+            return Worker(worker);
+        }
+
+        /// <summary>The worker as an "updateWorker" answer carries it; energy and mood are its row's full values until told.</summary>
+        public static JObject Worker(JObject worker)
+        {
+            JObject row = Row((int)worker["configId"]);
+            if (worker["energy"] == null) worker["energy"] = row == null ? 100 : row["maxEnergy"];
+            if (worker["mood"] == null) worker["mood"] = row == null ? 100 : row["maxMood"];
+            return (JObject)worker.DeepClone();
+        }
+
+        private static JObject Lock(Player player, JObject request, bool locked)
+        {
+            JObject worker = player == null ? null : Find(player, (string)request["workerId"]);
+            if (worker == null || ((int?)worker["isLocked"] > 0) == locked) return Handlers.Status(-2);
+            var cost = locked ? Handlers.One(LOCK, 1) : new KeyValuePair<int, long>[0];
+            int sc = player.Pay(cost);
+            if (sc != 0) return Handlers.Status(sc);
+            worker["isLocked"] = locked ? 1 : 0;
+            return new JObject { ["costInfo"] = Handlers.Items(cost), ["updateWorker"] = Worker(worker) };
+        }
+
+        private static JObject Update(Player player, JObject request, Action<JObject> change)
         {
             JObject worker = player == null ? null : Find(player, (string)request["workerId"]);
             if (worker == null) return Handlers.Status(-2);
@@ -70,7 +231,7 @@ namespace GameServer
             return new JObject();
         }
 
-        private static JObject Find(Player player, string id)
+        public static JObject Find(Player player, string id)
         {
             foreach (JObject worker in player.workers)
             {
@@ -79,7 +240,7 @@ namespace GameServer
             return null;
         }
 
-        private static JObject Row(int configId)
+        public static JObject Row(int configId)
         {
             foreach (JObject row in Tables.Rows("GameConfigWorker"))
             {

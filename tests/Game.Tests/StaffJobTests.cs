@@ -183,16 +183,7 @@ public class StaffJobTests : IDisposable
         EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(profile.ToString()));
         foreach (int id in new[] { 21001, 22001, 23001 })
         {
-            QuavaNixClerk clerk = WorldTests.Prefab<QuavaNixClerk>("Clerk/" + id, (QuavaNixObjType)id);
-            if (clerk.skillEffect == null)
-            {
-                clerk.dragPointTip = WorldTests.Part(clerk.gameObject, "DragTip").AddComponent<Image>();
-                clerk.dragPointRedTip = WorldTests.Part(clerk.gameObject, "DragRedTip").AddComponent<Image>();
-                clerk.bottomLight = WorldTests.Part(clerk.gameObject, "BottomLight");
-                clerk.arrowGo = WorldTests.Part(clerk.gameObject, "Arrow");
-                clerk.skillEffect = WorldTests.Part(clerk.gameObject, "Skill").AddComponent<Anim2DController>();
-                clerk.energyEffect = WorldTests.Part(clerk.gameObject, "Energy").AddComponent<Anim2DController>();
-            }
+            WorldTests.ClerkPrefab<QuavaNixClerk>(id);
         }
         // The person HUD prefab (state icons over a clerk's head).
         var personHud = Resources.Load<GameObject>("QuavaNixObj/Others/PersonHud");

@@ -59,18 +59,19 @@ public class WorldTests
         var canvas = new GameObject("Canvas");
         var mapGo = new GameObject("QuavaNix");
         mapGo.transform.SetParent(canvas.transform);
-        // The elite waiting for hire (GameConfigWorker's isElite row) is made from its prefab.
-        FlashMan elite = Prefab<FlashMan>("Clerk/21011", QuavaNixObjType.FlashMan);
+        // The elites waiting for hire (GameConfigWorker's isElite rows) are made from their prefabs.
+        FlashMan elite = ClerkPrefab<FlashMan>(21011);
         if (elite.flashEffect == null)
         {
             elite.flashEffect = Part(elite.gameObject, "Flash").AddComponent<Anim2DController>();
-            elite.dragPointTip = Part(elite.gameObject, "DragTip").AddComponent<Image>();
-            elite.dragPointRedTip = Part(elite.gameObject, "DragRedTip").AddComponent<Image>();
-            elite.bottomLight = Part(elite.gameObject, "BottomLight");
-            elite.arrowGo = Part(elite.gameObject, "Arrow");
-            elite.skillEffect = Part(elite.gameObject, "Skill").AddComponent<Anim2DController>();
-            elite.energyEffect = Part(elite.gameObject, "Energy").AddComponent<Anim2DController>();
         }
+        ClerkPrefab<ZenJustice>(21010);
+        ClerkPrefab<HuaTuo>(21012);
+        ClerkPrefab<Chopper>(21013);
+        ClerkPrefab<FlorenceNightingale>(22014);
+        ClerkPrefab<Oriana>(22015);
+        ClerkPrefab<Mercy>(22016);
+        ClerkPrefab<Ailsa>(23023);
         var map = MapManager(mapGo);
         Child(mapGo, "BuildingFuncTip").AddComponent<BuildingFuncTipController>();
         // The scalper stands in the scene from the start.
@@ -126,6 +127,22 @@ public class WorldTests
             Part(prefab, "Body").AddComponent<Image>().gameObject.AddComponent<Anim2DController>();
         }
         return obj;
+    }
+
+    /// <summary>A clerk's prefab "Clerk/&lt;id&gt;" with the parts a clerk on the map shows.</summary>
+    internal static T ClerkPrefab<T>(int id) where T : QuavaNixClerk
+    {
+        T clerk = Prefab<T>("Clerk/" + id, (QuavaNixObjType)id);
+        if (clerk.skillEffect == null)
+        {
+            clerk.dragPointTip = Part(clerk.gameObject, "DragTip").AddComponent<Image>();
+            clerk.dragPointRedTip = Part(clerk.gameObject, "DragRedTip").AddComponent<Image>();
+            clerk.bottomLight = Part(clerk.gameObject, "BottomLight");
+            clerk.arrowGo = Part(clerk.gameObject, "Arrow");
+            clerk.skillEffect = Part(clerk.gameObject, "Skill").AddComponent<Anim2DController>();
+            clerk.energyEffect = Part(clerk.gameObject, "Energy").AddComponent<Anim2DController>();
+        }
+        return clerk;
     }
 
     /// <summary>

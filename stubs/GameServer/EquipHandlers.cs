@@ -1,0 +1,168 @@
+// Stand-in for the game's server: the workers' equipment and the runes (timed goods). The equipment not worn
+// is kept in player.data["equip"] as the client reads it from "equipInfo" ({equipId, configId, attrInfo});
+// what a worker wears is in its own "equipInfo". Equipment sells for its GameConfigEquip row's price. A rune
+// used (23001) is taken from the bag and, when its GameConfigResource row lasts (effectTime), kept in
+// player.data["rune"] as the client reads it from "runeInfo" ({id, expireAt}) until it ends.
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public static class EquipHandlers
+    {
+        const int MOOD_AND_ENERGY_MAX = 3;
+
+        public static void Register(Server server)
+        {
+            Handlers.AddToLogin(server, (player, reply) =>
+            {
+                reply["gameProfile"]["equipInfo"] = Bag(player).DeepClone();
+                reply["gameProfile"]["runeInfo"] = Runes(player).DeepClone();
+            });
+
+            // 22200 wear an item of the bag: one a wear position, of the worker's kind (limitWorkerType 0: any).
+            server.handlers[22200] = Handlers.ForPlayer((player, request) =>
+            {
+                JObject worker = ClerkHandlers.Find(player, (string)request["workerId"]);
+                JObject equip = Take(Bag(player), (string)request["equipId"], false);
+                JObject row = equip == null ? null : Row((int)equip["configId"]);
+                if (worker == null || row == null) return Handlers.Status(-2);
+                int kind = (int)row["limitWorkerType"];
+                if (kind != 0 && kind != (int)worker["configId"] / 1000 - 20) return Handlers.Status(-2);
+                JArray worn = (JArray)(worker["equipInfo"] ?? (worker["equipInfo"] = new JArray()));
+                foreach (JToken each in worn)
+                {
+                    if ((int)Row((int)each["configId"])["wearPos"] == (int)row["wearPos"]) return Handlers.Status(-2);
+                }
+                worn.Add(Take(Bag(player), (string)equip["equipId"], true));
+                return new JObject { ["removeEquip"] = new JObject { ["equipId"] = equip["equipId"] }, ["updateWorker"] = ClerkHandlers.Worker(worker) };
+            });
+
+            // 22203 take an item off: back to the bag.
+            server.handlers[22203] = Handlers.ForPlayer((player, request) =>
+            {
+                JObject worker = ClerkHandlers.Find(player, (string)request["workerId"]);
+                JObject equip = worker == null ? null : Take((JArray)worker["equipInfo"], (string)request["equipId"], true);
+                if (equip == null) return Handlers.Status(-2);
+                Bag(player).Add(equip);
+                return new JObject { ["addEquip"] = equip.DeepClone(), ["updateWorker"] = ClerkHandlers.Worker(worker) };
+            });
+
+            // 22204 sell an item of the bag; 22205 sell every item of the bag of one quality.
+            server.handlers[22204] = Handlers.ForPlayer((player, request) =>
+            {
+                JObject equip = Take(Bag(player), (string)request["equipId"], true);
+                if (equip == null) return Handlers.Status(-2);
+                return new JObject { ["rewardInfo"] = Sell(player, new[] { equip }), ["removeEquip"] = new JObject { ["equipId"] = equip["equipId"] } };
+            });
+            server.handlers[22205] = Handlers.ForPlayer((player, request) =>
+            {
+                List<JObject> sold = new List<JObject>();
+                foreach (JObject equip in Bag(player))
+                {
+                    if ((int?)Row((int)equip["configId"])["quality"] == (int?)request["quality"]) sold.Add(equip);
+                }
+                foreach (JObject equip in sold) equip.Remove();
+                return new JObject { ["rewardInfo"] = Sell(player, sold) };
+            });
+
+            // 23001 use a good of the bag: one is taken; a lasting one (a rune) is in force for its effectTime,
+            // one at a time of an effect; the energy drink fills every worker's energy and mood.
+            server.handlers[23001] = Handlers.ForPlayer((player, request) =>
+            {
+                int type = (int?)request["type"] ?? 0;
+                JObject good = null;
+                foreach (JObject row in Tables.Rows("GameConfigResource"))
+                {
+                    if ((int)row["id"] == type) good = row;
+                }
+                if (good == null) return Handlers.Status(-2);
+                int effect = (int)good["effectType"];
+                foreach (JObject rune in Runes(player))
+                {
+                    if ((int)Good((int)rune["id"])["effectType"] == effect) return Handlers.Status(-2);
+                }
+                var cost = Handlers.One(type, 1);
+                int sc = player.Pay(cost);
+                if (sc != 0) return Handlers.Status(sc);
+                if ((int)good["effectTime"] > 0)
+                {
+                    Runes(player).Add(new JObject { ["id"] = type, ["expireAt"] = Server.Now() + (int)good["effectTime"] });
+                }
+                if (effect == MOOD_AND_ENERGY_MAX)
+                {
+                    foreach (JObject worker in player.workers)
+                    {
+                        worker.Remove("energy");
+                        worker.Remove("mood");
+                        ClerkHandlers.Worker(worker);
+                    }
+                }
+                return new JObject { ["costInfo"] = Handlers.Items(cost) };
+            });
+        }
+
+        /// <summary>The equipment in the player's bag (not worn).</summary>
+        public static JArray Bag(Player player)
+        {
+            return (JArray)(player.data["equip"] ?? (player.data["equip"] = new JArray()));
+        }
+
+        /// <summary>The runes in force (ended ones dropped).</summary>
+        public static JArray Runes(Player player)
+        {
+            JArray runes = (JArray)(player.data["rune"] ?? (player.data["rune"] = new JArray()));
+            foreach (JToken ended in new List<JToken>(runes))
+            {
+                if ((long)ended["expireAt"] <= Server.Now()) ended.Remove();
+            }
+            return runes;
+        }
+
+        private static JObject Take(JArray list, string equipId, bool remove)
+        {
+            foreach (JObject equip in list ?? new JArray())
+            {
+                if ((string)equip["equipId"] != equipId) continue;
+                if (remove) equip.Remove();
+                return equip;
+            }
+            return null;
+        }
+
+        /// <summary>Pays the player the rows' prices of the sold items; answers them as a rewardInfo.</summary>
+        private static JArray Sell(Player player, IEnumerable<JObject> sold)
+        {
+            Dictionary<int, long> price = new Dictionary<int, long>();
+            foreach (JObject equip in sold)
+            {
+                foreach (JToken item in JArray.Parse((string)Row((int)equip["configId"])["price"]))
+                {
+                    long n;
+                    price.TryGetValue((int)item["type"], out n);
+                    price[(int)item["type"]] = n + (long)item["num"];
+                }
+            }
+            foreach (KeyValuePair<int, long> item in price) player.Add(item.Key, item.Value);
+            return Handlers.Items(price);
+        }
+
+        private static JObject Row(int configId)
+        {
+            foreach (JObject row in Tables.Rows("GameConfigEquip"))
+            {
+                if ((int)row["id"] == configId) return row;
+            }
+            return null;
+        }
+
+        private static JObject Good(int id)
+        {
+            foreach (JObject row in Tables.Rows("GameConfigResource"))
+            {
+                if ((int)row["id"] == id) return row;
+            }
+            return new JObject { ["effectType"] = 0 };
+        }
+    }
+}
