@@ -197,6 +197,14 @@ public class StaffJobTests : IDisposable
             GameObject tip = MoneyJobTests.AuthorPrefab("GuiPrefab/Tip/TipPanel", typeof(UIPanel), typeof(WeakTip));
             tip.GetComponent<WeakTip>().mOffsetTop.AddComponent<UIGrid>();
         }
+        // A tip's line.
+        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
+        GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
+        TipChildController line = GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild");
+        if (line.mContent == null)
+        {
+            BuildingJobTests.Fill(line);
+        }
         ClerkManager.GetInstance().InitNetInfo();
         EngineLoop.RunFrames(2);
         return player;
@@ -329,5 +337,122 @@ public class StaffJobTests : IDisposable
 
         ResearchJobTests.RunGameTimeUntil(() => !RuneManager.instance.HasRune(GoodsEffectType.CureCoinAdd));
         Assert.True(GameManager.GetInstance().GetCurrentTime() >= end);
+    }
+    static void Click(GameObject button)
+    {
+        UIEventListener.Get(button).onClick(button);
+    }
+
+    /// <summary>The player's diamonds on the server and in the client's bag.</summary>
+    static void GiveDiamonds(Player player, int num)
+    {
+        player.Add(Player.DIAMOND, num);
+        KnapsackManager.GetInstance().AddItem(KnapsackType.Diamond, num);
+    }
+
+    static GameObject Prefab(string path, params Type[] scripts)
+    {
+        var prefab = Resources.Load<GameObject>(path);
+        return Array.Exists(prefab.GetComponents<Component>(), c => c.GetType() == scripts[scripts.Length - 1]) ? prefab : MoneyJobTests.AuthorPrefab(path, scripts);
+    }
+
+    /// <summary>
+    /// The recruit panel lists the server's offers drawn from the worker table, three of a kind, and
+    /// asks no more until their refresh time; a refresh draws new ones for its diamonds, and one the
+    /// player can't afford is refused without asking the server.
+    /// </summary>
+    [Fact]
+    public void TheRecruitListComesFromTheTableAndARefreshIsPaidInDiamonds()
+    {
+        Player player = EnterMapWith();
+        GiveDiamonds(player, 40);
+        GameObject prefab = Prefab(PanelRecruitController.OBJ_PATH, typeof(UIPanel), typeof(UIComponent), typeof(PanelRecruitController));
+        if (prefab.GetComponent<PanelRecruitController>().preItem.GetComponent<RecruitItemController>() == null)
+        {
+            BuildingJobTests.Fill(prefab.GetComponent<PanelRecruitController>().preItem.AddComponent<RecruitItemController>());
+        }
+        Prefab("GuiPrefab/panel_ConfirmDlg", typeof(UIPanel), typeof(UIComponent), typeof(MaskLayerProducer), typeof(ConfirmDlg));
+
+        PanelRecruitController panel = PanelRecruitController.Create();
+        GameHost.Await(() => panel.itemGrid.GetComponentsInChildren<RecruitItemController>().Length == 3);
+        Assert.All(panel.itemGrid.GetComponentsInChildren<RecruitItemController>(), row => Assert.Equal("500", row.priceLab.text));
+        Assert.Equal(9, ClerkHandlers.Offers(player).Count);
+        string first = (string)ClerkHandlers.Offers(player)[0]["workerId"];
+
+        Click(panel.RefreshBtn);
+        Click(UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<ConfirmDlg>().mConfirmBtn);
+        GameHost.Await(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond) == 10);
+        Assert.Equal(10, player.Count(Player.DIAMOND));
+        Assert.NotEqual(first, (string)ClerkHandlers.Offers(player)[0]["workerId"]);
+
+        first = (string)ClerkHandlers.Offers(player)[0]["workerId"];
+        Click(panel.RefreshBtn);
+        Settle();
+        Assert.Equal(10, player.Count(Player.DIAMOND));
+        Assert.Equal(first, (string)ClerkHandlers.Offers(player)[0]["workerId"]);
+    }
+
+    /// <summary>
+    /// A famous doctor of the worker table waits on the map and is hired from the famous-clerk panel
+    /// for his row's diamonds: he is his own kind (the street doctor), whose mood holds at work while
+    /// his energy goes.
+    /// </summary>
+    [Fact]
+    public void AFamousDoctorHiredFromTheTableWorksWithHisSkill()
+    {
+        Player player = EnterMapWith();
+        GiveDiamonds(player, 350);
+        var marker = new GameObject("Assist");
+        marker.transform.SetParent(QuavaNixObjManager.instance.objParent);
+        QuavaNixObjManager.instance.assistObj = marker.AddComponent<QuavaNixObj>();
+        Prefab("GuiPrefab/Panel_SuperClerk", typeof(UIPanel), typeof(UIComponent), typeof(SuperClerkController));
+
+        Click(SuperClerkController.Create().hireBt);
+        GameHost.Await(() => ClerkManager.GetInstance().GetMyTotalClerkNum() == 1);
+        Assert.Equal(50, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+        Assert.Equal(50, player.Count(Player.DIAMOND));
+        Assert.Equal(21013, (int)player.workers[0]["configId"]);
+        ClerkInfo chopper = ClerkManager.GetInstance().GetClerkInfo((string)player.workers[0]["workerId"]);
+        Assert.IsType<Chopper>(chopper.clerk);
+
+        float mood = chopper.mood.current, energy = chopper.energy;
+        chopper.UpdateState(QuavaNixObjState.Work);
+        ResearchJobTests.RunGameTimeUntil(() => chopper.energy < energy);
+        Assert.Equal(mood, chopper.mood.current);
+    }
+
+    /// <summary>
+    /// A clerk's empty slot wears the bag's item (the server moves it onto the worker and gives back
+    /// his energy and mood); the rest of the bag is sold by quality for the table's price on both sides.
+    /// </summary>
+    [Fact]
+    public void EquipmentIsWornFromTheBagAndTheRestSoldByQuality()
+    {
+        JArray bag = new JArray(Equip("e1", 50001, 3), Equip("e2", 50001, 4));
+        Player player = EnterMapWith(new JObject { ["equipInfo"] = bag }, new[] { OnDuty("w1", 21001) });
+        EquipHandlers.Bag(player).Merge(bag);
+        ClerkInfo info = ClerkManager.GetInstance().GetClerkInfo("w1");
+        info.energy = 60;
+        var slot = new GameObject("Slot").AddComponent<ClerkEquipEnter>();
+        BuildingJobTests.Fill(slot);
+        slot.Refresh(WearPos.Neck, info);
+
+        Click(slot.gameObject);
+        GameHost.Await(() => info.equipments.Count == 1);
+        string worn = info.equipments[0].equipId;
+        Assert.Equal(worn, (string)player.workers[0]["equipInfo"][0]["equipId"]);
+        Assert.Null(EquipManager.GetEquipInfo(worn));
+        Assert.Single(EquipHandlers.Bag(player));
+        Assert.Equal(100, info.energy);
+
+        Prefab("GuiPrefab/Bag/Panel_Sale", typeof(UIPanel), typeof(UIComponent), typeof(SalePanelController));
+        SalePanelController sale = SalePanelController.Create();
+        sale.mNormalTick.SetActive(false);
+        Click(sale.mNormal);
+        Click(sale.mConfirmBtn);
+        GameHost.Await(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) == 5100);
+        Assert.Equal(5100, player.Count(Player.COIN));
+        Assert.Empty(EquipHandlers.Bag(player));
+        Assert.Empty(EquipManager.GetEquipInfos());
     }
 }
