@@ -19,6 +19,26 @@ namespace GameServer
 
         public static void Register(Server server)
         {
+            Handlers.AddToLogin(server, (player, reply) =>
+            {
+                Offers(player);
+                reply["gameProfile"]["departmentBindInfo"] = player.data["clerk"]["bind"] ?? new JObject();
+            });
+
+            // 22114 the no-leaving setting ("open" 1) binds each worker to the building it is in, as departmentBindInfo
+            // {buildId: workerId}; 0 frees them.
+            server.handlers[22114] = Handlers.ForPlayer((player, request) =>
+            {
+                Offers(player);
+                JObject bind = new JObject();
+                foreach (JObject worker in player.workers)
+                {
+                    if ((int?)request["open"] == 1 && !string.IsNullOrEmpty((string)worker["buildId"])) bind[(string)worker["buildId"]] = worker["workerId"];
+                }
+                player.data["clerk"]["bind"] = bind;
+                return new JObject();
+            });
+
             // 22100 the recruit list, drawn again once its refresh time has passed; 22101 drawn again for diamonds.
             server.handlers[22100] = Handlers.ForPlayer((player, request) => Recruit(player, false));
             server.handlers[22101] = Handlers.ForPlayer((player, request) =>

@@ -1,9 +1,11 @@
 // Stand-in for the game's server: the workers' equipment and the runes (timed goods). The equipment not worn
 // is kept in player.data["equip"] as the client reads it from "equipInfo" ({equipId, configId, attrInfo});
-// what a worker wears is in its own "equipInfo". Equipment sells for its GameConfigEquip row's price. A rune
+// what a worker wears is in its own "equipInfo"; its attribute lines are drawn again or opened in their
+// GameConfigEquipAttrRandom ranges, the paid draws counted in player.data["equipRefreshed"]. Equipment sells for its GameConfigEquip row's price. A rune
 // used (23001) is taken from the bag and, when its GameConfigResource row lasts (effectTime), kept in
 // player.data["rune"] as the client reads it from "runeInfo" ({id, expireAt}) until it ends.
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -11,6 +13,7 @@ namespace GameServer
     public static class EquipHandlers
     {
         const int MOOD_AND_ENERGY_MAX = 3;
+        static readonly System.Random random = new System.Random();
 
         public static void Register(Server server)
         {
@@ -18,6 +21,7 @@ namespace GameServer
             {
                 reply["gameProfile"]["equipInfo"] = Bag(player).DeepClone();
                 reply["gameProfile"]["runeInfo"] = Runes(player).DeepClone();
+                reply["gameProfile"]["refreshedEquipAttrFreeCount"] = player.data["equipRefreshed"] ?? 0;
             });
 
             // 22200 wear an item of the bag: one a wear position, of the worker's kind (limitWorkerType 0: any).
@@ -46,6 +50,47 @@ namespace GameServer
                 if (equip == null) return Handlers.Status(-2);
                 Bag(player).Add(equip);
                 return new JObject { ["addEquip"] = equip.DeepClone(), ["updateWorker"] = ClerkHandlers.Worker(worker) };
+            });
+
+            // 22201 draw a worn item's attribute line again within its GameConfigEquipAttrRandom range (an item whose
+            // attributes change): free refreshEquipAttrFreeCount times, then refreshEquipAttrCoinCost's coins of its quality.
+            server.handlers[22201] = Handlers.ForPlayer((player, request) =>
+            {
+                JObject worker = ClerkHandlers.Find(player, (string)request["workerId"]);
+                JObject equip = worker == null ? null : Take((JArray)worker["equipInfo"], (string)request["equipId"], false);
+                int index = (int?)request["index"] ?? -1;
+                if (equip == null || (int)Row((int)equip["configId"])["attrChangable"] == 0 || index < 0 || index >= ((JArray)equip["attrInfo"]).Count) return Handlers.Status(-2);
+                int quality = (int)Row((int)equip["configId"])["quality"];
+                int used = (int?)player.data["equipRefreshed"] ?? 0;
+                long price = 0;
+                foreach (JObject value in Tables.Rows("GameConfigValues"))
+                {
+                    if ((string)value["key"] == "refreshEquipAttrCoinCost" && used >= Tables.Value("refreshEquipAttrFreeCount", 2)) price = (long)JArray.Parse((string)value["value"])[quality - 1];
+                }
+                var cost = Handlers.One(Player.COIN, price);
+                int sc = player.Pay(cost);
+                if (sc != 0) return Handlers.Status(sc);
+                player.data["equipRefreshed"] = used + 1;
+                JObject line = (JObject)equip["attrInfo"][index];
+                line["attrValue"] = Draw((int)line["attrType"], quality);
+                return new JObject { ["costInfo"] = Handlers.Items(cost), ["refreshedEquipAttrFreeCount"] = used + 1, ["updateWorker"] = ClerkHandlers.Worker(worker) };
+            });
+
+            // 22202 open a worn item's next attribute line (up to attrMaxCount): a type it lacks, drawn in its range.
+            server.handlers[22202] = Handlers.ForPlayer((player, request) =>
+            {
+                JObject worker = ClerkHandlers.Find(player, (string)request["workerId"]);
+                JObject equip = worker == null ? null : Take((JArray)worker["equipInfo"], (string)request["equipId"], false);
+                JObject row = equip == null ? null : Row((int)equip["configId"]);
+                JArray lines = equip == null ? null : (JArray)(equip["attrInfo"] ?? (equip["attrInfo"] = new JArray()));
+                if (row == null || lines.Count >= (int)row["attrMaxCount"]) return Handlers.Status(-2);
+                foreach (JObject range in Tables.Rows("GameConfigEquipAttrRandom"))
+                {
+                    if ((int)range["quality"] != (int)row["quality"] || lines.Any(l => (int)l["attrType"] == (int)range["attrType"])) continue;
+                    lines.Add(new JObject { ["attrType"] = range["attrType"], ["attrValue"] = Draw((int)range["attrType"], (int)row["quality"]) });
+                    return new JObject { ["updateWorker"] = ClerkHandlers.Worker(worker) };
+                }
+                return Handlers.Status(-2);
             });
 
             // 22204 sell an item of the bag; 22205 sell every item of the bag of one quality.
@@ -145,6 +190,16 @@ namespace GameServer
             }
             foreach (KeyValuePair<int, long> item in price) player.Add(item.Key, item.Value);
             return Handlers.Items(price);
+        }
+
+        /// <summary>An attribute's value drawn in its GameConfigEquipAttrRandom range for the quality.</summary>
+        private static int Draw(int attrType, int quality)
+        {
+            foreach (JObject range in Tables.Rows("GameConfigEquipAttrRandom"))
+            {
+                if ((int)range["attrType"] == attrType && (int)range["quality"] == quality) return random.Next((int)range["attrMinValue"], (int)range["attrMaxValue"] + 1);
+            }
+            return 1;
         }
 
         private static JObject Row(int configId)

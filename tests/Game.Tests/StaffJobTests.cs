@@ -444,6 +444,11 @@ public class StaffJobTests : IDisposable
         Assert.Null(EquipManager.GetEquipInfo(worn));
         Assert.Single(EquipHandlers.Bag(player));
         Assert.Equal(100, info.energy);
+        // The next login's profile brings the bag as the server keeps it.
+        EquipManager.GetInstance().ClearData();
+        HTSceneManager.GetInstance().SyncBasicData();
+        GameHost.Await(() => EquipManager.GetEquipInfos().Count == 1);
+        Assert.Null(EquipManager.GetEquipInfo(worn));
 
         Prefab("GuiPrefab/Bag/Panel_Sale", typeof(UIPanel), typeof(UIComponent), typeof(SalePanelController));
         SalePanelController sale = SalePanelController.Create();
@@ -454,5 +459,46 @@ public class StaffJobTests : IDisposable
         Assert.Equal(5100, player.Count(Player.COIN));
         Assert.Empty(EquipHandlers.Bag(player));
         Assert.Empty(EquipManager.GetEquipInfos());
+    }
+    /// <summary>
+    /// An energy drink of the bag, used from the set-up panel's goods row, is taken from the bag on
+    /// both sides and fills the clerks' energy and mood; with none left, buying one the player
+    /// can't afford is refused before the server is asked.
+    /// </summary>
+    [Fact]
+    public void AnEnergyDrinkUsedFromTheBagFillsTheClerksAndOneNotAffordedIsRefused()
+    {
+        Player player = EnterMapWith(OnDuty("w1", 21001));
+        player.Add(43003, 1);
+        KnapsackManager.GetInstance().AddItem((KnapsackType)43003, 1);
+        player.workers[0]["energy"] = 20;
+        ClerkInfo info = ClerkManager.GetInstance().GetClerkInfo("w1");
+        info.energy = 20;
+        Prefab("GuiPrefab/panel_ConfirmDlg", typeof(UIPanel), typeof(UIComponent), typeof(MaskLayerProducer), typeof(ConfirmDlg));
+        Prefab(UseEnergyDrinkController.GUI_PATH, typeof(UIPanel), typeof(UIComponent), typeof(UseEnergyDrinkController));
+        // The set-up panel (not opened) and its goods row template (prefab parts).
+        var panel = new GameObject("Panel_SetUp");
+        panel.SetActive(false);
+        panel.AddComponent<UIComponent>();
+        var template = new GameObject("Item");
+        BuildingJobTests.Fill(template.AddComponent<SetUpItemController>());
+        template.GetComponent<SetUpItemController>().anim = new AnimationClip();
+        GoodsConfig drink = GoodsManager.GetInstance().GetGoodsConfigOfId(43003);
+
+        SetUpItemController row = SetUpItemController.Create(template, panel.AddComponent<SetUpPanelController>(), new GameObject("Grid"), drink);
+        Click(row.gameObject);
+        EngineLoop.RunFrames(2);
+        Click(UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<ConfirmDlg>().mConfirmBtn);
+        GameHost.Await(() => KnapsackManager.GetInstance().GetItemNum(43003) == 0 && info.energy == 100);
+        Assert.Equal(0, player.Count(43003));
+        Assert.Equal(100, (int)player.workers[0]["energy"]);
+
+        row = SetUpItemController.Create(template, panel.GetComponent<SetUpPanelController>(), new GameObject("Grid"), drink);
+        Click(row.gameObject);
+        EngineLoop.RunFrames(2);
+        Click(UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<ConfirmDlg>().mConfirmBtn);
+        Settle();
+        Assert.Equal(0, player.Count(43003));
+        Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
     }
 }
