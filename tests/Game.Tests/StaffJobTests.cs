@@ -398,7 +398,7 @@ public class StaffJobTests : IDisposable
     /// his energy goes.
     /// </summary>
     [Fact]
-    public void AFamousDoctorHiredFromTheTableWorksWithHisSkill()
+    public void AFamousDoctorHiredFromTheTableIsHisOwnKindAndKeepsHisMoodAtWork()
     {
         Player player = EnterMapWith();
         GiveDiamonds(player, 350);
