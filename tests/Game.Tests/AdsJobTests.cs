@@ -27,7 +27,7 @@ public class AdsJobTests
         {
             new GameObject("AppLovinManager").AddComponent<AppLovinManager>();
         }
-        JobScene.server.handlers[310] = (player, request) => new JObject { ["adsWeight"] = new JArray(0, 100, 0, 0) };
+        GameServer.AdsHandlers.weights = new[] { 0, 100, 0, 0 };
         SocketManager.GetInstance().SetSLBIPAddress("127.0.0.1", JobScene.server.Port);
         try
         {
@@ -53,10 +53,52 @@ public class AdsJobTests
         }
         finally
         {
-            JobScene.server.handlers.Remove(310);
+            GameServer.AdsHandlers.weights = new[] { 100, 100, 100, 100 };
             UnityAdsHelper.GetInstance().SortWeight = 100;
             VungleAdsHelper.GetInstance().SortWeight = 100;
             AdConolyAdsHelper.GetInstance().SortWeight = 100;
+        }
+    }
+
+    [Fact]
+    public void TheAdVehiclePaysDiamondsForAWatchedAdUntilTheDaysCapThenCoins()
+    {
+        // One diamond reward left today.
+        GameServer.Server server = ChallengeJobTests.Login(p => GameServer.AdsHandlers.State(p)["watchedAdvCount"] = GlobalConfig.GetInstance().maxAdvCount - 1);
+        try
+        {
+            // The tip line a watched ad thanks the player with (a prefab).
+            GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
+            GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
+            SocietyJobTests.Fill(GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild"), 1);
+            var go = new GameObject("AdvertisingVehicles");
+            go.SetActive(false);
+            QuavaNix.AdvertisingVehicles car = go.AddComponent<QuavaNix.AdvertisingVehicles>();
+            car.hasTip = ChallengeJobTests.Part(go, "Tip");
+            car.hasDiamond = ChallengeJobTests.Part(go, "Diamond");
+            car.hasMoney = ChallengeJobTests.Part(go, "Money");
+            go.SetActive(true);
+            AdsManager ads = AdsManager.GetInstance();
+            GameServer.Player player = server.players["p1"];
+            for (int i = 0; i < 2; i++)
+            {
+                car.WhatchADEnd();
+                SceneContent.RunUntil(() => ads.watchedAdv);
+                Assert.Equal(i == 0, car.hasDiamond.activeSelf);
+                Assert.Equal(i == 1, car.hasMoney.activeSelf);
+                car.OnEventClick(go);
+                SceneContent.RunUntil(() => !ads.watchedAdv);
+            }
+            Assert.True(ads.IsMax());
+            Assert.Equal(GlobalConfig.GetInstance().maxAdvCount, (int)GameServer.AdsHandlers.State(player)["watchedAdvCount"]);
+            Assert.Equal(GameServer.AdsHandlers.AD_DIAMONDS, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+            Assert.Equal(GameServer.AdsHandlers.AD_DIAMONDS, player.Count(GameServer.Player.DIAMOND));
+            Assert.Equal(1000 + GameServer.AdsHandlers.AD_COINS, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+            Assert.Equal(1000 + GameServer.AdsHandlers.AD_COINS, player.Count(GameServer.Player.COIN));
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
         }
     }
 }
