@@ -60,6 +60,14 @@ public class AdsJobTests
         }
     }
 
+    /// <summary>The tip line prefab every short tip (WeakTip.CreateTip) shows.</summary>
+    internal static void TipLine()
+    {
+        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
+        GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
+        SocietyJobTests.Fill(GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild"), 1);
+    }
+
     [Fact]
     public void TheAdVehiclePaysDiamondsForAWatchedAdUntilTheDaysCapThenCoins()
     {
@@ -67,10 +75,7 @@ public class AdsJobTests
         GameServer.Server server = ChallengeJobTests.Login(p => GameServer.AdsHandlers.State(p)["watchedAdvCount"] = GlobalConfig.GetInstance().maxAdvCount - 1);
         try
         {
-            // The tip line a watched ad thanks the player with (a prefab).
-            GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
-            GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
-            SocietyJobTests.Fill(GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild"), 1);
+            TipLine();
             var go = new GameObject("AdvertisingVehicles");
             go.SetActive(false);
             QuavaNix.AdvertisingVehicles car = go.AddComponent<QuavaNix.AdvertisingVehicles>();

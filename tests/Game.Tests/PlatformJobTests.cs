@@ -35,4 +35,30 @@ public class PlatformJobTests
         stats.OnStat(StatType.LogoutGame);
         Assert.True(stats.CreateRoleData().Get("roleId").IsNull());
     }
+
+    [Fact]
+    public void AShareTheNativeSdkReportsPaysTheShareRewardOnceADay()
+    {
+        GameServer.Server server = ChallengeJobTests.Login();
+        try
+        {
+            AdsJobTests.TipLine();
+            var sdk = new GameObject("MobileSDKPlatformMsgHandler").AddComponent<MobileSDKPlatformMsgHandler>();
+            GameServer.Player player = server.players["p1"];
+            for (int i = 0; i < 2; i++)
+            {
+                sdk.kResultNotification("{\"cmd\":" + SdkType.CMD_SHARE_SUCCESS + ",\"scene\":1}");
+                SceneContent.RunUntil(() => SocialManager.GetInstance().ShareCount == 1);
+            }
+            EngineLoop.RunFrames(30);
+            // GameConfigValues' shareReward: 5 diamonds.
+            Assert.Equal(5, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+            Assert.Equal(5, player.Count(GameServer.Player.DIAMOND));
+            Assert.Equal(1, server.handlers[20002](null, new Newtonsoft.Json.Linq.JObject { ["loginId"] = "jc", ["areaId"] = 0 })["gameProfile"]["shareAppCount"]);
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
 }

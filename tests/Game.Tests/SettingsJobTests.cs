@@ -51,11 +51,9 @@ public class SettingsJobTests
         UIEventListener.Get(button).onClick(button);
     }
 
-    [Fact]
-    public void TheChosenLanguageIsAppliedAndKeptForTheNextLaunch()
+    /// <summary>The language panel opened, the language shown as display chosen and confirmed.</summary>
+    static void ChooseLanguage(string display)
     {
-        GameHost.StartToLogin();
-        Assert.Equal("確定", LanguageManager.GetInstance().GetText("confirm_lab"));
         LanguageSettingPanelController prefab = AuthorPanel<LanguageSettingPanelController>("GuiPrefab/Setting/Panel_Language");
         if (prefab.mLanguageItem.GetComponent<LanguageSettingItem>() == null)
         {
@@ -67,8 +65,16 @@ public class SettingsJobTests
         LanguageSettingPanelController panel = LanguageSettingPanelController.Create();
         LanguageSettingItem[] items = panel.mGrid.GetComponentsInChildren<LanguageSettingItem>();
         Assert.Equal(2, items.Length);
-        Click(Array.Find(items, i => i.mLanguageLab.text == "English").mToggleBtn);
+        Click(Array.Find(items, i => i.mLanguageLab.text == display).mToggleBtn);
         Click(panel.mConfirmBtn);
+    }
+
+    [Fact]
+    public void TheChosenLanguageIsAppliedAndKeptForTheNextLaunch()
+    {
+        GameHost.StartToLogin();
+        Assert.Equal("確定", LanguageManager.GetInstance().GetText("confirm_lab"));
+        ChooseLanguage("English");
         Assert.Equal("Confirm", LanguageManager.GetInstance().GetText("confirm_lab"));
 
         GameHost.StartToLogin(keepSaved: true);
@@ -109,5 +115,79 @@ public class SettingsJobTests
         Assert.True(panel.mConfirmBtn.activeSelf);
         panel.mUIInput.value = "yes ";
         Assert.False(panel.mConfirmBtn.activeSelf);
+    }
+
+    [Fact]
+    public void TheEnglishPanelOffersTheWayBackToTraditionalChinese()
+    {
+        GameHost.StartToLogin();
+        ChooseLanguage("English");
+        Assert.Equal("Confirm", LanguageManager.GetInstance().GetText("confirm_lab"));
+        ChooseLanguage("繁體中文");
+        Assert.Equal("_tw", LanguageManager.GetInstance().GetLanguageSuffix());
+        Assert.Equal("確定", LanguageManager.GetInstance().GetText("confirm_lab"));
+    }
+
+    static ConfirmDlg Dialog()
+    {
+        GameObject dialog = GameObject.Find("panel_ConfirmDlg(Clone)");
+        return dialog == null ? null : dialog.GetComponent<ConfirmDlg>();
+    }
+
+    [Fact]
+    public void AResetMakesThePlayerNewOnTheServerAndAtTheNextLogin()
+    {
+        GameServer.Server server = ChallengeJobTests.Login(p => p.Add(GameServer.Player.EXP, 1000));
+        try
+        {
+            Assert.Equal(5, PlayerInfo.GetInstance().GetLevel());
+            SceneContent.AuthorDialogPrefab();
+            ResetPanelController prefab = AuthorPanel<ResetPanelController>("GuiPrefab/Setting/Panel_Reset");
+            prefab.mUIInput.label = prefab.mInputValue;
+            ResetPanelController panel = ResetPanelController.Create();
+            panel.mUIInput.value = "yes";
+            Click(panel.mConfirmBtn);
+            SceneContent.Click(Dialog().mConfirmBtn);
+            string done = LanguageManager.GetInstance().GetText("reset_success");
+            SceneContent.RunUntil(() => Dialog() != null && Dialog().mContent.text == done);
+            SceneContent.Click(Dialog().mConfirmBtn);
+            GameServer.Player fresh = server.players["p1"];
+            Assert.Equal("jc", fresh.loginId);
+            Assert.Equal(0, fresh.Count(GameServer.Player.EXP));
+            Assert.Equal(GameServer.Handlers.START_COIN, fresh.Count(GameServer.Player.COIN));
+
+            // The reset ends in the logout; the next login loads the configs and the player's data again.
+            EngineLoop.RunFrames(10);
+            GameHost.LoadConfigs();
+            Newtonsoft.Json.Linq.JObject reply = server.handlers[20002](null, new Newtonsoft.Json.Linq.JObject { ["loginId"] = "jc", ["areaId"] = 0 });
+            EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(reply["gameProfile"].ToString()));
+            Assert.Equal(1, PlayerInfo.GetInstance().GetLevel());
+            Assert.Equal(GameServer.Handlers.START_COIN, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
+
+    [Fact]
+    public void APlayerLevelsUpToTheLevelTheLastFeatureOpensAt()
+    {
+        GameServer.Server server = ChallengeJobTests.Login();
+        try
+        {
+            int open = GlobalConfig.GetInstance().deathOpenLevel;
+            foreach (FixBuildingType type in new[] { FixBuildingType.Gate, FixBuildingType.Challenge, FixBuildingType.Tricky, FixBuildingType.MedicalMatch })
+            {
+                open = Math.Max(open, BuildingManager.GetInstance().GetFixBuilding(type).openLevel_);
+            }
+            int exp = PlayerInfo.GetInstance().GetTotalExpByLevel(open);
+            KnapsackManager.GetInstance().ProcessCurrency(JsonValue.Parse("{\"rewardInfo\":[{\"type\":100003,\"num\":" + exp + "}]}"));
+            Assert.Equal(open, PlayerInfo.GetInstance().GetLevel());
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
     }
 }

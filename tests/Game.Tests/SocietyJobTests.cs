@@ -295,4 +295,17 @@ public class SocietyJobTests : IDisposable
         Assert.Contains("api.microsofttranslator.com", requests[1]);
         Assert.False(info.isTranslated);
     }
+
+    [Fact]
+    public void AChatSentenceIsSentToTheWorldChat()
+    {
+        server = Login(out me);
+        ChatSendController send = Author<ChatSendController>();
+        send.Init(null, ChatType.WorldChat);
+        send.mInputBtn.value = "Is anyone hiring a nurse today?";
+        Click(send.mSendBtn);
+        ChatManager chat = ChatManager.GetInstance();
+        Await(() => chat.GetWorldChatList().Count > 0);
+        Assert.Equal("Is anyone hiring a nurse today?", Assert.Single(chat.GetWorldChatList()).message_);
+    }
 }
