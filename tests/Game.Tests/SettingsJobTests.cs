@@ -146,6 +146,8 @@ public class SettingsJobTests
             prefab.mUIInput.label = prefab.mInputValue;
             ResetPanelController panel = ResetPanelController.Create();
             panel.mUIInput.value = "yes";
+            bool loggedOut = false;
+            EventNotificationCenter.GetInstance().AddListener("logout", () => loggedOut = true);
             Click(panel.mConfirmBtn);
             SceneContent.Click(Dialog().mConfirmBtn);
             string done = LanguageManager.GetInstance().GetText("reset_success");
@@ -157,7 +159,7 @@ public class SettingsJobTests
             Assert.Equal(GameServer.Handlers.START_COIN, fresh.Count(GameServer.Player.COIN));
 
             // The reset ends in the logout; the next login loads the configs and the player's data again.
-            EngineLoop.RunFrames(10);
+            SceneContent.RunUntil(() => loggedOut && !HTSceneManager.GetInstance().IsLoadingScene());
             GameHost.LoadConfigs();
             Newtonsoft.Json.Linq.JObject reply = server.handlers[20002](null, new Newtonsoft.Json.Linq.JObject { ["loginId"] = "jc", ["areaId"] = 0 });
             EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(reply["gameProfile"].ToString()));
