@@ -1,6 +1,8 @@
 // Stand-in for the game's server: buildings. The client changes its map and purse at once and sends the
 // command after; the server keeps the same buildings and charges the same prices from the shipped tables,
-// so the next login gives back what the client holds.
+// so the next login gives back what the client holds. The temporary warehouse (buildings taken off the
+// map by the profile migration, 20004) is kept under player.data["buildings"]["tempWarehouse"] and sent
+// at login; a building placed from it (22021) goes back among the player's buildings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,14 +32,64 @@ namespace GameServer
             return Math.Max(0, endTime - Server.Now()) / Tables.Value(unitKey, 300) + 1;
         }
 
-        /// <summary>A command on one of the player's buildings: 1203 (invalid building id) when it is not found.</summary>
+        /// <summary>The player's temporary warehouse: buildings off the map since the profile migration.</summary>
+        public static JArray TempWarehouse(Player player)
+        {
+            JObject state = player.data["buildings"] as JObject;
+            if (state == null) player.data["buildings"] = state = new JObject { ["tempWarehouse"] = new JArray() };
+            return (JArray)state["tempWarehouse"];
+        }
+
+        /// <summary>
+        /// A command on one of the player's buildings (on the map, in the warehouse or in the temporary
+        /// warehouse): 1203 (invalid building id) when it is not found.
+        /// </summary>
         private static CommandHandler ForBuilding(Func<Player, JObject, JObject, JObject> handler)
         {
             return ForPlayer((player, request) =>
             {
-                JObject building = player.FindBuilding((string)request["buildId"]);
+                string buildId = (string)request["buildId"];
+                JObject building = player.FindBuilding(buildId) ?? TempWarehouse(player).Children<JObject>().FirstOrDefault(b => (string)b["buildId"] == buildId);
                 return building == null ? Status(1203) : handler(player, building, request);
             });
+        }
+
+        private static JObject BuildingInfoRow(JObject building)
+        {
+            return Tables.Rows("GameConfigBuildingInfo").Children<JObject>().FirstOrDefault(r => (int)r["id"] == (int)building["configId"]);
+        }
+
+        /// <summary>A repaired server building: its service time again from now, as updateBuilding carries it.</summary>
+        private static JObject Repaired(JObject building, JObject row)
+        {
+            building["info"]["life"] = (int)row["serviceTime"];
+            building["info"]["updateTime"] = Server.Now();
+            return new JObject { ["buildId"] = building["buildId"], ["info"] = building["info"].DeepClone() };
+        }
+
+        /// <summary>22014 / 22015: a server building (a service time in its row) whose service time has run out.</summary>
+        private static bool CanRepair(JObject building, JObject row)
+        {
+            if (row == null || ((int?)row["serviceTime"] ?? 0) == 0) return false;
+            long life = (long?)building["info"]["life"] ?? 0;
+            return life - (Server.Now() - ((long?)building["info"]["updateTime"] ?? 0)) <= 0;
+        }
+
+        /// <summary>
+        /// 22024 / 22025: speed-up items (GameConfigResource effectValue seconds each) taken from the bag
+        /// and the build's or upgrade's end time brought forward by them.
+        /// </summary>
+        private static JObject SpeedUpWithItems(Player player, JObject building, JObject request, JObject owner, string endKey)
+        {
+            int type = (int?)request["resId"] ?? 0;
+            int num = (int?)request["num"] ?? 0;
+            JObject row = Tables.Rows("GameConfigResource").Children<JObject>().FirstOrDefault(r => (int)r["id"] == type);
+            long end = (long?)owner[endKey] ?? 0;
+            if (row == null || num < 1 || end <= Server.Now()) return Status(-2);
+            int sc = player.Pay(One(type, num));
+            if (sc != 0) return Status(sc);
+            owner[endKey] = end - num * (long)row["effectValue"];
+            return new JObject { ["costInfo"] = Items(One(type, num)) };
         }
 
         private static void Place(JObject building, JObject request)
@@ -71,10 +123,93 @@ namespace GameServer
             });
 
             // 22002 move, 22005 back from the warehouse, 22021 back from the temporary warehouse.
-            CommandHandler place = ForBuilding((player, building, request) => { Place(building, request); return null; });
+            CommandHandler place = ForBuilding((player, building, request) =>
+            {
+                if (building.Parent == TempWarehouse(player))
+                {
+                    building.Remove();
+                    player.buildings.Add(building);
+                }
+                Place(building, request);
+                return null;
+            });
             server.handlers[22002] = place;
             server.handlers[22005] = place;
             server.handlers[22021] = place;
+            AddToLogin(server, (player, reply) => reply["gameProfile"]["tempWarehouse"] = TempWarehouse(player).DeepClone());
+
+            // 22024 / 22025 speed a build / an upgrade with items.
+            server.handlers[22024] = ForBuilding((player, building, request) => SpeedUpWithItems(player, building, request, building, "buildEndTime"));
+            server.handlers[22025] = ForBuilding((player, building, request) => SpeedUpWithItems(player, building, request, (JObject)building["info"], "levelUpEndTime"));
+
+            // 22014 repair a server building whose service ran out, for its serviceValue in coins.
+            server.handlers[22014] = ForBuilding((player, building, request) =>
+            {
+                JObject row = BuildingInfoRow(building);
+                if (!CanRepair(building, row)) return Status(-2);
+                List<KeyValuePair<int, long>> cost = One(Player.COIN, (int)row["serviceValue"]).ToList();
+                int sc = player.Pay(cost);
+                if (sc != 0) return Status(sc);
+                return new JObject { ["costInfo"] = Items(cost), ["updateBuilding"] = Repaired(building, row) };
+            });
+
+            // 22015 repair every building listed, for the sum of their prices (all or none).
+            server.handlers[22015] = ForPlayer((player, request) =>
+            {
+                List<JObject> fix = new List<JObject>();
+                long price = 0;
+                foreach (JToken id in (request["repairInfo"] as JArray) ?? new JArray())
+                {
+                    JObject building = player.FindBuilding((string)id);
+                    if (building == null || !CanRepair(building, BuildingInfoRow(building))) return Status(-2);
+                    fix.Add(building);
+                    price += (int)BuildingInfoRow(building)["serviceValue"];
+                }
+                int sc = player.Pay(One(Player.COIN, price));
+                if (sc != 0) return Status(sc);
+                return new JObject { ["costInfo"] = Items(One(Player.COIN, price)), ["updateBuildingInfo"] = new JArray(fix.Select(b => Repaired(b, BuildingInfoRow(b)))) };
+            });
+
+            // 22312 the savior building takes a dying patient: busy for its level's solveTime from operaTime.
+            server.handlers[22312] = ForBuilding((player, building, request) =>
+            {
+                JObject row = BuildingInfoRow(building);
+                JObject level = Tables.BuildingLevel((int)building["configId"], Level(building));
+                long at = (long?)request["operaTime"] ?? Server.Now();
+                if (row == null || (int)row["bulidType"] != 4 || level == null || ((long?)building["info"]["cdTime"] ?? 0) > at) return Status(-2);
+                JObject patients = player.data["patients"] as JObject;
+                string patientId = (string)request["patientId"] ?? "";
+                building["info"]["cdTime"] = at + (int)level["solveTime"];
+                building["info"]["patientConfigId"] = patients != null && patients[patientId] != null ? (string)patients[patientId] : "";
+                if (patients != null) patients.Remove(patientId);
+                return null;
+            });
+
+            // 22313 finish a savior's rescue now: a diamond a started saviorSpeedUpUnitTime left, plus one.
+            server.handlers[22313] = ForBuilding((player, building, request) =>
+            {
+                long at = (long?)request["operaTime"] ?? Server.Now();
+                long left = ((long?)building["info"]["cdTime"] ?? 0) - at;
+                if (left <= 0) return Status(-2);
+                List<KeyValuePair<int, long>> cost = One(Player.DIAMOND, left / Tables.Value("saviorSpeedUpUnitTime", 60) + 1).ToList();
+                int sc = player.Pay(cost);
+                if (sc != 0) return Status(sc);
+                building["info"]["cdTime"] = at;
+                return new JObject { ["costInfo"] = Items(cost), ["updateBuilding"] = new JObject { ["buildId"] = building["buildId"], ["info"] = building["info"].DeepClone() } };
+            });
+
+            // 22013 one more builder, for buyBuilderCostMoney's entry for the builders held (the last one repeats).
+            server.handlers[22013] = ForPlayer((player, request) =>
+            {
+                JObject values = Tables.Rows("GameConfigValues").Children<JObject>().FirstOrDefault(r => (string)r["key"] == "buyBuilderCostMoney");
+                JArray prices = values == null ? new JArray() : JArray.Parse((string)values["value"]);
+                if (prices.Count == 0 || player.builderCount < 1) return Status(-2);
+                List<KeyValuePair<int, long>> cost = One(Player.DIAMOND, (long)prices[Math.Min(player.builderCount, prices.Count) - 1]).ToList();
+                int sc = player.Pay(cost);
+                if (sc != 0) return Status(sc);
+                player.builderCount++;
+                return new JObject { ["costInfo"] = Items(cost), ["builderCount"] = player.builderCount };
+            });
 
             // 22003 into the warehouse.
             server.handlers[22003] = ForBuilding((player, building, request) => { building["isCollect"] = 1; return null; });

@@ -1,5 +1,6 @@
 // Stand-in for the game's server: version check, server list, account and player login, config sync.
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -17,6 +18,11 @@ namespace GameServer
             created.name = "Doctor" + created.gpId;
             created.Add(Player.COIN, START_COIN);
             created.Add(Player.DIAMOND, START_DIAMOND);
+            // The starting area: the map areas (GameConfigPlots) open from level 1 at no cost.
+            foreach (JObject plot in Tables.Rows("GameConfigPlots"))
+            {
+                if ((int)plot["unlockLevel"] <= 1 && Tables.Costs(plot).TrueForAll(c => c.Value == 0)) created.plots.Add((int)plot["id"]);
+            }
             server.players[created.gpId] = created;
             return created;
         }
@@ -100,11 +106,19 @@ namespace GameServer
             // 20018 back from the background: the profile again.
             server.handlers[20018] = ForPlayer((player, request) => new JObject { ["gameProfile"] = player.Profile() });
 
-            // 20004 old profiles brought to the current version.
+            // 20004 old profiles brought to the current version (the new map): every building is taken off
+            // the old map into the temporary warehouse, from which the new-map guide has the player place it.
             server.handlers[20004] = ForPlayer((player, request) =>
             {
+                if (player.profileVersion >= 2) return Status(-2);
                 player.profileVersion = 2;
-                return new JObject { ["buildingInfo"] = player.buildings.DeepClone(), ["tempWarehouse"] = new JArray(), ["workerInfo"] = player.workers.DeepClone() };
+                JArray temp = TempWarehouse(player);
+                foreach (JToken building in player.buildings.ToList())
+                {
+                    building.Remove();
+                    temp.Add(building);
+                }
+                return new JObject { ["buildingInfo"] = player.buildings.DeepClone(), ["tempWarehouse"] = temp.DeepClone(), ["workerInfo"] = player.workers.DeepClone() };
             });
         }
     }
