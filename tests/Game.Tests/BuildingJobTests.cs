@@ -125,8 +125,12 @@ public class BuildingJobTests
     /// <summary>Gives a scene or prefab component its unset object and widget parts, as the editor holds them.</summary>
     internal static void Fill(Component component)
     {
-        foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
         {
+            if (!field.IsPublic && !field.IsDefined(typeof(SerializeField)))
+            {
+                continue;
+            }
             if (field.FieldType == typeof(GameObject) && field.GetValue(component) as GameObject == null)
             {
                 field.SetValue(component, Child(component.gameObject, field.Name));
@@ -417,5 +421,202 @@ public class BuildingJobTests
         GameHost.RunUntil(() => room.wallpaper == 2, 30);
         Assert.Equal(10, player.Count(Player.DIAMOND));
         Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+    }
+
+    /// <summary>The first launch's login as LoginTests runs it: quick login, the listed server, start.</summary>
+    static void FirstLogin(Server server)
+    {
+        SceneContent.StartToLogin(server);
+        LoginManager login = SceneContent.Build<LoginManager>();
+        SceneContent.RunUntil(() => SessionManager.GetInstance().GetFirstServer() != null);
+        SceneContent.Click(SceneContent.Build<UserLoginController>(typeof(UIPanel), typeof(UIComponent)).quickLoginBtn);
+        SessionManager.GetInstance().SetCurrentServer(SessionManager.GetInstance().GetFirstServer());
+        login.OnStartGame(null);
+        SceneContent.RunUntil(() => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()), 3000);
+    }
+
+    /// <summary>The next launch's login into the saved account and server, until done says so.</summary>
+    static void NextLogin(Server server, System.Func<bool> done)
+    {
+        GameHost.StartToLogin(true);
+        SceneContent.Prepare(server);
+        LoginManager login = SceneContent.Build<LoginManager>();
+        SceneContent.RunUntil(() => login.IsIdleState());
+        login.OnStartGame(null);
+        SceneContent.RunUntil(done, 3000);
+    }
+
+    /// <summary>
+    /// A new player starts on the areas the plots table opens free at level 1. An old profile
+    /// (version 1) logging in has its buildings taken off the old map into the temporary warehouse
+    /// (20004) and the new-map guide set to play; the next login brings them back there.
+    /// </summary>
+    [Fact]
+    public void NewPlayerStartsOnTheFreeAreasAndAnOldProfilesBuildingsGoToTheTempWarehouse()
+    {
+        Server server = SceneContent.StartServer();
+        try
+        {
+            FirstLogin(server);
+            Assert.Equal(new List<int> { 1, 3 }, PlayerInfo.GetInstance().GetUnlockArea());
+            Player player = server.players[PlayerInfo.GetInstance().GetGpId()];
+            player.profileVersion = 1;
+            JObject old = Stored("old", 13001, 1);
+            old["isCollect"] = 0;
+            player.buildings.Add(old);
+
+            NextLogin(server, () => GameManager.GetInstance().isPlayNewMapGuide);
+            Assert.Empty(player.buildings);
+            Assert.Equal("old", (string)Handlers.TempWarehouse(player)[0]["buildId"]);
+
+            NextLogin(server, () => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()));
+            Resources.Load<GameObject>("QuavaNixObj/Building/13001").AddComponent<QuavaNixBuilding>().objType = (QuavaNixObjType)13001;
+            BuildingManager.GetInstance().InitTempWarehouse();
+            Assert.True(BuildingManager.GetInstance().hasTempBuilding);
+            Assert.Equal(BuildingInfo.CollectState.TempWarehouse, BuildingManager.GetInstance().GetMyBuildingInfo("old").collect);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    /// <summary>
+    /// A speed-up item used on a build in progress (the speed-up row's use button) is taken from the
+    /// bag on the client and the server, and brings the build's end forward by its effect.
+    /// </summary>
+    [Fact]
+    public void BuildIsSpedUpWithAnItemTakenFromTheBag()
+    {
+        Player player = Login(new JArray(), 3);
+        player.Add(44001, 1);
+        KnapsackManager.GetInstance().AddItem(new KnapsackItem(44001, 1));
+        EnterMap();
+        QuavaNixBuilding building = PlaceAndBuild(new Vector2(20, 20));
+        ResearchJobTests.Await(() => player.buildings.Count == 1);
+        long end = (long)player.buildings[0]["buildEndTime"];
+        BuildSpeedUpItem row = new GameObject("Row").AddComponent<BuildSpeedUpItem>();
+        Fill(row);
+        row.Init(new KnapsackItem(44001, 1), building.data);
+
+        GameObject use = row.transform.Find("useItemBtn").gameObject;
+        UIEventListener.Get(use).onClick(use);
+        ResearchJobTests.Await(() => player.Count(44001) == 0);
+        Assert.Equal(end - 300, (long)player.buildings[0]["buildEndTime"]);
+        GameHost.RunUntil(() => building.data.currentState == QuavaNixObjState.Normal, 30);
+        Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(44001));
+        ResearchJobTests.Await(() => (int)player.buildings[0]["isCompleted"] == 1);
+    }
+
+    /// <summary>
+    /// A bath whose service time ran out, clicked, is repaired for its serviceValue: the coins go on
+    /// the client and the server and both give it its service time again.
+    /// </summary>
+    [Fact]
+    public void BrokenServerBuildingIsRepairedForItsServiceValue()
+    {
+        JObject bath = Stored("bath", 14301, 0);
+        bath["isCollect"] = 0;
+        bath["position"] = new JObject { ["x"] = 20, ["y"] = 20 };
+        bath["info"]["life"] = 0;
+        Player player = Login(new JArray(bath), 3);
+        EnterMap();
+        ServerBuilding prefab = GameHost.AuthorPrefab<ServerBuilding>(QuavaNixUtility.MY_RESOURCE_PATH + "Building/14301");
+        prefab.objType = (QuavaNixObjType)14301;
+        Fill(prefab);
+        Fill(GameHost.AuthorPrefab<QuavaNixMoneyObj>("QuavaNixObj/Earn"));
+        BuildingManager.GetInstance().InitNetBuilding();
+        EngineLoop.RunFrame();
+        var info = (ServerBuildingInfo)BuildingManager.GetInstance().GetMyBuildingInfo("bath");
+        Assert.Equal(QuavaNixObjState.Disable, info.currentState);
+
+        ((ServerBuilding)info.building).Repair(null);
+        ResearchJobTests.Await(() => info.currentState == QuavaNixObjState.Normal);
+        Assert.Equal(4900, player.Count(Player.COIN));
+        Assert.Equal(4900, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(600, (int)player.buildings[0]["info"]["life"]);
+        Assert.Equal(600f, info.serverTimeCd, 0);
+    }
+
+    /// <summary>
+    /// The savior building takes a dying patient (22312) and is busy for its level's solveTime on the
+    /// client and the server; the rescue finished now (22313) costs a diamond a started
+    /// saviorSpeedUpUnitTime left plus one, charged the same on both, and frees it.
+    /// </summary>
+    [Fact]
+    public void SaviorTakesADyingPatientAndItsRescueIsFinishedForDiamonds()
+    {
+        JObject savior = Stored("sav", 13003, 0);
+        savior["isCollect"] = 0;
+        savior["position"] = new JObject { ["x"] = 20, ["y"] = 20 };
+        savior["info"]["cdTime"] = 0;
+        Player player = Login(new JArray(savior), 3);
+        player.Add(Player.DIAMOND, 10);
+        KnapsackManager.GetInstance().AddItem(new KnapsackItem(KnapsackType.Diamond, 10));
+        player.data["patients"] = new JObject { ["pat1"] = 31001 };
+        EnterMap();
+        SaveBuilding prefab = GameHost.AuthorPrefab<SaveBuilding>(QuavaNixUtility.MY_RESOURCE_PATH + "Building/13003");
+        prefab.objType = QuavaNixObjType.Savior;
+        if (prefab.saviorHud == null)
+        {
+            Fill(prefab);
+            Fill(prefab.saviorHud.AddComponent<SaviorHudController>());
+        }
+        BuildingManager.GetInstance().InitNetBuilding();
+        EngineLoop.RunFrame();
+        var info = (SaveBuildingInfo)BuildingManager.GetInstance().GetMyBuildingInfo("sav");
+        Assert.True(SaveManager.GetInstance().IsHaveSaveBuilding());
+
+        SaveManager.GetInstance().SavePatient("pat1", "31001");
+        ResearchJobTests.Await(() => ((long?)player.buildings[0]["info"]["cdTime"] ?? 0) > 0);
+        Assert.Equal(info.serverTime, (long)player.buildings[0]["info"]["cdTime"]);
+        Assert.Equal("31001", (string)player.buildings[0]["info"]["patientConfigId"]);
+        GameHost.RunUntil(() => info.currentState == QuavaNixObjState.Disable, 30);
+
+        SaveManager.GetInstance().SendSpeedUp("sav");
+        ResearchJobTests.Await(() => player.Count(Player.DIAMOND) < 10);
+        GameHost.RunUntil(() => info.currentState == QuavaNixObjState.Normal, 30);
+        Assert.InRange(player.Count(Player.DIAMOND), 10 - 6, 10 - 5);
+        Assert.Equal(player.Count(Player.DIAMOND), KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+    }
+
+    /// <summary>
+    /// One more builder bought on the add-builder panel costs buyBuilderCostMoney's entry for the
+    /// builders held; the server refuses it while it holds fewer diamonds than that, and nothing
+    /// changes; with them, both charge it and count one more builder.
+    /// </summary>
+    [Fact]
+    public void BuilderIsBoughtForItsPriceOnlyWithTheDiamonds()
+    {
+        Player player = Login(new JArray(), 3);
+        KnapsackManager.GetInstance().AddItem(new KnapsackItem(KnapsackType.Diamond, 200));
+        player.Add(Player.DIAMOND, 199);
+        EnterMap();
+        var uiGo = new GameObject("MainUI");
+        uiGo.SetActive(false);
+        MainUIController ui = uiGo.AddComponent<MainUIController>();
+        ui.builderCounts = Child(uiGo, "Builders").AddComponent<UILabel>();
+        GameHost.AuthorPrefab<UIComponent>(BuilderAddController.OBJ_PATH);
+        BuilderAddController panel = GameHost.AuthorPrefab<BuilderAddController>(BuilderAddController.OBJ_PATH);
+        if (panel.bugBuilderBtn == null)
+        {
+            Fill(panel);
+        }
+
+        GameObject buy = BuilderAddController.Create(ui).bugBuilderBtn;
+        UIEventListener.Get(buy).onClick(buy);
+        EngineLoop.RunFrames(30);
+        ResearchJobTests.Await(() => LoadingMaskLayerController.Instance == null);
+        Assert.Equal(2, player.builderCount);
+        Assert.Equal(2, PlayerInfo.GetInstance().GetBuilderCount());
+        Assert.Equal(200, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+
+        player.Add(Player.DIAMOND, 1);
+        buy = BuilderAddController.Create(ui).bugBuilderBtn;
+        UIEventListener.Get(buy).onClick(buy);
+        ResearchJobTests.Await(() => PlayerInfo.GetInstance().GetBuilderCount() == 3);
+        Assert.Equal(3, player.builderCount);
+        Assert.Equal(0, player.Count(Player.DIAMOND));
+        Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
     }
 }

@@ -272,4 +272,31 @@ public class WorldTests
         Assert.Equal(new Vector2i(1, 1), QuavaNixUtility.ExchangeAGridPosToBGridPos(map, obj, new Vector2i(6, 4)));
         Assert.Equal(new Vector2(1.5f, -1f), QuavaNixUtility.ExchangeAMinomexPosToBMinomexPos(map, obj, new Vector2(6.5f, 2f)));
     }
+
+    /// <summary>
+    /// The walkable table (PathCode) holds the laid-out areas' floors and the way to the exits: a
+    /// patient born at any exit walks its found path on open cells and never on a locked area's
+    /// floor (areas 1 and 3 open).
+    /// </summary>
+    [Fact]
+    public void ArrivingPatientsWalkOnlyTheWayAndTheFloorOfUnlockedAreas()
+    {
+        EnterMap();
+        var exits = new HashSet<Vector2i>();
+        for (int i = 0; i < 60 && exits.Count < 3; i++)
+        {
+            QuavaNixPatient patient = NewPatient((QuavaNixObjType)31001);
+            GameHost.RunUntil(() => patient.curMove != null && patient.curMove.pathList != null, 10);
+            exits.Add(patient.gridPos);
+            foreach (Vector2 cell in patient.curMove.pathList)
+            {
+                Assert.True(QuavaNixDataManager.instance.IsCanPathThrough(cell), cell + " is not open");
+                foreach (int locked in new[] { 2, 4, 5, 6 })
+                {
+                    Assert.DoesNotContain((Vector2i)cell, QuavaNixDataManager.instance.GetAvailablePathSet(locked));
+                }
+            }
+        }
+        Assert.Equal(3, exits.Count);
+    }
 }
