@@ -470,7 +470,7 @@ public class BuildingJobTests
             Assert.Equal("old", (string)Handlers.TempWarehouse(player)[0]["buildId"]);
 
             NextLogin(server, () => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()));
-            Resources.Load<GameObject>("QuavaNixObj/Building/13001").AddComponent<QuavaNixBuilding>().objType = (QuavaNixObjType)13001;
+            GameHost.AuthorPrefab<QuavaNixBuilding>("QuavaNixObj/Building/13001").objType = (QuavaNixObjType)13001;
             BuildingManager.GetInstance().InitTempWarehouse();
             Assert.True(BuildingManager.GetInstance().hasTempBuilding);
             Assert.Equal(BuildingInfo.CollectState.TempWarehouse, BuildingManager.GetInstance().GetMyBuildingInfo("old").collect);
