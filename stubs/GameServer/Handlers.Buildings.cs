@@ -136,7 +136,15 @@ namespace GameServer
             server.handlers[22002] = place;
             server.handlers[22005] = place;
             server.handlers[22021] = place;
-            AddToLogin(server, (player, reply) => reply["gameProfile"]["tempWarehouse"] = TempWarehouse(player).DeepClone());
+            AddToLogin(server, (player, reply) =>
+            {
+                reply["gameProfile"]["tempWarehouse"] = TempWarehouse(player).DeepClone();
+                // A repaired building's service time as left now (life counts from updateTime).
+                foreach (JToken info in reply["gameProfile"]["buildingInfo"].Select(b => b["info"]).Where(i => i != null && ((long?)i["updateTime"] ?? 0) > 0))
+                {
+                    info["life"] = Math.Max(0, (long)info["life"] - (Server.Now() - (long)info["updateTime"]));
+                }
+            });
 
             // 22024 / 22025 speed a build / an upgrade with items.
             server.handlers[22024] = ForBuilding((player, building, request) => SpeedUpWithItems(player, building, request, building, "buildEndTime"));
