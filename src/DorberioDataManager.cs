@@ -31,7 +31,7 @@ public class DorberioDataManager
     }
 
 	// Cryptic
-	private static DESCryptoServiceProvider cryptic = null;
+	private static DESCryptoServiceProvider cryptic;
 	
     public DESCryptoServiceProvider GetCryptic()
     {

@@ -1,5 +1,7 @@
 // Stand-in for the game's server: version check, server list, account and player login, config sync.
 using System;
+using System.IO;
+using System.Security.Cryptography;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -72,8 +74,22 @@ namespace GameServer
                 };
             };
 
-            // 20006 config list: empty, so the client keeps the tables it ships with.
-            server.handlers[20006] = (player, request) => new JObject { ["root"] = new JArray() };
+            // 20006 config list: the tables of the server's config folder (none by default, so the client
+            // keeps the tables it ships with), each with the md5 of its content and its address on this server.
+            server.handlers[20006] = (player, request) =>
+            {
+                JArray list = new JArray();
+                foreach (string file in server.configFolder == null ? new string[0] : Directory.GetFiles(server.configFolder, "*.json"))
+                {
+                    list.Add(new JObject
+                    {
+                        ["configId"] = Path.GetFileNameWithoutExtension(file),
+                        ["md5"] = Convert.ToHexString(MD5.HashData(File.ReadAllBytes(file))),
+                        ["url"] = "http://127.0.0.1:" + server.Port + "/" + Path.GetFileName(file),
+                    });
+                }
+                return new JObject { ["root"] = list };
+            };
 
             // 20002 player login (by account), or a resync of the logged-in player (by gpId): the profile,
             // or exist 0 when the account has no player in the area yet.

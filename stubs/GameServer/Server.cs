@@ -22,6 +22,8 @@ namespace GameServer
         public readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
         /// <summary>Third-party account ("type/account") -> the uid the account logs in with.</summary>
         public readonly Dictionary<string, string> accounts = new Dictionary<string, string>();
+        /// <summary>The folder of config tables the config sync offers and serves over HTTP GET (none by default).</summary>
+        public string configFolder;
         private readonly TcpListener listener_;
         private readonly object lock_ = new object();
 
@@ -74,6 +76,11 @@ namespace GameServer
                 {
                     NetworkStream stream = client.GetStream();
                     byte[] head = ReadExactly(stream, 7);
+                    if (Encoding.ASCII.GetString(head, 0, 4) == "GET ")
+                    {
+                        ServeFile(stream, head);
+                        return;
+                    }
                     short code = (short)((head[0] << 8) | head[1]);
                     byte flags = head[2];
                     int length = (head[3] << 24) | (head[4] << 16) | (head[5] << 8) | head[6];
@@ -95,6 +102,26 @@ namespace GameServer
                     Console.Error.WriteLine("[GameServer] " + e.Message);
                 }
             }
+        }
+
+        /// <summary>
+        /// An HTTP GET, as the config sync downloads a table: the named file of the config folder, or 404.
+        /// </summary>
+        private void ServeFile(NetworkStream stream, byte[] head)
+        {
+            StringBuilder text = new StringBuilder(Encoding.ASCII.GetString(head));
+            while (!text.ToString().EndsWith("\r\n\r\n"))
+            {
+                int b = stream.ReadByte();
+                if (b < 0) throw new EndOfStreamException();
+                text.Append((char)b);
+            }
+            string file = configFolder == null ? null : Path.Combine(configFolder, Path.GetFileName(Uri.UnescapeDataString(text.ToString().Split(' ')[1])));
+            bool found = file != null && File.Exists(file);
+            byte[] body = found ? File.ReadAllBytes(file) : new byte[0];
+            byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 " + (found ? "200 OK" : "404 Not Found") + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+            stream.Write(header, 0, header.Length);
+            stream.Write(body, 0, body.Length);
         }
 
         /// <summary>

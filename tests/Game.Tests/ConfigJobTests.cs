@@ -29,4 +29,31 @@ public class ConfigJobTests
 
         Assert.Equal(new[] { "GameConfigWallpaper" }, download);
     }
+
+    [Fact]
+    public void LoginConfigSyncDownloadsANewerTableSavesItEncryptedAndTheNextStartReadsIt()
+    {
+        string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+        System.IO.Directory.CreateDirectory(folder);
+        string shipped = ((UnityEngine.TextAsset)UnityEngine.Resources.Load("Config/GameConfigPlayerLevel")).text;
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "GameConfigPlayerLevel.json"), shipped.Replace("\"level\": 2, \"totalExp\": 100", "\"level\": 2, \"totalExp\": 150"));
+        GameServer.Server server = SceneContent.StartServer();
+        server.configFolder = folder;
+        try
+        {
+            Assert.False(PlatformMetaData.Instance.isDebugMode);
+            LoginTests.FirstLogin(server);
+            Assert.Equal(150, PlayerInfo.GetInstance().GetTotalExpByLevel(2));
+            string saved = System.IO.File.ReadAllText(DorberioDataManager.GetInstance().GetConfigWritePath("GameConfigPlayerLevel"));
+            Assert.DoesNotContain("totalExp", saved);
+
+            GameHost.StartToLogin(true);
+            GameHost.LoadConfigs();
+            Assert.Equal(150, PlayerInfo.GetInstance().GetTotalExpByLevel(2));
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
 }

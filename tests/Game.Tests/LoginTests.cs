@@ -56,7 +56,7 @@ public class LoginTests
     /// <summary>
     /// A first launch: the login states from the start to the new player's data loaded.
     /// </summary>
-    private static void FirstLogin(GameServer.Server server)
+    internal static void FirstLogin(GameServer.Server server)
     {
         SceneContent.StartToLogin(server);
         LoginManager login = SceneContent.Build<LoginManager>();
