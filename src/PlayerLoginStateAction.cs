@@ -109,7 +109,7 @@ public class PlayerLoginStateAction : StateAction
         if (temp) 
         {
             GameManager.GetInstance().isPlayNewMapGuide = true;
-            VideoController.Play(EnterMainScene);
+            VideoController.Play(_EnterMainScene);
         }
         else
             EnterMainScene();

@@ -76,6 +76,36 @@ public class LoginTests
         // then 20003 for a new player) -> the data is loaded.
         SceneContent.RunUntil(() => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()), 3000);
     }
+
+    [Fact]
+    public void APlayerWhoseOldProfileHasEveryBuildingCollectedReachesTheMainSceneAfterTheVideo()
+    {
+        GameServer.Server server = SceneContent.StartServer();
+        try
+        {
+            FirstLogin(server);
+            // The server holds the player's profile at version 1, no building uncollected: the login
+            // brings it up to date (20004) and plays the new-map video, which the stand-in ends at once.
+            server.players[PlayerInfo.GetInstance().GetGpId()].profileVersion = 1;
+            GameHost.StartToLogin(true);
+            SceneContent.Prepare(server);
+            VideoController video = GameHost.AuthorPrefab<VideoController>(VideoController.SOURCE_PATH);
+            video.player = video.gameObject.AddComponent<UnityEngine.Video.VideoPlayer>();
+            video.loadingBg = new GameObject("loadingBg");
+            video.skipSpr = new GameObject("skipSpr");
+            video.skipBtn = new GameObject("skipBtn");
+            LoginManager login = SceneContent.Build<LoginManager>();
+            SceneContent.RunUntil(() => login.IsIdleState());
+            login.OnStartGame(null);
+
+            SceneContent.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == HTSceneManager.sceneMain, 3000);
+            Assert.True(GameManager.GetInstance().isPlayNewMapGuide);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
 }
 
 /// <summary>
