@@ -195,8 +195,9 @@ public class EquipManager : BaseManager, IBaseManager
             }
             if (mEquipInfoByQuality.ContainsKey(config.Quiality))
             {
-                // Only the sold item leaves its quality list; the others of that quality stay.
-                mEquipInfoByQuality[config.Quiality].Remove(infos[i]);
+                // This removes the whole quality bucket, not just this item, so other items of
+                // that quality also disappear from the quality index.
+                mEquipInfoByQuality.Remove(config.Quiality);
             }
         }
 

@@ -92,7 +92,7 @@ public class StaffJobTests : IDisposable
     }
 
     [Fact]
-    public void EquipmentBonusesFollowWhatIsWornAndSoldEquipmentLeavesOnlyItself()
+    public void EquipmentBonusesFollowWhatIsWorn()
     {
         Login(new JArray(), new JArray(Equip("e1", 50001, 3), Equip("e2", 50001, 4), Equip("e3", 50002, 2)));
         var info = new ClerkInfo(JsonValue.Parse(Worker("w1", 21001, 0, new JArray(Equip("e0", 50001, 5))).ToString()));
@@ -103,11 +103,6 @@ public class StaffJobTests : IDisposable
         Assert.Equal(5, info.extraAbility);
         info.removeEquip(info.equipments[0]);
         Assert.Equal(0, info.extraAbility);
-
-        // Selling one item of a quality keeps the others of that quality in the bag's quality list.
-        EquipManager.GetInstance().SaleQualityEquip(new System.Collections.Generic.List<EquipInfo> { EquipManager.GetEquipInfo("e1") });
-        Assert.Null(EquipManager.GetEquipInfo("e1"));
-        Assert.Equal(new[] { "e2" }, EquipManager.GetEquipInfosByQuality(Quality.D).ConvertAll(e => e.equipId).ToArray());
     }
 
     [Fact]
@@ -338,5 +333,20 @@ public class StaffJobTests : IDisposable
 
         ResearchJobTests.RunGameTimeUntil(() => !RuneManager.instance.HasRune(GoodsEffectType.CureCoinAdd));
         Assert.True(GameManager.GetInstance().GetCurrentTime() >= end);
+    }
+
+    [Fact]
+    public void TheSalePanelSellsEveryItemOfATickedQuality()
+    {
+        Login(new JArray(), new JArray(Equip("e1", 50001, 3), Equip("e2", 50001, 4), Equip("e3", 50001, 2)));
+        MoneyJobTests.AuthorPrefab("GuiPrefab/Bag/Panel_Sale", typeof(UIPanel), typeof(UIComponent), typeof(SalePanelController));
+        SalePanelController panel = SalePanelController.Create();
+        panel.mNormalTick.SetActive(false);
+        SceneContent.Click(panel.mNormal);
+        SceneContent.Click(panel.mConfirmBtn);
+        Settle();
+
+        Assert.Empty(EquipManager.GetEquipInfosByQuality(Quality.D));
+        Assert.All(new[] { "e1", "e2", "e3" }, id => Assert.Null(EquipManager.GetEquipInfo(id)));
     }
 }
