@@ -20,11 +20,11 @@ public class SystemStartup : MonoBehaviour {
 		BJDebug.Log("[SystemStartup] Start Game");
 
 		Loom.noop();
+		MobileUMPSDKManager.noop();
 		GamePlatform.GetInstance().Startup();
 
 		Audio2DManager.instance.muteBGM = !SessionManager.GetInstance().GetIsMusicOn();
 		Audio2DManager.instance.muteSound = !SessionManager.GetInstance().GetIsSoundOn();
-		BJDebug.Log("[SystemStartup] Session read, music " + SessionManager.GetInstance().GetIsMusicOn() + ", sound " + SessionManager.GetInstance().GetIsSoundOn());
 
 		if (!GamePlatform.GetInstance().IsYijie())
 		{
@@ -43,19 +43,16 @@ public class SystemStartup : MonoBehaviour {
 			SessionManager.GetInstance().SetConfigVersion(PlatformMetaData.Instance.versionCode);
 			SessionManager.GetInstance().Save();
 			BJUtility.RemoveConfigs();
-			BJDebug.Log("[SystemStartup] Version code " + PlatformMetaData.Instance.versionCode + ": saved configs cleared");
 		}
 		// A saved language file wins; only without it is the language fetched.
 		JsonValue json = BJUtility.ReadJsonFromFile("LanguageName");
 		if (json != null)
 		{
 			LanguageManager.GetInstance().SetLanguage(json.Get("language").ToString());
-			BJDebug.Log("[SystemStartup] Language from the saved file: " + LanguageManager.GetInstance().GetLanguageSuffix());
 		}
 		else
 		{
 			LanguageManager.GetInstance().FetchLanguage();
-			BJDebug.Log("[SystemStartup] Language fetched: " + LanguageManager.GetInstance().GetLanguageSuffix());
 		}
 
 		// Kept alive across the scene load because the coroutine must still finish the post-load
@@ -90,7 +87,6 @@ public class SystemStartup : MonoBehaviour {
 			yield return 1; 
 		}
 
-		BJDebug.Log("[SystemStartup] SDK ready, loading " + HTSceneManager.sceneLogin);
 		EnterLoadScene();
 		// loadValue_ is set by EnterLoadScene, so the null check only guards the first check.
 		while (loadValue_ == null || !loadValue_.isDone)

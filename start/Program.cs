@@ -36,6 +36,8 @@ public static class Program
         managers.AddComponent<KnapsackManager>();
         managers.AddComponent<PlayerInfo>();
         managers.AddComponent<MessageManager>();
+        // The holder of the platform SDK's message handlers (keeps itself across scene loads in Awake).
+        new GameObject("MobileSDKPlatformMsgHandler").AddComponent<MobileSDKPlatformMsgHandler>();
         new GameObject("SystemStartup").AddComponent<SystemStartup>();
         return managers;
     }

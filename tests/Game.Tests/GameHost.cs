@@ -44,6 +44,8 @@ public static class GameHost
             }
         }
         EngineLoop.Reset();
+        // A fresh start is a fresh process: the native messages' receiver is made again at the start.
+        typeof(MobileUMPSDKManager).GetField("_initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         GameServer.Server.Clock = null;
         if (!keepSaved)
         {
