@@ -8,6 +8,9 @@ public class ClerkInfoPanelController : MonoBehaviour
 {
 	private const string PREFAB_PATH = "GuiPrefab/Panel_ClerkInfo";
 
+	// The clerk's view in the panel: name, level, icon and skills.
+	public ClerkInfoControl clerkView;
+
 	private ClerkInfo mClerkInfo;
 
 	private bool mIsFromList;
@@ -19,6 +22,7 @@ public class ClerkInfoPanelController : MonoBehaviour
 		ClerkInfoPanelController controller = obj.GetComponent<ClerkInfoPanelController>();
 		controller.mClerkInfo = info;
 		controller.mIsFromList = isFromList;
+		controller.clerkView.Init(info);
 		return controller;
 	}
 }
