@@ -26,8 +26,7 @@ public class FireInfo : BuildingInfo {
         }
 
         /// <summary>
-        /// Places the fire. FireInfo has no Normal action, so the move to Normal is ignored and the
-        /// fire stays in Down until Delete.
+        /// Places the fire and moves straight on to Normal, so Down is only a passing state.
         /// </summary>
         public override void OnEnter()
         {

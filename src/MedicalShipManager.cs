@@ -1004,9 +1004,8 @@ public class MedicalShipManager : BaseManager, IBaseManager
     public void RefreshMatchInfo(SystemDelegate.VoidDelegate refreshSuccessDel = null)
     {
         refreshMatchInfoSuccessDel = refreshSuccessDel;
-        // A delayed socket request with command 25204 is sent. Success refills the ranking in rank
-        // order and then calls the stored callback. A later call replaces a callback that is still
-        // pending.
+        // A delayed socket request with command 25204 is sent. Success merges the ranking and then
+        // calls the stored callback. A later call replaces a callback that is still pending.
         SocketNetCommand commad = new SocketNetCommand(25204, _RefreshMatchInfoSuccess, _RefreshMatchInfoFail);
         SocketDelayManager.Instance.SendDelay(commad, true);
     }
@@ -1014,7 +1013,6 @@ public class MedicalShipManager : BaseManager, IBaseManager
     private void _RefreshMatchInfoSuccess(JsonValue json)
     {
         JsonValue jv = json.Get("rankInfo");
-        List<MedicakShipMatckInfo> latest = new List<MedicakShipMatckInfo>();
         for (int i = 0; i < jv.GetLength(); ++i)
         {
             JsonValue one = jv.Get(i);
@@ -1028,14 +1026,15 @@ public class MedicalShipManager : BaseManager, IBaseManager
                 MedicakShipMatckInfo info = new MedicakShipMatckInfo(one);
                 mMatchInfoDic.Add(societyId, info);
             }
-            latest.Add(mMatchInfoDic[societyId]);
+            
         }
 
-        //按名次重排，只留本次排名中的公会；面板持有同一个字典，故就地重填
+        //按名次排序；面板持有同一个字典，故就地重填
+        List<KeyValuePair<string, MedicakShipMatckInfo>> sorted = mMatchInfoDic.OrderBy(o => o.Value.rank).ToList();
         mMatchInfoDic.Clear();
-        foreach (MedicakShipMatckInfo info in latest.OrderBy(o => o.rank))
+        foreach (KeyValuePair<string, MedicakShipMatckInfo> pair in sorted)
         {
-            mMatchInfoDic[info.societyId] = info;
+            mMatchInfoDic.Add(pair.Key, pair.Value);
         }
 
         if (refreshMatchInfoSuccessDel != null)

@@ -16,20 +16,13 @@ public class NetRequest
 
     public bool IsAsync { get; set; }
 
-    private bool isDevelop_;
-
     private bool isRequestZip_;
 
     private bool isResponseZip_;
 
+    /// <summary>SocketManager marks a debug build's request; the transport does not read it.</summary>
     public void SetDevelop(bool isDevelop)
     {
-        isDevelop_ = isDevelop;
-    }
-
-    public bool IsDevelop()
-    {
-        return isDevelop_;
     }
 
     public void SetRequestZip(bool isZip)

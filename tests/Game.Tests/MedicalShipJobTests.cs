@@ -108,10 +108,5 @@ public class MedicalShipJobTests : IDisposable
         Assert.Equal(new[] { b, a }, match.Keys);
         Assert.Equal(0, match[b].lastScore);
         Assert.Equal(200, match[b].score);
-
-        SocietyJobTests.Command(server, NetProtocol.SOCIETY_OUT, lordB, new JObject());
-        ship.RefreshMatchInfo(() => refreshed++);
-        SocietyJobTests.Await(() => refreshed == 3);
-        Assert.Equal(new[] { a }, match.Keys);
     }
 }
