@@ -2,7 +2,9 @@
 // (claiming a gate's reward). Per player: the challenge attempts used today, the best record of each level
 // cleared and the running attempt; the current gate and its tasks. Levels, pass conditions, star times and
 // rewards come from the shipped GameConfigChallangeTask table, gates from GameConfigGate/GameConfigGateItem
-// (an item's "gateId" says which gate it belongs to).
+// (an item's "gateId" says which gate it belongs to). A gate's tasks follow what the server sees: cures and
+// visits (outside a challenge) and three-star clears as they come, the hospital's score, staff, level and
+// coins when its reward is claimed; the reward is paid only when every task has reached its target.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -89,6 +91,11 @@ namespace GameServer
                 level["clearTime"] = Math.Min((int)level["clearTime"], clearTime);
                 JObject reply = new JObject { ["clearTime"] = clearTime, ["stars"] = stars, ["rank"] = level["rank"] };
                 JArray rewards = JArray.Parse((string)row["reward"]);
+                if (stars >= 3)
+                {
+                    Count(player, 5);
+                    Count(player, 2000 + (int)row["id"]);
+                }
                 if (stars > 0 && stars <= rewards.Count)
                 {
                     player.Add((int)rewards[stars - 1]["type"], (long)rewards[stars - 1]["num"]);
@@ -97,6 +104,15 @@ namespace GameServer
                 return reply;
             };
 
+            Handlers.After(server, 22320, (player, request, reply) =>
+            {
+                if ((int?)request["status"] == 3 && Challenge(player)["current"] == null) Count(player, 1);
+            });
+            Handlers.After(server, 22300, (player, request, reply) =>
+            {
+                if (Challenge(player)["current"] == null) Count(player, 2);
+            });
+
             // 25100 claim the current gate's reward; the next gate is the one whose preId is this one (after the
             // last, the last stays current with no tasks left).
             server.handlers[25100] = (player, request) =>
@@ -104,6 +120,14 @@ namespace GameServer
                 if (player == null) return Handlers.Status(-2);
                 JObject gate = Gate(player);
                 if ((int?)request["missionId"] != (int)gate["id"] || ((JArray)gate["info"]).Count == 0) return Handlers.Status(TASK_NOT_COMPLETED);
+                Reach(player, 3, player.Count(Player.COIN));
+                Reach(player, 7, FriendHandlers.Score(player, FriendHandlers.LoginProfile(server, player)));
+                Reach(player, 9, player.workers.Count);
+                Reach(player, 10, player.Level());
+                foreach (JObject item in (JArray)gate["info"])
+                {
+                    if ((int)item["value"] < (int)Row("GameConfigGateItem", (int)item["id"])["targetValue"]) return Handlers.Status(TASK_NOT_COMPLETED);
+                }
                 JObject row = Row("GameConfigGate", (int)gate["id"]);
                 JArray rewards = JArray.Parse((string)row["rewardInfo"]);
                 foreach (JToken one in rewards) player.Add((int)one["type"], (long)one["num"]);
@@ -112,6 +136,25 @@ namespace GameServer
                 else gate["info"] = new JArray();
                 return new JObject { ["rewardInfo"] = rewards, ["missionId"] = gate["id"], ["missionInfo"] = gate["info"].DeepClone() };
             };
+        }
+
+        /// <summary>One more event for each task of the current gate that counts taskId (GateManager.AddGateValue(taskId)).</summary>
+        private static void Count(Player player, int taskId)
+        {
+            foreach (JObject item in (JArray)Gate(player)["info"])
+            {
+                if ((int)Row("GameConfigGateItem", (int)item["id"])["taskId"] == taskId) item["value"] = (int)item["value"] + 1;
+            }
+        }
+
+        /// <summary>A level reached for each task counting taskId: a cumulative task (isCount 1) keeps the best, others the latest.</summary>
+        private static void Reach(Player player, int taskId, long value)
+        {
+            foreach (JObject item in (JArray)Gate(player)["info"])
+            {
+                JObject row = Row("GameConfigGateItem", (int)item["id"]);
+                if ((int)row["taskId"] == taskId && ((int?)row["isCount"] != 1 || (int)item["value"] < value)) item["value"] = (int)Math.Min(value, int.MaxValue);
+            }
         }
 
         private static JObject Challenge(Player player)

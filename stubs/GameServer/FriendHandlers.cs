@@ -1,6 +1,6 @@
 // Stand-in for the game's server: friends (request list, recommend, add, delete, gifts), the thief
-// (send, speed up its cooldown) and the player ranking. Friendships and requests are shared by the
-// players of this server.
+// (targets, send, speed up its cooldown), visits and the player ranking. Friendships and requests are
+// shared by the players of this server; a player's friends, gift counts and thief state come back at login.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +41,7 @@ namespace GameServer
             {
                 Player p;
                 server.players.TryGetValue(gpId, out p);
-                JObject entry = new JObject { ["gpId"] = gpId, ["name"] = p != null ? p.name : gpId, ["level"] = 1, ["icon"] = p != null ? p.icon : "0" };
+                JObject entry = new JObject { ["gpId"] = gpId, ["name"] = p != null ? p.name : gpId, ["level"] = p != null ? p.Level() : 1, ["icon"] = p != null ? p.icon : "0" };
                 if (gifts != null)
                 {
                     entry["sentGift"] = gifts[0];
@@ -50,6 +50,17 @@ namespace GameServer
                 return entry;
             };
             Func<string, int> count = gpId => sent.ContainsKey(gpId) ? sent[gpId] : 0;
+            Func<string, long> cdOf = gpId => thiefCd.ContainsKey(gpId) ? thiefCd[gpId] : 0;
+
+            Handlers.AddToLogin(server, (player, reply) =>
+            {
+                JObject profile = (JObject)reply["gameProfile"];
+                profile["friendInfo"] = new JArray(friendsOf(player.gpId).Select(pair => info(pair.Key, pair.Value)));
+                profile["sentGiftCount"] = count(player.gpId);
+                profile["recvFriendGiftCount"] = received.ContainsKey(player.gpId) ? received[player.gpId] : 0;
+                profile["ratKingInfo"] = new JObject { ["cdTime"] = cdOf(player.gpId), ["rewardInfo"] = new JArray() };
+                profile["mischiefCount"] = mischief.ContainsKey(player.gpId) ? mischief[player.gpId] : 0;
+            });
 
             // 25409 the players asking to be friends.
             server.handlers[25409] = Handlers.ForPlayer((player, request) =>
@@ -124,7 +135,8 @@ namespace GameServer
                 };
             });
 
-            // 25500 send the thief to a player: it cools down for thiefCoolDownTime and brings back a share of their coins.
+            // 25500 send the thief to a player: it cools down for thiefCoolDownTime and brings back a share of their coins;
+            // past mischiefDailyCount sends it costs mischiefExtraCost.
             server.handlers[25500] = Handlers.ForPlayer((player, request) =>
             {
                 string id = (string)request["targetGpId"];
@@ -132,6 +144,15 @@ namespace GameServer
                 long cd;
                 if (id == null || id == player.gpId || !server.players.ContainsKey(id)) return Handlers.Status(-2);
                 if (thiefCd.TryGetValue(player.gpId, out cd) && cd >= now) return Handlers.Status(2402);
+                JArray costs = new JArray();
+                if ((mischief.ContainsKey(player.gpId) ? mischief[player.gpId] : 0) >= Tables.Value("mischiefDailyCount", 3))
+                {
+                    // Past the day's free sends, each costs mischiefExtraCost.
+                    JToken row = Tables.Rows("GameConfigValues").FirstOrDefault(r => (string)r["key"] == "mischiefExtraCost");
+                    costs = JArray.Parse(row == null ? "[{\"type\":102,\"num\":5}]" : (string)row["value"]);
+                    int sc = player.Pay(costs.Select(c => new KeyValuePair<int, long>((int)c["type"], (long)c["num"])));
+                    if (sc != 0) return Handlers.Status(sc);
+                }
                 Player target = server.players[id];
                 long loot = target.Count(Player.COIN) / 100;
                 target.Add(Player.COIN, -loot);
@@ -143,6 +164,7 @@ namespace GameServer
                     ["ratKingInfo"] = new JObject { ["cdTime"] = thiefCd[player.gpId], ["rewardInfo"] = new JArray() },
                     ["mischiefCount"] = mischief[player.gpId],
                     ["rewardInfo"] = new JArray(new JObject { ["type"] = Player.COIN, ["num"] = loot }),
+                    ["costInfo"] = costs,
                 };
             });
 
@@ -163,21 +185,87 @@ namespace GameServer
                 };
             });
 
-            // 22900 ranking by type (1 exp, 2 coins, 3 likes), highest first, with the asker's place (from 0).
+            // 22900 ranking by type (1 exp, 2 coins, 3 the hospital's score), highest first, with the asker's place (from 0).
             server.handlers[22900] = Handlers.ForPlayer((player, request) =>
             {
                 int type = (int?)request["type"] ?? 1;
-                Func<Player, long> score = p => type == 1 ? p.Count(Player.EXP) : type == 2 ? p.Count(Player.COIN) : 0;
-                List<Player> ranked = server.players.Values.OrderByDescending(score).ThenBy(p => p.gpId).ToList();
+                Dictionary<Player, long> scores = server.players.Values.ToDictionary(p => p, p =>
+                    type == 1 ? p.Count(Player.EXP) : type == 2 ? p.Count(Player.COIN) : Score(p, LoginProfile(server, p)));
+                List<Player> ranked = server.players.Values.OrderByDescending(p => scores[p]).ThenBy(p => p.gpId).ToList();
                 return new JObject
                 {
                     ["rankList"] = new JArray(ranked.Select(p => new JObject
                     {
-                        ["gpId"] = p.gpId, ["name"] = p.name, ["icon"] = p.icon, ["level"] = 1, ["likeCount"] = 0, ["score"] = score(p),
+                        ["gpId"] = p.gpId, ["name"] = p.name, ["icon"] = p.icon, ["level"] = p.Level(), ["likeCount"] = 0, ["score"] = scores[p],
                     })),
                     ["myRank"] = ranked.IndexOf(player),
                 };
             });
+
+            // 25505 the thief's targets: the other players, the one the player picked first, at most nine.
+            server.handlers[25505] = Handlers.ForPlayer((player, request) =>
+            {
+                string picked = (string)request["selectedGpId"];
+                Random random = new Random();
+                IEnumerable<Player> others = server.players.Values.Where(p => p.gpId != player.gpId)
+                    .OrderBy(p => p.gpId == picked ? 0 : 1).ThenBy(p => random.Next()).Take(9);
+                return new JObject
+                {
+                    ["mischiefPlayerInfo"] = new JArray(others.Select(p => new JObject
+                    {
+                        ["gpId"] = p.gpId, ["name"] = p.name, ["icon"] = p.icon, ["level"] = p.Level(), ["online"] = 0,
+                    })),
+                };
+            });
+
+            // 22901 look at or visit a player: their hospital as their own login gives it, with their coins,
+            // exp, score and society.
+            server.handlers[22901] = Handlers.ForPlayer((player, request) =>
+            {
+                Player target;
+                if (!server.players.TryGetValue((string)request["targetGpId"] ?? string.Empty, out target)) return Handlers.Status(-2);
+                JObject shown = LoginProfile(server, target);
+                shown["moneyTotal"] = target.Count(Player.COIN);
+                shown["exp"] = target.Count(Player.EXP);
+                shown["score"] = Score(target, shown);
+                shown["likeCount"] = 0;
+                JObject society = SocietyHandlers.SocietyOf(server, target.gpId);
+                if (society != null)
+                {
+                    JObject detail = (JObject)society.DeepClone();
+                    detail.Remove("members");
+                    detail.Remove("applicants");
+                    detail.Remove("shipScore");
+                    shown["societyId"] = society["id"];
+                    shown["societyDetail"] = detail;
+                }
+                return new JObject { ["playerInfo"] = shown };
+            });
+        }
+
+        /// <summary>A player's data as their login gives it (every area's fields).</summary>
+        public static JObject LoginProfile(Server server, Player player)
+        {
+            return (JObject)server.handlers[20018](player, new JObject())["gameProfile"];
+        }
+
+        /// <summary>
+        /// The hospital's score as the player's overview holds it; without one, the parts of the client's
+        /// rule (OverviewInfo.RefreshScore) that the server keeps: level, staff and the inspector's extra score.
+        /// </summary>
+        public static long Score(Player player, JObject profile)
+        {
+            long? kept = (long?)profile.SelectToken("overviewInfo.score");
+            if (kept != null) return kept.Value;
+            long score = (long)Math.Floor(Factor("hospitalLevelScoreFactor", 5) * player.Level())
+                + (long)Math.Floor(Factor("workerCountScoreFactor", 1.2) * player.workers.Count) + ((long?)player.data.SelectToken("inspector.extraScore") ?? 0);
+            return Math.Max(0, score);
+        }
+
+        private static double Factor(string key, double fallback)
+        {
+            JToken row = Tables.Rows("GameConfigValues").FirstOrDefault(r => (string)r["key"] == key);
+            return row == null ? fallback : double.Parse((string)row["value"], System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }

@@ -24,6 +24,30 @@ namespace GameServer
                     register.Invoke(null, new object[] { server });
                 }
             }
+            foreach (KeyValuePair<int, Action<Player, JObject, JObject>> after in afters.GetOrCreateValue(server))
+            {
+                CommandHandler inner;
+                if (!server.handlers.TryGetValue(after.Key, out inner)) continue;
+                Action<Player, JObject, JObject> then = after.Value;
+                server.handlers[after.Key] = (player, request) =>
+                {
+                    JObject reply = inner(player, request);
+                    if (player != null && (reply == null || ((int?)reply["sc"] ?? 0) == 0)) then(player, request, reply);
+                    return reply;
+                };
+            }
+        }
+
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Server, List<KeyValuePair<int, Action<Player, JObject, JObject>>>> afters =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<Server, List<KeyValuePair<int, Action<Player, JObject, JObject>>>>();
+
+        /// <summary>
+        /// Runs after another area's command has succeeded for a player (with the request and the answer), once every
+        /// area has registered, so an area can follow the events it counts.
+        /// </summary>
+        public static void After(Server server, int code, Action<Player, JObject, JObject> then)
+        {
+            afters.GetOrCreateValue(server).Add(new KeyValuePair<int, Action<Player, JObject, JObject>>(code, then));
         }
 
         /// <summary>
