@@ -1,5 +1,5 @@
-// Stand-in for the game's server: the medical ship championship. It runs each week from Monday 00:00 UTC for
-// six days. Each society has a board of tasks of the society task table (GameConfigSocietyTask); a member takes
+// Stand-in for the game's server: the medical ship championship. It runs each week from Monday 00:00 UTC, the
+// next starting as one ends. Each society has a board of tasks of the society task table (GameConfigSocietyTask); a member takes
 // one (it leaves a new task cooling down in its place), runs it, then completes it, adding its reward points to
 // their own and the society's score, or gives it up. The society's score opens the stage rewards
 // (GameConfigSocietyStageReward: the points and the two rewards to choose from); the match ranking orders the
@@ -17,14 +17,13 @@ namespace GameServer
     {
         private const int OPEN = 3;
         private const int MISSED = 2;
-        private const int FINISH = 4;
+        private const long WEEK = 7 * 86400;
         private const int NO_SOCIETY = 1210;
         private const int NOT_LORD = 1211;
         private const int TASK_RUNNING = 2501;
         private const int NO_TASK = 2502;
         private const int NOT_READY = 2503;
-        private const int CLOSED = 2504;
-        private const int NOT_REACHED = 2505;
+        private const int NOT_REACHED = 2504;
 
         /// <summary>A society's board: "week" (its begin time), "tasks" ([{uid, taskId, createTime, cdTime}]) and "made" (tasks made).</summary>
         private static readonly ConditionalWeakTable<JObject, JObject> boards = new ConditionalWeakTable<JObject, JObject>();
@@ -39,10 +38,10 @@ namespace GameServer
             {
                 JObject ship = Ship(player);
                 long begin = Begin();
-                int status = Server.Now() > begin + 6 * 86400 ? FINISH : societyOf(player) == null ? MISSED : OPEN;
+                int status = societyOf(player) == null ? MISSED : OPEN;
                 JObject info = new JObject
                 {
-                    ["status"] = status, ["beginTime"] = begin, ["endTime"] = begin + 6 * 86400, ["nextStartTime"] = begin + 7 * 86400,
+                    ["status"] = status, ["beginTime"] = begin, ["endTime"] = begin + WEEK, ["nextStartTime"] = begin + WEEK,
                     ["maxTaskCount"] = MaxTasks(), ["taskLogs"] = ship["logs"].DeepClone(),
                 };
                 if (ship["current"].Type == JTokenType.Object) info["currentSocietyTask"] = ship["current"].DeepClone();
@@ -68,12 +67,11 @@ namespace GameServer
                 ["societyCurrentTaskInfo"] = running(player, society), ["score"] = society["shipScore"],
                 ["societyInfo"] = new JObject { ["logoInfo"] = society["logoInfo"], ["minTaskScore"] = society["minTaskScore"] ?? 0 },
             };
-            // Commands of a member of a society while the week's match runs.
-            Func<Func<Player, JObject, JObject, JObject>, CommandHandler> inMatch = handler => Handlers.ForPlayer((player, request) =>
+            // Commands of a member of a society.
+            Func<Func<Player, JObject, JObject, JObject>, CommandHandler> inSociety = handler => Handlers.ForPlayer((player, request) =>
             {
                 JObject society = societyOf(player);
                 if (society == null) return Handlers.Status(NO_SOCIETY);
-                if (Server.Now() > Begin() + 6 * 86400) return Handlers.Status(CLOSED);
                 return handler(player, request, society);
             });
             // The board task the client names by its table id and creation time.
@@ -87,11 +85,11 @@ namespace GameServer
             };
 
             // 25200 the society's board, the other members' running tasks and the society's score.
-            server.handlers[25200] = inMatch((player, request, society) => taskState(player, society));
+            server.handlers[25200] = inSociety((player, request, society) => taskState(player, society));
 
             // 25201 take a board task that is ready and open at the player's level (past the day's count, for
             // extraSocietyTaskCost diamonds): it runs for its required hours; a new task cools down in its place.
-            server.handlers[25201] = inMatch((player, request, society) =>
+            server.handlers[25201] = inSociety((player, request, society) =>
             {
                 JObject ship = Ship(player);
                 JObject task = find(society, request);
@@ -180,7 +178,7 @@ namespace GameServer
             });
 
             // 25207 drop a board task: a new one cools down in its place.
-            server.handlers[25207] = inMatch((player, request, society) =>
+            server.handlers[25207] = inSociety((player, request, society) =>
             {
                 JObject task = find(society, request);
                 if (task == null) return Handlers.Status(-2);
@@ -188,7 +186,7 @@ namespace GameServer
             });
 
             // 25208 end a board task's cooldown for diamonds, one a started societySkipTimePerDiamond seconds left.
-            server.handlers[25208] = inMatch((player, request, society) =>
+            server.handlers[25208] = inSociety((player, request, society) =>
             {
                 JObject task = find(society, request);
                 long left = task == null ? 0 : (long)task["cdTime"] - Server.Now();
@@ -210,7 +208,7 @@ namespace GameServer
             });
 
             // 25210 the lord sets the lowest points a board task may give (within medicalAutoDelMin..Max).
-            server.handlers[25210] = inMatch((player, request, society) =>
+            server.handlers[25210] = inSociety((player, request, society) =>
             {
                 int min = (int?)request["minScore"] ?? -1;
                 if ((string)society["lord"] != player.gpId) return Handlers.Status(NOT_LORD);
@@ -226,7 +224,7 @@ namespace GameServer
             });
 
             // 25211 ready board tasks worth less than the society's lowest points are replaced by ones worth enough.
-            server.handlers[25211] = inMatch((player, request, society) =>
+            server.handlers[25211] = inSociety((player, request, society) =>
             {
                 int min = (int?)society["minTaskScore"] ?? 0;
                 foreach (JObject task in ((JArray)Board(society)["tasks"]).OfType<JObject>().ToList())

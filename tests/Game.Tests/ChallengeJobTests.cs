@@ -140,23 +140,36 @@ public class ChallengeJobTests : IDisposable
     }
 
     [Fact]
-    public void ACompleteGateIsClaimedForItsRewardAndTheNextGate()
+    public void AGateIsClaimedOnlyOnceTheServerHasSeenItsTasksDoneThenTheNextGateComes()
     {
-        server = Login();
+        // Task 101, hospital score 50, was reached in an earlier session.
+        server = Login(player => ChallengeHandlers.gates.GetOrCreateValue(player).Merge(JObject.Parse(
+            "{\"id\":1,\"info\":[{\"id\":101,\"value\":60},{\"id\":102,\"value\":0}]}")));
         GateManager gates = GateManager.GetInstance();
-        Assert.Equal(1, gates.GetGateId());
         Assert.Equal(new[] { 101, 102 }, gates.GetGateItemIds().OrderBy(id => id));
-        // Task 101, hospital score 50, is cumulative: it keeps the best score seen.
-        gates.AddGateValue(GateType.BuildingScore, 60);
+        // Task 101 is cumulative: it keeps the best score seen.
         gates.AddGateValue(GateType.BuildingScore, 40);
         Assert.Equal(60, gates.GetGateItemValue(101));
 
+        // Task 102 (three stars on challenge level 1) counted by the client alone: the server refuses.
+        int asked = 0;
+        CommandHandler claim = server.handlers[NetProtocol.ON_GET_GATE_REV];
+        server.handlers[NetProtocol.ON_GET_GATE_REV] = (p, r) => { JObject reply = claim(p, r); asked++; return reply; };
         bool claimed = false;
-        gates.GetGateReward(() => claimed = true);
-        EngineLoop.RunFrames(30);
-        Assert.False(claimed);
         gates.AddGateValue(2001);
-        Assert.True(gates.IsGateComplete());
+        gates.GetGateReward(() => claimed = true);
+        SceneContent.RunUntil(() => asked == 1, 3000);
+        EngineLoop.RunFrames(10);
+        Assert.False(claimed);
+        Assert.Equal(1000, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+
+        // A real three-star clear counts on the server too.
+        ChallengeManager challenge = ChallengeManager.GetInstance();
+        bool started = false;
+        challenge.StartChallenge(challenge.GetChallengeConfigById(1), () => started = true);
+        SceneContent.RunUntil(() => started, 3000);
+        challenge.patientTotalCureCount = 5;
+        Finish(challenge);
         gates.GetGateReward(() => claimed = true);
         SceneContent.RunUntil(() => claimed, 3000);
 

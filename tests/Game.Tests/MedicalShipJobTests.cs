@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -88,9 +89,13 @@ public class MedicalShipJobTests : IDisposable
         GameServer.Player lordB = SocietyJobTests.AddPlayer(server, "p3");
         string a = (string)SocietyJobTests.Command(server, NetProtocol.SOCIETY_FOUND, lordA, new JObject { ["name"] = "Alpha" })["societyId"];
         string b = (string)SocietyJobTests.Command(server, NetProtocol.SOCIETY_FOUND, lordB, new JObject { ["name"] = "Bravo" })["societyId"];
+        lordB.Add(GameServer.Player.EXP, 300);
         Action<GameServer.Player, int> complete = (lord, taskId) =>
         {
-            SocietyJobTests.Command(server, NetProtocol.ON_START_MEDICAL_TASK, lord, new JObject { ["taskId"] = taskId });
+            // A task of the society's board, named by its table id and creation time.
+            JObject board = SocietyJobTests.Command(server, NetProtocol.ON_GET_MEDICAL_TASK, lord, new JObject());
+            JToken task = board["taskInfo"].First(t => (int)t["taskId"] == taskId);
+            SocietyJobTests.Command(server, NetProtocol.ON_START_MEDICAL_TASK, lord, new JObject { ["taskId"] = taskId, ["createTime"] = task["createTime"] });
             SocietyJobTests.Command(server, NetProtocol.ON_COMPELETE_MEDICAL_TASK, lord, new JObject { ["status"] = 2 });
         };
         MedicalShipManager ship = MedicalShipManager.GetInstance();
