@@ -162,4 +162,63 @@ public class FriendJobTests : IDisposable
         ranking.tab2.value = true;
         Assert.Equal(new[] { "Doctorp1", "Doctorp2" }, Rows(ranking));
     }
+
+    /// <summary>The fields of an area as the stand-in's real login gives them, for the returning player.</summary>
+    static void FromLogin(GameServer.Server server, GameServer.Player player, JObject profile, params string[] keys)
+    {
+        JObject login = (JObject)server.handlers[NetProtocol.ON_LOGIN](null, new JObject { ["loginId"] = player.loginId, ["areaId"] = 1 })["gameProfile"];
+        foreach (string key in keys)
+        {
+            profile[key] = login[key];
+        }
+    }
+
+    [Fact]
+    public void AReturningPlayersFriendsGiftsAndThiefComeBackThroughTheLogin()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            SocietyJobTests.AddPlayer(s, "p2");
+            SocietyJobTests.Command(s, NetProtocol.ON_ADD_FRIEND, s.players["p2"], new JObject { ["friendId"] = "p1" });
+            SocietyJobTests.Command(s, NetProtocol.ON_ADD_FRIEND, p, new JObject { ["friendId"] = "p2" });
+            SocietyJobTests.Command(s, NetProtocol.ON_SEND_FRIEND_GIFT, p, new JObject { ["friendId"] = "p2" });
+            SocietyJobTests.Command(s, NetProtocol.ON_SEND_THIEF, p, new JObject { ["targetGpId"] = "p2" });
+            FromLogin(s, p, profile, "friendInfo", "sentGiftCount", "recvFriendGiftCount", "ratKingInfo", "mischiefCount");
+        });
+        FriendPanelManager friends = FriendPanelManager.GetInstance();
+        Assert.Equal(1, friends.GetFriendCount());
+        Assert.Equal(1, friends.SendGiftCount);
+        Assert.Equal((int)FriendInfoState.Complete, friends.GetFriendDicByType(FriendType.friend)["p2"].SendGift);
+        Assert.True(TrickyManager.GetInstance().isThiefCDing);
+        Assert.Equal(1, TrickyManager.GetInstance().mischiefCount);
+    }
+
+    [Fact]
+    public void AVisitOpensTheHostsHospital()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) => SocietyJobTests.AddPlayer(s, "p2").Add(GameServer.Player.EXP, 300));
+        // The cloud transition's prefab (an engine asset) before the visit scene loads.
+        GameHost.AuthorPrefab<LoadCloudController>("GUI/Base/CloudAnimation");
+        QuavaNix.FriendManager.Visit("p2", 2);
+        SocietyJobTests.Await(() => QuavaNix.FriendManager.instance.IsVisiting());
+        QuavaNix.FriendManager host = QuavaNix.FriendManager.instance;
+        host.StopVisit();
+        Assert.Equal("p2", host.gpId);
+        Assert.Equal("Doctorp2", host.name);
+        Assert.Equal(3, host.level);
+        Assert.Equal(50000, host.moneyTotal);
+        Assert.Equal(15, host.score);
+    }
+
+    [Fact]
+    public void TheScoreRankingPutsTheBestHospitalFirst()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) => SocietyJobTests.AddPlayer(s, "p2").Add(GameServer.Player.EXP, 300));
+        AuthorRankingPrefab();
+        // The first tab is the hospitals' score: level 3 gives p2 15, level 1 gives p1 5.
+        RankingController ranking = RankingController.Create();
+        SocietyJobTests.Await(() => Rows(ranking).Count == 2);
+        Assert.Equal(new[] { "Doctorp2", "Doctorp1" }, Rows(ranking));
+        Assert.Equal("15", ranking.mEndLess.moreContainer.GetComponentsInChildren<RankingItem>()[0].gradeNumLab.text);
+    }
 }
