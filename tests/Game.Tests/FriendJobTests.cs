@@ -221,4 +221,35 @@ public class FriendJobTests : IDisposable
         Assert.Equal(new[] { "Doctorp2", "Doctorp1" }, Rows(ranking));
         Assert.Equal("15", ranking.mEndLess.moreContainer.GetComponentsInChildren<RankingItem>()[0].gradeNumLab.text);
     }
+
+    [Fact]
+    public void TheThiefPanelListsTheOtherPlayersWithThePickedOneFirstAndSendsToIt()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            // The thief's office opens at level 7.
+            p.Add(GameServer.Player.EXP, 2100);
+            // Players who uploaded no picture.
+            SocietyJobTests.AddPlayer(s, "p2").icon = string.Empty;
+            SocietyJobTests.AddPlayer(s, "p3").icon = string.Empty;
+        });
+        SendThiefPanelController prefab = GameHost.AuthorPrefab<SendThiefPanelController>(SendThiefPanelController.GUI_PATH);
+        if (prefab.grid == null)
+        {
+            SocietyJobTests.Fill(prefab, 3);
+            prefab.descLab = new UILabel[0];
+            prefab.preItem = SocietyJobTests.Author<SendThiefItem>().gameObject;
+        }
+        // The game's clock, as the login sets it from the server's.
+        GameManager.GetInstance().SetCurrentTime(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        SendThiefPanelController panel = SendThiefPanelController.Create("p3");
+        SocietyJobTests.Await(() => panel.grid.GetComponentsInChildren<SendThiefItem>().Length == 2);
+        SendThiefItem[] items = panel.grid.GetComponentsInChildren<SendThiefItem>();
+        Assert.Equal("p3", items[0].mInfo.gpId);
+        Assert.Equal("p2", items[1].mInfo.gpId);
+
+        UIEventListener.Get(panel.sendBtn).OnClick();
+        SocietyJobTests.Await(() => TrickyManager.GetInstance().mischiefCount == 1);
+        Assert.Equal(49500, server.players["p3"].Count(GameServer.Player.COIN));
+    }
 }
