@@ -164,7 +164,7 @@ public class FriendJobTests : IDisposable
     }
 
     /// <summary>The fields of an area as the stand-in's real login gives them, for the returning player.</summary>
-    static void FromLogin(GameServer.Server server, GameServer.Player player, JObject profile, params string[] keys)
+    internal static void FromLogin(GameServer.Server server, GameServer.Player player, JObject profile, params string[] keys)
     {
         JObject login = (JObject)server.handlers[NetProtocol.ON_LOGIN](null, new JObject { ["loginId"] = player.loginId, ["areaId"] = 1 })["gameProfile"];
         foreach (string key in keys)

@@ -119,4 +119,61 @@ public class MedicalShipJobTests : IDisposable
         SocietyJobTests.Await(() => refreshed == 3);
         Assert.Equal(new[] { a }, match.Keys);
     }
+
+    /// <summary>The player founds a society and takes task 1 of its board; completed, it brings the society 100 points.</summary>
+    static void TakeTask(GameServer.Server s, GameServer.Player p, bool complete)
+    {
+        SocietyJobTests.Command(s, NetProtocol.SOCIETY_FOUND, p, new JObject { ["name"] = "Alpha" });
+        JToken task = SocietyJobTests.Command(s, NetProtocol.ON_GET_MEDICAL_TASK, p, new JObject())["taskInfo"].First(t => (int)t["taskId"] == 1);
+        SocietyJobTests.Command(s, NetProtocol.ON_START_MEDICAL_TASK, p, new JObject { ["taskId"] = 1, ["createTime"] = task["createTime"] });
+        SocietyJobTests.Command(s, complete ? NetProtocol.ON_COMPELETE_MEDICAL_TASK : NetProtocol.ON_ADD_MEDICAL_TASK_PATIENT, p, new JObject { ["status"] = 2 });
+    }
+
+    [Fact]
+    public void AReturningMembersShipComesBackThroughTheLogin()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            TakeTask(s, p, false);
+            FriendJobTests.FromLogin(s, p, profile, "championshipInfo", "championshipStageRewardList");
+        });
+        MedicalShipManager ship = MedicalShipManager.GetInstance();
+        bool shown = false;
+        EventNotificationCenter.GetInstance().AddListener<bool>("medical_task_show", show => shown = show);
+        ship.MainUIShow();
+        Assert.True(shown);
+        Assert.Equal(3, ship.GetStatus());
+        Assert.False(ship.IsClose());
+        Assert.Equal(1, ship.GetMedicakShipTaskInfoNowOne().mTaskId);
+        Assert.Equal(1, ship.GetMedicalPatientNum());
+        Assert.Single(ship.GetTaskLogsInfo());
+        Assert.Equal(new[] { 100, 300, 600 }, ship.GetProcessScore());
+    }
+
+    [Fact]
+    public void AStageTheSocietyReachedIsClaimedForTheRewardChosen()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            TakeTask(s, p, true);
+            FriendJobTests.FromLogin(s, p, profile, "championshipInfo", "championshipStageRewardList");
+        });
+        MedicalShipManager ship = MedicalShipManager.GetInstance();
+        // The society's score, as the task panel's list (25200) gives it.
+        ship.SetScore((int)SocietyJobTests.Command(server, NetProtocol.ON_GET_MEDICAL_TASK, me, new JObject())["score"]);
+        // The reward panel as its prefab holds it: a row of two rewards to choose from for each stage.
+        MedicalShipRewardInfo row = SocietyJobTests.Author<MedicalShipRewardInfo>();
+        row.rewardOne.AddComponent<BoxCollider>();
+        row.rewardTwo.AddComponent<BoxCollider>();
+        MedicalShipRewardPanelController panel = SocietyJobTests.Author<MedicalShipRewardPanelController>();
+        panel.rewardItem = row.gameObject;
+        panel.Refresh(3);
+
+        MedicalShipRewardInfo first = panel.rewardItemGird.GetComponentsInChildren<MedicalShipRewardInfo>()[0];
+        UIEventListener.Get(first.rewardTwo).OnClick();
+        UIEventListener.Get(panel.getRewardBtn).OnClick();
+        SocietyJobTests.Await(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond) == 5);
+        Assert.True(ship.isGotRewardValue(0));
+        Assert.Equal(5, me.Count(GameServer.Player.DIAMOND));
+    }
 }
