@@ -24,6 +24,14 @@ namespace GameServer
             Dictionary<string, int> received = new Dictionary<string, int>();
             Dictionary<string, long> thiefCd = new Dictionary<string, long>();
             Dictionary<string, int> mischief = new Dictionary<string, int>();
+            // gpId -> the reports of the thieves that stole from them, until they have seen them (25502).
+            Dictionary<string, JArray> stolen = new Dictionary<string, JArray>();
+            Func<string, JArray> stolenFrom = gpId =>
+            {
+                JArray list;
+                if (!stolen.TryGetValue(gpId, out list)) stolen[gpId] = list = new JArray();
+                return list;
+            };
 
             Func<string, Dictionary<string, int[]>> friendsOf = gpId =>
             {
@@ -60,6 +68,7 @@ namespace GameServer
                 profile["recvFriendGiftCount"] = received.ContainsKey(player.gpId) ? received[player.gpId] : 0;
                 profile["ratKingInfo"] = new JObject { ["cdTime"] = cdOf(player.gpId), ["rewardInfo"] = new JArray() };
                 profile["mischiefCount"] = mischief.ContainsKey(player.gpId) ? mischief[player.gpId] : 0;
+                profile["mischiefStolenInfo"] = stolenFrom(player.gpId).DeepClone();
             });
 
             // 25409 the players asking to be friends.
@@ -135,8 +144,8 @@ namespace GameServer
                 };
             });
 
-            // 25500 send the thief to a player: it cools down for thiefCoolDownTime and brings back a share of their coins;
-            // past mischiefDailyCount sends it costs mischiefExtraCost.
+            // 25500 send the thief to a player: it cools down for thiefCoolDownTime and brings back a share of their coins
+            // (the player robbed finds the report at their next login); past mischiefDailyCount sends it costs mischiefExtraCost.
             server.handlers[25500] = Handlers.ForPlayer((player, request) =>
             {
                 string id = (string)request["targetGpId"];
@@ -157,6 +166,14 @@ namespace GameServer
                 long loot = target.Count(Player.COIN) / 100;
                 target.Add(Player.COIN, -loot);
                 player.Add(Player.COIN, loot);
+                stolenFrom(id).Add(new JObject
+                {
+                    ["logId"] = Guid.NewGuid().ToString("N"),
+                    ["stealInfo"] = new JObject
+                    {
+                        ["gpId"] = player.gpId, ["name"] = player.name, ["level"] = player.Level().ToString(), ["coins"] = loot, ["time"] = now, ["mischiefResult"] = 1,
+                    },
+                });
                 thiefCd[player.gpId] = now + Tables.Value("thiefCoolDownTime", 3600);
                 mischief[player.gpId] = (mischief.ContainsKey(player.gpId) ? mischief[player.gpId] : 0) + 1;
                 return new JObject
@@ -166,6 +183,15 @@ namespace GameServer
                     ["rewardInfo"] = new JArray(new JObject { ["type"] = Player.COIN, ["num"] = loot }),
                     ["costInfo"] = costs,
                 };
+            });
+
+            // 25502 a theft's report seen: it is not shown again.
+            server.handlers[25502] = Handlers.ForPlayer((player, request) =>
+            {
+                JToken report = stolenFrom(player.gpId).FirstOrDefault(r => (string)r["logId"] == (string)request["logId"]);
+                if (report == null) return Handlers.Status(-2);
+                report.Remove();
+                return new JObject();
             });
 
             // 25507 end the thief's cooldown for diamonds: one a started ten minutes left.

@@ -183,7 +183,8 @@ public class FriendJobTests : IDisposable
             SocietyJobTests.Command(s, NetProtocol.ON_ADD_FRIEND, p, new JObject { ["friendId"] = "p2" });
             SocietyJobTests.Command(s, NetProtocol.ON_SEND_FRIEND_GIFT, p, new JObject { ["friendId"] = "p2" });
             SocietyJobTests.Command(s, NetProtocol.ON_SEND_THIEF, p, new JObject { ["targetGpId"] = "p2" });
-            FromLogin(s, p, profile, "friendInfo", "sentGiftCount", "recvFriendGiftCount", "ratKingInfo", "mischiefCount");
+            SocietyJobTests.Command(s, NetProtocol.ON_SEND_THIEF, s.players["p2"], new JObject { ["targetGpId"] = "p1" });
+            FromLogin(s, p, profile, "friendInfo", "sentGiftCount", "recvFriendGiftCount", "ratKingInfo", "mischiefCount", "mischiefStolenInfo");
         });
         FriendPanelManager friends = FriendPanelManager.GetInstance();
         Assert.Equal(1, friends.GetFriendCount());
@@ -191,6 +192,9 @@ public class FriendJobTests : IDisposable
         Assert.Equal((int)FriendInfoState.Complete, friends.GetFriendDicByType(FriendType.friend)["p2"].SendGift);
         Assert.True(TrickyManager.GetInstance().isThiefCDing);
         Assert.Equal(1, TrickyManager.GetInstance().mischiefCount);
+        ThiefAttackInfo theft = Assert.Single(TrickyManager.GetInstance().GetBeAttackList());
+        Assert.Equal("Doctorp2", theft.name);
+        Assert.Equal(505, theft.money);
     }
 
     [Fact]
