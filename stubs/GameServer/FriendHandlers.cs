@@ -1,5 +1,6 @@
 // Stand-in for the game's server: friends (request list, recommend, add, delete, gifts), the thief
-// (targets, send, speed up its cooldown), visits and the player ranking. Friendships and requests are
+// (targets, send, speed up its cooldown, reports), visits and likes, and the player ranking; the daily counts start
+// again each day (UTC). Friendships and requests are
 // shared by the players of this server; a player's friends, gift counts and thief state come back at login.
 using System;
 using System.Collections.Generic;
@@ -24,6 +25,23 @@ namespace GameServer
             Dictionary<string, int> received = new Dictionary<string, int>();
             Dictionary<string, long> thiefCd = new Dictionary<string, long>();
             Dictionary<string, int> mischief = new Dictionary<string, int>();
+            Dictionary<string, int> likes = new Dictionary<string, int>();
+            // gpId -> the hospitals they liked today.
+            Dictionary<string, HashSet<string>> liked = new Dictionary<string, HashSet<string>>();
+            Dictionary<string, long> days = new Dictionary<string, long>();
+            // A new day (UTC) starts the daily counts again: gifts sent and received, thieves sent, hospitals liked.
+            Action<string> daily = gpId =>
+            {
+                long day = Server.Now() / 86400;
+                if (days.ContainsKey(gpId) && days[gpId] == day) return;
+                days[gpId] = day;
+                sent.Remove(gpId);
+                received.Remove(gpId);
+                mischief.Remove(gpId);
+                liked[gpId] = new HashSet<string>();
+                if (friends.ContainsKey(gpId)) foreach (int[] gifts in friends[gpId].Values) if (gifts[0] == GIFT_DONE) gifts[0] = GIFT_NONE;
+            };
+            Func<string, int> likesOf = gpId => likes.ContainsKey(gpId) ? likes[gpId] : 0;
             // gpId -> the reports of the thieves that stole from them, until they have seen them (25502).
             Dictionary<string, JArray> stolen = new Dictionary<string, JArray>();
             Func<string, JArray> stolenFrom = gpId =>
@@ -63,6 +81,9 @@ namespace GameServer
             Handlers.AddToLogin(server, (player, reply) =>
             {
                 JObject profile = (JObject)reply["gameProfile"];
+                daily(player.gpId);
+                profile["likeCount"] = likesOf(player.gpId);
+                profile["likedHospitalCount"] = liked[player.gpId].Count;
                 profile["friendInfo"] = new JArray(friendsOf(player.gpId).Select(pair => info(pair.Key, pair.Value)));
                 profile["sentGiftCount"] = count(player.gpId);
                 profile["recvFriendGiftCount"] = received.ContainsKey(player.gpId) ? received[player.gpId] : 0;
@@ -117,6 +138,7 @@ namespace GameServer
             {
                 string id = (string)request["friendId"] ?? string.Empty;
                 int[] gifts;
+                daily(player.gpId);
                 if (!friendsOf(player.gpId).TryGetValue(id, out gifts)) return Handlers.Status(2303);
                 if (gifts[0] == GIFT_DONE) return Handlers.Status(2304);
                 if (count(player.gpId) >= Tables.Value("dailyGiftMaxCount", 5)) return Handlers.Status(2305);
@@ -131,6 +153,7 @@ namespace GameServer
             {
                 string id = (string)request["friendId"] ?? string.Empty;
                 int[] gifts;
+                daily(player.gpId);
                 if (!friendsOf(player.gpId).TryGetValue(id, out gifts) || gifts[1] != GIFT_CAN_RECEIVE) return Handlers.Status(2306);
                 int got = received.ContainsKey(player.gpId) ? received[player.gpId] : 0;
                 if (got >= Tables.Value("recvFriendGiftMaxCount", 5)) return Handlers.Status(2307);
@@ -152,6 +175,7 @@ namespace GameServer
                 long now = Server.Now();
                 long cd;
                 if (id == null || id == player.gpId || !server.players.ContainsKey(id)) return Handlers.Status(-2);
+                daily(player.gpId);
                 if (thiefCd.TryGetValue(player.gpId, out cd) && cd >= now) return Handlers.Status(2402);
                 JArray costs = new JArray();
                 if ((mischief.ContainsKey(player.gpId) ? mischief[player.gpId] : 0) >= Tables.Value("mischiefDailyCount", 3))
@@ -222,7 +246,7 @@ namespace GameServer
                 {
                     ["rankList"] = new JArray(ranked.Select(p => new JObject
                     {
-                        ["gpId"] = p.gpId, ["name"] = p.name, ["icon"] = p.icon, ["level"] = p.Level(), ["likeCount"] = 0, ["score"] = scores[p],
+                        ["gpId"] = p.gpId, ["name"] = p.name, ["icon"] = p.icon, ["level"] = p.Level(), ["likeCount"] = likesOf(p.gpId), ["score"] = scores[p],
                     })),
                     ["myRank"] = ranked.IndexOf(player),
                 };
@@ -244,6 +268,18 @@ namespace GameServer
                 };
             });
 
+            // 22902 like a player's hospital: once a day each, up to maxDailyLikeCount a day.
+            server.handlers[22902] = Handlers.ForPlayer((player, request) =>
+            {
+                string id = (string)request["targetGpId"];
+                if (id == null || id == player.gpId || !server.players.ContainsKey(id)) return Handlers.Status(-2);
+                daily(player.gpId);
+                if (liked[player.gpId].Contains(id) || liked[player.gpId].Count >= Tables.Value("maxDailyLikeCount", 5)) return Handlers.Status(2308);
+                liked[player.gpId].Add(id);
+                likes[id] = likesOf(id) + 1;
+                return new JObject { ["likedHospitalCount"] = liked[player.gpId].Count, ["likeCount"] = likes[id] };
+            });
+
             // 22901 look at or visit a player: their hospital as their own login gives it, with their coins,
             // exp, score and society.
             server.handlers[22901] = Handlers.ForPlayer((player, request) =>
@@ -254,7 +290,9 @@ namespace GameServer
                 shown["moneyTotal"] = target.Count(Player.COIN);
                 shown["exp"] = target.Count(Player.EXP);
                 shown["score"] = Score(target, shown);
-                shown["likeCount"] = 0;
+                shown["likeCount"] = likesOf(target.gpId);
+                daily(player.gpId);
+                shown["myLikedCount"] = liked[player.gpId].Contains(target.gpId) ? 1 : 0;
                 JObject society = SocietyHandlers.SocietyOf(server, target.gpId);
                 if (society != null)
                 {

@@ -200,7 +200,11 @@ public class FriendJobTests : IDisposable
     [Fact]
     public void AVisitOpensTheHostsHospital()
     {
-        server = SocietyJobTests.Login(out me, (s, p, profile) => SocietyJobTests.AddPlayer(s, "p2").Add(GameServer.Player.EXP, 300));
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            SocietyJobTests.AddPlayer(s, "p2").Add(GameServer.Player.EXP, 300);
+            SocietyJobTests.Command(s, NetProtocol.ON_LIKE_HOSPITAL, p, new JObject { ["targetGpId"] = "p2" });
+        });
         // The cloud transition's prefab (an engine asset) before the visit scene loads.
         GameHost.AuthorPrefab<LoadCloudController>("GUI/Base/CloudAnimation");
         QuavaNix.FriendManager.Visit("p2", 2);
@@ -212,6 +216,8 @@ public class FriendJobTests : IDisposable
         Assert.Equal(3, host.level);
         Assert.Equal(50000, host.moneyTotal);
         Assert.Equal(15, host.score);
+        Assert.Equal(1, host.likeCount);
+        Assert.Equal(1, host.myLikedCount);
     }
 
     [Fact]
