@@ -14,7 +14,7 @@ namespace GameServer
 {
     public static class ChallengeHandlers
     {
-        /// <summary>"count" (attempts today), "levels" ([{id, clearTime, rank}]), "current" ({id, begin}).</summary>
+        /// <summary>"count" (attempts on "day"), "levels" ([{id, clearTime, rank}]), "current" ({id, begin}).</summary>
         public static readonly ConditionalWeakTable<Player, JObject> challenges = new ConditionalWeakTable<Player, JObject>();
         /// <summary>"id" (the current gate) and "info" ([{id, value}], its tasks).</summary>
         public static readonly ConditionalWeakTable<Player, JObject> gates = new ConditionalWeakTable<Player, JObject>();
@@ -160,11 +160,10 @@ namespace GameServer
         private static JObject Challenge(Player player)
         {
             JObject state = challenges.GetOrCreateValue(player);
-            if (state["count"] == null)
-            {
-                state["count"] = 0;
-                state["levels"] = new JArray();
-            }
+            if (state["levels"] == null) state["levels"] = new JArray();
+            // A new day (UTC) gives the day's free attempts again.
+            if (state["count"] == null || ((long?)state["day"] ?? Server.Now() / 86400) != Server.Now() / 86400) state["count"] = 0;
+            state["day"] = Server.Now() / 86400;
             return state;
         }
 
