@@ -1,7 +1,7 @@
-// Stand-in for the game's server: friends (request list, recommend, add, delete, gifts), the thief
-// (targets, send, speed up its cooldown, reports), visits and likes, and the player ranking; the daily counts start
-// again each day (UTC). Friendships and requests are
-// shared by the players of this server; a player's friends, gift counts and thief state come back at login.
+// Stand-in for the game's server: friends (request list, recommend, add, delete, gifts), the thief (targets, send,
+// speed up its cooldown, reports), visits and likes, and the player ranking; the daily counts start again each day
+// (UTC). Friendships and requests are shared by the players of this server; a player's friends, gift counts, likes
+// and thief state come back at login.
 using System;
 using System.Collections.Generic;
 using System.Linq;
