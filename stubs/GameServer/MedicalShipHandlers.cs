@@ -3,7 +3,7 @@
 // one (it leaves a new task cooling down in its place), runs it, then completes it, adding its reward points to
 // their own and the society's score, or gives it up. The society's score opens the stage rewards
 // (GameConfigSocietyStageReward: the points and the two rewards to choose from); the match ranking orders the
-// societies by score. A player's week (current task, logs, score, claimed stages) is kept under
+// societies by score. A player's week (current task, the day's logs, score, claimed stages) is kept under
 // player.data["medicalShip"] and comes back at login.
 using System;
 using System.Collections.Generic;
@@ -88,12 +88,20 @@ namespace GameServer
             server.handlers[25200] = inSociety((player, request, society) => taskState(player, society));
 
             // 25201 take a board task that is ready and open at the player's level (past the day's count, for
-            // extraSocietyTaskCost diamonds): it runs for its required hours; a new task cools down in its place.
+            // extraSocietyTaskCost diamonds) while no task runs: it runs for its required hours (one past them, not
+            // completed, has timed out); a new task cools down in its place.
             server.handlers[25201] = inSociety((player, request, society) =>
             {
                 JObject ship = Ship(player);
                 JObject task = find(society, request);
                 long now = Server.Now();
+                if (ship["current"].Type == JTokenType.Object && (long)ship["current"]["endTime"] < now)
+                {
+                    // A task past its time that was not completed has timed out, as the task panel shows it.
+                    ship["current"] = null;
+                    JObject late = ((JArray)ship["logs"]).OfType<JObject>().LastOrDefault(l => (int)l["status"] == 1);
+                    if (late != null) late["status"] = 0;
+                }
                 if (ship["current"].Type == JTokenType.Object) return Handlers.Status(TASK_RUNNING);
                 if (task == null) return Handlers.Status(-2);
                 JObject row = Config((int)task["taskId"]);
@@ -143,7 +151,7 @@ namespace GameServer
                 return reply;
             });
 
-            // 25203 the society's members by the points they brought this week, with the day's task count.
+            // 25203 the society's members by the points they brought this week, with the tasks they completed today.
             server.handlers[25203] = Handlers.ForPlayer((player, request) =>
             {
                 JObject society = societyOf(player);
@@ -266,7 +274,7 @@ namespace GameServer
             return Tables.Rows("GameConfigSocietyTask").OfType<JObject>().First(row => (int)row["id"] == id);
         }
 
-        /// <summary>The player's week: "current" task, "logs", "score", "taskCount" and "stages" (points -> type chosen).</summary>
+        /// <summary>The player's week: "current" task, "score", "stages" (points -> type chosen), and the day's "logs" and "taskCount".</summary>
         private static JObject Ship(Player player)
         {
             JObject ship = player.data["medicalShip"] as JObject;
@@ -276,6 +284,12 @@ namespace GameServer
                 {
                     ["week"] = Begin(), ["current"] = null, ["logs"] = new JArray(), ["score"] = 0, ["taskCount"] = 0, ["stages"] = new JObject(),
                 };
+            }
+            if ((long?)ship["day"] != Server.Now() / 86400)
+            {
+                ship["day"] = Server.Now() / 86400;
+                ship["logs"] = new JArray();
+                ship["taskCount"] = 0;
             }
             return ship;
         }
