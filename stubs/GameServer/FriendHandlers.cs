@@ -1,6 +1,7 @@
-// Stand-in for the game's server: friends (request list, recommend, add, delete, gifts), the thief
-// (send, speed up its cooldown) and the player ranking. Friendships and requests are shared by the
-// players of this server.
+// Stand-in for the game's server: friends (request list, recommend, add, delete, gifts), the thief (targets, send,
+// speed up its cooldown, reports), visits and likes, and the player ranking; the daily counts start again each day
+// (UTC). Friendships and requests are shared by the players of this server; a player's friends, gift counts, likes
+// and thief state come back at login.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +25,31 @@ namespace GameServer
             Dictionary<string, int> received = new Dictionary<string, int>();
             Dictionary<string, long> thiefCd = new Dictionary<string, long>();
             Dictionary<string, int> mischief = new Dictionary<string, int>();
+            Dictionary<string, int> likes = new Dictionary<string, int>();
+            // gpId -> the hospitals they liked today.
+            Dictionary<string, HashSet<string>> liked = new Dictionary<string, HashSet<string>>();
+            Dictionary<string, long> days = new Dictionary<string, long>();
+            // A new day (UTC) starts the daily counts again: gifts sent and received, thieves sent, hospitals liked.
+            Action<string> daily = gpId =>
+            {
+                long day = Server.Now() / 86400;
+                if (days.ContainsKey(gpId) && days[gpId] == day) return;
+                days[gpId] = day;
+                sent.Remove(gpId);
+                received.Remove(gpId);
+                mischief.Remove(gpId);
+                liked[gpId] = new HashSet<string>();
+                if (friends.ContainsKey(gpId)) foreach (int[] gifts in friends[gpId].Values) if (gifts[0] == GIFT_DONE) gifts[0] = GIFT_NONE;
+            };
+            Func<string, int> likesOf = gpId => likes.ContainsKey(gpId) ? likes[gpId] : 0;
+            // gpId -> the reports of the thieves that stole from them, until they have seen them (25502).
+            Dictionary<string, JArray> stolen = new Dictionary<string, JArray>();
+            Func<string, JArray> stolenFrom = gpId =>
+            {
+                JArray list;
+                if (!stolen.TryGetValue(gpId, out list)) stolen[gpId] = list = new JArray();
+                return list;
+            };
 
             Func<string, Dictionary<string, int[]>> friendsOf = gpId =>
             {
@@ -41,7 +67,7 @@ namespace GameServer
             {
                 Player p;
                 server.players.TryGetValue(gpId, out p);
-                JObject entry = new JObject { ["gpId"] = gpId, ["name"] = p != null ? p.name : gpId, ["level"] = 1, ["icon"] = p != null ? p.icon : "0" };
+                JObject entry = new JObject { ["gpId"] = gpId, ["name"] = p != null ? p.name : gpId, ["level"] = p != null ? p.Level() : 1, ["icon"] = p != null ? p.icon : "0" };
                 if (gifts != null)
                 {
                     entry["sentGift"] = gifts[0];
@@ -50,6 +76,21 @@ namespace GameServer
                 return entry;
             };
             Func<string, int> count = gpId => sent.ContainsKey(gpId) ? sent[gpId] : 0;
+            Func<string, long> cdOf = gpId => thiefCd.ContainsKey(gpId) ? thiefCd[gpId] : 0;
+
+            Handlers.AddToLogin(server, (player, reply) =>
+            {
+                JObject profile = (JObject)reply["gameProfile"];
+                daily(player.gpId);
+                profile["likeCount"] = likesOf(player.gpId);
+                profile["likedHospitalCount"] = liked[player.gpId].Count;
+                profile["friendInfo"] = new JArray(friendsOf(player.gpId).Select(pair => info(pair.Key, pair.Value)));
+                profile["sentGiftCount"] = count(player.gpId);
+                profile["recvFriendGiftCount"] = received.ContainsKey(player.gpId) ? received[player.gpId] : 0;
+                profile["ratKingInfo"] = new JObject { ["cdTime"] = cdOf(player.gpId), ["rewardInfo"] = new JArray() };
+                profile["mischiefCount"] = mischief.ContainsKey(player.gpId) ? mischief[player.gpId] : 0;
+                profile["mischiefStolenInfo"] = stolenFrom(player.gpId).DeepClone();
+            });
 
             // 25409 the players asking to be friends.
             server.handlers[25409] = Handlers.ForPlayer((player, request) =>
@@ -97,6 +138,7 @@ namespace GameServer
             {
                 string id = (string)request["friendId"] ?? string.Empty;
                 int[] gifts;
+                daily(player.gpId);
                 if (!friendsOf(player.gpId).TryGetValue(id, out gifts)) return Handlers.Status(2303);
                 if (gifts[0] == GIFT_DONE) return Handlers.Status(2304);
                 if (count(player.gpId) >= Tables.Value("dailyGiftMaxCount", 5)) return Handlers.Status(2305);
@@ -111,6 +153,7 @@ namespace GameServer
             {
                 string id = (string)request["friendId"] ?? string.Empty;
                 int[] gifts;
+                daily(player.gpId);
                 if (!friendsOf(player.gpId).TryGetValue(id, out gifts) || gifts[1] != GIFT_CAN_RECEIVE) return Handlers.Status(2306);
                 int got = received.ContainsKey(player.gpId) ? received[player.gpId] : 0;
                 if (got >= Tables.Value("recvFriendGiftMaxCount", 5)) return Handlers.Status(2307);
@@ -124,18 +167,37 @@ namespace GameServer
                 };
             });
 
-            // 25500 send the thief to a player: it cools down for thiefCoolDownTime and brings back a share of their coins.
+            // 25500 send the thief to a player: it cools down for thiefCoolDownTime and brings back a share of their coins
+            // (the player robbed finds the report at their next login); past mischiefDailyCount sends it costs mischiefExtraCost.
             server.handlers[25500] = Handlers.ForPlayer((player, request) =>
             {
                 string id = (string)request["targetGpId"];
                 long now = Server.Now();
                 long cd;
                 if (id == null || id == player.gpId || !server.players.ContainsKey(id)) return Handlers.Status(-2);
+                daily(player.gpId);
                 if (thiefCd.TryGetValue(player.gpId, out cd) && cd >= now) return Handlers.Status(2402);
+                JArray costs = new JArray();
+                if ((mischief.ContainsKey(player.gpId) ? mischief[player.gpId] : 0) >= Tables.Value("mischiefDailyCount", 3))
+                {
+                    // Past the day's free sends, each costs mischiefExtraCost.
+                    JToken row = Tables.Rows("GameConfigValues").FirstOrDefault(r => (string)r["key"] == "mischiefExtraCost");
+                    costs = JArray.Parse(row == null ? "[{\"type\":102,\"num\":5}]" : (string)row["value"]);
+                    int sc = player.Pay(costs.Select(c => new KeyValuePair<int, long>((int)c["type"], (long)c["num"])));
+                    if (sc != 0) return Handlers.Status(sc);
+                }
                 Player target = server.players[id];
                 long loot = target.Count(Player.COIN) / 100;
                 target.Add(Player.COIN, -loot);
                 player.Add(Player.COIN, loot);
+                stolenFrom(id).Add(new JObject
+                {
+                    ["logId"] = Guid.NewGuid().ToString("N"),
+                    ["stealInfo"] = new JObject
+                    {
+                        ["gpId"] = player.gpId, ["name"] = player.name, ["level"] = player.Level().ToString(), ["coins"] = loot, ["time"] = now, ["mischiefResult"] = 1,
+                    },
+                });
                 thiefCd[player.gpId] = now + Tables.Value("thiefCoolDownTime", 3600);
                 mischief[player.gpId] = (mischief.ContainsKey(player.gpId) ? mischief[player.gpId] : 0) + 1;
                 return new JObject
@@ -143,7 +205,17 @@ namespace GameServer
                     ["ratKingInfo"] = new JObject { ["cdTime"] = thiefCd[player.gpId], ["rewardInfo"] = new JArray() },
                     ["mischiefCount"] = mischief[player.gpId],
                     ["rewardInfo"] = new JArray(new JObject { ["type"] = Player.COIN, ["num"] = loot }),
+                    ["costInfo"] = costs,
                 };
+            });
+
+            // 25502 a theft's report seen: it is not shown again.
+            server.handlers[25502] = Handlers.ForPlayer((player, request) =>
+            {
+                JToken report = stolenFrom(player.gpId).FirstOrDefault(r => (string)r["logId"] == (string)request["logId"]);
+                if (report == null) return Handlers.Status(-2);
+                report.Remove();
+                return new JObject();
             });
 
             // 25507 end the thief's cooldown for diamonds: one a started ten minutes left.
@@ -163,21 +235,101 @@ namespace GameServer
                 };
             });
 
-            // 22900 ranking by type (1 exp, 2 coins, 3 likes), highest first, with the asker's place (from 0).
+            // 22900 ranking by type (1 exp, 2 coins, 3 the hospital's score), highest first, with the asker's place (from 0).
             server.handlers[22900] = Handlers.ForPlayer((player, request) =>
             {
                 int type = (int?)request["type"] ?? 1;
-                Func<Player, long> score = p => type == 1 ? p.Count(Player.EXP) : type == 2 ? p.Count(Player.COIN) : 0;
-                List<Player> ranked = server.players.Values.OrderByDescending(score).ThenBy(p => p.gpId).ToList();
+                Dictionary<Player, long> scores = server.players.Values.ToDictionary(p => p, p =>
+                    type == 1 ? p.Count(Player.EXP) : type == 2 ? p.Count(Player.COIN) : Score(p, LoginProfile(server, p)));
+                List<Player> ranked = server.players.Values.OrderByDescending(p => scores[p]).ThenBy(p => p.gpId).ToList();
                 return new JObject
                 {
                     ["rankList"] = new JArray(ranked.Select(p => new JObject
                     {
-                        ["gpId"] = p.gpId, ["name"] = p.name, ["icon"] = p.icon, ["level"] = 1, ["likeCount"] = 0, ["score"] = score(p),
+                        ["gpId"] = p.gpId, ["name"] = p.name, ["icon"] = p.icon, ["level"] = p.Level(), ["likeCount"] = likesOf(p.gpId), ["score"] = scores[p],
                     })),
                     ["myRank"] = ranked.IndexOf(player),
                 };
             });
+
+            // 25505 the thief's targets: the other players, the one the player picked first, at most nine.
+            server.handlers[25505] = Handlers.ForPlayer((player, request) =>
+            {
+                string picked = (string)request["selectedGpId"];
+                Random random = new Random();
+                IEnumerable<Player> others = server.players.Values.Where(p => p.gpId != player.gpId)
+                    .OrderBy(p => p.gpId == picked ? 0 : 1).ThenBy(p => random.Next()).Take(9);
+                return new JObject
+                {
+                    ["mischiefPlayerInfo"] = new JArray(others.Select(p => new JObject
+                    {
+                        ["gpId"] = p.gpId, ["name"] = p.name, ["icon"] = p.icon, ["level"] = p.Level(), ["online"] = 0,
+                    })),
+                };
+            });
+
+            // 22902 like a player's hospital: once a day each, up to maxDailyLikeCount a day.
+            server.handlers[22902] = Handlers.ForPlayer((player, request) =>
+            {
+                string id = (string)request["targetGpId"];
+                if (id == null || id == player.gpId || !server.players.ContainsKey(id)) return Handlers.Status(-2);
+                daily(player.gpId);
+                if (liked[player.gpId].Contains(id) || liked[player.gpId].Count >= Tables.Value("maxDailyLikeCount", 5)) return Handlers.Status(2308);
+                liked[player.gpId].Add(id);
+                likes[id] = likesOf(id) + 1;
+                return new JObject { ["likedHospitalCount"] = liked[player.gpId].Count, ["likeCount"] = likes[id] };
+            });
+
+            // 22901 look at or visit a player: their hospital as their own login gives it, with their coins,
+            // exp, score and society.
+            server.handlers[22901] = Handlers.ForPlayer((player, request) =>
+            {
+                Player target;
+                if (!server.players.TryGetValue((string)request["targetGpId"] ?? string.Empty, out target)) return Handlers.Status(-2);
+                JObject shown = LoginProfile(server, target);
+                shown["moneyTotal"] = target.Count(Player.COIN);
+                shown["exp"] = target.Count(Player.EXP);
+                shown["score"] = Score(target, shown);
+                shown["likeCount"] = likesOf(target.gpId);
+                daily(player.gpId);
+                shown["myLikedCount"] = liked[player.gpId].Contains(target.gpId) ? 1 : 0;
+                JObject society = SocietyHandlers.SocietyOf(server, target.gpId);
+                if (society != null)
+                {
+                    JObject detail = (JObject)society.DeepClone();
+                    detail.Remove("members");
+                    detail.Remove("applicants");
+                    detail.Remove("shipScore");
+                    shown["societyId"] = society["id"];
+                    shown["societyDetail"] = detail;
+                }
+                return new JObject { ["playerInfo"] = shown };
+            });
+        }
+
+        /// <summary>A player's data as their login gives it (every area's fields).</summary>
+        public static JObject LoginProfile(Server server, Player player)
+        {
+            return (JObject)server.handlers[20018](player, new JObject())["gameProfile"];
+        }
+
+        /// <summary>
+        /// The hospital's score as the player's overview holds it; without one, the parts of the client's
+        /// rule (OverviewInfo.RefreshScore) that the server keeps: level, staff and the inspector's extra score.
+        /// </summary>
+        public static long Score(Player player, JObject profile)
+        {
+            long? kept = (long?)profile.SelectToken("overviewInfo.score");
+            if (kept != null) return kept.Value;
+            long score = (long)Math.Floor(Factor("hospitalLevelScoreFactor", 5) * player.Level())
+                + (long)Math.Floor(Factor("workerCountScoreFactor", 1.2) * player.workers.Count) + ((long?)player.data.SelectToken("inspector.extraScore") ?? 0);
+            return Math.Max(0, score);
+        }
+
+        private static double Factor(string key, double fallback)
+        {
+            JToken row = Tables.Rows("GameConfigValues").FirstOrDefault(r => (string)r["key"] == key);
+            return row == null ? fallback : double.Parse((string)row["value"], System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }

@@ -162,4 +162,104 @@ public class FriendJobTests : IDisposable
         ranking.tab2.value = true;
         Assert.Equal(new[] { "Doctorp1", "Doctorp2" }, Rows(ranking));
     }
+
+    /// <summary>The fields of an area as the stand-in's real login gives them, for the returning player.</summary>
+    internal static void FromLogin(GameServer.Server server, GameServer.Player player, JObject profile, params string[] keys)
+    {
+        JObject login = (JObject)server.handlers[NetProtocol.ON_LOGIN](null, new JObject { ["loginId"] = player.loginId, ["areaId"] = 1 })["gameProfile"];
+        foreach (string key in keys)
+        {
+            profile[key] = login[key];
+        }
+    }
+
+    [Fact]
+    public void AReturningPlayersFriendsGiftsAndThiefComeBackThroughTheLogin()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            SocietyJobTests.AddPlayer(s, "p2");
+            SocietyJobTests.Command(s, NetProtocol.ON_ADD_FRIEND, s.players["p2"], new JObject { ["friendId"] = "p1" });
+            SocietyJobTests.Command(s, NetProtocol.ON_ADD_FRIEND, p, new JObject { ["friendId"] = "p2" });
+            SocietyJobTests.Command(s, NetProtocol.ON_SEND_FRIEND_GIFT, p, new JObject { ["friendId"] = "p2" });
+            SocietyJobTests.Command(s, NetProtocol.ON_SEND_THIEF, p, new JObject { ["targetGpId"] = "p2" });
+            SocietyJobTests.Command(s, NetProtocol.ON_SEND_THIEF, s.players["p2"], new JObject { ["targetGpId"] = "p1" });
+            FromLogin(s, p, profile, "friendInfo", "sentGiftCount", "recvFriendGiftCount", "ratKingInfo", "mischiefCount", "mischiefStolenInfo");
+        });
+        FriendPanelManager friends = FriendPanelManager.GetInstance();
+        Assert.Equal(1, friends.GetFriendCount());
+        Assert.Equal(1, friends.SendGiftCount);
+        Assert.Equal((int)FriendInfoState.Complete, friends.GetFriendDicByType(FriendType.friend)["p2"].SendGift);
+        Assert.True(TrickyManager.GetInstance().isThiefCDing);
+        Assert.Equal(1, TrickyManager.GetInstance().mischiefCount);
+        ThiefAttackInfo theft = Assert.Single(TrickyManager.GetInstance().GetBeAttackList());
+        Assert.Equal("Doctorp2", theft.name);
+        Assert.Equal(505, theft.money);
+    }
+
+    [Fact]
+    public void AVisitOpensTheHostsHospital()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            SocietyJobTests.AddPlayer(s, "p2").Add(GameServer.Player.EXP, 300);
+            SocietyJobTests.Command(s, NetProtocol.ON_LIKE_HOSPITAL, p, new JObject { ["targetGpId"] = "p2" });
+        });
+        // The cloud transition's prefab (an engine asset) before the visit scene loads.
+        GameHost.AuthorPrefab<LoadCloudController>("GUI/Base/CloudAnimation");
+        QuavaNix.FriendManager.Visit("p2", 2);
+        SocietyJobTests.Await(() => QuavaNix.FriendManager.instance.IsVisiting());
+        QuavaNix.FriendManager host = QuavaNix.FriendManager.instance;
+        host.StopVisit();
+        Assert.Equal("p2", host.gpId);
+        Assert.Equal("Doctorp2", host.name);
+        Assert.Equal(3, host.level);
+        Assert.Equal(50000, host.moneyTotal);
+        Assert.Equal(15, host.score);
+        Assert.Equal(1, host.likeCount);
+        Assert.Equal(1, host.myLikedCount);
+    }
+
+    [Fact]
+    public void TheScoreRankingPutsTheBestHospitalFirst()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) => SocietyJobTests.AddPlayer(s, "p2").Add(GameServer.Player.EXP, 300));
+        AuthorRankingPrefab();
+        // The first tab is the hospitals' score: level 3 gives p2 15, level 1 gives p1 5.
+        RankingController ranking = RankingController.Create();
+        SocietyJobTests.Await(() => Rows(ranking).Count == 2);
+        Assert.Equal(new[] { "Doctorp2", "Doctorp1" }, Rows(ranking));
+        Assert.Equal("15", ranking.mEndLess.moreContainer.GetComponentsInChildren<RankingItem>()[0].gradeNumLab.text);
+    }
+
+    [Fact]
+    public void TheThiefPanelListsTheOtherPlayersWithThePickedOneFirstAndSendsToIt()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            // The thief's office opens at level 7.
+            p.Add(GameServer.Player.EXP, 2100);
+            // Players who uploaded no picture.
+            SocietyJobTests.AddPlayer(s, "p2").icon = string.Empty;
+            SocietyJobTests.AddPlayer(s, "p3").icon = string.Empty;
+        });
+        SendThiefPanelController prefab = GameHost.AuthorPrefab<SendThiefPanelController>(SendThiefPanelController.GUI_PATH);
+        if (prefab.grid == null)
+        {
+            SocietyJobTests.Fill(prefab, 3);
+            prefab.descLab = new UILabel[0];
+            prefab.preItem = SocietyJobTests.Author<SendThiefItem>().gameObject;
+        }
+        // The game's clock, as the login sets it from the server's.
+        GameManager.GetInstance().SetCurrentTime(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        SendThiefPanelController panel = SendThiefPanelController.Create("p3");
+        SocietyJobTests.Await(() => panel.grid.GetComponentsInChildren<SendThiefItem>().Length == 2);
+        SendThiefItem[] items = panel.grid.GetComponentsInChildren<SendThiefItem>();
+        Assert.Equal("p3", items[0].mInfo.gpId);
+        Assert.Equal("p2", items[1].mInfo.gpId);
+
+        UIEventListener.Get(panel.sendBtn).OnClick();
+        SocietyJobTests.Await(() => TrickyManager.GetInstance().mischiefCount == 1);
+        Assert.Equal(49500, server.players["p3"].Count(GameServer.Player.COIN));
+    }
 }
