@@ -1,7 +1,10 @@
-// Stand-in for the game's server: tasks and rewards. Each player's main line, sign-in and donate box are kept
-// as the client reads them from the profile ("mainlineId", "mainlineValue", "skipTimes", "isSigned",
-// "signInCount", "donateCoinBoxInfo", "donateExpBoxInfo"); rewards and limits come from the shipped tables.
-// The update gifts a player may claim ("gifts": [{id, title, desc, begin, end, rewardInfo}]) are set by whoever runs the server.
+// Stand-in for the game's server: tasks and rewards. Each player's main line, sign-in, daily tasks, running
+// events and donate boxes are kept as the client reads them from the profile ("mainlineId", "mainlineValue",
+// "skipTimes", "isSigned", "signInCount", "dailyTaskInfo", "eventInfo", "donateCoinBoxInfo", "donateExpBoxInfo")
+// and sent back at each login; a new player starts at the tables' first main line task and box levels, and the
+// daily fields start again each day (the sign-in count each month). Rewards and limits come from the shipped tables.
+// The update gifts a player may claim ("gifts": [{id, title, desc, begin, end, rewardInfo}]) and the running
+// events ("eventInfo": [{eventId, beginTime, endTime}]) are set by whoever runs the server.
 using System;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
@@ -12,24 +15,50 @@ namespace GameServer
     {
         private static readonly ConditionalWeakTable<Player, JObject> states = new ConditionalWeakTable<Player, JObject>();
 
-        /// <summary>The player's task fields, as they go into the profile.</summary>
+        /// <summary>The fields of the state that the login's profile carries.</summary>
+        private static readonly string[] loginFields =
+        {
+            "mainlineId", "mainlineValue", "skipTimes", "isSigned", "signInCount", "dailyTaskInfo", "eventInfo", "donateCoinBoxInfo", "donateExpBoxInfo",
+        };
+
+        /// <summary>The player's task fields, as they go into the profile; the daily ones as of today.</summary>
         public static JObject State(Player player)
         {
-            return states.GetValue(player, p => new JObject
+            JObject state = states.GetValue(player, p => new JObject
             {
-                ["mainlineId"] = 1,
+                ["day"] = Server.Now() / 86400,
+                ["mainlineId"] = (int)Row("GameConfigMainlineTask", "preId", 0)["id"],
                 ["mainlineValue"] = 0,
                 ["skipTimes"] = 0,
                 ["isSigned"] = 0,
                 ["signInCount"] = 0,
-                ["donateCoinBoxInfo"] = new JObject { ["level"] = 1, ["produceCoin"] = 0, ["lastProduceCoinTime"] = Server.Now(), ["nextStealTime"] = 0 },
-                ["donateExpBoxInfo"] = new JObject { ["level"] = 1, ["produceExp"] = 0, ["lastProduceExpTime"] = Server.Now() },
+                ["dailyTaskInfo"] = DailyTasks(),
+                ["eventInfo"] = new JArray(),
+                ["donateCoinBoxInfo"] = new JObject { ["level"] = FirstLevel(1), ["produceCoin"] = 0, ["lastProduceCoinTime"] = Server.Now(), ["nextStealTime"] = 0 },
+                ["donateExpBoxInfo"] = new JObject { ["level"] = FirstLevel(2), ["produceExp"] = 0, ["lastProduceExpTime"] = Server.Now() },
+                ["donateLog"] = new JArray(),
                 ["gifts"] = new JArray(),
             });
+            long day = Server.Now() / 86400;
+            if ((long)state["day"] != day)
+            {
+                if (Month((long)state["day"]) != Month(day)) state["signInCount"] = 0;
+                state["day"] = day;
+                state["skipTimes"] = 0;
+                state["isSigned"] = 0;
+                state["dailyTaskInfo"] = DailyTasks();
+            }
+            return state;
         }
 
         public static void Register(Server server)
         {
+            Handlers.AddToLogin(server, (player, reply) =>
+            {
+                JObject state = State(player);
+                foreach (string field in loginFields) reply["gameProfile"][field] = state[field].DeepClone();
+            });
+
             // 21303 main line: claim (isSkip 0) or skip (isSkip 1, a limited number a day) the current task;
             // the next one is the row whose preId is the current id.
             server.handlers[21303] = (player, request) =>
@@ -93,11 +122,73 @@ namespace GameServer
                 player.Add(Player.COIN, made);
                 box["produceCoin"] = 0;
                 box["lastProduceCoinTime"] = now;
+                JArray log = (JArray)State(player)["donateLog"];
+                log.Add(new JObject
+                {
+                    ["stealTime"] = now, ["type"] = 1,
+                    ["stealInfo"] = new JObject { ["gpId"] = player.gpId, ["name"] = player.name, ["rewardInfo"] = new JArray(new JObject { ["type"] = Player.COIN, ["num"] = made }) },
+                });
+                while (log.Count > Tables.Value("donateStealLogNum", 10)) log.RemoveAt(0);
                 return new JObject
                 {
                     ["rewardInfo"] = new JArray(new JObject { ["type"] = Player.COIN, ["num"] = made }),
                     ["donateCoinBoxInfo"] = box.DeepClone(),
                 };
+            };
+
+            // 22605 the donate box's log: the entries (oldest first, as the client puts each newest on top) after the
+            // time the client last fetched up to.
+            server.handlers[22605] = Handlers.ForPlayer((player, request) =>
+            {
+                JArray logInfo = new JArray();
+                foreach (JToken entry in (JArray)State(player)["donateLog"])
+                {
+                    if ((long)entry["stealTime"] > ((long?)request["time"] ?? 0)) logInfo.Add(entry.DeepClone());
+                }
+                return new JObject { ["logInfo"] = logInfo };
+            });
+
+            // 21302 a daily task's reward (id 1-3), or the day's reward for them all (id 0) once each is claimed.
+            server.handlers[21302] = Handlers.ForPlayer((player, request) =>
+            {
+                JObject daily = (JObject)State(player)["dailyTaskInfo"];
+                int id = (int?)request["id"] ?? -1;
+                JObject task = id == 0 ? daily : null;
+                bool done = true;
+                foreach (JObject t in (JArray)daily["taskInfo"])
+                {
+                    bool reached = (int)t["curValue"] >= (int)t["targetValue"];
+                    if ((int)t["id"] == id)
+                    {
+                        task = t;
+                        done = reached;
+                    }
+                    if (id == 0) done = done && reached && (int)t["hasRecv"] == 1;
+                }
+                if (task == null || !done || (int)task["hasRecv"] == 1) return Handlers.Status(-2);
+                task["hasRecv"] = 1;
+                return new JObject { ["rewardInfo"] = Give(player, task["rewardInfo"].ToString()) };
+            });
+
+            // 22320 a cure's end (answered by PatientHandlers, registered before this file) counts toward the daily
+            // tasks: each patient who leaves is a visitor (2), a cured one a cure (3) and its coin (GameConfigPatient)
+            // the money task's income (1).
+            CommandHandler cureEnd = server.handlers[22320];
+            server.handlers[22320] = (player, request) =>
+            {
+                if (player != null)
+                {
+                    JObject patients = player.data["patients"] as JObject;
+                    JToken configId = patients == null ? null : patients[(string)request["patientId"] ?? ""];
+                    JObject patient = configId == null ? null : Row("GameConfigPatient", "id", (int)configId);
+                    Progress(player, 2, 1);
+                    if ((int?)request["status"] == 3)
+                    {
+                        Progress(player, 3, 1);
+                        Progress(player, 1, patient == null ? 0 : (int)patient["coin"]);
+                    }
+                }
+                return cureEnd(player, request);
             };
 
             // 21800 the update gifts waiting for the player; 21801 claim one of them.
@@ -146,6 +237,43 @@ namespace GameServer
 
             // 21803 redeem code: the stand-in issues no codes, so every code is invalid (8501).
             server.handlers[21803] = (player, request) => Handlers.Status(8501);
+        }
+
+        private static void Progress(Player player, int id, int value)
+        {
+            foreach (JObject task in (JArray)State(player)["dailyTaskInfo"]["taskInfo"])
+            {
+                if ((int)task["id"] == id) task["curValue"] = (int)task["curValue"] + value;
+            }
+        }
+
+        /// <summary>A day's tasks as GameConfigDailyTask gives them (id 0: the reward for them all), none done.</summary>
+        private static JObject DailyTasks()
+        {
+            JObject info = new JObject { ["hasRecv"] = 0, ["rewardInfo"] = new JArray(), ["taskInfo"] = new JArray() };
+            foreach (JObject row in Tables.Rows("GameConfigDailyTask"))
+            {
+                JArray reward = JArray.Parse((string)row["rewardInfo"]);
+                if ((int)row["id"] == 0) info["rewardInfo"] = reward;
+                else ((JArray)info["taskInfo"]).Add(new JObject { ["id"] = row["id"], ["curValue"] = 0, ["targetValue"] = row["targetValue"], ["hasRecv"] = 0, ["rewardInfo"] = reward });
+            }
+            return info;
+        }
+
+        /// <summary>The lowest level of a donate box type (1 coins, 2 exp) in GameConfigDonateBox.</summary>
+        private static int FirstLevel(int type)
+        {
+            int level = int.MaxValue;
+            foreach (JObject row in Tables.Rows("GameConfigDonateBox"))
+            {
+                if ((int)row["type"] == type) level = Math.Min(level, (int)row["level"]);
+            }
+            return level;
+        }
+
+        private static int Month(long day)
+        {
+            return DateTimeOffset.FromUnixTimeSeconds(day * 86400).Month;
         }
 
         private static JObject Row(string table, string key, int value)
