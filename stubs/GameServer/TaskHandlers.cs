@@ -59,6 +59,23 @@ namespace GameServer
                 foreach (string field in loginFields) reply["gameProfile"][field] = state[field].DeepClone();
             });
 
+            // 20015 a new day: the day's fields again (sign-in, skips, daily tasks, lottery counts) with the next
+            // reset time, beside what another area's handler answers.
+            CommandHandler newDay;
+            server.handlers.TryGetValue(20015, out newDay);
+            server.handlers[20015] = Handlers.ForPlayer((player, request) =>
+            {
+                JObject reply = (newDay == null ? null : newDay(player, request)) ?? new JObject();
+                if (reply["nextResetTime"] == null) reply["nextResetTime"] = (Server.Now() / 86400 + 1) * 86400;
+                JObject state = State(player);
+                foreach (string field in new[] { "skipTimes", "isSigned", "signInCount", "dailyTaskInfo" }) reply[field] = state[field].DeepClone();
+                foreach (JProperty field in LotteryHandlers.State(player).Properties())
+                {
+                    if (field.Name != "day") reply[field.Name] = field.Value.DeepClone();
+                }
+                return reply;
+            });
+
             // 21303 main line: claim (isSkip 0) or skip (isSkip 1, a limited number a day) the current task;
             // the next one is the row whose preId is the current id.
             server.handlers[21303] = (player, request) =>
@@ -165,7 +182,9 @@ namespace GameServer
                     }
                     if (id == 0) done = done && reached && (int)t["hasRecv"] == 1;
                 }
-                if (task == null || !done || (int)task["hasRecv"] == 1) return Handlers.Status(-2);
+                // 1802 the task is not done (or there is no such task), 1803 its reward was claimed.
+                if (task == null || !done) return Handlers.Status(1802);
+                if ((int)task["hasRecv"] == 1) return Handlers.Status(1803);
                 task["hasRecv"] = 1;
                 return new JObject { ["rewardInfo"] = Give(player, task["rewardInfo"].ToString()) };
             });

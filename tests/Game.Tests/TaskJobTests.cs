@@ -337,6 +337,92 @@ public class TaskJobTests
         go.SetActive(true);
         return bars;
     }
+
+    [Fact]
+    public void ANewPlayerStartsFromTheTablesAndAReturningOneGetsItsTasksBackAtLogin()
+    {
+        GameServer.Server server = ChallengeJobTests.Login();
+        DonateExpManager boxes = DonateExpManager.GetInstance();
+        Assert.Equal(1, MainLineManager.GetCurConfig().mId);
+        Assert.NotNull(boxes.GetDonateBoxConfig(boxes.GetCurDonateLevel()));
+        Assert.NotNull(boxes.GetExpBoxConfig(boxes.GetCurExpBoxLevel()));
+        Assert.Equal(3, DailyManager.GetDailyTaskInfo().mTaskInfos.Count);
+        Assert.Equal(8, LotteryManager.GetLotteryItems().Count);
+        ChallengeJobTests.Logout(server);
+
+        // What a first session left: main task 2, the day's skip and sign-in (day 4), the cure task
+        // claimed, a lottery slot won in two spins, an event running.
+        server = ChallengeJobTests.Login(player =>
+        {
+            JObject tasks = GameServer.TaskHandlers.State(player);
+            tasks["mainlineId"] = 2;
+            tasks["skipTimes"] = 1;
+            tasks["isSigned"] = 1;
+            tasks["signInCount"] = 4;
+            tasks["dailyTaskInfo"]["taskInfo"][2]["curValue"] = 5;
+            tasks["dailyTaskInfo"]["taskInfo"][2]["hasRecv"] = 1;
+            tasks["eventInfo"] = new JArray(new JObject { ["eventId"] = 1000, ["beginTime"] = 0, ["endTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600 });
+            JObject lottery = GameServer.LotteryHandlers.State(player);
+            lottery["lotteryInfo"][0]["num"] = 4000;
+            lottery["lotteryCount"] = 2;
+            lottery["remainLotteryResetCount"] = 2;
+        });
+        try
+        {
+            Assert.Equal(2, MainLineManager.GetCurConfig().mId);
+            Assert.Equal(GlobalConfig.GetInstance().maxSkipTaskCountPerDay - 1, MainLineManager.GetSkipTimes());
+            Assert.True(DailySignManager.GetInstance().isSigned);
+            Assert.Equal(4, DailySignManager.GetInstance().signInCount);
+            Assert.True(DailyManager.GetDailyTaskInfo().mTaskInfos[DailyType.cure].mHasRecv);
+            Assert.Equal(1, DailyManager.GetDailyTaskInfo().mCurValue);
+            Assert.NotNull(ActivityManager.GetInstance().GetEffect(ActivityEffectType.MoneyIncrease));
+            Assert.Equal(4000, LotteryManager.GetLotteryItems()["1"].num);
+            Assert.Equal(2, LotteryManager.GetLotteryCount());
+            Assert.True(LotteryManager.CanReset());
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
+
+    [Fact]
+    public void ADailyTaskIsPaidOnlyOnceTheServerHasCountedItDone()
+    {
+        // Level 2 (exp 150) opens the daily tasks; 4 of the 5 cures are counted; patient x1 is on the map.
+        GameServer.Server server = ChallengeJobTests.Login(player =>
+        {
+            player.Add(GameServer.Player.EXP, 150);
+            player.data["patients"] = new JObject { ["x1"] = 31001 };
+            GameServer.TaskHandlers.State(player)["dailyTaskInfo"]["taskInfo"][2]["curValue"] = 4;
+        });
+        try
+        {
+            SceneContent.AuthorDialogPrefab();
+            DailyItemController row = SceneContent.Build<DailyItemController>(typeof(BoxCollider));
+            row.mType = DailyType.cure;
+            row.Init(DailyManager.GetDailyTaskInfo());
+            EventNotificationCenter.GetInstance().Broadcast<QuavaNixPatient>("overview_cure_success", null);
+
+            // The client counts a cure the server has not heard of: refused, nothing paid.
+            SceneContent.Click(row.gameObject);
+            GameHost.RunUntil(() => UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<ConfirmDlg>() != null);
+            Assert.Equal(1000, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+
+            // The cure's end reaches the server (as PatientInfo reports it): the task is done and paid.
+            GameServer.Player me = server.players["p1"];
+            server.handlers[22320](me, new JObject { ["patientId"] = "x1", ["status"] = 3 });
+            SceneContent.Click(row.gameObject);
+            GameHost.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) == 1200);
+            Assert.True(DailyManager.GetDailyTaskInfo().mTaskInfos[DailyType.cure].mHasRecv);
+            Assert.Equal(170, me.Count(GameServer.Player.EXP));
+            Assert.Equal(1, (int)GameServer.TaskHandlers.State(me)["dailyTaskInfo"]["taskInfo"][2]["hasRecv"]);
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
 }
 
 /// <summary>
