@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using QuavaNix;
@@ -422,6 +423,78 @@ public class TaskJobTests
         {
             ChallengeJobTests.Logout(server);
         }
+    }
+
+    [Fact]
+    public void TheWheelPaysADrawnPrizeThenChargesDiamondsAndAResetRestoresIt()
+    {
+        // One free spin a day (the default), then 7 diamonds and 1 more each spin; the server holds 7.
+        GameServer.Server server = ChallengeJobTests.Login(player => player.Add(GameServer.Player.DIAMOND, 7));
+        GameServer.Player me = server.players["p1"];
+        try
+        {
+            SceneContent.AuthorDialogPrefab();
+            LotteryPanelController panel = AuthorLottery();
+            foreach (int spin in new[] { 1, 2 })
+            {
+                SceneContent.Click(panel.mStartBtn);
+                // The won slot holds the replacement prize (4000 coins) on both sides once the wheel stops.
+                GameHost.RunUntil(() => LotteryManager.GetLotteryItems().Values.Count(item => item.num == 4000 && item.type == KnapsackType.Coin) == spin, 6000);
+                Assert.Equal(spin, ((JArray)GameServer.LotteryHandlers.State(me)["lotteryInfo"]).Count(slot => (int)slot["num"] == 4000));
+                // The prize, taken from the reward item once it has flown in, leaves both bags the same.
+                GameHost.RunUntil(() =>
+                {
+                    SceneContent.Click(panel.mRewardItem.gameObject);
+                    return new[] { KnapsackType.Coin, KnapsackType.Diamond, KnapsackType.Exp }.All(type => me.Count((int)type) == KnapsackManager.GetInstance().GetItemNum(type))
+                        && EquipManager.GetEquipInfos().Count == ((JArray)me.data["equipInfo"] ?? new JArray()).Count;
+                });
+            }
+
+            // The third spin (8 diamonds) with diamonds only the client counts: refused, the wheel as it was.
+            me.Add(GameServer.Player.DIAMOND, -me.Count(GameServer.Player.DIAMOND));
+            KnapsackManager.GetInstance().AddItem(new KnapsackItem(KnapsackType.Diamond, 8));
+            SceneContent.Click(panel.mStartBtn);
+            GameHost.RunUntil(() => UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<ConfirmDlg>() != null);
+            Assert.Equal(2, (int)GameServer.LotteryHandlers.State(me)["lotteryCount"]);
+
+            SceneContent.Click(panel.mResetBtn);
+            GameHost.RunUntil(() => !LotteryManager.CanReset());
+            Assert.Equal(0, LotteryManager.GetLotteryItems().Values.Count(item => item.num == 4000));
+            Assert.Equal(8, panel.mListParent.transform.childCount);
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
+
+    /// <summary>The lottery panel's prefab with its parts (slot template, twinkles, lights, reward fly-in).</summary>
+    static LotteryPanelController AuthorLottery()
+    {
+        if (BuildingFuncTipController.instance == null)
+        {
+            new GameObject("BuildingFuncTip").AddComponent<BuildingFuncTipController>();
+        }
+        LotteryPanelController panel = AuthorPanel<LotteryPanelController>("GuiPrefab/Lottery/Panel_Lottery");
+        if (panel.mStartLab[0] == null)
+        {
+            Func<string, GameObject> part = name => ChallengeJobTests.Part(panel.gameObject, name);
+            panel.mStartLab = new[] { part("s0").AddComponent<UILabel>(), part("s1").AddComponent<UILabel>() };
+            panel.mResetLab = new[] { part("r0").AddComponent<UILabel>(), part("r1").AddComponent<UILabel>() };
+            panel.mStartCost = new[] { part("c0").AddComponent<KnapsackItemController>(), part("c1").AddComponent<KnapsackItemController>() };
+            panel.mScrollingLabs = new[] { part("l0").AddComponent<UILabel>(), part("l1").AddComponent<UILabel>(), part("l2").AddComponent<UILabel>() };
+            panel.mTwinkle = new[] { part("t0"), part("t1") };
+            for (int i = 0; i < 3; i++) ChallengeJobTests.Part(panel.mTwinkle[0], "light" + i).AddComponent<UISprite>();
+            panel.mLigiht = new[] { part("g0"), part("g1"), part("g2") };
+            panel.mKnapChild.AddComponent<KnapsackItemController>();
+            panel.mKnapChild.AddComponent<UIToggle>();
+            panel.mKnapChild.AddComponent<UIToggledObjects>().activate.Add(ChallengeJobTests.Part(panel.mKnapChild, "on"));
+            panel.mListParent.AddComponent<UIGrid>();
+            panel.mRewardItem.gameObject.AddComponent<TweenPosition>();
+            panel.energyFillSprite.AddComponent<TweenFillAmount>();
+            panel.resetButton.AddComponent<BoxCollider>();
+        }
+        return LotteryPanelController.Create();
     }
 }
 
