@@ -62,4 +62,27 @@ public class OfflineJobTests : IDisposable
         Assert.False(offline.IsOpen());
         Assert.Equal(0, (int)OfflineHandlers.State(server.players["p1"])["isOfflineMode"]);
     }
+
+    [Fact]
+    public void TimeAwayWithTheModeOnEarnsWhatTheTreatmentRoomsWould()
+    {
+        // An hour away; one built room 11002 at level 0 cures a patient every 20 s for 50 coins.
+        server = ChallengeJobTests.Login(player =>
+        {
+            player.buildings.Add(new JObject { ["buildId"] = "b1", ["configId"] = 11002, ["isCompleted"] = 1, ["info"] = new JObject { ["level"] = 0 } });
+            JObject state = OfflineHandlers.State(player);
+            state["isOfflineMode"] = 1;
+            state["lastSeen"] = Server.Now() - 3600;
+        });
+        OffilineModeManager offline = OffilineModeManager.GetInstance();
+        Assert.True(offline.GetIsShow());
+        Assert.InRange(offline.GetOfflineTime(), 3600, 3619);
+        Assert.Equal(9000, offline.GetReward().GetItems()[0].num);
+
+        bool collected = false;
+        offline.Receive(false, () => collected = true);
+        SceneContent.RunUntil(() => collected, 3000);
+        Assert.Equal(10000, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(10000, server.players["p1"].Count(Player.COIN));
+    }
 }

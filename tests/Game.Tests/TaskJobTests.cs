@@ -468,6 +468,40 @@ public class TaskJobTests
         }
     }
 
+    [Fact]
+    public void TheDonateBoxsLogGivesEachEmptyingOnce()
+    {
+        // Level 2 (exp 150) opens the box, which holds 20 coins.
+        GameServer.Server server = ChallengeJobTests.Login(player =>
+        {
+            player.Add(GameServer.Player.EXP, 150);
+            GameServer.TaskHandlers.State(player)["donateCoinBoxInfo"]["produceCoin"] = 20;
+        });
+        try
+        {
+            ExpBoxTimerManager bars = BuildBars();
+            bars.donateProgressBar.onClick();
+            GameHost.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) > 1000);
+            int emptied = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - 1000;
+
+            MsgRecordDonate log = MsgRecordDonate.GetInstance();
+            log.ResetUser();
+            foreach (int fetch in new[] { 1, 2 })
+            {
+                bool fetched = false;
+                log.isRequestNewLog(() => fetched = true);
+                GameHost.RunUntil(() => fetched);
+                Assert.Single(log.mDonateRecord);
+            }
+            Assert.Equal("Doctor", log.mDonateRecord[0].stealInfo.name);
+            Assert.Equal(emptied, log.mDonateRecord[0].stealInfo.rewardInfo.GetItems()[0].num);
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
+
     /// <summary>The lottery panel's prefab with its parts (slot template, twinkles, lights, reward fly-in).</summary>
     static LotteryPanelController AuthorLottery()
     {
