@@ -502,6 +502,31 @@ public class TaskJobTests
         }
     }
 
+    [Fact]
+    public void ANewDayGivesBackTheDaysTasksAndSpins()
+    {
+        GameServer.Server server = ChallengeJobTests.Login(player =>
+        {
+            GameServer.TaskHandlers.State(player)["dailyTaskInfo"]["taskInfo"][2]["hasRecv"] = 1;
+            GameServer.LotteryHandlers.State(player)["lotteryCount"] = 2;
+        });
+        try
+        {
+            Assert.Equal(2, LotteryManager.GetLotteryCount());
+            // Past midnight on both clocks: the game asks for the new day's data (20015).
+            long tomorrow = GameManager.GetInstance().nextResetTime + 10;
+            GameServer.Server.Clock = () => tomorrow;
+            GameManager.GetInstance().SetCurrentTime(tomorrow);
+            GameHost.RunUntil(() => LotteryManager.GetLotteryCount() == 0);
+            Assert.False(DailyManager.GetDailyTaskInfo().mTaskInfos[DailyType.cure].mHasRecv);
+            Assert.True(GameManager.GetInstance().nextResetTime > tomorrow);
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
+
     /// <summary>The lottery panel's prefab with its parts (slot template, twinkles, lights, reward fly-in).</summary>
     static LotteryPanelController AuthorLottery()
     {
