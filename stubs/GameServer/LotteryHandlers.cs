@@ -23,10 +23,15 @@ namespace GameServer
             });
 
             // 22500 a spin: free for the day's first lotteryFreeCount spins, then lotteryBaseCostMoney diamonds and
-            // lotteryEveryCostMoney more for each spin after (the client's price). A slot is drawn by weight, its prize
-            // paid, and the slot holds lotteryReplaceRewardInfo until the next reset.
+            // lotteryEveryCostMoney more for each spin after (the client's price), from the wheel's open level (1005
+            // below it: GameConfigBuildingInit's row -1). A slot is drawn by weight, its prize paid, and the slot holds
+            // lotteryReplaceRewardInfo until the next reset.
             server.handlers[22500] = Handlers.ForPlayer((player, request) =>
             {
+                foreach (JObject row in Tables.Rows("GameConfigBuildingInit"))
+                {
+                    if ((int)row["id"] == -1 && player.Level() < (int)row["openLevel"]) return Handlers.Status(1005);
+                }
                 JObject state = State(player);
                 JArray slots = (JArray)state["lotteryInfo"];
                 int count = (int)state["lotteryCount"];

@@ -190,12 +190,12 @@ namespace GameServer
             });
 
             // 22320 a cure's end (answered by PatientHandlers, registered before this file) counts toward the daily
-            // tasks: each patient who leaves is a visitor (2), a cured one a cure (3) and its coin (GameConfigPatient)
-            // the money task's income (1).
+            // tasks once they are open (the open level of GameConfigBuildingInit's row -9): each patient who leaves
+            // is a visitor (2), a cured one a cure (3) and its coin (GameConfigPatient) the money task's income (1).
             CommandHandler cureEnd = server.handlers[22320];
             server.handlers[22320] = (player, request) =>
             {
-                if (player != null)
+                if (player != null && player.Level() >= (int)Row("GameConfigBuildingInit", "id", -9)["openLevel"])
                 {
                     JObject patients = player.data["patients"] as JObject;
                     JToken configId = patients == null ? null : patients[(string)request["patientId"] ?? ""];

@@ -428,8 +428,13 @@ public class TaskJobTests
     [Fact]
     public void TheWheelPaysADrawnPrizeThenChargesDiamondsAndAResetRestoresIt()
     {
-        // One free spin a day (the default), then 7 diamonds and 1 more each spin; the server holds 7.
-        GameServer.Server server = ChallengeJobTests.Login(player => player.Add(GameServer.Player.DIAMOND, 7));
+        // Level 3 (exp 350) opens the wheel. One free spin a day (the default), then 7 diamonds and 1 more
+        // each spin; the server holds 7.
+        GameServer.Server server = ChallengeJobTests.Login(player =>
+        {
+            player.Add(GameServer.Player.EXP, 350);
+            player.Add(GameServer.Player.DIAMOND, 7);
+        });
         GameServer.Player me = server.players["p1"];
         try
         {
