@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using QuavaNix;
@@ -336,6 +337,228 @@ public class TaskJobTests
         bars.expExpImage = new GameObject("ExpFill").AddComponent<Image>();
         go.SetActive(true);
         return bars;
+    }
+
+    [Fact]
+    public void ANewPlayerStartsFromTheTablesAndAReturningOneGetsItsTasksBackAtLogin()
+    {
+        GameServer.Server server = ChallengeJobTests.Login();
+        DonateExpManager boxes = DonateExpManager.GetInstance();
+        Assert.Equal(1, MainLineManager.GetCurConfig().mId);
+        Assert.NotNull(boxes.GetDonateBoxConfig(boxes.GetCurDonateLevel()));
+        Assert.NotNull(boxes.GetExpBoxConfig(boxes.GetCurExpBoxLevel()));
+        Assert.Equal(3, DailyManager.GetDailyTaskInfo().mTaskInfos.Count);
+        Assert.Equal(8, LotteryManager.GetLotteryItems().Count);
+        ChallengeJobTests.Logout(server);
+
+        // What a first session left: main task 2, the day's skip and sign-in (day 4), the cure task
+        // claimed, a lottery slot won in two spins, an event running.
+        server = ChallengeJobTests.Login(player =>
+        {
+            JObject tasks = GameServer.TaskHandlers.State(player);
+            tasks["mainlineId"] = 2;
+            tasks["skipTimes"] = 1;
+            tasks["isSigned"] = 1;
+            tasks["signInCount"] = 4;
+            tasks["dailyTaskInfo"]["taskInfo"][2]["curValue"] = 5;
+            tasks["dailyTaskInfo"]["taskInfo"][2]["hasRecv"] = 1;
+            tasks["eventInfo"] = new JArray(new JObject { ["eventId"] = 1000, ["beginTime"] = 0, ["endTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600 });
+            JObject lottery = GameServer.LotteryHandlers.State(player);
+            lottery["lotteryInfo"][0]["num"] = 4000;
+            lottery["lotteryCount"] = 2;
+            lottery["remainLotteryResetCount"] = 2;
+        });
+        try
+        {
+            Assert.Equal(2, MainLineManager.GetCurConfig().mId);
+            Assert.Equal(GlobalConfig.GetInstance().maxSkipTaskCountPerDay - 1, MainLineManager.GetSkipTimes());
+            Assert.True(DailySignManager.GetInstance().isSigned);
+            Assert.Equal(4, DailySignManager.GetInstance().signInCount);
+            Assert.True(DailyManager.GetDailyTaskInfo().mTaskInfos[DailyType.cure].mHasRecv);
+            Assert.Equal(1, DailyManager.GetDailyTaskInfo().mCurValue);
+            Assert.NotNull(ActivityManager.GetInstance().GetEffect(ActivityEffectType.MoneyIncrease));
+            Assert.Equal(4000, LotteryManager.GetLotteryItems()["1"].num);
+            Assert.Equal(2, LotteryManager.GetLotteryCount());
+            Assert.True(LotteryManager.CanReset());
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
+
+    [Fact]
+    public void ADailyTaskIsPaidOnlyOnceTheServerHasCountedItDone()
+    {
+        // Level 2 (exp 150) opens the daily tasks; 4 of the 5 cures are counted; patient x1 is on the map.
+        GameServer.Server server = ChallengeJobTests.Login(player =>
+        {
+            player.Add(GameServer.Player.EXP, 150);
+            player.data["patients"] = new JObject { ["x1"] = 31001 };
+            GameServer.TaskHandlers.State(player)["dailyTaskInfo"]["taskInfo"][2]["curValue"] = 4;
+        });
+        try
+        {
+            SceneContent.AuthorDialogPrefab();
+            DailyItemController row = SceneContent.Build<DailyItemController>(typeof(BoxCollider));
+            row.mType = DailyType.cure;
+            row.Init(DailyManager.GetDailyTaskInfo());
+            EventNotificationCenter.GetInstance().Broadcast<QuavaNixPatient>("overview_cure_success", null);
+
+            // The client counts a cure the server has not heard of: refused, nothing paid.
+            SceneContent.Click(row.gameObject);
+            GameHost.RunUntil(() => UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<ConfirmDlg>() != null);
+            Assert.Equal(1000, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+
+            // The cure's end reaches the server (as PatientInfo reports it): the task is done and paid.
+            GameServer.Player me = server.players["p1"];
+            server.handlers[22320](me, new JObject { ["patientId"] = "x1", ["status"] = 3 });
+            SceneContent.Click(row.gameObject);
+            GameHost.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) == 1200);
+            Assert.True(DailyManager.GetDailyTaskInfo().mTaskInfos[DailyType.cure].mHasRecv);
+            Assert.Equal(170, me.Count(GameServer.Player.EXP));
+            Assert.Equal(1, (int)GameServer.TaskHandlers.State(me)["dailyTaskInfo"]["taskInfo"][2]["hasRecv"]);
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
+
+    [Fact]
+    public void TheWheelPaysADrawnPrizeThenChargesDiamondsAndAResetRestoresIt()
+    {
+        // Level 3 (exp 350) opens the wheel. One free spin a day (the default), then 7 diamonds and 1 more
+        // each spin; the server holds 7.
+        GameServer.Server server = ChallengeJobTests.Login(player =>
+        {
+            player.Add(GameServer.Player.EXP, 350);
+            player.Add(GameServer.Player.DIAMOND, 7);
+        });
+        GameServer.Player me = server.players["p1"];
+        try
+        {
+            SceneContent.AuthorDialogPrefab();
+            LotteryPanelController panel = AuthorLottery();
+            foreach (int spin in new[] { 1, 2 })
+            {
+                SceneContent.Click(panel.mStartBtn);
+                // The won slot holds the replacement prize (4000 coins) on both sides once the wheel stops.
+                GameHost.RunUntil(() => LotteryManager.GetLotteryItems().Values.Count(item => item.num == 4000 && item.type == KnapsackType.Coin) == spin, 6000);
+                Assert.Equal(spin, ((JArray)GameServer.LotteryHandlers.State(me)["lotteryInfo"]).Count(slot => (int)slot["num"] == 4000));
+                // The prize, taken from the reward item once it has flown in, leaves both bags the same.
+                GameHost.RunUntil(() =>
+                {
+                    SceneContent.Click(panel.mRewardItem.gameObject);
+                    return new[] { KnapsackType.Coin, KnapsackType.Diamond, KnapsackType.Exp }.All(type => me.Count((int)type) == KnapsackManager.GetInstance().GetItemNum(type))
+                        && EquipManager.GetEquipInfos().Count == ((JArray)me.data["equipInfo"] ?? new JArray()).Count;
+                });
+            }
+
+            // The third spin (8 diamonds) with diamonds only the client counts: refused, the wheel as it was.
+            me.Add(GameServer.Player.DIAMOND, -me.Count(GameServer.Player.DIAMOND));
+            KnapsackManager.GetInstance().AddItem(new KnapsackItem(KnapsackType.Diamond, 8));
+            SceneContent.Click(panel.mStartBtn);
+            GameHost.RunUntil(() => UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<ConfirmDlg>() != null);
+            Assert.Equal(2, (int)GameServer.LotteryHandlers.State(me)["lotteryCount"]);
+
+            SceneContent.Click(panel.mResetBtn);
+            GameHost.RunUntil(() => !LotteryManager.CanReset());
+            Assert.Equal(0, LotteryManager.GetLotteryItems().Values.Count(item => item.num == 4000));
+            Assert.Equal(8, panel.mListParent.transform.childCount);
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
+
+    [Fact]
+    public void TheDonateBoxsLogGivesEachEmptyingOnce()
+    {
+        // Level 2 (exp 150) opens the box, which holds 20 coins.
+        GameServer.Server server = ChallengeJobTests.Login(player =>
+        {
+            player.Add(GameServer.Player.EXP, 150);
+            GameServer.TaskHandlers.State(player)["donateCoinBoxInfo"]["produceCoin"] = 20;
+        });
+        try
+        {
+            ExpBoxTimerManager bars = BuildBars();
+            bars.donateProgressBar.onClick();
+            GameHost.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) > 1000);
+            int emptied = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - 1000;
+
+            MsgRecordDonate log = MsgRecordDonate.GetInstance();
+            log.ResetUser();
+            foreach (int fetch in new[] { 1, 2 })
+            {
+                bool fetched = false;
+                log.isRequestNewLog(() => fetched = true);
+                GameHost.RunUntil(() => fetched);
+                Assert.Single(log.mDonateRecord);
+            }
+            Assert.Equal("Doctor", log.mDonateRecord[0].stealInfo.name);
+            Assert.Equal(emptied, log.mDonateRecord[0].stealInfo.rewardInfo.GetItems()[0].num);
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
+
+    [Fact]
+    public void ANewDayGivesBackTheDaysTasksAndSpins()
+    {
+        GameServer.Server server = ChallengeJobTests.Login(player =>
+        {
+            GameServer.TaskHandlers.State(player)["dailyTaskInfo"]["taskInfo"][2]["hasRecv"] = 1;
+            GameServer.LotteryHandlers.State(player)["lotteryCount"] = 2;
+        });
+        try
+        {
+            Assert.Equal(2, LotteryManager.GetLotteryCount());
+            // Past midnight on both clocks: the game asks for the new day's data (20015).
+            long tomorrow = GameManager.GetInstance().nextResetTime + 10;
+            GameServer.Server.Clock = () => tomorrow;
+            GameManager.GetInstance().SetCurrentTime(tomorrow);
+            GameHost.RunUntil(() => LotteryManager.GetLotteryCount() == 0);
+            Assert.False(DailyManager.GetDailyTaskInfo().mTaskInfos[DailyType.cure].mHasRecv);
+            Assert.True(GameManager.GetInstance().nextResetTime > tomorrow);
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
+
+    /// <summary>The lottery panel's prefab with its parts (slot template, twinkles, lights, reward fly-in).</summary>
+    static LotteryPanelController AuthorLottery()
+    {
+        if (BuildingFuncTipController.instance == null)
+        {
+            new GameObject("BuildingFuncTip").AddComponent<BuildingFuncTipController>();
+        }
+        LotteryPanelController panel = AuthorPanel<LotteryPanelController>("GuiPrefab/Lottery/Panel_Lottery");
+        if (panel.mStartLab[0] == null)
+        {
+            Func<string, GameObject> part = name => ChallengeJobTests.Part(panel.gameObject, name);
+            panel.mStartLab = new[] { part("s0").AddComponent<UILabel>(), part("s1").AddComponent<UILabel>() };
+            panel.mResetLab = new[] { part("r0").AddComponent<UILabel>(), part("r1").AddComponent<UILabel>() };
+            panel.mStartCost = new[] { part("c0").AddComponent<KnapsackItemController>(), part("c1").AddComponent<KnapsackItemController>() };
+            panel.mScrollingLabs = new[] { part("l0").AddComponent<UILabel>(), part("l1").AddComponent<UILabel>(), part("l2").AddComponent<UILabel>() };
+            panel.mTwinkle = new[] { part("t0"), part("t1") };
+            for (int i = 0; i < 3; i++) ChallengeJobTests.Part(panel.mTwinkle[0], "light" + i).AddComponent<UISprite>();
+            panel.mLigiht = new[] { part("g0"), part("g1"), part("g2") };
+            panel.mKnapChild.AddComponent<KnapsackItemController>();
+            panel.mKnapChild.AddComponent<UIToggle>();
+            panel.mKnapChild.AddComponent<UIToggledObjects>().activate.Add(ChallengeJobTests.Part(panel.mKnapChild, "on"));
+            panel.mListParent.AddComponent<UIGrid>();
+            panel.mRewardItem.gameObject.AddComponent<TweenPosition>();
+            panel.energyFillSprite.AddComponent<TweenFillAmount>();
+            panel.resetButton.AddComponent<BoxCollider>();
+        }
+        return LotteryPanelController.Create();
     }
 }
 
