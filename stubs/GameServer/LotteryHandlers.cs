@@ -2,7 +2,7 @@
 // weight}], at first and after each reset the rows of GameConfigLottery), the day's spins ("lotteryCount") and the
 // spins since the last reset ("remainLotteryResetCount", as the client counts it) are kept under
 // player.data["lottery"] and sent back at login; the day's counts start again each day. A prize whose type is a
-// GameConfigEquip id is an equipment, kept in player.data["equipInfo"] as the client reads it ({equipId, configId, attrInfo}).
+// GameConfigEquip id is an equipment, kept in the equipment bag (EquipHandlers) as the client reads it ({equipId, configId, attrInfo}).
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -47,9 +47,8 @@ namespace GameServer
                 int type = (int)slot["type"];
                 if (IsEquip(type))
                 {
-                    if (player.data["equipInfo"] == null) player.data["equipInfo"] = new JArray();
                     JObject equip = new JObject { ["equipId"] = Guid.NewGuid().ToString("N"), ["configId"] = type, ["attrInfo"] = new JArray() };
-                    ((JArray)player.data["equipInfo"]).Add(equip);
+                    EquipHandlers.Bag(player).Add(equip);
                     reply["addEquips"] = new JArray(equip.DeepClone());
                 }
                 else
