@@ -1,19 +1,28 @@
-// Stand-in for the game's server: patients. The patients a player has on the map are kept by id with
-// their config id (player.data["patients"]) from their creation until their cure ends; a cure's end is
-// answered with what it brings beside the coins the client pays itself (no dropped goods here).
-// Special patient offers are kept by notice id (player.data["specialPatients"]) until the patient
-// is taken in (its arrival names the notice) or refused; replies carry the count still offered.
+// Stand-in for the game's server: patients. The patients a player has on the map are kept by id
+// (player.data["patients"]: {configId, level, emergency}) from their arrival until their cure ends. Each cure
+// step (22319) pays the room's share of the patient's coin plus the room level's earning, as the client pays
+// itself; a cure (22320 status 3) drops the patient row's rewardInfo at its rewardRate percent and may carry
+// a thank-you letter. Special patient offers are kept by notice id (player.data["specialPatients"]) until the
+// patient is taken in (its arrival names the notice) or refused. Bought patients (22303), unlocked second
+// levels (22323/22324) and the day's arrivals are kept in player.data["patientState"]; the ambulance's three
+// waves and the running one in player.data["emergency"] (sizes from GameConfigEmergency). All go back at login.
+using System;
+using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
     public static class PatientHandlers
     {
+        private static readonly Random random_ = new Random();
+
         public static void Register(Server server)
         {
-            // 22300 a patient arrives (22306 an emergency patient).
-            server.handlers[22300] = (player, request) => Arrive(player, request);
-            server.handlers[22306] = (player, request) => Arrive(player, request);
+            Handlers.AddToLogin(server, Fill);
+
+            // 22300 a patient arrives (22306 an emergency patient, of the running wave).
+            server.handlers[22300] = (player, request) => Arrive(player, request, false);
+            server.handlers[22306] = (player, request) => Arrive(player, request, true);
 
             // 22316 a special patient is offered: stored and echoed back as the notice.
             server.handlers[22316] = (player, request) =>
@@ -33,38 +42,263 @@ namespace GameServer
                 return new JObject { ["specialPatientCount"] = offers == null ? 0 : offers.Count };
             };
 
-            // 22320 a cure ends: status 3 cured, 1 left, 4 kicked out; the patient is gone from the map.
-            server.handlers[22320] = (player, request) =>
+            server.handlers[22319] = Handlers.ForPlayer(CureStep);
+            server.handlers[22320] = Handlers.ForPlayer(CureEnd);
+            server.handlers[22303] = Handlers.ForPlayer(BuyPatients);
+            server.handlers[22323] = Handlers.ForPlayer(UnlockLevel);
+
+            // 22324 the level a type arrives at: one it has unlocked.
+            server.handlers[22324] = Handlers.ForPlayer((player, request) =>
             {
-                JObject patients = Patients(player);
-                string id = (string)request["patientId"];
-                if (patients != null && id != null) patients.Remove(id);
-                return new JObject { ["rewardInfo"] = new JArray(), ["costInfo"] = new JArray() };
-            };
+                int level = (int?)request["level"] ?? 0;
+                JObject unlock = (JObject)Unlocks(player)[(string)request["patientId"] ?? ""];
+                if (level < 1 || level > (unlock == null ? 1 : (int)unlock["level"])) return Handlers.Status(-2);
+                if (unlock != null) unlock["current"] = level;
+                return new JObject();
+            });
+
+            server.handlers[22304] = Handlers.ForPlayer(StartWave);
+            server.handlers[22305] = Handlers.ForPlayer(RefreshWaves);
+            server.handlers[22307] = Handlers.ForPlayer(EndWave);
         }
 
-        private static JObject Arrive(Player player, JObject request)
+        /// <summary>The patient fields of the login: the day's arrivals, bought patients, unlocks, offers and waves.</summary>
+        private static void Fill(Player player, JObject reply)
         {
-            JObject patients = Patients(player);
-            string id = (string)request["patientId"];
-            if (patients != null && id != null) patients[id] = (int?)request["configId"] ?? 0;
+            JObject profile = (JObject)reply["gameProfile"];
+            JObject state = State(player);
             JObject offers = Offers(player);
-            if (offers != null && request["noticeId"] != null) offers.Remove((string)request["noticeId"]);
+            JObject emergency = Emergency(player);
+            profile["recruitedPatientCount"] = state["recruited"];
+            profile["addedPatientCount"] = (int)state["addedForever"] + (int)state["addedToday"];
+            profile["unlockPatientInfo"] = new JArray(Unlocks(player).PropertyValues());
+            profile["specialPatientCount"] = offers.Count;
+            profile["buffNoticeInfo"] = new JArray(offers.PropertyValues());
+            profile["buffRewardInfo"] = new JArray();
+            profile["emergencyInfo"] = emergency["list"].DeepClone();
+            profile["currentEmergencyInfo"] = emergency["current"].DeepClone();
+        }
+
+        private static JObject Arrive(Player player, JObject request, bool emergency)
+        {
+            if (player == null) return new JObject();
+            JObject current = (JObject)Emergency(player)["current"];
+            string id = (string)request["patientId"];
+            int configId = emergency ? ((int?)current["patientId"] ?? 0) : ((int?)request["configId"] ?? 0);
+            if (id != null) Patients(player)[id] = new JObject { ["configId"] = configId, ["level"] = (int?)request["level"] ?? 1, ["emergency"] = emergency };
+            if (emergency && current["restCount"] != null) current["restCount"] = (int)current["restCount"] - 1;
+            if (request["noticeId"] != null) Offers(player).Remove((string)request["noticeId"]);
+            else if (!emergency) State(player)["recruited"] = (int)State(player)["recruited"] + 1;
             return new JObject();
+        }
+
+        /// <summary>
+        /// 22319 one cure step in a room: the room's serviceValue times the patient's coin over its
+        /// totalWeight, plus the room level's solveEarn (the client's CureEndState rule, without runes and activities).
+        /// </summary>
+        private static JObject CureStep(Player player, JObject request)
+        {
+            JObject patient = (JObject)Patients(player)[(string)request["patientId"] ?? ""];
+            JObject building = player.FindBuilding((string)request["buildId"]);
+            if (patient == null || building == null) return Handlers.Status(-2);
+            JObject row = Row((int)patient["configId"], (int)patient["level"]);
+            JObject room = Find("GameConfigBuildingInfo", "id", (int)building["configId"]);
+            JObject level = Tables.BuildingLevel((int)building["configId"], (int?)building["info"]["level"] ?? 0);
+            if (row == null || room == null || level == null) return Handlers.Status(-2);
+            long income = (long)((double)room["serviceValue"] * (double)row["coin"] / (double)row["totalWeight"]) + (long)level["solveEarn"];
+            player.Add(Player.COIN, income);
+            OverviewHandlers.Income(player, (int)patient["configId"], income);
+            return new JObject();
+        }
+
+        /// <summary>22320 a patient's end: status 3 cured, 1 left, 2 died, 4 kicked out; a cure may drop the row's goods.</summary>
+        private static JObject CureEnd(Player player, JObject request)
+        {
+            string id = (string)request["patientId"] ?? "";
+            JObject patient = (JObject)Patients(player)[id];
+            if (patient == null) return Handlers.Status(-2);
+            Patients(player).Remove(id);
+            int status = (int?)request["status"] ?? 0;
+            int configId = (int)patient["configId"];
+            OverviewHandlers.Outcome(player, configId, status);
+            JObject current = (JObject)Emergency(player)["current"];
+            if ((bool)patient["emergency"] && (int?)current["patientId"] == configId)
+            {
+                string count = status == 3 ? "cureCount" : "deathCount";
+                current[count] = (int)current[count] + 1;
+            }
+            List<KeyValuePair<int, long>> drops = new List<KeyValuePair<int, long>>();
+            JObject row = Row(configId, (int)patient["level"]);
+            if (status == 3 && row != null && random_.NextDouble() * 100 < (double)row["rewardRate"])
+            {
+                drops = Tables.Costs(new JObject { ["costInfo"] = row["rewardInfo"] });
+                foreach (KeyValuePair<int, long> drop in drops) player.Add(drop.Key, drop.Value);
+            }
+            if (status == 3 && request["letterId"] != null) MessageHandlers.AddLetter(player, (string)request["letterId"], configId);
+            return new JObject { ["rewardInfo"] = Handlers.Items(drops), ["costInfo"] = new JArray() };
+        }
+
+        /// <summary>22303 more patients: row 1 and 2 for the level's patientAddCoinCost1/2 coins (today only), row 3 for its costInfo (for good).</summary>
+        private static JObject BuyPatients(Player player, JObject request)
+        {
+            int id = (int?)request["id"] ?? 0;
+            JObject row = Find("GameConfigPatientAdd", "id", id);
+            if (row == null) return Handlers.Status(-2);
+            List<KeyValuePair<int, long>> costs = id == 3 ? Tables.Costs(row)
+                : new List<KeyValuePair<int, long>>(Handlers.One(Player.COIN, (long)Find("GameConfigPlayerLevel", "level", player.Level())["patientAddCoinCost" + id]));
+            int sc = player.Pay(costs);
+            if (sc != 0) return Handlers.Status(sc);
+            int count = random_.Next((int)row["minAddCount"], (int)row["maxAddCount"] + 1);
+            string key = id == 3 ? "addedForever" : "addedToday";
+            State(player)[key] = (int)State(player)[key] + count;
+            return new JObject { ["addedPatientCount"] = count, ["costInfo"] = Handlers.Items(costs) };
+        }
+
+        /// <summary>22323 a type's second level on the patient map: once, when its unlockConditions are met; gives its unlockReward.</summary>
+        private static JObject UnlockLevel(Player player, JObject request)
+        {
+            int id = (int?)request["patientId"] ?? 0;
+            JObject row = Row(id, 2);
+            if (row == null || Unlocks(player)[id.ToString()] != null) return Handlers.Status(-2);
+            foreach (JToken condition in JArray.Parse((string)row["unlockConditions"]))
+            {
+                int type = (int)condition["type"], value = (int)condition["value"];
+                int reached = type == 1 ? player.Level() : type >= 200000 ? OverviewHandlers.CureRate(player, type - 200000)
+                    : OverviewHandlers.CureCount(player, type - 100000);
+                if (reached < value) return Handlers.Status(-2);
+            }
+            List<KeyValuePair<int, long>> rewards = Tables.Costs(new JObject { ["costInfo"] = row["unlockReward"] });
+            foreach (KeyValuePair<int, long> reward in rewards) player.Add(reward.Key, reward.Value);
+            Unlocks(player)[id.ToString()] = new JObject { ["id"] = id, ["level"] = 2, ["current"] = 1 };
+            return new JObject { ["rewardInfo"] = Handlers.Items(rewards) };
+        }
+
+        /// <summary>A wave runs until its time is up or all its patients are cured or dead.</summary>
+        private static bool Running(JObject current)
+        {
+            return current["patientId"] != null && (long)current["endTime"] > Server.Now()
+                && (int)current["cureCount"] + (int)current["deathCount"] < (int)current["totalCount"];
+        }
+
+        /// <summary>22304 start one of the three waves (again for emergencySingleRefreshCost diamonds), when none runs.</summary>
+        private static JObject StartWave(Player player, JObject request)
+        {
+            JObject emergency = Emergency(player);
+            JObject wave = null;
+            foreach (JObject one in emergency["list"]) if ((int)one["patientId"] == ((int?)request["patientId"] ?? 0)) wave = one;
+            if (wave == null || Running((JObject)emergency["current"])) return Handlers.Status(-2);
+            List<KeyValuePair<int, long>> costs = new List<KeyValuePair<int, long>>();
+            if ((int)wave["started"] == 1) costs.AddRange(Handlers.One(Player.DIAMOND, Tables.Value("emergencySingleRefreshCost", 1)));
+            int sc = player.Pay(costs);
+            if (sc != 0) return Handlers.Status(sc);
+            wave["started"] = 1;
+            emergency["current"] = new JObject
+            {
+                ["patientId"] = wave["patientId"], ["restCount"] = wave["totalCount"], ["totalCount"] = wave["totalCount"], ["cureCount"] = 0,
+                ["deathCount"] = 0, ["endTime"] = Server.Now() + (int)Row((int)wave["patientId"], 1)["emergencyTime"],
+            };
+            return new JObject { ["currentEmergencyInfo"] = emergency["current"].DeepClone(), ["costInfo"] = Handlers.Items(costs) };
+        }
+
+        /// <summary>22305 three new waves for emergencyAllRefreshCost diamonds, when none runs.</summary>
+        private static JObject RefreshWaves(Player player, JObject request)
+        {
+            JObject emergency = Emergency(player);
+            if (Running((JObject)emergency["current"])) return Handlers.Status(-2);
+            IEnumerable<KeyValuePair<int, long>> costs = Handlers.One(Player.DIAMOND, Tables.Value("emergencyAllRefreshCost", 1));
+            int sc = player.Pay(costs);
+            if (sc != 0) return Handlers.Status(sc);
+            emergency["list"] = Waves(player);
+            return new JObject { ["emergencyInfo"] = emergency["list"].DeepClone(), ["costInfo"] = Handlers.Items(costs) };
+        }
+
+        /// <summary>22307 a wave's end: the level's emergencyCoin and emergencyExp for each cured patient.</summary>
+        private static JObject EndWave(Player player, JObject request)
+        {
+            JObject emergency = Emergency(player);
+            JObject current = (JObject)emergency["current"];
+            if (current["patientId"] == null) return Handlers.Status(-2);
+            JObject level = Find("GameConfigPlayerLevel", "level", player.Level());
+            int cured = (int)current["cureCount"];
+            var rewards = new List<KeyValuePair<int, long>>
+            {
+                new KeyValuePair<int, long>(Player.COIN, (long)level["emergencyCoin"] * cured),
+                new KeyValuePair<int, long>(Player.EXP, (long)level["emergencyExp"] * cured),
+            };
+            foreach (KeyValuePair<int, long> reward in rewards) player.Add(reward.Key, reward.Value);
+            emergency["current"] = new JObject();
+            return new JObject { ["rewardInfo"] = Handlers.Items(rewards) };
+        }
+
+        /// <summary>Three waves: GameConfigEmergency's sizes, each of a type open at the player's level.</summary>
+        private static JArray Waves(Player player)
+        {
+            List<int> types = new List<int>();
+            foreach (JObject row in Tables.Rows("GameConfigPatient")) if ((int)row["unLockLevel"] <= player.Level()) types.Add((int)row["id"]);
+            JArray waves = new JArray();
+            foreach (JObject row in Tables.Rows("GameConfigEmergency"))
+            {
+                waves.Add(new JObject { ["patientId"] = types[random_.Next(types.Count)], ["totalCount"] = row["totalCount"], ["started"] = 0 });
+            }
+            return waves;
+        }
+
+        /// <summary>A patient type's row at a level (GameConfigPatient, GameConfigPatient2 for the second).</summary>
+        private static JObject Row(int id, int level)
+        {
+            return Find(level == 2 ? "GameConfigPatient2" : "GameConfigPatient", "id", id);
+        }
+
+        private static JObject Find(string table, string key, int value)
+        {
+            foreach (JObject row in Tables.Rows(table)) if ((int)row[key] == value) return row;
+            return null;
+        }
+
+        private static JObject Area(Player player, string name, Func<JObject> init)
+        {
+            if (player.data[name] == null) player.data[name] = init();
+            return (JObject)player.data[name];
         }
 
         private static JObject Offers(Player player)
         {
-            if (player == null) return null;
-            if (player.data["specialPatients"] == null) player.data["specialPatients"] = new JObject();
-            return (JObject)player.data["specialPatients"];
+            return player == null ? null : Area(player, "specialPatients", () => new JObject());
         }
 
         private static JObject Patients(Player player)
         {
-            if (player == null) return null;
-            if (player.data["patients"] == null) player.data["patients"] = new JObject();
-            return (JObject)player.data["patients"];
+            return Area(player, "patients", () => new JObject());
+        }
+
+        private static JObject Unlocks(Player player)
+        {
+            return (JObject)State(player)["unlocks"];
+        }
+
+        /// <summary>The day's arrivals and bought patients (today's start again each day), and the unlocked levels.</summary>
+        private static JObject State(Player player)
+        {
+            JObject state = Area(player, "patientState", () => new JObject { ["addedForever"] = 0, ["unlocks"] = new JObject() });
+            if ((long?)state["day"] != Server.Now() / 86400)
+            {
+                state["day"] = Server.Now() / 86400;
+                state["recruited"] = 0;
+                state["addedToday"] = 0;
+            }
+            return state;
+        }
+
+        /// <summary>The three waves on offer (new each day) and the running one ({} when none).</summary>
+        private static JObject Emergency(Player player)
+        {
+            JObject emergency = Area(player, "emergency", () => new JObject { ["current"] = new JObject() });
+            if ((long?)emergency["day"] != Server.Now() / 86400)
+            {
+                emergency["day"] = Server.Now() / 86400;
+                emergency["list"] = Waves(player);
+            }
+            return emergency;
         }
     }
 }
