@@ -15,8 +15,8 @@ public class PatientJobTests
     {
         var server = new Server(0);
         server.Start();
-        var player = new Player { gpId = "1001", name = "Doctor" };
-        server.players[player.gpId] = player;
+        // A player as the server makes one (its id a number, as the game parses it).
+        Player player = Handlers.NewPlayer(server, "1001", "patients", Handlers.AREA_ID);
         WorldTests.EnterMap(() =>
         {
             // The managers hold the previous session's player until the return to the login clears them.
@@ -320,5 +320,44 @@ public class PatientJobTests
         var ids = ((List<PatientConfig>)pool.GetValue(patients)).ConvertAll(c => c.id);
         ids.Sort();
         Assert.Equal(new[] { 31001, 31001, 31002 }, ids);
+    }
+
+    /// <summary>
+    /// The room's doctor ends the last cure step as the clerk does (CURE_END to the patient): the
+    /// client is paid the room's share and the server, told of the step (22319) and the cure (22320),
+    /// pays the same, with the same drops; the player's numeric id seeds the cure's roll.
+    /// </summary>
+    [Fact]
+    public void ACuresLastStepPaysTheServerAsItPaysTheClient()
+    {
+        Player player = EnterHospital();
+        QuavaNixUsefulBuilding room = Department(11002, new Vector2(20, 20));
+        QuavaNixPatient patient = WorldTests.NewPatient((QuavaNixObjType)31001);
+        // The room as the server keeps it (a wall room is sent once its door is chosen).
+        player.buildings.Add(new JObject { ["buildId"] = room.data.uid, ["configId"] = 11002, ["info"] = new JObject { ["level"] = 0 } });
+        ResearchJobTests.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).ContainsKey(patient.data.uId));
+        var doctor = new GameObject("Doctor").AddComponent<QuavaNixClerk>();
+        doctor.data = new ClerkInfo(JsonValue.Parse("{\"workerId\":\"w1\",\"configId\":21001,\"name\":1}"));
+        var operators = typeof(QuavaNixUsefulBuilding).GetField("_operators", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        ((List<QuavaNixCreature>)operators.GetValue(room)).Add(doctor);
+        doctor.mBuilding = room;
+        patient.mBuilding = room;
+        patient.mainAI.Parm = new Dictionary<string, object> { ["targetBuilding"] = room };
+        patient._currentProcess = patient.data.config.buildIds.Count - 1;
+        // The floating cure number, coins and goods prefabs.
+        foreach (Component part in new Component[] { GameHost.AuthorPrefab<QuavaNixCureObj>("QuavaNixObj/CureObj"),
+            GameHost.AuthorPrefab<QuavaNixMoneyObj>("QuavaNixObj/Earn"), GameHost.AuthorPrefab<QuavaNixGoodsObj>("QuavaNixObj/GoodsObj") })
+        {
+            BuildingJobTests.Fill(part);
+        }
+        long client = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin), server = player.Count(Player.COIN);
+
+        BehaviorTree.BehaviorMessageCenter.instance.SendMessage(patient, new BehaviorTree.BehaviorMessageData(BehaviorTree.BehaviorMsgType.CURE_END, 1, patient.data.value, 0, 0UL, 100), true);
+        Assert.Equal(QuavaNixObjState.CureSuccess, patient.data.currentState);
+        ResearchJobTests.Await(() => ((JObject)player.data["patients"]).Count == 0);
+        EngineLoop.RunFrames(2);
+        Assert.InRange(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - client, 50 * 60 / 100 + 50, 50 * 60 / 100 + 150);
+        Assert.Equal(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - client, player.Count(Player.COIN) - server);
+        Assert.Equal(1, (int)player.data["overview"]["overviewInfo"]["totalCureCount"]);
     }
 }
