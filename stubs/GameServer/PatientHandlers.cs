@@ -185,7 +185,11 @@ namespace GameServer
         {
             JObject emergency = Emergency(player);
             JObject wave = null;
-            foreach (JObject one in emergency["list"]) if ((int)one["patientId"] == ((int?)request["patientId"] ?? 0)) wave = one;
+            // The row of the type asked (the request names no row): one not yet started first.
+            foreach (JObject one in emergency["list"])
+            {
+                if ((int)one["patientId"] == ((int?)request["patientId"] ?? 0) && (wave == null || (int)wave["started"] == 1)) wave = one;
+            }
             if (wave == null || Running((JObject)emergency["current"])) return Handlers.Status(-2);
             List<KeyValuePair<int, long>> costs = new List<KeyValuePair<int, long>>();
             if ((int)wave["started"] == 1) costs.AddRange(Handlers.One(Player.DIAMOND, Tables.Value("emergencySingleRefreshCost", 1)));
@@ -230,15 +234,15 @@ namespace GameServer
             return new JObject { ["rewardInfo"] = Handlers.Items(rewards) };
         }
 
-        /// <summary>Three waves: GameConfigEmergency's sizes, each of a type open at the player's level.</summary>
+        /// <summary>Three waves: GameConfigEmergency's sizes, each of a type open at the player's level (distinct while there are enough).</summary>
         private static JArray Waves(Player player)
         {
             List<int> types = new List<int>();
-            foreach (JObject row in Tables.Rows("GameConfigPatient")) if ((int)row["unLockLevel"] <= player.Level()) types.Add((int)row["id"]);
+            foreach (JObject row in Tables.Rows("GameConfigPatient")) if ((int)row["unLockLevel"] <= player.Level()) types.Insert(random_.Next(types.Count + 1), (int)row["id"]);
             JArray waves = new JArray();
             foreach (JObject row in Tables.Rows("GameConfigEmergency"))
             {
-                waves.Add(new JObject { ["patientId"] = types[random_.Next(types.Count)], ["totalCount"] = row["totalCount"], ["started"] = 0 });
+                waves.Add(new JObject { ["patientId"] = types[waves.Count % types.Count], ["totalCount"] = row["totalCount"], ["started"] = 0 });
             }
             return waves;
         }

@@ -7,13 +7,15 @@ using Xunit;
 
 public class PatientJobTests
 {
+    static Server hospitalServer;
+
     /// <summary>
     /// The map as WorldTests enters it, the game pointed at the server stand-in with the player's
     /// id as the login gives it.
     /// </summary>
     static Player EnterHospital()
     {
-        var server = new Server(0);
+        var server = hospitalServer = new Server(0);
         server.Start();
         // A player as the server makes one (its id a number, as the game parses it).
         Player player = Handlers.NewPlayer(server, "1001", "patients", Handlers.AREA_ID);
@@ -359,5 +361,110 @@ public class PatientJobTests
         Assert.InRange(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - client, 50 * 60 / 100 + 50, 50 * 60 / 100 + 150);
         Assert.Equal(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - client, player.Count(Player.COIN) - server);
         Assert.Equal(1, (int)player.data["overview"]["overviewInfo"]["totalCureCount"]);
+    }
+
+    /// <summary>
+    /// The daily report's first offer (22303) costs the level's patientAddCoinCost1 on the server as
+    /// on the client and adds today's patients within its GameConfigPatientAdd row; an offer the
+    /// server's purse can't pay is refused and the client keeps its coins.
+    /// </summary>
+    [Fact]
+    public void BoughtPatientsAreChargedOnTheServerAndRefusedWhenItCantPay()
+    {
+        Server server = ChallengeJobTests.Login();
+        Player player = server.players["p1"];
+        BuildingJobTests.Fill(GameHost.AuthorPrefab<DailyReportController>(DailyReportController.OBJ_PATH));
+        DailyReportController report = DailyReportController.Create();
+        SceneContent.Click(report.norAddBtn);
+        GameHost.Await(() => OverviewManager.GetInstance().totalAddedPatientCount_ == 1);
+        Assert.Equal(900, player.Count(Player.COIN));
+        Assert.Equal(900, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(1, OverviewManager.GetInstance().GetDailyReportInfo().todayAddedPatientCount);
+
+        // The server's purse short of the second offer's 300, which the client thinks it can pay.
+        player.Add(Player.COIN, -800);
+        SceneContent.AuthorDialogPrefab();
+        SceneContent.Click(report.incAddBtn);
+        bool answered = false;
+        SocketDelayManager.Instance.SendDelay(new SocketNetCommand(20007, json => answered = true, json => answered = true));
+        GameHost.Await(() => answered);
+        Assert.Equal(100, player.Count(Player.COIN));
+        Assert.Equal(900, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(1, OverviewManager.GetInstance().totalAddedPatientCount_);
+        ChallengeJobTests.Logout(server);
+    }
+
+    /// <summary>
+    /// An ambulance wave of the login's list starts (22304) from its row's start button; its patient's
+    /// arrival (22306) and cure (22320) count on the server, and the wave's end panel (22307) pays the
+    /// level's emergencyCoin and emergencyExp for the cure to both.
+    /// </summary>
+    [Fact]
+    public void AnAmbulanceWavePaysItsCuresOnTheServerAsOnTheClient()
+    {
+        Player player = EnterHospital();
+        QuavaNixUsefulBuilding room = Department(11002, new Vector2(20, 20));
+        WorldTests.NewPatient((QuavaNixObjType)31001);
+        PatientManager patients = PatientManager.GetInstance();
+        // The login's waves (the map's own profile has none).
+        JObject login = hospitalServer.handlers[20002](null, new JObject { ["loginId"] = player.loginId, ["areaId"] = player.areaId });
+        patients.emergencyInfo.RefreshList(JsonValue.Parse(login["gameProfile"].ToString()));
+        // The hospital open to patients, as its settings set it.
+        OverviewManager.GetInstance().PatientLevelSettingChange(PatientLevel.patient_control_2);
+        var wave = SceneContent.Build<RescueTaskItemController>();
+        wave.Init(patients.emergencyInfo.listInfo[0]);
+        SceneContent.Click(wave.startBtn);
+        ResearchJobTests.Await(() => patients.emergencyInfo.currentInfo.patientId == 31001);
+        Assert.Equal(3, patients.emergencyInfo.currentInfo.restCount);
+
+        patients.CreateEmergencyPatient();
+        PatientInfo sick = patients.GetEmergencyPatient()[0];
+        ResearchJobTests.Await(() => ((JObject)player.data["patients"]).ContainsKey(sick.uId));
+        EndCure(sick.patient, room, 100000);
+        ResearchJobTests.Await(() => (int)player.data["emergency"]["current"]["cureCount"] == 1);
+        long coins = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin), serverCoins = player.Count(Player.COIN);
+        GameHost.AuthorPrefab<UIComponent>(RescueTaskOverPanelController.OBJ_PATH);
+        BuildingJobTests.Fill(GameHost.AuthorPrefab<RescueTaskOverPanelController>(RescueTaskOverPanelController.OBJ_PATH));
+        patients.OpenEmergencyEndPanel();
+        var end = GameObject.Find(Resources.Load(RescueTaskOverPanelController.OBJ_PATH).name + "(Clone)").GetComponent<RescueTaskOverPanelController>();
+        SceneContent.Click(end.confirmBtn);
+        ResearchJobTests.Await(() => player.Count(Player.EXP) == 10);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(coins + 100, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(serverCoins + 100, player.Count(Player.COIN));
+        Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Exp));
+    }
+
+    /// <summary>
+    /// A type's second level is unlocked (22323) from the patient map once the player's level meets its
+    /// condition: the server keeps it and pays its unlockReward as the client shows it, and the level
+    /// activated there (22324) is the one the next login brings.
+    /// </summary>
+    [Fact]
+    public void ThePatientMapUnlocksASecondLevelOnTheServerAndActivatesIt()
+    {
+        Server server = ChallengeJobTests.Login(p => p.Add(Player.EXP, 300));
+        Player player = server.players["p1"];
+        PatientMapInfoController prefab = GameHost.AuthorPrefab<PatientMapInfoController>(PatientMapInfoController.GUI_PATH);
+        BuildingJobTests.Fill(prefab);
+        if (prefab.conditionItemPre.GetComponent<PatientUnlockItem>() == null)
+        {
+            BuildingJobTests.Fill(prefab.conditionItemPre.AddComponent<PatientUnlockItem>());
+            prefab.departementItemPre.AddComponent<UISprite>();
+            ChallengeJobTests.Part(prefab.departementItemPre, "New").AddComponent<UILabel>();
+        }
+        var influenza = (QuavaNixObjType)31002;
+        PatientMapInfoController map = PatientMapInfoController.Create(PatientManager.GetInstance().GetPatientConfig(influenza, 1));
+        SceneContent.Click(map.unlockBtn);
+        GameHost.Await(() => PatientManager.GetInstance().IsPatientUnlock(influenza, 2));
+        Assert.Equal(10, player.Count(Player.DIAMOND));
+        Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+
+        map.normalToggle.value = false;
+        SceneContent.Click(map.activateBtn);
+        GameHost.Await(() => PatientManager.GetInstance().GetUnlockPatientInfo(influenza).current == 2);
+        JObject login = server.handlers[20002](null, new JObject { ["loginId"] = "jc", ["areaId"] = 0 });
+        Assert.Equal(2, (int)login["gameProfile"]["unlockPatientInfo"][0]["current"]);
+        ChallengeJobTests.Logout(server);
     }
 }
