@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using QuavaNix;
 using UnityEngine;
 using Xunit;
@@ -65,6 +66,55 @@ public class LogJobTests
         Assert.False(overview.isShowNewPatient(31002));
         JsonValue saved = BJUtility.ReadJsonFromFile(OverviewManager.DataFileName);
         Assert.Equal(31002, saved.Get(0).GetInt());
+    }
+
+    /// <summary>
+    /// What the server kept of a player's last session (a patient cured in a room with a letter, a
+    /// worker hired, an ambulance wave started) comes back with the next login: the overview, the
+    /// daily report, the type's statistics and the staff record, the running wave and the unread letter.
+    /// </summary>
+    [Fact]
+    public void AReturningPlayersOverviewWaveAndLetterComeBackWithTheLogin()
+    {
+        GameServer.Server server = ChallengeJobTests.Login();
+        GameServer.Player player = server.players["p1"];
+        player.buildings.Add(new JObject { ["buildId"] = "b1", ["configId"] = 11002, ["info"] = new JObject { ["level"] = 0 } });
+        player.workers.Add(new JObject { ["workerId"] = "w1", ["configId"] = 21001, ["name"] = 1, ["exp"] = 0, ["equipInfo"] = new JArray() });
+        // The last session's commands, as the client sent them.
+        foreach (JObject command in new[]
+        {
+            new JObject { ["command"] = 22300, ["patientId"] = "a", ["configId"] = PatientType, ["level"] = 1 },
+            new JObject { ["command"] = 22319, ["patientId"] = "a", ["buildId"] = "b1", ["value"] = 100 },
+            new JObject { ["command"] = 22320, ["patientId"] = "a", ["status"] = 3, ["letterId"] = "L1" },
+            new JObject { ["command"] = 22304, ["patientId"] = PatientType },
+        })
+        {
+            Assert.Null(server.handlers[(int)command["command"]](player, command)["sc"]);
+        }
+
+        // The next run of the game, logging in to the same server.
+        GameHost.StartAndLoadConfigs();
+        SceneContent.Prepare(server);
+        SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
+        JObject login = server.handlers[20002](null, new JObject { ["loginId"] = "jc", ["areaId"] = 0 });
+        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(login["gameProfile"].ToString()));
+        OverviewManager overview = OverviewManager.GetInstance();
+        Assert.Equal(50 * 60 / 100 + 50, overview.GetOverviewInfo().income_);
+        Assert.Equal(1, overview.GetOverviewInfo().workerCount_);
+        Assert.Equal(1, overview.GetDailyReportInfo().totalCureCount_);
+        Assert.Equal(100, overview.GetPatientCureRate(PatientType));
+        Assert.Equal("w1", overview.GetStaffChangeInfo()[0].workerId_);
+        EmergencyInfo.CurrentInfo wave = PatientManager.GetInstance().emergencyInfo.currentInfo;
+        Assert.Equal(PatientType, wave.patientId);
+        Assert.Equal(3, wave.restCount);
+        var letters = new System.Collections.Generic.List<ThanksLetterInfo>();
+        EventNotificationCenter.Callback<ThanksLetterInfo> onLetter = letter => letters.Add(letter);
+        EventNotificationCenter.GetInstance().AddListener(MsgEvent.LetterOfThans, onLetter);
+        MsgCenter.GetInstance().CallSaveThanks();
+        EventNotificationCenter.GetInstance().RemoveListener(MsgEvent.LetterOfThans, onLetter);
+        Assert.Equal("L1", letters[0].id);
+        Assert.Equal(50, letters[0].rewardInfo.GetItems()[0].num);
+        ChallengeJobTests.Logout(server);
     }
 }
 

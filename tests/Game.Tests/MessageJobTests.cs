@@ -113,4 +113,42 @@ public class MessageJobTests
             EventNotificationCenter.GetInstance().RemoveListener(MsgEvent.LetterOfThans, onLetter);
         }
     }
+
+    /// <summary>
+    /// A letter the server kept from a cure comes with the login; its coin button (22311) pays the
+    /// letter's coins on the server as on the client, and the same letter taken again is refused.
+    /// </summary>
+    [Fact]
+    public void ALettersCoinsArePaidOnceOnTheServerAsOnTheClient()
+    {
+        GameServer.Server server = ChallengeJobTests.Login(p => GameServer.MessageHandlers.AddLetter(p, "L1", 31001));
+        GameServer.Player player = server.players["p1"];
+        ThanksLetterInfo letter = null;
+        EventNotificationCenter.Callback<ThanksLetterInfo> onLetter = one => letter = one;
+        EventNotificationCenter.GetInstance().AddListener(MsgEvent.LetterOfThans, onLetter);
+        MsgCenter.GetInstance().CallSaveThanks();
+        EventNotificationCenter.GetInstance().RemoveListener(MsgEvent.LetterOfThans, onLetter);
+        GameHost.AuthorPrefab<UIComponent>("GuiPrefab/MsgCenter/MsgThanks");
+        MsgThanks prefab = GameHost.AuthorPrefab<MsgThanks>("GuiPrefab/MsgCenter/MsgThanks");
+        if (prefab.mCoinBtn == null)
+        {
+            BuildingJobTests.Fill(prefab);
+            BuildingJobTests.Fill(prefab.mCoinBtn.AddComponent<KnapsackItemController>());
+            BuildingJobTests.Fill(prefab.mExpBtn.AddComponent<KnapsackItemController>());
+        }
+
+        MsgThanks panel = MsgThanks.Create(letter, 0);
+        SceneContent.Click(panel.mCoinBtn);
+        GameHost.Await(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) == 1050);
+        Assert.Equal(1050, player.Count(GameServer.Player.COIN));
+
+        SceneContent.AuthorDialogPrefab();
+        SceneContent.Click(MsgThanks.Create(letter, 0).mExpBtn);
+        bool answered = false;
+        SocketDelayManager.Instance.SendDelay(new SocketNetCommand(20007, json => answered = true, json => answered = true));
+        GameHost.Await(() => answered);
+        Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Exp));
+        Assert.Equal(0, player.Count(GameServer.Player.EXP));
+        ChallengeJobTests.Logout(server);
+    }
 }
