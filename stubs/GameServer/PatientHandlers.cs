@@ -3,7 +3,8 @@
 // step (22319) pays the room's share of the patient's coin plus the room level's earning, as the client pays
 // itself; a cure (22320 status 3) drops the patient row's rewardInfo at its rewardRate percent and may carry
 // a thank-you letter. Special patient offers are kept by notice id (player.data["specialPatients"]) until the
-// patient is taken in (its arrival names the notice) or refused. Bought patients (22303), unlocked second
+// patient is taken in (its arrival names the notice) or refused; its cure leaves a box of its buffs' rewards
+// (player.data["buffRewards"]) until opened (22315). Bought patients (22303), unlocked second
 // levels (22323/22324) and the day's arrivals are kept in player.data["patientState"]; the ambulance's three
 // waves and the running one in player.data["emergency"] (sizes from GameConfigEmergency). All go back at login.
 using System;
@@ -21,8 +22,15 @@ namespace GameServer
             Handlers.AddToLogin(server, Fill);
 
             // 22300 a patient arrives (22306 an emergency patient, of the running wave).
-            server.handlers[22300] = (player, request) => Arrive(player, request, false);
-            server.handlers[22306] = (player, request) => Arrive(player, request, true);
+            server.handlers[22300] = (player, request) => Arrive(player, request, false, true);
+            server.handlers[22306] = (player, request) => Arrive(player, request, true, false);
+            // 25209 a medical ship's patient arrives; 22314 a patient bitten becomes a vampire (prePatientId gone).
+            server.handlers[25209] = (player, request) => Arrive(player, request, false, false);
+            server.handlers[22314] = (player, request) =>
+            {
+                if (player != null) Patients(player).Remove((string)request["prePatientId"] ?? "");
+                return Arrive(player, request, false, false);
+            };
 
             // 22316 a special patient is offered: stored and echoed back as the notice.
             server.handlers[22316] = (player, request) =>
@@ -57,6 +65,40 @@ namespace GameServer
                 return new JObject();
             });
 
+            // 22315 a special patient's box opened: each buff's rewardInfo (GameConfigPatientBuff by type and level).
+            server.handlers[22315] = Handlers.ForPlayer((player, request) =>
+            {
+                JToken box = Boxes(player)[(string)request["rewardId"] ?? ""];
+                if (box == null) return Handlers.Status(-2);
+                List<KeyValuePair<int, long>> rewards = new List<KeyValuePair<int, long>>();
+                foreach (JToken buff in box["buffInfo"])
+                {
+                    foreach (JObject row in Tables.Rows("GameConfigPatientBuff"))
+                    {
+                        if ((int)row["type"] == (int)buff["type"] && (int)row["level"] == (int)buff["level"]) rewards.AddRange(Tables.Costs(new JObject { ["costInfo"] = row["rewardInfo"] }));
+                    }
+                }
+                foreach (KeyValuePair<int, long> reward in rewards) player.Add(reward.Key, reward.Value);
+                box.Parent.Remove();
+                return new JObject { ["rewardInfo"] = Handlers.Items(rewards) };
+            });
+
+            // 20015 the day's reset: the new day's patient, report and letter counts and waves, as the login gives
+            // them (an area that answers 20015 before this is kept; its own fields win).
+            CommandHandler reset;
+            server.handlers.TryGetValue(20015, out reset);
+            server.handlers[20015] = (player, request) =>
+            {
+                JObject reply = reset == null ? new JObject() : reset(player, request);
+                if (player == null) return reply;
+                JObject profile = (JObject)server.handlers[20002](player, new JObject())["gameProfile"];
+                foreach (string key in new[] { "nextResetTime", "recruitedPatientCount", "emergencyInfo", "specialPatientCount", "addedPatientCount", "todayTreatInfo", "letterOfThanksCount" })
+                {
+                    if (reply[key] == null) reply[key] = profile[key];
+                }
+                return reply;
+            };
+
             server.handlers[22304] = Handlers.ForPlayer(StartWave);
             server.handlers[22305] = Handlers.ForPlayer(RefreshWaves);
             server.handlers[22307] = Handlers.ForPlayer(EndWave);
@@ -74,21 +116,29 @@ namespace GameServer
             profile["unlockPatientInfo"] = new JArray(Unlocks(player).PropertyValues());
             profile["specialPatientCount"] = offers.Count;
             profile["buffNoticeInfo"] = new JArray(offers.PropertyValues());
-            profile["buffRewardInfo"] = new JArray();
+            profile["buffRewardInfo"] = new JArray(Boxes(player).PropertyValues());
             profile["emergencyInfo"] = emergency["list"].DeepClone();
             profile["currentEmergencyInfo"] = emergency["current"].DeepClone();
         }
 
-        private static JObject Arrive(Player player, JObject request, bool emergency)
+        /// <summary>A patient on the map (22300, 22306 of the running wave, 25209, 22314); a plain arrival counts as the day's recruit.</summary>
+        private static JObject Arrive(Player player, JObject request, bool emergency, bool recruit)
         {
             if (player == null) return new JObject();
             JObject current = (JObject)Emergency(player)["current"];
             string id = (string)request["patientId"];
             int configId = emergency ? ((int?)current["patientId"] ?? 0) : ((int?)request["configId"] ?? 0);
-            if (id != null) Patients(player)[id] = new JObject { ["configId"] = configId, ["level"] = (int?)request["level"] ?? 1, ["emergency"] = emergency };
+            JToken offer = request["noticeId"] == null ? null : Offers(player)[(string)request["noticeId"]];
+            if (id != null)
+            {
+                Patients(player)[id] = new JObject
+                {
+                    ["configId"] = configId, ["level"] = (int?)request["level"] ?? 1, ["emergency"] = emergency, ["buffInfo"] = offer == null ? null : offer["buffInfo"],
+                };
+            }
             if (emergency && current["restCount"] != null) current["restCount"] = (int)current["restCount"] - 1;
             if (request["noticeId"] != null) Offers(player).Remove((string)request["noticeId"]);
-            else if (!emergency) State(player)["recruited"] = (int)State(player)["recruited"] + 1;
+            else if (recruit) State(player)["recruited"] = (int)State(player)["recruited"] + 1;
             return new JObject();
         }
 
@@ -100,7 +150,8 @@ namespace GameServer
         {
             JObject patient = (JObject)Patients(player)[(string)request["patientId"] ?? ""];
             JObject building = player.FindBuilding((string)request["buildId"]);
-            if (patient == null || building == null) return Handlers.Status(-2);
+            // A patient or room the server never heard of earns nothing here (the client is not stopped).
+            if (patient == null || building == null) return new JObject();
             JObject row = Row((int)patient["configId"], (int)patient["level"]);
             JObject room = Find("GameConfigBuildingInfo", "id", (int)building["configId"]);
             JObject level = Tables.BuildingLevel((int)building["configId"], (int?)building["info"]["level"] ?? 0);
@@ -116,7 +167,7 @@ namespace GameServer
         {
             string id = (string)request["patientId"] ?? "";
             JObject patient = (JObject)Patients(player)[id];
-            if (patient == null) return Handlers.Status(-2);
+            if (patient == null) return new JObject { ["rewardInfo"] = new JArray(), ["costInfo"] = new JArray() };
             Patients(player).Remove(id);
             int status = (int?)request["status"] ?? 0;
             int configId = (int)patient["configId"];
@@ -129,6 +180,13 @@ namespace GameServer
             }
             List<KeyValuePair<int, long>> drops = new List<KeyValuePair<int, long>>();
             JObject row = Row(configId, (int)patient["level"]);
+            if (status == 3 && patient["buffInfo"] is JArray && request["buffBoxId"] != null)
+            {
+                // A special patient's cure leaves a box of its buffs' rewards instead of drops.
+                string box = (string)request["buffBoxId"];
+                Boxes(player)[box] = new JObject { ["id"] = box, ["patientId"] = configId, ["buffInfo"] = patient["buffInfo"] };
+                return new JObject { ["rewardInfo"] = new JArray(), ["buffRewardInfo"] = new JArray(Boxes(player).PropertyValues()) };
+            }
             if (status == 3 && row != null && random_.NextDouble() * 100 < (double)row["rewardRate"])
             {
                 drops = Tables.Costs(new JObject { ["costInfo"] = row["rewardInfo"] });
@@ -273,6 +331,12 @@ namespace GameServer
         private static JObject Patients(Player player)
         {
             return Area(player, "patients", () => new JObject());
+        }
+
+        /// <summary>The special patients' unopened reward boxes, by id.</summary>
+        private static JObject Boxes(Player player)
+        {
+            return Area(player, "buffRewards", () => new JObject());
         }
 
         private static JObject Unlocks(Player player)
