@@ -21,7 +21,7 @@ namespace GameServer
                 JObject profile = (JObject)reply["gameProfile"];
                 profile["overviewInfo"] = info;
                 profile["todayTreatInfo"] = overview["todayTreatInfo"].DeepClone();
-                profile["todayTreatInfo"]["addedPatientCount"] = ((JObject)player.data["patientState"])?["addedToday"] ?? 0;
+                profile["todayTreatInfo"]["addedPatientCount"] = PatientHandlers.AddedToday(player);
                 profile["todayTreatInfo"]["nextRefreshTime"] = (Server.Now() / 86400 + 1) * 86400;
                 profile["patientStatistics"] = new JArray(((JObject)overview["patientStatistics"]).PropertyValues());
                 profile["staffChangeInfo"] = Staff(player);
@@ -39,12 +39,15 @@ namespace GameServer
             }
         }
 
-        /// <summary>A patient's end (22320 status: 3 cured, 1 left, 2 died, 4 kicked out), counted as the client counts it.</summary>
+        /// <summary>A patient's end (22320 status: 3 cured, 1 left, 2 died, 4 kicked out), counted as the client counts it (not during a challenge).</summary>
         public static void Outcome(Player player, int configId, int status)
         {
             JObject overview = Overview(player);
             JObject info = (JObject)overview["overviewInfo"], today = (JObject)overview["todayTreatInfo"], stats = Statistics(overview, configId);
             string key = status == 3 ? "totalCureCount" : status == 2 ? "deadCount" : status == 4 ? "kickOutCount" : "leaveCount";
+            // During a challenge only a kick-out counts, as the client counts it.
+            JObject challenge;
+            if (status != 4 && ChallengeHandlers.challenges.TryGetValue(player, out challenge) && challenge["current"] is JObject) return;
             Add(info, "patientVisitCount");
             Add(info, key);
             Add(today, "visitCount");

@@ -344,6 +344,12 @@ namespace GameServer
             return (JObject)State(player)["unlocks"];
         }
 
+        /// <summary>The patients bought today (rows 1 and 2 of GameConfigPatientAdd).</summary>
+        public static int AddedToday(Player player)
+        {
+            return (int)State(player)["addedToday"];
+        }
+
         /// <summary>The day's arrivals and bought patients (today's start again each day), and the unlocked levels.</summary>
         private static JObject State(Player player)
         {

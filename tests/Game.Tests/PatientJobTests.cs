@@ -357,7 +357,7 @@ public class PatientJobTests
         BehaviorTree.BehaviorMessageCenter.instance.SendMessage(patient, new BehaviorTree.BehaviorMessageData(BehaviorTree.BehaviorMsgType.CURE_END, 1, patient.data.value, 0, 0UL, 100), true);
         Assert.Equal(QuavaNixObjState.CureSuccess, patient.data.currentState);
         ResearchJobTests.Await(() => ((JObject)player.data["patients"]).Count == 0);
-        EngineLoop.RunFrames(2);
+        Settle();
         Assert.InRange(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - client, 50 * 60 / 100 + 50, 50 * 60 / 100 + 150);
         Assert.Equal(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - client, player.Count(Player.COIN) - server);
         Assert.Equal(1, (int)player.data["overview"]["overviewInfo"]["totalCureCount"]);
@@ -385,13 +385,19 @@ public class PatientJobTests
         player.Add(Player.COIN, -800);
         SceneContent.AuthorDialogPrefab();
         SceneContent.Click(report.incAddBtn);
-        bool answered = false;
-        SocketDelayManager.Instance.SendDelay(new SocketNetCommand(20007, json => answered = true, json => answered = true));
-        GameHost.Await(() => answered);
+        Settle();
         Assert.Equal(100, player.Count(Player.COIN));
         Assert.Equal(900, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(1, OverviewManager.GetInstance().totalAddedPatientCount_);
         ChallengeJobTests.Logout(server);
+    }
+
+    /// <summary>Until the server has answered what was sent so far (it answers in order).</summary>
+    static void Settle()
+    {
+        bool answered = false;
+        SocketDelayManager.Instance.SendDelay(new SocketNetCommand(20007, json => answered = true, json => answered = true));
+        GameHost.Await(() => answered);
     }
 
     /// <summary>
@@ -422,17 +428,17 @@ public class PatientJobTests
         ResearchJobTests.Await(() => ((JObject)player.data["patients"]).ContainsKey(sick.uId));
         EndCure(sick.patient, room, 100000);
         ResearchJobTests.Await(() => (int)player.data["emergency"]["current"]["cureCount"] == 1);
+        Settle();
         long coins = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin), serverCoins = player.Count(Player.COIN);
         GameHost.AuthorPrefab<UIComponent>(RescueTaskOverPanelController.OBJ_PATH);
         BuildingJobTests.Fill(GameHost.AuthorPrefab<RescueTaskOverPanelController>(RescueTaskOverPanelController.OBJ_PATH));
         patients.OpenEmergencyEndPanel();
         var end = GameObject.Find(Resources.Load(RescueTaskOverPanelController.OBJ_PATH).name + "(Clone)").GetComponent<RescueTaskOverPanelController>();
         SceneContent.Click(end.confirmBtn);
-        ResearchJobTests.Await(() => player.Count(Player.EXP) == 10);
-        EngineLoop.RunFrames(2);
+        ResearchJobTests.Await(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Exp) == 10);
         Assert.Equal(coins + 100, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(serverCoins + 100, player.Count(Player.COIN));
-        Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Exp));
+        Assert.Equal(10, player.Count(Player.EXP));
     }
 
     /// <summary>
