@@ -18,12 +18,14 @@ namespace GameServer
                 JObject info = (JObject)overview["overviewInfo"].DeepClone();
                 info["workerCount"] = player.workers.Count;
                 info["departmentCount"] = Departments(player);
+                info["totalCureRate"] = Rate((int?)info["totalCureCount"] ?? 0, (int?)info["patientVisitCount"] ?? 0);
                 JObject profile = (JObject)reply["gameProfile"];
                 profile["overviewInfo"] = info;
                 profile["todayTreatInfo"] = overview["todayTreatInfo"].DeepClone();
                 profile["todayTreatInfo"]["addedPatientCount"] = PatientHandlers.AddedToday(player);
                 profile["todayTreatInfo"]["nextRefreshTime"] = (Server.Now() / 86400 + 1) * 86400;
                 profile["patientStatistics"] = new JArray(((JObject)overview["patientStatistics"]).PropertyValues());
+                foreach (JToken stats in profile["patientStatistics"]) stats["totalCureRate"] = Rate((int)stats["cureCount"], (int)stats["visitCount"]);
                 profile["staffChangeInfo"] = Staff(player);
                 profile["extraScore"] = player.data.SelectToken("inspector.extraScore") ?? 0;
             });
@@ -71,6 +73,12 @@ namespace GameServer
         {
             JToken stats = Overview(player)["patientStatistics"][configId.ToString()];
             return stats == null || (int)stats["visitCount"] == 0 ? 0 : 100 * (int)stats["cureCount"] / (int)stats["visitCount"];
+        }
+
+        /// <summary>Cures over visits as the client writes it (GlobalFormat.GetRate): whole percent, "0%" with no visit.</summary>
+        private static string Rate(int cures, int visits)
+        {
+            return (visits == 0 ? 0 : (int)(1.0f * cures / visits * 100)) + "%";
         }
 
         private static void Add(JToken counts, string key)
