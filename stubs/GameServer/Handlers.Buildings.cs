@@ -185,11 +185,11 @@ namespace GameServer
                 JObject level = Tables.BuildingLevel((int)building["configId"], Level(building));
                 long at = (long?)request["operaTime"] ?? Server.Now();
                 if (row == null || (int)row["bulidType"] != 4 || level == null || ((long?)building["info"]["cdTime"] ?? 0) > at) return Status(-2);
-                JObject patients = player.data["patients"] as JObject;
+                JObject patients = PatientHandlers.Patients(player);
                 string patientId = (string)request["patientId"] ?? "";
                 building["info"]["cdTime"] = at + (int)level["solveTime"];
-                building["info"]["patientConfigId"] = patients != null && patients[patientId] != null ? (string)patients[patientId] : "";
-                if (patients != null) patients.Remove(patientId);
+                building["info"]["patientConfigId"] = patients[patientId] != null ? (string)patients[patientId]["configId"] : "";
+                patients.Remove(patientId);
                 return null;
             });
 

@@ -206,13 +206,11 @@ namespace GameServer
                 return new JObject { ["updateTask"] = task.DeepClone(), ["costInfo"] = Handlers.Items(Handlers.One(Player.DIAMOND, price)) };
             });
 
-            // 25209 a patient of the running task has come.
-            server.handlers[25209] = Handlers.ForPlayer((player, request) =>
+            // 25209 a patient of the running task has come (put on the map by PatientHandlers).
+            Handlers.After(server, 25209, (player, request, reply) =>
             {
                 JObject task = Ship(player)["current"] as JObject;
-                if (task == null) return Handlers.Status(NO_TASK);
-                task["visitCount"] = (int)task["visitCount"] + 1;
-                return new JObject();
+                if (task != null) task["visitCount"] = (int)task["visitCount"] + 1;
             });
 
             // 25210 the lord sets the lowest points a board task may give (within medicalAutoDelMin..Max).

@@ -328,7 +328,7 @@ namespace GameServer
             return player == null ? null : Area(player, "specialPatients", () => new JObject());
         }
 
-        private static JObject Patients(Player player)
+        public static JObject Patients(Player player)
         {
             return Area(player, "patients", () => new JObject());
         }

@@ -86,7 +86,6 @@ namespace GameServer
         /// <summary>The profile the client's managers fill themselves from at login ("gameProfile").</summary>
         public JObject Profile()
         {
-            DateTimeOffset now = DateTimeOffset.UtcNow;
             return new JObject
             {
                 ["gpId"] = gpId,
@@ -94,7 +93,7 @@ namespace GameServer
                 ["icon"] = icon,
                 ["createdAt"] = createdAt,
                 ["profileVersion"] = profileVersion,
-                ["nextResetTime"] = new DateTimeOffset(now.UtcDateTime.Date.AddDays(1)).ToUnixTimeSeconds(),
+                ["nextResetTime"] = (Server.Now() / 86400 + 1) * 86400,
                 ["vipLevel"] = 0,
                 ["builderCount"] = builderCount,
                 ["plotsInfo"] = plots.DeepClone(),

@@ -189,16 +189,16 @@ namespace GameServer
                 return new JObject { ["rewardInfo"] = Give(player, task["rewardInfo"].ToString()) };
             });
 
-            // 22320 a cure's end (answered by PatientHandlers) counts toward the daily
+            // 22320 a cure's end (answered by PatientHandlers, registered before this file) counts toward the daily
             // tasks once they are open (the open level of GameConfigBuildingInit's row -9): each patient who leaves
             // is a visitor (2), a cured one a cure (3) and its coin (GameConfigPatient) the money task's income (1).
-            Handlers.After(server, 22320, (player, request, reply) =>
+            CommandHandler cureEnd = server.handlers[22320];
+            server.handlers[22320] = (player, request) =>
             {
-                if (player.Level() >= (int)Row("GameConfigBuildingInit", "id", -9)["openLevel"])
+                if (player != null && player.Level() >= (int)Row("GameConfigBuildingInit", "id", -9)["openLevel"])
                 {
-                    JObject patients = player.data["patients"] as JObject;
-                    JToken configId = patients == null ? null : patients[(string)request["patientId"] ?? ""];
-                    JObject patient = configId == null ? null : Row("GameConfigPatient", "id", (int)configId);
+                    JToken onMap = PatientHandlers.Patients(player)[(string)request["patientId"] ?? ""];
+                    JObject patient = onMap == null ? null : Row("GameConfigPatient", "id", (int)onMap["configId"]);
                     Progress(player, 2, 1);
                     if ((int?)request["status"] == 3)
                     {
@@ -206,7 +206,8 @@ namespace GameServer
                         Progress(player, 1, patient == null ? 0 : (int)patient["coin"]);
                     }
                 }
-            });
+                return cureEnd(player, request);
+            };
 
             // 21800 the update gifts waiting for the player; 21801 claim one of them.
             server.handlers[21800] = (player, request) =>

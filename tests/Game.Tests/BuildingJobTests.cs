@@ -553,7 +553,7 @@ public class BuildingJobTests
         Player player = Login(new JArray(savior), 3);
         player.Add(Player.DIAMOND, 10);
         KnapsackManager.GetInstance().AddItem(new KnapsackItem(KnapsackType.Diamond, 10));
-        player.data["patients"] = new JObject { ["pat1"] = 31001 };
+        player.data["patients"] = new JObject { ["pat1"] = new JObject { ["configId"] = 31001, ["emergency"] = false } };
         EnterMap();
         SaveBuilding prefab = GameHost.AuthorPrefab<SaveBuilding>(QuavaNixUtility.MY_RESOURCE_PATH + "Building/13003");
         prefab.objType = QuavaNixObjType.Savior;

@@ -390,11 +390,10 @@ public class TaskJobTests
     [Fact]
     public void ADailyTaskIsPaidOnlyOnceTheServerHasCountedItDone()
     {
-        // Level 2 (exp 150) opens the daily tasks; 4 of the 5 cures are counted; patient x1 is on the map.
+        // Level 2 (exp 150) opens the daily tasks; 4 of the 5 cures are counted; patient x1 comes to the map before its cure.
         GameServer.Server server = ChallengeJobTests.Login(player =>
         {
             player.Add(GameServer.Player.EXP, 150);
-            player.data["patients"] = new JObject { ["x1"] = 31001 };
             GameServer.TaskHandlers.State(player)["dailyTaskInfo"]["taskInfo"][2]["curValue"] = 4;
         });
         try
@@ -412,6 +411,7 @@ public class TaskJobTests
 
             // The cure's end reaches the server (as PatientInfo reports it): the task is done and paid.
             GameServer.Player me = server.players["p1"];
+            server.handlers[22300](me, new JObject { ["patientId"] = "x1", ["configId"] = 31001 });
             server.handlers[22320](me, new JObject { ["patientId"] = "x1", ["status"] = 3 });
             SceneContent.Click(row.gameObject);
             GameHost.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) == 1200);
