@@ -73,13 +73,10 @@ public class PlayerInfo : MonoBehaviour , IBaseManager
     }
 
     /// <summary>
-    /// All three listeners are unregistered on destroy, so a destroyed instance no longer acts on
-    /// player data or exp changes.
+    /// Only add_builder is unregistered on destroy. The other two listeners stay attached.
     /// </summary>
     private void OnDestroy()
     {
-        EventNotificationCenter.GetInstance().RemoveListener<JsonValue>("fetch_player_info", NetLoadInfo);
-        EventNotificationCenter.GetInstance().RemoveListener("exp_changed", OnExpChange);
         EventNotificationCenter.GetInstance().RemoveListener<int>("add_builder", OnAddBuilder);
     }
 

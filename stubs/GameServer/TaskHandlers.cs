@@ -67,7 +67,7 @@ namespace GameServer
                 JObject row = null;
                 foreach (JObject r in Tables.Rows("GameConfigSignIn"))
                 {
-                    if ((int)r["month"] == DateTime.UtcNow.Month && (int)r["date"] == date) row = r;
+                    if ((int)r["month"] == DateTimeOffset.FromUnixTimeSeconds(Server.Now()).Month && (int)r["date"] == date) row = r;
                 }
                 if ((int)state["isSigned"] != 0 || row == null) return Handlers.Status(-2);
                 state["isSigned"] = 1;

@@ -4,13 +4,27 @@ using Xunit;
 
 public class AdsJobTests
 {
+    /// <summary>
+    /// The AppLovin listener object, made once per run by its static constructor and kept across
+    /// scenes, as the engine would keep it (the ad networks' state outlives a test's engine).
+    /// </summary>
+    static void AppLovinListener()
+    {
+        AppLovinManager.noop();
+        if (GameObject.Find("AppLovinManager") == null)
+        {
+            new GameObject("AppLovinManager").AddComponent<AppLovinManager>();
+        }
+    }
+
     [Fact]
     public void AnOfflineAdPlaysTheFirstReadyRewardedVideoAndEndsOnce()
     {
         GameHost.StartAndLoadConfigs();
+        AppLovinListener();
         int ended = 0;
         AdsManager.GetInstance().ShowAd(AdsManager.ADType.Offline, () => ended++);
-        GameHost.RunUntil(() => ended > 0, 10);
+        GameHost.RunUntil(() => ended > 0);
         EngineLoop.RunFrames(3);
         Assert.Equal(1, ended);
     }
@@ -20,36 +34,24 @@ public class AdsJobTests
     {
         GameHost.StartAndLoadConfigs();
         JobScene.GiveProfile("{\"gpId\":\"p1\",\"watchedAdvCount\":0}");
-        // The AppLovin listener object, made once per run by its static constructor and kept
-        // across scenes, as the engine would keep it.
-        AppLovinManager.noop();
-        if (GameObject.Find("AppLovinManager") == null)
-        {
-            new GameObject("AppLovinManager").AddComponent<AppLovinManager>();
-        }
+        AppLovinListener();
         JobScene.server.handlers[310] = (player, request) => new JObject { ["adsWeight"] = new JArray(0, 100, 0, 0) };
         SocketManager.GetInstance().SetSLBIPAddress("127.0.0.1", JobScene.server.Port);
         try
         {
             AdsManager ads = AdsManager.GetInstance();
             ads.UpdateSortWeight();
-            // The reply comes over the socket in real time; frames run far faster.
-            var waited = System.Diagnostics.Stopwatch.StartNew();
-            while (UnityAdsHelper.GetInstance().SortWeight != 0 && waited.Elapsed.TotalSeconds < 10)
-            {
-                EngineLoop.RunFrame();
-                System.Threading.Thread.Sleep(2);
-            }
+            GameHost.Await(() => UnityAdsHelper.GetInstance().SortWeight == 0);
             Assert.Equal(0, UnityAdsHelper.GetInstance().SortWeight);
             Assert.False(UnityAdsHelper.GetInstance().IsRewardVideoReady());
             ads.LoadAds();
-            GameHost.RunUntil(() => ads.IsRewardVideoReady(), 10);
+            GameHost.RunUntil(() => ads.IsRewardVideoReady());
 
             bool ended = false;
             ads.ShowAd(AdsManager.ADType.GetDiamond, () => ended = true);
             // The shown video is used up: nothing is ready until AppLovin reports its reload.
             Assert.False(ads.IsRewardVideoReady());
-            GameHost.RunUntil(() => ended, 10);
+            GameHost.RunUntil(() => ended);
         }
         finally
         {

@@ -18,7 +18,6 @@ public class BuildingJobTests
         GameHost.StartAndLoadConfigs();
         // The managers hold the previous session's player until the return to the login clears them.
         GameModuleManager.GetInstance().ClearData();
-        ResearchJobTests.PrepareSceneForReplies();
         // What each building prefab holds for its info (prefabs are engine assets, not in the project).
         foreach (int id in new[] { 13001, 13004 })
         {
@@ -30,6 +29,7 @@ public class BuildingJobTests
         }
         var server = new Server(0);
         server.Start();
+        GameHost.Scene(server);
         var player = new Player { gpId = "p1", name = "Doctor", warehouseCapacity = warehouseCapacity };
         player.Add(Player.COIN, 5000);
         player.Add(Player.EXP, 300);
@@ -97,15 +97,9 @@ public class BuildingJobTests
         systems.AddComponent<VirtualHospitalManagerSystem.HospitalManagerSystem>();
         systems.AddComponent<BehaviorTree.BehaviorMessageCenter>();
         systems.AddComponent<TipManager>();
-        // The main scene's item-group ranges (inspector data, not in the project): equipment ids
-        // 5xxxx as in GameConfigEquip.
-        var tools = new GameObject("KnapsackTools");
-        tools.SetActive(false);
-        tools.AddComponent<KnapsackTools>().Group = new List<KnapsackGroup> { new KnapsackGroup { type = KnapGroup.Equip, id = 50000, maxId = 59999 } };
-        tools.SetActive(true);
         var hudGo = new GameObject("HUD");
         hudGo.SetActive(false);
-        Fill(hudGo.AddComponent<QuavaNixHUDManager>());
+        GameHost.Fill(hudGo.AddComponent<QuavaNixHUDManager>());
         hudGo.SetActive(true);
         EngineLoop.RunFrame();
         var canvas = new GameObject("Canvas");
@@ -113,29 +107,6 @@ public class BuildingJobTests
         mapGo.transform.SetParent(canvas.transform);
         var map = WorldTests.MapManager(mapGo);
         EngineLoop.RunFrames(2);
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go;
-    }
-
-    /// <summary>Gives a scene or prefab component its unset object and widget parts, as the editor holds them.</summary>
-    internal static void Fill(Component component)
-    {
-        foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            if (field.FieldType == typeof(GameObject) && field.GetValue(component) as GameObject == null)
-            {
-                field.SetValue(component, Child(component.gameObject, field.Name));
-            }
-            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(component) as Component == null)
-            {
-                field.SetValue(component, Child(component.gameObject, field.Name).AddComponent(field.FieldType));
-            }
-        }
     }
 
     /// <summary>A first-aid room (13001) placed on the map and built, as the HUD's build button does.</summary>
@@ -146,12 +117,12 @@ public class BuildingJobTests
             var go = (GameObject)prefab;
             QuavaNixBuilding b = go.GetComponent<QuavaNixBuilding>() ?? go.AddComponent<QuavaNixBuilding>();
             b.objType = (QuavaNixObjType)13001;
-            Fill(b);
+            GameHost.Fill(b);
         }
         var cloud = (GameObject)Resources.Load("QuavaNixObj/Others/BuildCompleteCloud");
         if (cloud.GetComponent<BuildCompleteCloud>() == null)
         {
-            Fill(cloud.AddComponent<BuildCompleteCloud>());
+            GameHost.Fill(cloud.AddComponent<BuildCompleteCloud>());
         }
         QuavaNixBuilding building = BuildingManager.GetInstance().CreateNewBuilding((QuavaNixObjType)13001, position);
         building.data.UpdateState(QuavaNixObjState.Build);
@@ -168,22 +139,22 @@ public class BuildingJobTests
         Player player = Login(new JArray(), 3);
         EnterMap();
         QuavaNixBuilding building = PlaceAndBuild(new Vector2(20, 20));
-        ResearchJobTests.Await(() => player.buildings.Count == 1);
+        GameHost.Await(() => player.buildings.Count == 1);
         Assert.Equal(4500, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(4500, player.Count(Player.COIN));
         Assert.Equal(QuavaNixObjState.Build, building.data.currentState);
 
-        ResearchJobTests.RunGameTimeUntil(() => building.data.currentState == QuavaNixObjState.Normal);
-        ResearchJobTests.Await(() => (int)player.buildings[0]["isCompleted"] == 1);
+        GameHost.RunGameTimeUntil(() => building.data.currentState == QuavaNixObjState.Normal);
+        GameHost.Await(() => (int)player.buildings[0]["isCompleted"] == 1);
 
         building.data.UpdateState(QuavaNixObjState.Upgrade);
-        ResearchJobTests.Await(() => player.Count(Player.COIN) == 3500);
+        GameHost.Await(() => player.Count(Player.COIN) == 3500);
         Assert.Equal(3500, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
-        ResearchJobTests.RunGameTimeUntil(() => building.data.level == 1);
-        ResearchJobTests.Await(() => (int)player.buildings[0]["info"]["level"] == 1);
+        GameHost.RunGameTimeUntil(() => building.data.level == 1);
+        GameHost.Await(() => (int)player.buildings[0]["info"]["level"] == 1);
 
         building.data.UpdateState(QuavaNixObjState.ToWarehouse);
-        ResearchJobTests.Await(() => (int)player.buildings[0]["isCollect"] == 1);
+        GameHost.Await(() => (int)player.buildings[0]["isCollect"] == 1);
         Assert.True(BuildingManager.GetInstance().IsInWarehouse(building.data));
         Assert.Equal(1, BuildingManager.GetInstance().warehouseBuildingCount);
     }
@@ -201,16 +172,16 @@ public class BuildingJobTests
         EnterMap();
         QuavaNixBuilding cancelled = PlaceAndBuild(new Vector2(20, 20));
         QuavaNixBuilding spedUp = PlaceAndBuild(new Vector2(24, 20));
-        ResearchJobTests.Await(() => player.buildings.Count == 2);
+        GameHost.Await(() => player.buildings.Count == 2);
 
         cancelled.data.UpdateState(QuavaNixObjState.CancelProcess);
-        ResearchJobTests.Await(() => player.buildings.Count == 1);
+        GameHost.Await(() => player.buildings.Count == 1);
         Assert.Equal(4000 + 350, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(4000 + 350, player.Count(Player.COIN));
         Assert.Single(BuildingManager.GetInstance().GetMyBuildingList(13001));
 
         spedUp.data.UpdateState(QuavaNixObjState.SpeedUp);
-        ResearchJobTests.Await(() => (int)player.buildings[0]["isCompleted"] == 1);
+        GameHost.Await(() => (int)player.buildings[0]["isCompleted"] == 1);
         Assert.Equal(QuavaNixObjState.Normal, spedUp.data.currentState);
         Assert.Equal(9, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
         Assert.Equal(9, player.Count(Player.DIAMOND));
@@ -227,7 +198,7 @@ public class BuildingJobTests
         Player player = Login(new JArray(), 3);
         EnterMap();
         QuavaNixBuilding building = PlaceAndBuild(new Vector2(20, 20));
-        ResearchJobTests.RunGameTimeUntil(() => building.data.currentState == QuavaNixObjState.Normal);
+        GameHost.RunGameTimeUntil(() => building.data.currentState == QuavaNixObjState.Normal);
         QuavaNixDataManager cells = QuavaNixDataManager.instance;
         Assert.True(cells.IsBuildingMapContain(new Vector2i(20, 20)));
 
@@ -235,53 +206,41 @@ public class BuildingJobTests
         GameHost.RunUntil(() => !cells.IsBuildingMapContain(new Vector2i(20, 20)), 30);
         building.minomexPos = new Vector2(26, 20);
         building.data.UpdateState(QuavaNixObjState.Down);
-        ResearchJobTests.Await(() => (int)player.buildings[0]["position"]["x"] == 26);
+        GameHost.Await(() => (int)player.buildings[0]["position"]["x"] == 26);
         Assert.Equal(building.data.uid, (string)player.buildings[0]["buildId"]);
         Assert.False(cells.IsBuildingMapContain(new Vector2i(20, 20)));
         Assert.True(cells.IsBuildingMapContain(new Vector2i(26, 20)));
 
         building.data.UpdateState(QuavaNixObjState.Delete);
-        ResearchJobTests.Await(() => player.buildings.Count == 0);
+        GameHost.Await(() => player.buildings.Count == 0);
         Assert.Equal(4500 + 350, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(4500 + 350, player.Count(Player.COIN));
         Assert.False(cells.IsBuildingMapContain(new Vector2i(26, 20)));
         Assert.Empty(BuildingManager.GetInstance().GetMyBuildingList(13001));
     }
 
-    /// <summary>The line a weak tip shows, as its prefab holds it.</summary>
-    static void AuthorTipLine()
-    {
-        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
-        GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
-        TipChildController line = GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild");
-        if (line.mContent == null)
-        {
-            Fill(line);
-        }
-    }
-
     /// <summary>The unlock panel as its prefab holds it: the script, its parts and three cost columns.</summary>
     static void AuthorUnlockPanel()
     {
-        AuthorTipLine();
+        GameHost.AuthorTipLine();
         GameHost.AuthorPrefab<UIComponent>("GuiPrefab/Panel_UnlockMap");
         UnlockMapController panel = GameHost.AuthorPrefab<UnlockMapController>("GuiPrefab/Panel_UnlockMap");
         if (panel.closeBtn != null)
         {
             return;
         }
-        Fill(panel);
-        Child(panel.UpdateBtn, "Label").AddComponent<UILabel>();
+        GameHost.Fill(panel);
+        GameHost.Child(panel.UpdateBtn, "Label").AddComponent<UILabel>();
         panel.BtnEnough = new GameObject[3];
         panel.enoughLabel = new UILabel[3];
         for (int i = 0; i < 3; i++)
         {
-            panel.BtnEnough[i] = Child(panel.gameObject, "Enough" + i);
-            panel.enoughLabel[i] = Child(panel.gameObject, "EnoughLabel" + i).AddComponent<UILabel>();
-            panel.CostItems[i] = Child(panel.gameObject, "Cost" + i).AddComponent<UISprite>();
-            panel.CostLimit[i] = Child(panel.gameObject, "Limit" + i).AddComponent<UILabel>();
-            panel.Diamonds[i] = Child(panel.gameObject, "Diamond" + i).AddComponent<KnapsackItemController>();
-            panel.BuyBtns[i] = Child(panel.gameObject, "Buy" + i);
+            panel.BtnEnough[i] = GameHost.Child(panel.gameObject, "Enough" + i);
+            panel.enoughLabel[i] = GameHost.Child(panel.gameObject, "EnoughLabel" + i).AddComponent<UILabel>();
+            panel.CostItems[i] = GameHost.Child(panel.gameObject, "Cost" + i).AddComponent<UISprite>();
+            panel.CostLimit[i] = GameHost.Child(panel.gameObject, "Limit" + i).AddComponent<UILabel>();
+            panel.Diamonds[i] = GameHost.Child(panel.gameObject, "Diamond" + i).AddComponent<KnapsackItemController>();
+            panel.BuyBtns[i] = GameHost.Child(panel.gameObject, "Buy" + i);
             panel.BuyBtns[i].AddComponent<UISprite>();
         }
     }
@@ -304,8 +263,8 @@ public class BuildingJobTests
         lockGo.SetActive(false);
         QuavaNix.LockObj lockObj = lockGo.AddComponent<QuavaNix.LockObj>();
         lockObj.areaId = 4;
-        lockObj.lockImage = Child(lockGo, "Image").AddComponent<Image>();
-        lockObj.canUnlockTip = Child(lockGo, "Tip");
+        lockObj.lockImage = GameHost.Child(lockGo, "Image").AddComponent<Image>();
+        lockObj.canUnlockTip = GameHost.Child(lockGo, "Tip");
         lockGo.SetActive(true);
         EngineLoop.RunFrame();
         QuavaNixDataManager cells = QuavaNixDataManager.instance;
@@ -322,7 +281,7 @@ public class BuildingJobTests
         lockObj.OnEventClick(lockGo);
         UnlockMapController panel = UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<UnlockMapController>();
         UIEventListener.Get(panel.UpdateBtn).onClick(panel.UpdateBtn);
-        ResearchJobTests.Await(() => player.plots.Count == 1);
+        GameHost.Await(() => player.plots.Count == 1);
         GameHost.RunUntil(() => !lockGo.activeSelf, 30);
         Assert.Contains(4, PlayerInfo.GetInstance().GetUnlockArea());
         Assert.Equal(5000 - 3000, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
@@ -344,10 +303,10 @@ public class BuildingJobTests
         BuildingFuncTipItem item = GameHost.AuthorPrefab<BuildingFuncTipItem>("QuavaNixObj/BuildingFuncTip");
         if (item.title == null)
         {
-            Fill(item);
+            GameHost.Fill(item);
         }
         GameObject map = QuavaNixObjManager.instance.gameObject;
-        GameObject tips = Child(map, "BuildingFuncTip");
+        GameObject tips = GameHost.Child(map, "BuildingFuncTip");
         BuildingFuncTipController controller = tips.AddComponent<BuildingFuncTipController>();
         controller.Init(false);
         Assert.Equal(0, tips.transform.childCount);
@@ -381,22 +340,22 @@ public class BuildingJobTests
         var doors = new QuavaNixWallBuilding.Door[4];
         for (int i = 0; i < 4; i++)
         {
-            GameObject door = Child(wall.gameObject, "Door" + i);
+            GameObject door = GameHost.Child(wall.gameObject, "Door" + i);
             door.AddComponent<Multi2DAnimController>();
             door.AddComponent<QuavaNixObj>();
             doors[i] = new QuavaNixWallBuilding.Door(door, i, wall);
         }
         typeof(QuavaNixWallBuilding).GetField("_door", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wall, doors);
         room.BindMapBuild(wall);
-        AuthorTipLine();
+        GameHost.AuthorTipLine();
         GameHost.AuthorPrefab<UIPanel>("GuiPrefab/panel_wallpaper");
         GameHost.AuthorPrefab<UIComponent>("GuiPrefab/panel_wallpaper");
         WallpaperController panelPrefab = GameHost.AuthorPrefab<WallpaperController>("GuiPrefab/panel_wallpaper");
         if (panelPrefab.grid == null)
         {
-            Fill(panelPrefab);
+            GameHost.Fill(panelPrefab);
             WallpaperItem itemPrefab = panelPrefab.prefabItem.AddComponent<WallpaperItem>();
-            Fill(itemPrefab);
+            GameHost.Fill(itemPrefab);
             itemPrefab.toggle.gameObject.AddComponent<BoxCollider>();
             itemPrefab.colliderBg.AddComponent<BoxCollider>();
             itemPrefab.panel = panelPrefab;
@@ -407,13 +366,13 @@ public class BuildingJobTests
 
         UIEventListener.Get(second.unlockedBnt).onClick(second.unlockedBnt);
         UIEventListener.Get(second.unlockedBnt).onClick(second.unlockedBnt);
-        ResearchJobTests.Await(() => player.wallpapers.Count == 1);
+        GameHost.Await(() => player.wallpapers.Count == 1);
         GameHost.RunUntil(() => !second.lockGo.activeSelf, 30);
         Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
         Assert.Equal(10, player.Count(Player.DIAMOND));
 
         second.toggle.value = true;
-        ResearchJobTests.Await(() => (int)player.buildings[0]["info"]["wallpaper"] == 2);
+        GameHost.Await(() => (int)player.buildings[0]["info"]["wallpaper"] == 2);
         GameHost.RunUntil(() => room.wallpaper == 2, 30);
         Assert.Equal(10, player.Count(Player.DIAMOND));
         Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));

@@ -21,22 +21,6 @@ public class ChallengeJobTests : IDisposable
     internal static Server Login(Action<Player> setUp = null)
     {
         GameHost.StartAndLoadConfigs();
-        var tips = (GameObject)Resources.Load("GuiPrefab/Tip/TipPanel");
-        if (tips.GetComponent<WeakTip>() == null)
-        {
-            // The reward tip panel every server reward shows (a prefab: engine asset, not in the project).
-            tips.AddComponent<UIPanel>();
-            WeakTip tip = tips.AddComponent<WeakTip>();
-            tip.mOffsetTop = Part(tips, "Top");
-            tip.mOffsetTop.AddComponent<UIGrid>();
-            tip.mOffsetBottom = Part(tips, "Bottom");
-            tip.mOffsetCenter = Part(tips, "Center");
-            tip.mRewardParent = Part(tips, "Reward");
-        }
-        if (TipManager.GetInstance() == null)
-        {
-            new GameObject("TipManager").AddComponent<TipManager>();
-        }
         var server = new Server(0);
         server.Start();
         SceneContent.Prepare(server);
@@ -55,13 +39,6 @@ public class ChallengeJobTests : IDisposable
         }
         EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(reply["gameProfile"].ToString()));
         return server;
-    }
-
-    internal static GameObject Part(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go;
     }
 
     /// <summary>
@@ -86,7 +63,19 @@ public class ChallengeJobTests : IDisposable
     {
         bool done = false;
         challenge.CompleteChallenge(false, () => done = true);
-        SceneContent.RunUntil(() => done, 3000);
+        GameHost.RunUntil(() => done, 3000);
+    }
+
+    /// <summary>The level started, then finished cleared (cure 5, no deaths) the given seconds after its start.</summary>
+    void Clear(ChallengeManager challenge, int id, int seconds)
+    {
+        bool started = false;
+        challenge.StartChallenge(challenge.GetChallengeConfigById(id), () => started = true);
+        GameHost.Await(() => started);
+        GameManager.GetInstance().SetCurrentTime((long)ChallengeHandlers.challenges.GetOrCreateValue(server.players["p1"])["current"]["begin"] + seconds);
+        challenge.patientTotalCureCount = 5;
+        challenge.patientTotalDeathCount = 0;
+        Finish(challenge);
     }
 
     [Fact]
@@ -99,7 +88,7 @@ public class ChallengeJobTests : IDisposable
 
         bool started = false;
         challenge.StartChallenge(challenge.GetChallengeConfigById(1), () => started = true);
-        SceneContent.RunUntil(() => started, 3000);
+        GameHost.RunUntil(() => started, 3000);
         // Level 1: cure 5, at most 2 deaths.
         challenge.patientTotalCureCount = 5;
         challenge.patientTotalDeathCount = 1;
@@ -123,7 +112,7 @@ public class ChallengeJobTests : IDisposable
         Assert.Equal(1, level.star);
 
         challenge.StartChallenge(challenge.GetChallengeConfigById(2));
-        SceneContent.RunUntil(() => ChallengeHandlers.challenges.GetOrCreateValue(server.players["p1"])["current"] != null, 3000);
+        GameHost.RunUntil(() => ChallengeHandlers.challenges.GetOrCreateValue(server.players["p1"])["current"] != null, 3000);
         // Level 2 allows at most 2 deaths.
         challenge.patientTotalCureCount = 10;
         challenge.patientTotalDeathCount = 3;
@@ -132,9 +121,9 @@ public class ChallengeJobTests : IDisposable
         Assert.False(challenge.IsClearPreviousGate(3));
         Assert.Equal(0, GateManager.GetInstance().GetGateItemValue(102));
 
-        // A faster time raises the stars; a slower one keeps the best.
-        level.RefreshRecord(150);
-        level.RefreshRecord(280);
+        // Level 1 again: a faster clear raises the stars; a slower one keeps the best.
+        Clear(challenge, 1, 150);
+        Clear(challenge, 1, 280);
         Assert.Equal(150, level.bestRecord);
         Assert.Equal(2, level.star);
     }
@@ -158,7 +147,7 @@ public class ChallengeJobTests : IDisposable
         gates.AddGateValue(2001);
         Assert.True(gates.IsGateComplete());
         gates.GetGateReward(() => claimed = true);
-        SceneContent.RunUntil(() => claimed, 3000);
+        GameHost.RunUntil(() => claimed, 3000);
 
         Assert.Equal(1500, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(2, gates.GetGateId());

@@ -38,15 +38,15 @@ public class FriendJobTests : IDisposable
         server = SocietyJobTests.Login(out me, TwoFriendsToBe);
         FriendPanelManager friends = FriendPanelManager.GetInstance();
         Assert.Equal(1, friends.GetFriendCount());
-        SocietyJobTests.Await(() => friends.GetRequestCount() == 1);
+        GameHost.Await(() => friends.GetRequestCount() == 1);
 
         friends.AddFriend("p3");
-        SocietyJobTests.Await(() => friends.GetFriendCount() == 2);
+        GameHost.Await(() => friends.GetFriendCount() == 2);
         Assert.Equal(0, friends.GetRequestCount());
 
         bool sent = false;
         friends.SendGift("p2", string.Empty, false, () => sent = true);
-        SocietyJobTests.Await(() => sent);
+        GameHost.Await(() => sent);
         Assert.Equal(1, friends.SendGiftCount);
         Assert.Equal((int)FriendInfoState.Complete, friends.GetFriendDicByType(FriendType.friend)["p2"].SendGift);
         JObject received = SocietyJobTests.Command(server, NetProtocol.ON_GET_FRIEND_GIFT, server.players["p2"], new JObject { ["friendId"] = "p1" });
@@ -66,7 +66,7 @@ public class FriendJobTests : IDisposable
         FriendPanelManager friends = FriendPanelManager.GetInstance();
         bool added = false;
         friends.AddFriend("p4", () => added = true);
-        SocietyJobTests.Await(() => added);
+        GameHost.Await(() => added);
         Assert.True(friends.IsSendQuest("p4"));
         Assert.False(friends.IsFriend("p4"));
         JObject asked = SocietyJobTests.Command(server, NetProtocol.ON_GET_EQUEST_LIST, server.players["p4"], new JObject());
@@ -79,7 +79,7 @@ public class FriendJobTests : IDisposable
 
         int answers = 0;
         friends.GetRecommendFriend(() => answers++);
-        SocietyJobTests.Await(() => answers == 1);
+        GameHost.Await(() => answers == 1);
         Assert.Equal("p5", Assert.Single(friends.GetRecommend().Keys));
         friends.GetRecommendFriend(() => answers++);
         EngineLoop.RunFrames(30);
@@ -103,14 +103,14 @@ public class FriendJobTests : IDisposable
 
         bool back = false;
         tricky.SendThief("p2", json => back = true);
-        SocietyJobTests.Await(() => back);
+        GameHost.Await(() => back);
         Assert.True(tricky.isThiefCDing);
         Assert.Equal(1, tricky.mischiefCount);
         Assert.Equal(coins + 900, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
 
         back = false;
         tricky.SpeedThiefCooling(json => back = true);
-        SocietyJobTests.Await(() => back);
+        GameHost.Await(() => back);
         Assert.False(tricky.isThiefCDing);
         Assert.True(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond) < 50);
     }
@@ -123,7 +123,7 @@ public class FriendJobTests : IDisposable
         {
             return;
         }
-        SocietyJobTests.Fill(prefab, 3);
+        GameHost.Fill(prefab, 3);
         prefab.tab1.group = prefab.tab2.group = prefab.tab3.group = 1;
         UIEndlessList list = prefab.mEndLess;
         list.buildCount = 10;
@@ -152,12 +152,12 @@ public class FriendJobTests : IDisposable
         });
         AuthorRankingPrefab();
         RankingController ranking = RankingController.Create();
-        SocietyJobTests.Await(() => Rows(ranking).Count == 2);
+        GameHost.Await(() => Rows(ranking).Count == 2);
 
         // The level tab, then the coin tab, both before either answer arrives.
         ranking.tab2.value = true;
         ranking.tab3.value = true;
-        SocietyJobTests.Await(() => Rows(ranking).IndexOf("Doctorp2") == 0);
+        GameHost.Await(() => Rows(ranking).IndexOf("Doctorp2") == 0);
         Assert.Equal(new[] { "Doctorp2", "Doctorp1" }, Rows(ranking));
         ranking.tab2.value = true;
         Assert.Equal(new[] { "Doctorp1", "Doctorp2" }, Rows(ranking));

@@ -31,32 +31,32 @@ public class GuideJobTests : IDisposable
         }
         prefab.AddComponent<UIPanel>();
         GuidePanelController panel = prefab.AddComponent<GuidePanelController>();
-        panel.mSkip = ChallengeJobTests.Part(prefab, "Skip");
-        panel.mBG = ChallengeJobTests.Part(prefab, "BG");
-        ChallengeJobTests.Part(panel.mBG, "Texture").AddComponent<UITexture>();
-        panel.mPanelClick = ChallengeJobTests.Part(prefab, "PanelClick");
-        panel.mClickOffset = ChallengeJobTests.Part(panel.mPanelClick, "Offset");
-        panel.mClickBtn = ChallengeJobTests.Part(panel.mClickOffset, "ClickBtn");
+        panel.mSkip = GameHost.Child(prefab, "Skip");
+        panel.mBG = GameHost.Child(prefab, "BG");
+        GameHost.Child(panel.mBG, "Texture").AddComponent<UITexture>();
+        panel.mPanelClick = GameHost.Child(prefab, "PanelClick");
+        panel.mClickOffset = GameHost.Child(panel.mPanelClick, "Offset");
+        panel.mClickBtn = GameHost.Child(panel.mClickOffset, "ClickBtn");
         panel.mClickBtn.AddComponent<BoxCollider>();
         panel.mClickBtn.AddComponent<UISprite>();
         panel.mArrowPos = new GameObject[4];
         for (int i = 0; i < 4; i++)
         {
-            panel.mArrowPos[i] = ChallengeJobTests.Part(panel.mClickOffset, "Arrow" + i);
+            panel.mArrowPos[i] = GameHost.Child(panel.mClickOffset, "Arrow" + i);
         }
-        panel.mPanelDialog = ChallengeJobTests.Part(prefab, "Dialog");
+        panel.mPanelDialog = GameHost.Child(prefab, "Dialog");
         panel.mPanelDialog.AddComponent<TweenScale>();
-        panel.mContent = ChallengeJobTests.Part(panel.mPanelDialog, "Content").AddComponent<UILabel>();
-        panel.mName = ChallengeJobTests.Part(panel.mPanelDialog, "Name").AddComponent<UILabel>();
-        panel.mDialogIcon = ChallengeJobTests.Part(panel.mPanelDialog, "Icon").AddComponent<UISprite>();
-        panel.mNextBtn = ChallengeJobTests.Part(panel.mPanelDialog, "Next");
-        panel.mPanelAnimParent = ChallengeJobTests.Part(prefab, "Anim");
+        panel.mContent = GameHost.Child(panel.mPanelDialog, "Content").AddComponent<UILabel>();
+        panel.mName = GameHost.Child(panel.mPanelDialog, "Name").AddComponent<UILabel>();
+        panel.mDialogIcon = GameHost.Child(panel.mPanelDialog, "Icon").AddComponent<UISprite>();
+        panel.mNextBtn = GameHost.Child(panel.mPanelDialog, "Next");
+        panel.mPanelAnimParent = GameHost.Child(prefab, "Anim");
     }
 
     /// <summary>Runs until the guide shows the step with this text (or has ended, for null).</summary>
     static void WaitForStep(string content)
     {
-        SceneContent.RunUntil(() => content == null
+        GameHost.RunUntil(() => content == null
             ? !GuideManager.GetInstance().IsGuiding()
             : GuidePanelController.GetInstance() != null && GuidePanelController.GetInstance().mPanelDialog.activeSelf
                 && GuidePanelController.GetInstance().mContent.text == LanguageManager.GetInstance().GetText(content), 3000);
@@ -95,7 +95,7 @@ public class GuideJobTests : IDisposable
 
         // Task 2 starts at its own first step.
         WaitForStep("guide_2_0");
-        SceneContent.RunUntil(() => Ended(player, 1) != null, 3000);
+        GameHost.RunUntil(() => Ended(player, 1) != null, 3000);
         Assert.Equal(1, (int)Ended(player, 1));
         Next();
         WaitForStep("guide_2_1");
@@ -108,7 +108,7 @@ public class GuideJobTests : IDisposable
 
         Assert.Equal(1, (int)Ended(player, 2));
         Assert.True(GuideManager.GetInstance().TaskEnd(2));
-        SceneContent.RunUntil(() => GuidePanelController.GetInstance() == null);
+        GameHost.RunUntil(() => GuidePanelController.GetInstance() == null);
     }
 
     [Fact]

@@ -20,7 +20,7 @@ public class HospitalEventTests
         if (litter.GetComponent<Garbage>() == null)
         {
             litter.AddComponent<Garbage>().objType = QuavaNixObjType.Garbage;
-            litter.GetComponent<Garbage>().garbageImage = WorldTests.Part(litter, "Image").AddComponent<Image>();
+            litter.GetComponent<Garbage>().garbageImage = GameHost.Child(litter, "Image").AddComponent<Image>();
         }
         QuavaNixPatient patient = WorldTests.NewPatient((QuavaNixObjType)31001);
 
@@ -46,45 +46,7 @@ public class HospitalEventTests
         var prefab = Resources.Load<GameObject>(QuavaNixUtility.MY_RESOURCE_PATH + "Building/" + id);
         if (prefab.GetComponent<ServerBuilding>() == null)
         {
-            Fill(prefab.AddComponent<ServerBuilding>()).objType = (QuavaNixObjType)id;
-        }
-    }
-
-    /// <summary>Gives a scene or prefab component its unset object and widget parts, as the editor holds them.</summary>
-    static T Fill<T>(T component) where T : Component
-    {
-        foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            if (field.FieldType == typeof(GameObject) && field.GetValue(component) as GameObject == null)
-            {
-                field.SetValue(component, WorldTests.Part(component.gameObject, field.Name));
-            }
-            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(component) as Component == null)
-            {
-                field.SetValue(component, WorldTests.Part(component.gameObject, field.Name).AddComponent(field.FieldType));
-            }
-        }
-        return component;
-    }
-
-    /// <summary>The reward tip panel every server reward shows (a prefab, not in the project).</summary>
-    static void RewardTip()
-    {
-        var tips = (GameObject)Resources.Load("GuiPrefab/Tip/TipPanel");
-        if (tips.GetComponent<WeakTip>() == null)
-        {
-            tips.AddComponent<UIPanel>();
-            Fill(tips.AddComponent<WeakTip>()).mOffsetTop.AddComponent<UIGrid>();
-        }
-    }
-
-    /// <summary>The state icons over a person's head (a prefab, not in the project).</summary>
-    static void PersonHud()
-    {
-        var personHud = Resources.Load<GameObject>("QuavaNixObj/Others/PersonHud");
-        if (personHud.GetComponent<PersonHudController>() == null)
-        {
-            Fill(personHud.AddComponent<PersonHudController>());
+            GameHost.Fill(prefab.AddComponent<ServerBuilding>()).objType = (QuavaNixObjType)id;
         }
     }
 
@@ -110,7 +72,7 @@ public class HospitalEventTests
         {
             var hud = new GameObject("HUD");
             hud.SetActive(false);
-            Fill(hud.AddComponent<QuavaNixHUDManager>());
+            GameHost.Fill(hud.AddComponent<QuavaNixHUDManager>());
             hud.SetActive(true);
         }
         ServerBuildingPrefab(14201);
@@ -141,7 +103,7 @@ public class HospitalEventTests
         Assert.True(states.IsShowTips());
         Assert.Equal(2, states.GetFixBuild().Count);
         // The repair answer (coins charged, with the reward tip) puts it back in service.
-        RewardTip();
+        GameHost.AuthorTipPanel();
         states.UpdateBuild(JsonValue.Parse("{\"updateBuildingInfo\":[{\"buildId\":\"bath\",\"info\":{\"life\":600,\"updateTime\":0}}]}"));
         Assert.Equal(20f, states.warm);
         Assert.Equal(600f, bath.serverTimeCd);
@@ -167,16 +129,16 @@ public class HospitalEventTests
         BadGuy prefabGuy = WorldTests.Prefab<BadGuy>("Patient/31011", QuavaNixObjType.BadGuy);
         if (prefabGuy.fireObj == null)
         {
-            prefabGuy.fireObj = WorldTests.Part(prefabGuy.gameObject, "FireTip");
-            prefabGuy.fireTime = WorldTests.Part(prefabGuy.gameObject, "FireTime").AddComponent<Text>();
+            prefabGuy.fireObj = GameHost.Child(prefabGuy.gameObject, "FireTip");
+            prefabGuy.fireTime = GameHost.Child(prefabGuy.gameObject, "FireTime").AddComponent<Text>();
         }
         var firePrefab = (GameObject)Resources.Load(QuavaNixUtility.MY_RESOURCE_PATH + "Building/16001");
         if (firePrefab.GetComponent<Fire>() == null)
         {
             Fire prefabFire = firePrefab.AddComponent<Fire>();
             prefabFire.objType = QuavaNixObjType.Fire;
-            prefabFire.topBtn = WorldTests.Part(firePrefab, "Top");
-            prefabFire.quenchFire = WorldTests.Part(firePrefab, "Quench").AddComponent<Anim2DController>();
+            prefabFire.topBtn = GameHost.Child(firePrefab, "Top");
+            prefabFire.quenchFire = GameHost.Child(firePrefab, "Quench").AddComponent<Anim2DController>();
             var quench = new Anim2DData { state = Anim2DState.Action, frameTime = 0.1f };
             quench.frameImage.AddRange(new Sprite[12]);
             prefabFire.quenchFire.animList = new List<Anim2DData> { quench };
@@ -236,20 +198,20 @@ public class HospitalEventTests
         {
             waiting.Peek().SendAgain(null);
         }
-        RewardTip();
+        GameHost.AuthorTipPanel();
         var result = (GameObject)Resources.Load(InspectorResultController.OBJ_PATH);
         if (result.GetComponent<InspectorResultController>() == null)
         {
-            Fill(result.AddComponent<InspectorResultController>());
+            GameHost.Fill(result.AddComponent<InspectorResultController>());
         }
         var carPrefab = (GameObject)Resources.Load(QuavaNixUtility.MY_RESOURCE_PATH + "Others/InspectorCar");
         if (carPrefab.GetComponent<InspectorCar>() == null)
         {
-            Fill(carPrefab.AddComponent<InspectorCar>()).objType = QuavaNixObjType.None;
+            GameHost.Fill(carPrefab.AddComponent<InspectorCar>()).objType = QuavaNixObjType.None;
             var carpet = (GameObject)Resources.Load(QuavaNixUtility.MY_RESOURCE_PATH + "Carpet");
-            Fill(carpet.AddComponent<InspectorCarpet>());
+            GameHost.Fill(carpet.AddComponent<InspectorCarpet>());
             Inspector prefab = WorldTests.Prefab<Inspector>("Others/Inspector", QuavaNixObjType.Inspector);
-            prefab.headTip.gameObject = WorldTests.Part(prefab.gameObject, "HeadTip");
+            prefab.headTip.gameObject = GameHost.Child(prefab.gameObject, "HeadTip");
             prefab.headTip.anim2DCtrl = prefab.headTip.gameObject.AddComponent<Anim2DController>();
         }
         InspectorCar.Create(false);
@@ -298,16 +260,13 @@ public class HospitalEventTests
         var alarmPrefab = (GameObject)Resources.Load(AlarmPanelController.GUI_PATH);
         if (alarmPrefab.GetComponent<AlarmPanelController>() == null)
         {
-            Fill(alarmPrefab.AddComponent<AlarmPanelController>());
+            GameHost.Fill(alarmPrefab.AddComponent<AlarmPanelController>());
             var report = (GameObject)Resources.Load(MsgThief.PREFAB_PATH);
             report.AddComponent<UIComponent>();
-            Fill(report.AddComponent<MsgThief>());
-            RewardTip();
+            GameHost.Fill(report.AddComponent<MsgThief>());
+            GameHost.AuthorTipPanel();
             // The "forgiven" tip line shown when a report is closed.
-            var line = (GameObject)Resources.Load("GuiPrefab/Tip/TipChild");
-            line.AddComponent<UIPanel>();
-            line.AddComponent<TipOpenAnim>();
-            Fill(line.AddComponent<TipChildController>());
+            GameHost.AuthorTipLine();
         }
         var hints = new List<int>();
         EventNotificationCenter.GetInstance().AddListener<int>("show_point_out", hints.Add);
@@ -370,13 +329,13 @@ public class HospitalEventTests
         if (litter.GetComponent<Garbage>() == null)
         {
             litter.AddComponent<Garbage>().objType = QuavaNixObjType.Garbage;
-            litter.GetComponent<Garbage>().garbageImage = WorldTests.Part(litter, "Image").AddComponent<Image>();
+            litter.GetComponent<Garbage>().garbageImage = GameHost.Child(litter, "Image").AddComponent<Image>();
         }
         UFO prefab = WorldTests.Prefab<UFO>("Others/UFO", QuavaNixObjType.UFO);
         if (prefab.gasAnim == null)
         {
-            prefab.gasAnim = WorldTests.Part(prefab.gameObject, "Gas").AddComponent<Anim2DController>();
-            WorldTests.Part(WorldTests.Part(prefab.gameObject, "GameObject"), "24004").AddComponent<Anim2DController>();
+            prefab.gasAnim = GameHost.Child(prefab.gameObject, "Gas").AddComponent<Anim2DController>();
+            GameHost.Child(GameHost.Child(prefab.gameObject, "GameObject"), "24004").AddComponent<Anim2DController>();
         }
         var hints = new List<int>();
         EventNotificationCenter.GetInstance().AddListener<int>("show_point_out", hints.Add);
@@ -419,7 +378,7 @@ public class HospitalEventTests
         go.transform.SetParent(map.objParent);
         Police police = go.AddComponent<Police>();
         police.objType = QuavaNixObjType.Police;
-        WorldTests.Part(go, "Body").AddComponent<Anim2DController>();
+        GameHost.Child(go, "Body").AddComponent<Anim2DController>();
         police.minomexPos = new Vector2(87, 49);
         go.SetActive(true);
 
@@ -481,7 +440,7 @@ public class HospitalEventTests
             SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
             GameManager.GetInstance().SetCurrentTime(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
         });
-        PersonHud();
+        GameHost.AuthorPrefab("QuavaNixObj/Others/PersonHud", typeof(PersonHudController));
         Scalper scalper = Scalper.instance;
         QuavaNixPatient patient = WorldTests.NewPatient((QuavaNixObjType)31001);
         bool hired = false;
@@ -512,9 +471,9 @@ public class HospitalEventTests
         var prefab = (GameObject)Resources.Load("QuavaNixObj/Ghost");
         if (prefab.GetComponent<Ghost>() == null)
         {
-            Fill(prefab.AddComponent<Ghost>());
+            GameHost.Fill(prefab.AddComponent<Ghost>());
         }
-        PersonHud();
+        GameHost.AuthorPrefab("QuavaNixObj/Others/PersonHud", typeof(PersonHudController));
         QuavaNixPatient patient = WorldTests.NewPatient((QuavaNixObjType)31001);
         patient.IMDead();
         Ghost ghost = patient.GetComponentInChildren<Ghost>();

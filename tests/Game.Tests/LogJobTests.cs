@@ -76,36 +76,17 @@ public static class JobScene
     public static GameServer.Server server;
 
     /// <summary>
-    /// The loading mask prefab (Prefab/LoadingMaskLayer: a panel with its controller) that every
-    /// blocking command shows, the signing keys' holder, the main scene's tip manager, the game
-    /// pointed at the server stand-in, then the login's gameProfile broadcast as "fetch_player_info".
+    /// What the scenes hold for commands and rewards (GameHost.Scene), the game pointed at the server
+    /// stand-in, then the login's gameProfile broadcast as "fetch_player_info".
     /// </summary>
     public static void GiveProfile(string profile)
     {
-        var mask = (GameObject)Resources.Load("Prefab/LoadingMaskLayer");
-        if (mask.GetComponent<LoadingMaskLayerController>() == null)
-        {
-            mask.AddComponent<UIPanel>();
-            mask.AddComponent<LoadingMaskLayerController>();
-        }
-        if (SeekletManager.GetInstance() == null)
-        {
-            // The signing key is scene data shared with the server; the stand-in does not check it.
-            var keys = new GameObject("SeekletManager");
-            keys.SetActive(false);
-            keys.AddComponent<SeekletManager>().ysArray = new[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "test" } };
-            keys.SetActive(true);
-        }
-        if (TipManager.GetInstance() == null)
-        {
-            new GameObject("TipManager").AddComponent<TipManager>();
-        }
         if (server == null)
         {
             server = new GameServer.Server(0);
             server.Start();
         }
-        PlatformMetaData.Instance.topSLBPort = server.Port;
+        GameHost.Scene(server);
         SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
         EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(profile));
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -39,11 +38,11 @@ public class LoginTests
             GameHost.StartToLogin(true);
             SceneContent.Prepare(server);
             LoginManager login = SceneContent.Build<LoginManager>();
-            SceneContent.RunUntil(() => login.IsIdleState());
+            GameHost.RunUntil(() => login.IsIdleState());
             Assert.Equal(GameServer.Handlers.AREA_ID, SessionManager.GetInstance().GetCurrentServerId());
             login.OnStartGame(null);
 
-            SceneContent.RunUntil(() => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()), 3000);
+            GameHost.RunUntil(() => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()), 3000);
             Assert.Equal(gpId, PlayerInfo.GetInstance().GetGpId());
             Assert.Single(server.players);
         }
@@ -62,7 +61,7 @@ public class LoginTests
         LoginManager login = SceneContent.Build<LoginManager>();
 
         // Init -> VersionCheck (304) -> LoadServer (200) -> AccountLogin, waiting for the account.
-        SceneContent.RunUntil(() => SessionManager.GetInstance().GetFirstServer() != null);
+        GameHost.RunUntil(() => SessionManager.GetInstance().GetFirstServer() != null);
         Assert.Equal(server.Port, SessionManager.GetInstance().GetFirstServer().GetPort());
 
         // The account panel's quick login, then the player picks the listed server and starts.
@@ -74,7 +73,7 @@ public class LoginTests
 
         // DorberioLogin (450) -> SyncConfig (20006, the shipped tables loaded) -> PlayerLogin (20002,
         // then 20003 for a new player) -> the data is loaded.
-        SceneContent.RunUntil(() => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()), 3000);
+        GameHost.RunUntil(() => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()), 3000);
     }
 }
 
@@ -105,32 +104,8 @@ public static class SceneContent
     /// </summary>
     public static void Prepare(GameServer.Server server)
     {
-        // The holder of the request-signing key is first-scene content too; the key is scene data,
-        // shared with the server, which the stand-in does not check.
-        if (SeekletManager.GetInstance() == null)
-        {
-            GameObject holder = new GameObject("SeekletManager");
-            holder.SetActive(false);
-            SeekletManager keys = holder.AddComponent<SeekletManager>();
-            keys.ysArray = new[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = string.Empty } };
-            UnityEngine.Object.DontDestroyOnLoad(holder);
-            holder.SetActive(true);
-        }
-        PlatformMetaData.Instance.topSLBPort = server.Port;
-        if (GameObject.Find("KnapsackTools") == null)
-        {
-            // The item-group ranges (inspector data): equipment ids 5xxxx as in GameConfigEquip.
-            GameObject tools = new GameObject("KnapsackTools");
-            tools.SetActive(false);
-            tools.AddComponent<KnapsackTools>().Group = new System.Collections.Generic.List<KnapsackGroup>
-            {
-                new KnapsackGroup { type = KnapGroup.Equip, id = 50000, maxId = 59999 },
-            };
-            tools.SetActive(true);
-        }
-        // Prefabs the network path instantiates: the loading mask over blocking requests and the login's config sync panel.
-        GameHost.AuthorPrefab<UIPanel>("Prefab/LoadingMaskLayer");
-        GameHost.AuthorPrefab<LoadingMaskLayerController>("Prefab/LoadingMaskLayer");
+        GameHost.Scene(server);
+        // The login's config sync panel.
         GameHost.AuthorPrefab<GameModuleLoadController>("Base/GameModuleLoadPanel");
     }
 
@@ -139,26 +114,7 @@ public static class SceneContent
     /// </summary>
     public static void AuthorDialogPrefab()
     {
-        GameObject prefab = (GameObject)Resources.Load("GuiPrefab/panel_ConfirmDlg");
-        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/panel_ConfirmDlg");
-        GameHost.AuthorPrefab<UIComponent>("GuiPrefab/panel_ConfirmDlg");
-        GameHost.AuthorPrefab<MaskLayerProducer>("GuiPrefab/panel_ConfirmDlg");
-        if (prefab.GetComponent<ConfirmDlg>() == null)
-        {
-            Fill(prefab.AddComponent<ConfirmDlg>(), prefab);
-        }
-    }
-
-    /// <summary>
-    /// Runs frames until done, giving the server's replies real time to arrive between frames.
-    /// </summary>
-    public static void RunUntil(Func<bool> done, int maxFrames = 900)
-    {
-        GameHost.RunUntil(() =>
-        {
-            System.Threading.Thread.Sleep(1);
-            return done();
-        }, maxFrames);
+        GameHost.AuthorPrefab("GuiPrefab/panel_ConfirmDlg", typeof(UIPanel), typeof(UIComponent), typeof(MaskLayerProducer), typeof(ConfirmDlg));
     }
 
     /// <summary>
@@ -190,37 +146,8 @@ public static class SceneContent
             go.AddComponent(type);
         }
         T script = go.AddComponent<T>();
-        Fill(script, go);
+        GameHost.Fill(script, go, 0);
         go.SetActive(true);
         return script;
-    }
-
-    private static void Fill(object owner, GameObject go)
-    {
-        foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            Type type = field.FieldType;
-            object value = field.GetValue(owner);
-            if (value != null && !(value is UnityEngine.Object && !(UnityEngine.Object)value))
-            {
-                continue;
-            }
-            GameObject child = new GameObject(field.Name);
-            child.transform.parent = go.transform;
-            if (type == typeof(GameObject))
-            {
-                field.SetValue(owner, child);
-            }
-            else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type.Assembly != typeof(LoginManager).Assembly)
-            {
-                field.SetValue(owner, type == typeof(Transform) ? child.transform : child.AddComponent(type));
-            }
-            else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !type.IsAbstract && type.Assembly == typeof(LoginManager).Assembly)
-            {
-                object pair = Activator.CreateInstance(type);
-                Fill(pair, child);
-                field.SetValue(owner, pair);
-            }
-        }
     }
 }

@@ -99,19 +99,19 @@ public class MedicalShipJobTests : IDisposable
 
         complete(lordA, 1);
         ship.RefreshMatchInfo(() => refreshed++);
-        SocietyJobTests.Await(() => refreshed == 1);
+        GameHost.Await(() => refreshed == 1);
         Assert.Equal(new[] { a, b }, match.Keys);
 
         complete(lordB, 3);
         ship.RefreshMatchInfo(() => refreshed++);
-        SocietyJobTests.Await(() => refreshed == 2);
+        GameHost.Await(() => refreshed == 2);
         Assert.Equal(new[] { b, a }, match.Keys);
         Assert.Equal(0, match[b].lastScore);
         Assert.Equal(200, match[b].score);
 
         SocietyJobTests.Command(server, NetProtocol.SOCIETY_OUT, lordB, new JObject());
         ship.RefreshMatchInfo(() => refreshed++);
-        SocietyJobTests.Await(() => refreshed == 3);
+        GameHost.Await(() => refreshed == 3);
         Assert.Equal(new[] { a }, match.Keys);
     }
 }

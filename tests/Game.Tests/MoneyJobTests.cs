@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using GameServer;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -14,61 +12,11 @@ public class MoneyJobTests : IDisposable
 {
     Server server;
 
-    /// <summary>
-    /// Configs loaded, a player on the server stand-in, the game pointed at it, and the player's
-    /// profile (with the extra fields given) handed to the managers as the login does
-    /// ("fetch_player_info").
-    /// </summary>
+    /// <summary>The player logged in on the server stand-in with the extra profile fields (GameHost.LogIn).</summary>
     public static Server Enter(Player player, JObject extra = null)
     {
-        GameHost.StartToLogin();
-        // The managers are plain singletons that outlive a test's engine: they are cleared as the
-        // game's logout clears them before the next login loads the configs again.
-        GameModuleManager modules = GameModuleManager.GetInstance();
-        modules.Clear();
-        GameHost.LoadConfigs();
-        var mask = (GameObject)Resources.Load("Prefab/LoadingMaskLayer");
-        if (mask.GetComponent<LoadingMaskLayerController>() == null)
-        {
-            // The loading mask prefab: a panel with its controller.
-            mask.AddComponent<UIPanel>();
-            mask.AddComponent<LoadingMaskLayerController>();
-        }
-        if (SeekletManager.GetInstance() == null)
-        {
-            // The scene's signing settings (serialized in the scene, not in the project): a test value.
-            var seeklets = new GameObject("SeekletManager");
-            seeklets.SetActive(false);
-            seeklets.AddComponent<SeekletManager>().ysArray = new[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "test" } };
-            seeklets.SetActive(true);
-        }
-        if (GameObject.Find("KnapsackTools") == null)
-        {
-            // The main scene's item-group ranges (inspector data, not in the project): equipment
-            // ids 5xxxx as in GameConfigEquip, cards 42xxx as in KnapsackType.
-            var tools = new GameObject("KnapsackTools");
-            tools.SetActive(false);
-            tools.AddComponent<KnapsackTools>().Group = new List<KnapsackGroup>
-            {
-                new KnapsackGroup { type = KnapGroup.Equip, id = 50000, maxId = 59999 },
-                new KnapsackGroup { type = KnapGroup.Card, id = 42001, maxId = 42003 },
-            };
-            tools.SetActive(true);
-        }
-        var server = new Server(0);
-        server.Start();
-        server.players[player.gpId] = player;
-        PlatformMetaData.Instance.topSLBPort = server.Port;
-        SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
-        JObject profile = player.Profile();
-        if (extra != null)
-        {
-            profile.Merge(extra);
-        }
-        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(profile.ToString()));
-        return server;
+        return GameHost.LogIn(player, extra);
     }
-
 
     Player Login(long coins, long diamonds, long exp)
     {
@@ -157,50 +105,19 @@ public class MoneyJobTests : IDisposable
         SocketManager.GetInstance().SetSLBIPAddress("127.0.0.1", server.Port);
         ShopManager shop = ShopManager.GetInstance();
         shop.LoadAppShopPrice();
-        GameHost.RunUntil(() => shop.GetCashGoods(CashShopType.DiamondShop).Count > 0, 20000);
+        GameHost.Await(() => shop.GetCashGoods(CashShopType.DiamondShop).Count > 0);
         CashGoodsInfo pack = shop.GetCashGoods(CashShopType.DiamondShop)[0];
 
         // What the diamond shop's row does: order the pack, then hand the order to the store.
         JsonValue order = null;
         shop.CreateOrder(pack.id_, json => order = json, json => order = json);
-        GameHost.RunUntil(() => order != null, 20000);
+        GameHost.Await(() => order != null);
         GamePlatform.GetInstance().Pay(order, pack);
         EngineLoop.RunFrames(60);
 
         Assert.False(string.IsNullOrEmpty(order.Get("orderNo").GetString()));
         Assert.Equal(30, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
         Assert.Equal(30, player.Count(Player.DIAMOND));
-    }
-
-    /// <summary>
-    /// A panel prefab as the project's code expects it (prefabs are engine assets, not in the
-    /// project): the given scripts on it, each empty object and widget field a child of its own.
-    /// </summary>
-    internal static GameObject AuthorPrefab(string path, params Type[] scripts)
-    {
-        var prefab = (GameObject)Resources.Load(path);
-        foreach (Type type in scripts)
-        {
-            Component script = prefab.AddComponent(type);
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (field.GetValue(script) as UnityEngine.Object != null)
-                {
-                    continue;
-                }
-                var child = new GameObject(field.Name);
-                child.transform.SetParent(prefab.transform);
-                if (field.FieldType == typeof(GameObject))
-                {
-                    field.SetValue(script, child);
-                }
-                else if (field.FieldType.Assembly == typeof(UILabel).Assembly && typeof(Component).IsAssignableFrom(field.FieldType))
-                {
-                    field.SetValue(script, child.AddComponent(field.FieldType));
-                }
-            }
-        }
-        return prefab;
     }
 
     static void Click(GameObject button)
@@ -212,13 +129,11 @@ public class MoneyJobTests : IDisposable
     public void TheCoinShopSellsItsPacksForDiamonds()
     {
         Player player = Login(0, 30, 0);
-        GameObject shopPrefab = AuthorPrefab("GuiPrefab/Shop/CoinShop", typeof(UIPanel), typeof(UIComponent), typeof(CoinShopController));
+        GameObject shopPrefab = GameHost.AuthorPrefab("GuiPrefab/Shop/CoinShop", typeof(UIPanel), typeof(UIComponent), typeof(CoinShopController));
         CoinShopController shopPanel = shopPrefab.GetComponent<CoinShopController>();
         shopPanel.mChild.AddComponent<CoinItemControl>().infoControl = shopPanel.mChild.AddComponent<GoodItemControl>();
-        AuthorPrefab("GuiPrefab/panel_ConfirmDlg", typeof(UIPanel), typeof(UIComponent), typeof(MaskLayerProducer), typeof(ConfirmDlg));
-        AuthorPrefab("GUI/Base/MaskPanel", typeof(UIPanel)).AddComponent<UITexture>();
-        GameObject tip = AuthorPrefab("GuiPrefab/Tip/TipPanel", typeof(UIPanel), typeof(WeakTip));
-        tip.GetComponent<WeakTip>().mOffsetTop.AddComponent<UIGrid>();
+        SceneContent.AuthorDialogPrefab();
+        GameHost.AuthorPrefab("GUI/Base/MaskPanel", typeof(UIPanel), typeof(UITexture));
 
         // The shop lists the coin packs of its table; buying the first asks, then pays 10 diamonds.
         CoinShopController shop = CoinShopController.Create();
@@ -227,7 +142,7 @@ public class MoneyJobTests : IDisposable
         Click(rows[0].gameObject);
         ConfirmDlg confirm = UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<ConfirmDlg>();
         Click(confirm.mConfirmBtn);
-        GameHost.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) > 0, 20000);
+        GameHost.Await(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) > 0);
 
         Assert.Equal(1000, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(20, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
@@ -242,7 +157,7 @@ public class MoneyJobTests : IDisposable
         SystemDelegate.IntDelegate onBuy = id => bought = id;
         ShopCenterManager.GetInstance().OnBuyEvent += onBuy;
         ShopCenterManager.GetInstance().BuyShop(1);
-        GameHost.RunUntil(() => bought == 1, 20000);
+        GameHost.Await(() => bought == 1);
         ShopCenterManager.GetInstance().OnBuyEvent -= onBuy;
 
         Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum(KnapsackType.SmallMoneyGrubber));

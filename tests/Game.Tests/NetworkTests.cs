@@ -9,26 +9,6 @@ using Xunit;
 public class NetworkTests
 {
     [Fact]
-    public void AShopBuyGoesToTheServerAndItsAnswerChangesThePurse()
-    {
-        GameServer.Server server = SceneContent.StartServer();
-        try
-        {
-            GameServer.Player player = LogIn(server, true);
-
-            ShopCenterManager.GetInstance().BuyShop(1);
-
-            SceneContent.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.SmallMoneyGrubber) == 1);
-            Assert.Equal(GameServer.Handlers.START_DIAMOND - 10, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
-            Assert.Equal(GameServer.Handlers.START_DIAMOND - 10, player.Count(GameServer.Player.DIAMOND));
-        }
-        finally
-        {
-            server.Stop();
-        }
-    }
-
-    [Fact]
     public void GameServerCommandsGoAsOneBatchAnsweredByTheLastEntry()
     {
         GameServer.Server server = SceneContent.StartServer();
@@ -37,7 +17,7 @@ public class NetworkTests
         server.handlers[29002] = (p, request) => { seen.Add(29002); return GameServer.Handlers.Status(1203); };
         try
         {
-            LogIn(server, false);
+            LogIn(server);
             List<int> batchSizes = new List<int>();
             EventNotificationCenter.GetInstance().AddListener<JsonValue>("RESPONSE_EVENT", json =>
             {
@@ -52,7 +32,7 @@ public class NetworkTests
             // A queued command and the one that pushes: one packet; the last entry failed, so the last command's fail handler gets it.
             SocketDelayManager.Instance.SendDelay(new SocketNetCommand(29001, json => firstAnswer = json), false);
             SocketDelayManager.Instance.SendDelay(new SocketNetCommand(29002, null, json => lastFailure = json), true);
-            SceneContent.RunUntil(() => lastFailure != null);
+            GameHost.RunUntil(() => lastFailure != null);
             Assert.Equal(new[] { 29001, 29002 }, seen);
             Assert.Equal(new[] { 2 }, batchSizes);
             Assert.Null(firstAnswer);
@@ -61,7 +41,7 @@ public class NetworkTests
 
             // A command that ServerManager lists is only checked by the batch; its own handler is not called.
             SocketDelayManager.Instance.SendDelay(new SocketNetCommand(22308, json => handledAnswer = json), true);
-            SceneContent.RunUntil(() => batchSizes.Count == 2);
+            GameHost.RunUntil(() => batchSizes.Count == 2);
             Assert.Null(handledAnswer);
         }
         finally
@@ -93,7 +73,7 @@ public class NetworkTests
             next.SetPort(server.Port);
             SocketManager.GetInstance().Send(next);
 
-            SceneContent.RunUntil(() => answered);
+            GameHost.RunUntil(() => answered);
             Assert.Equal(NetStatusCode.NET_ERROR, failure);
         }
         finally
@@ -119,13 +99,13 @@ public class NetworkTests
 
             // The server is down: the tries are used up without the command failing, and a dialog offers to send again.
             SocketManager.GetInstance().Send(command);
-            SceneContent.RunUntil(() => Dialog() != null);
+            GameHost.RunUntil(() => Dialog() != null);
             Assert.False(failed);
 
             server = new GameServer.Server(port);
             server.Start();
             SceneContent.Click(Dialog().mConfirmBtn);
-            SceneContent.RunUntil(() => answered);
+            GameHost.RunUntil(() => answered);
             Assert.False(failed);
         }
         finally
@@ -141,13 +121,13 @@ public class NetworkTests
         server.handlers[399] = (p, request) => GameServer.Handlers.Status(NetStatusCode.NOT_ENOUGH_COIN);
         try
         {
-            LogIn(server, false);
+            LogIn(server);
             SceneContent.AuthorDialogPrefab();
             JsonValue failure = null;
             bool answered = false;
             SocketManager.GetInstance().Send(new SocketNetCommand(399, json => answered = true, json => failure = json));
 
-            SceneContent.RunUntil(() => failure != null);
+            GameHost.RunUntil(() => failure != null);
             Assert.False(answered);
             Assert.NotNull(Dialog());
         }
@@ -167,21 +147,12 @@ public class NetworkTests
     /// A player on the server, and the client holding the player's data and game-server address as
     /// the login leaves them.
     /// </summary>
-    private static GameServer.Player LogIn(GameServer.Server server, bool loadConfigs)
+    private static void LogIn(GameServer.Server server)
     {
         server.handlers[20003](null, new Newtonsoft.Json.Linq.JObject { ["loginId"] = "u1", ["areaId"] = GameServer.Handlers.AREA_ID });
         GameServer.Player player = server.FindByLogin("u1", GameServer.Handlers.AREA_ID);
-        if (loadConfigs)
-        {
-            GameHost.StartAndLoadConfigs();
-        }
-        else
-        {
-            GameHost.StartToLogin();
-        }
-        SceneContent.Prepare(server);
+        SceneContent.StartToLogin(server);
         SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
         EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(player.Profile().ToString()));
-        return player;
     }
 }

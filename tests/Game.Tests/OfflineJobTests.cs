@@ -39,7 +39,7 @@ public class OfflineJobTests : IDisposable
 
         bool collected = false;
         offline.Receive(false, () => collected = true);
-        SceneContent.RunUntil(() => collected, 3000);
+        GameHost.RunUntil(() => collected, 3000);
         Assert.Equal(1300, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.False(offline.GetIsShow());
         Assert.Empty(offline.GetReward().GetItems());
@@ -53,12 +53,12 @@ public class OfflineJobTests : IDisposable
         OffilineModeManager offline = OffilineModeManager.GetInstance();
         bool collected = false;
         offline.Receive(true, () => collected = true);
-        SceneContent.RunUntil(() => collected, 3000);
+        GameHost.RunUntil(() => collected, 3000);
         Assert.Equal(1100, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
 
         bool switched = false;
         offline.SetOpen(false, () => switched = true);
-        SceneContent.RunUntil(() => switched, 3000);
+        GameHost.RunUntil(() => switched, 3000);
         Assert.False(offline.IsOpen());
         Assert.Equal(0, (int)OfflineHandlers.State(server.players["p1"])["isOfflineMode"]);
     }

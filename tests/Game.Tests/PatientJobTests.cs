@@ -26,29 +26,15 @@ public class PatientJobTests
         });
         // The player's id, which the login's profile brings (the map's own profile has none).
         PlayerInfo.GetInstance().SetGpId(player.gpId);
-        ResearchJobTests.PrepareSceneForReplies();
-        // The main scene's item-group ranges (inspector data): equipment ids 5xxxx as in GameConfigEquip.
-        var tools = new GameObject("KnapsackTools");
-        tools.SetActive(false);
-        tools.AddComponent<KnapsackTools>().Group = new List<KnapsackGroup> { new KnapsackGroup { type = KnapGroup.Equip, id = 50000, maxId = 59999 } };
-        tools.SetActive(true);
+        GameHost.Scene(server);
         // The map's HUD, which takes each new building (its parts filled in, as the scene holds them).
         var hud = new GameObject("HUD");
         hud.SetActive(false);
-        BuildingJobTests.Fill(hud.AddComponent<QuavaNixHUDManager>());
+        GameHost.Fill(hud.AddComponent<QuavaNixHUDManager>());
         hud.SetActive(true);
-        // The person HUD prefab (state icons over a patient's head).
-        var personHud = Resources.Load<GameObject>("QuavaNixObj/Others/PersonHud");
-        if (personHud.GetComponent<PersonHudController>() == null)
-        {
-            BuildingJobTests.Fill(personHud.AddComponent<PersonHudController>());
-        }
-        // The ghost rising from a patient who dies.
-        var ghost = Resources.Load<GameObject>("QuavaNixObj/Ghost");
-        if (ghost.GetComponent<Ghost>() == null)
-        {
-            BuildingJobTests.Fill(ghost.AddComponent<Ghost>());
-        }
+        // The person HUD prefab (state icons over a patient's head) and the ghost rising from a patient who dies.
+        GameHost.AuthorPrefab("QuavaNixObj/Others/PersonHud", typeof(PersonHudController));
+        GameHost.AuthorPrefab("QuavaNixObj/Ghost", typeof(Ghost));
         return player;
     }
 
@@ -59,7 +45,7 @@ public class PatientJobTests
         if (prefab.GetComponent<QuavaNixUsefulBuilding>() == null)
         {
             prefab.AddComponent<QuavaNixUsefulBuilding>().objType = (QuavaNixObjType)type;
-            BuildingJobTests.Fill(prefab.GetComponent<QuavaNixUsefulBuilding>());
+            GameHost.Fill(prefab.GetComponent<QuavaNixUsefulBuilding>());
         }
         var room = (QuavaNixUsefulBuilding)BuildingManager.GetInstance().CreateNewBuilding((QuavaNixObjType)type, position);
         // Put down where it stands, as the HUD's confirm does.
@@ -78,7 +64,7 @@ public class PatientJobTests
         Player player = EnterHospital();
         QuavaNixUsefulBuilding room = Department(11002, new Vector2(20, 20));
         QuavaNixPatient patient = WorldTests.NewPatient((QuavaNixObjType)31001);
-        ResearchJobTests.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).ContainsKey(patient.data.uId));
+        GameHost.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).ContainsKey(patient.data.uId));
         Assert.Equal((QuavaNixObjType)11002, patient.currentProcess);
         int coins = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin);
 
@@ -89,7 +75,7 @@ public class PatientJobTests
         Assert.Equal(coins + 50 * 60 / 100 + 50, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(QuavaNixObjState.CureSuccess, patient.data.currentState);
         Assert.DoesNotContain(patient.data.uId, PatientManager.GetInstance().GetPatientUIdList());
-        ResearchJobTests.Await(() => ((JObject)player.data["patients"]).Count == 0);
+        GameHost.Await(() => ((JObject)player.data["patients"]).Count == 0);
     }
 
     /// <summary>Cures the patient's last step in the room with the given progress, as the room's operation ends it.</summary>
@@ -139,14 +125,14 @@ public class PatientJobTests
         EventNotificationCenter.GetInstance().AddListener<LeaveReason, int>(MsgType.PatientLeave.ToString(), (reason, id) => leaves.Add(reason));
 
         QuavaNixPatient noScience = WorldTests.NewPatient((QuavaNixObjType)31002);
-        ResearchJobTests.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).Count == 1);
+        GameHost.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).Count == 1);
         int coins = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin);
         EndCure(noScience, room, noScience.data.value);
         Assert.Equal(QuavaNixObjState.CureFailed, noScience.data.currentState);
         Assert.Equal(PatientInfo.CureFailedReason.Technology, noScience.data.GetCureFailedReason());
         Assert.Equal(new[] { LeaveReason.CureFailByScience }, leaves);
         Assert.Equal(coins + 50 * 60 / 100 + 50, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
-        ResearchJobTests.Await(() => ((JObject)player.data["patients"]).Count == 0);
+        GameHost.Await(() => ((JObject)player.data["patients"]).Count == 0);
 
         QuavaNixPatient angry = WorldTests.NewPatient((QuavaNixObjType)31001);
         GameHost.RunUntil(() => angry.data.currentState == QuavaNixObjState.Stroll, 20);
@@ -251,7 +237,7 @@ public class PatientJobTests
         Player player = EnterHospital();
         PatientManager patients = PatientManager.GetInstance();
         patients.CreateSpecialPatientMsg();
-        ResearchJobTests.Await(() => patients.GetBuffNoticeDic().Count == 1);
+        GameHost.Await(() => patients.GetBuffNoticeDic().Count == 1);
         // Level 1 allows one offer at a time.
         patients.CreateSpecialPatientMsg();
         EngineLoop.RunFrames(30);
@@ -265,13 +251,13 @@ public class PatientJobTests
         var buffIcon = Resources.Load<GameObject>("QuavaNixObj/Buff");
         if (buffIcon.GetComponent<QuavaNixBuffObj>() == null)
         {
-            BuildingJobTests.Fill(buffIcon.AddComponent<QuavaNixBuffObj>());
+            GameHost.Fill(buffIcon.AddComponent<QuavaNixBuffObj>());
         }
         var before = new HashSet<string>(patients.GetPatientUIdList()) { WorldTests.NewPatient(offer.patientType_).data.uId };
         patients.CreateSpecialPatient(offer);
         PatientInfo arrived = patients.GetPatientInfoByUid(patients.GetPatientUIdList().Find(id => !before.Contains(id)));
         Assert.Same(offer, arrived._specialInfo);
-        ResearchJobTests.Await(() => ((JObject)player.data["specialPatients"]).Count == 0);
+        GameHost.Await(() => ((JObject)player.data["specialPatients"]).Count == 0);
 
         // An offer kept from before (the login's notices) with serious illness (factor 50).
         EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse("{\"specialPatientCount\":1,\"buffNoticeInfo\":[{\"noticeId\":\"n1\",\"patientId\":31001,\"buffInfo\":[{\"type\":1,\"level\":1}]}],\"buffRewardInfo\":[]}"));

@@ -1,51 +1,9 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class SettingsJobTests
 {
-    /// <summary>
-    /// What the panel prefab at <paramref name="path"/> holds (prefabs are engine assets, not in the
-    /// project): the panel script on the root with its UIComponent, each object field a child
-    /// (carrying a label, as the buttons do) and each widget field a child with that widget.
-    /// </summary>
-    static T AuthorPanel<T>(string path) where T : MonoBehaviour
-    {
-        var prefab = (GameObject)Resources.Load(path);
-        T panel = prefab.GetComponent<T>();
-        if (panel == null)
-        {
-            prefab.AddComponent<UIComponent>();
-            panel = prefab.AddComponent<T>();
-            Fill(panel, prefab);
-        }
-        return panel;
-    }
-
-    static void Fill(object owner, GameObject go)
-    {
-        foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            object value = field.GetValue(owner);
-            if (value is UnityEngine.Object && (UnityEngine.Object)value)
-            {
-                continue;
-            }
-            var child = new GameObject(field.Name);
-            child.transform.SetParent(go.transform);
-            if (field.FieldType == typeof(GameObject))
-            {
-                child.AddComponent<UILabel>();
-                field.SetValue(owner, child);
-            }
-            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
-            {
-                field.SetValue(owner, child.AddComponent(field.FieldType));
-            }
-        }
-    }
-
     static void Click(GameObject button)
     {
         UIEventListener.Get(button).onClick(button);
@@ -56,11 +14,11 @@ public class SettingsJobTests
     {
         GameHost.StartToLogin();
         Assert.Equal("確定", LanguageManager.GetInstance().GetText("confirm_lab"));
-        LanguageSettingPanelController prefab = AuthorPanel<LanguageSettingPanelController>("GuiPrefab/Setting/Panel_Language");
+        LanguageSettingPanelController prefab = GameHost.AuthorPanel<LanguageSettingPanelController>("GuiPrefab/Setting/Panel_Language");
         if (prefab.mLanguageItem.GetComponent<LanguageSettingItem>() == null)
         {
             var item = prefab.mLanguageItem.AddComponent<LanguageSettingItem>();
-            Fill(item, prefab.mLanguageItem);
+            GameHost.Fill(item, 0, true);
             item.mToggle.AddComponent<UIToggle>();
         }
 
@@ -80,7 +38,7 @@ public class SettingsJobTests
     public void MusicAndSoundSwitchesMuteAtOnceAndStayOffAtTheNextLaunch()
     {
         GameHost.StartToLogin();
-        AuthorPanel<SettingPanelController>("GuiPrefab/Setting/Panel_Setting");
+        GameHost.AuthorPanel<SettingPanelController>("GuiPrefab/Setting/Panel_Setting");
         SettingPanelController panel = SettingPanelController.Create();
         Assert.True(panel.mMusicSprite.activeSelf);
         Click(panel.mMusic);
@@ -99,7 +57,7 @@ public class SettingsJobTests
     public void TheResetButtonShowsOnlyOnceTheConfirmationWordIsTyped()
     {
         GameHost.StartToLogin();
-        ResetPanelController prefab = AuthorPanel<ResetPanelController>("GuiPrefab/Setting/Panel_Reset");
+        ResetPanelController prefab = GameHost.AuthorPanel<ResetPanelController>("GuiPrefab/Setting/Panel_Reset");
         prefab.mUIInput.label = prefab.mInputValue;
         ResetPanelController panel = ResetPanelController.Create();
         Assert.False(panel.mConfirmBtn.activeSelf);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -22,33 +21,17 @@ public class SocietyJobTests : IDisposable
     /// </summary>
     internal static GameServer.Server Login(out GameServer.Player me, Action<GameServer.Server, GameServer.Player, JObject> setUp = null)
     {
-        var server = SceneContent.StartServer();
-        SceneContent.StartToLogin(server);
-        GameHost.LoadConfigs();
-        GameHost.AuthorPrefab<UIPanel>("Prefab/LoadingMaskLayer");
-        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipPanel");
-        if (GameHost.AuthorPrefab<WeakTip>("GuiPrefab/Tip/TipPanel").mOffsetTop == null)
-        {
-            Fill(GameHost.AuthorPrefab<WeakTip>("GuiPrefab/Tip/TipPanel"), 1);
-            GameHost.AuthorPrefab<WeakTip>("GuiPrefab/Tip/TipPanel").mOffsetTop.AddComponent<UIGrid>();
-        }
-        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
-        GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
-        Fill(GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild"), 1);
-        GameHost.AuthorPrefab<LoadingMaskLayerController>("Prefab/LoadingMaskLayer");
-        SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
-        me = AddPlayer(server, "p1");
+        GameServer.Player player = me = new GameServer.Player { gpId = "p1", loginId = "lp1", areaId = 1, name = "Doctorp1" };
+        player.Add(GameServer.Player.COIN, 50000);
         var extra = new JObject();
-        if (setUp != null)
+        return GameHost.LogIn(player, extra, server =>
         {
-            setUp(server, me, extra);
-        }
-        JObject profile = me.Profile();
-        profile.Merge(extra);
-        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(profile.ToString()));
-        return server;
+            if (setUp != null)
+            {
+                setUp(server, player, extra);
+            }
+        });
     }
-
 
     internal static GameServer.Player AddPlayer(GameServer.Server server, string gpId)
     {
@@ -56,12 +39,6 @@ public class SocietyJobTests : IDisposable
         player.Add(GameServer.Player.COIN, 50000);
         server.players[gpId] = player;
         return player;
-    }
-
-    /// <summary>Runs frames until the condition holds, giving the server's replies real time to arrive.</summary>
-    internal static void Await(Func<bool> done)
-    {
-        GameHost.Await(done);
     }
 
     /// <summary>A command of another player, as the server gets it.</summary>
@@ -84,53 +61,9 @@ public class SocietyJobTests : IDisposable
             go.transform.SetParent(parent.transform);
         }
         T component = go.AddComponent<T>();
-        Fill(component, 3);
+        GameHost.Fill(component, 3);
         go.SetActive(true);
         return component;
-    }
-
-    internal static void Fill(Component component, int depth)
-    {
-        foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            Type type = field.FieldType;
-            if (type == typeof(GameObject))
-            {
-                if (field.GetValue(component) as GameObject == null)
-                {
-                    field.SetValue(component, Child(component, field.Name));
-                }
-            }
-            else if (type == typeof(GameObject[]))
-            {
-                var array = (GameObject[])field.GetValue(component) ?? new GameObject[2];
-                for (int i = 0; i < array.Length; i++)
-                {
-                    array[i] = Child(component, field.Name + i);
-                }
-                field.SetValue(component, array);
-            }
-            else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && depth > 0
-                && (type.Assembly == typeof(UILabel).Assembly || type.Assembly == typeof(GameManager).Assembly || type == typeof(BoxCollider)))
-            {
-                if (field.GetValue(component) as Component == null)
-                {
-                    Component sub = Child(component, field.Name).AddComponent(type);
-                    field.SetValue(component, sub);
-                    if (type.Assembly == typeof(GameManager).Assembly)
-                    {
-                        Fill(sub, depth - 1);
-                    }
-                }
-            }
-        }
-    }
-
-    static GameObject Child(Component parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go;
     }
 
     GameServer.Server server;
@@ -182,12 +115,12 @@ public class SocietyJobTests : IDisposable
         SocietyPanelController window;
         S_CheckPanelController check = SocietyWindow(out window);
         check.Init(id, null);
-        Await(() => check.mParent.transform.childCount == 1);
+        GameHost.Await(() => check.mParent.transform.childCount == 1);
         Assert.True(check.mApplyBtn.activeSelf);
 
         Click(check.mApplyBtn);
         S_MainPanelController main = window.MainPanel.GetComponent<S_MainPanelController>();
-        Await(() => main.mParent.transform.childCount == 2);
+        GameHost.Await(() => main.mParent.transform.childCount == 2);
         Assert.True(SocietyManager.HasSociety());
         Assert.Equal("Healers", SocietyManager.GetInstance().GetSocietyInfo().societyName);
         Assert.Equal("p2", SocietyManager.GetInstance().GetSocietyInfo().LordGpid);
@@ -210,23 +143,23 @@ public class SocietyJobTests : IDisposable
         S_CheckPanelController check = SocietyWindow(out window);
 
         check.Init(high, null);
-        Await(() => check.mParent.transform.childCount == 1);
+        GameHost.Await(() => check.mParent.transform.childCount == 1);
         Click(check.mApplyBtn);
         EngineLoop.RunFrames(20);
         Assert.Equal(1, Members("p2"));
         Assert.False(SocietyManager.HasSociety());
 
         check.Init(audited, null);
-        Await(() => check.mSocietyItem.mName.text == "Audited");
+        GameHost.Await(() => check.mSocietyItem.mName.text == "Audited");
         Click(check.mApplyBtn);
-        Await(() => check.mCancelBtn.activeSelf);
+        GameHost.Await(() => check.mCancelBtn.activeSelf);
         Assert.False(check.mApplyBtn.activeSelf);
         Assert.Equal(1, SocietyManager.GetInstance().applyCount);
         Assert.False(SocietyManager.HasSociety());
         Assert.Equal(1, Members("p3"));
 
         Click(check.mCancelBtn);
-        Await(() => !check.mCancelBtn.activeSelf);
+        GameHost.Await(() => !check.mCancelBtn.activeSelf);
         Assert.Equal(0, SocietyManager.GetInstance().applyCount);
         Assert.True(check.mApplyBtn.activeSelf);
     }
@@ -250,7 +183,7 @@ public class SocietyJobTests : IDisposable
 
         ChatManager chat = ChatManager.GetInstance();
         chat.CallRevChat();
-        Await(() => notices > 0);
+        GameHost.Await(() => notices > 0);
         EngineLoop.RunFrames(5);
         Assert.True(joined);
         Assert.Equal(2, notices);
@@ -286,12 +219,12 @@ public class SocietyJobTests : IDisposable
             }
         };
         Click(item.mTSBtn);
-        Await(() => requests.Count == 1 && collider.enabled);
+        GameHost.Await(() => requests.Count == 1 && collider.enabled);
         EngineLoop.RunFrames(2);
         Assert.False(info.isTranslated);
         Assert.Equal("bonjour", item.mContent.text);
         Click(item.mTSBtn);
-        Await(() => requests.Count == 2 && collider.enabled);
+        GameHost.Await(() => requests.Count == 2 && collider.enabled);
         Assert.Contains("api.microsofttranslator.com", requests[1]);
         Assert.False(info.isTranslated);
     }

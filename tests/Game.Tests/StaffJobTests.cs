@@ -13,6 +13,8 @@ using Xunit;
 public class StaffJobTests : IDisposable
 {
     Server server;
+    /// <summary>The time the game and the server start from on the map (they share the game's clock there).</summary>
+    readonly long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
     /// <summary>The player's data with the given worker and equipment rows, as the login gives it.</summary>
     void Login(JArray workers, JArray equips, long exp = 0)
@@ -27,7 +29,7 @@ public class StaffJobTests : IDisposable
         {
             player.workers.Add(worker);
         }
-        server = MoneyJobTests.Enter(player, new JObject { ["equipInfo"] = equips });
+        server = GameHost.LogIn(player, new JObject { ["equipInfo"] = equips });
     }
 
     /// <summary>A worker as the profile's "workerInfo" and the recruit list give it.</summary>
@@ -118,8 +120,8 @@ public class StaffJobTests : IDisposable
         // The cash shop's packs, loaded at login from the store server.
         SocketManager.GetInstance().SetSLBIPAddress("127.0.0.1", server.Port);
         ShopManager.GetInstance().LoadAppShopPrice();
-        GameHost.RunUntil(() => ShopManager.GetInstance().GetCashGoodByType(22016) != null, 20000);
-        MoneyJobTests.AuthorPrefab("GuiPrefab/Panel_WorkerAct", typeof(UIPanel), typeof(WorkerSaleController));
+        GameHost.Await(() => ShopManager.GetInstance().GetCashGoodByType(22016) != null);
+        GameHost.AuthorPrefab("GuiPrefab/Panel_WorkerAct", typeof(UIPanel), typeof(WorkerSaleController));
         WorkerSaleManager sale = WorkerSaleManager.GetInstance();
         int deaths = GlobalConfig.GetInstance().deadPromoteCount;
 
@@ -172,7 +174,8 @@ public class StaffJobTests : IDisposable
             server.Start();
             server.players[player.gpId] = player;
             SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
-            GameManager.GetInstance().SetCurrentTime(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            GameManager.GetInstance().SetCurrentTime(now);
+            Server.Clock = () => GameManager.GetInstance().GetCurrentTime();
         });
         // The player's own profile (the map's plots 1 and 3 open), after the managers are cleared
         // as the logout clears them.
@@ -186,40 +189,31 @@ public class StaffJobTests : IDisposable
             QuavaNixClerk clerk = WorldTests.Prefab<QuavaNixClerk>("Clerk/" + id, (QuavaNixObjType)id);
             if (clerk.skillEffect == null)
             {
-                clerk.dragPointTip = WorldTests.Part(clerk.gameObject, "DragTip").AddComponent<Image>();
-                clerk.dragPointRedTip = WorldTests.Part(clerk.gameObject, "DragRedTip").AddComponent<Image>();
-                clerk.bottomLight = WorldTests.Part(clerk.gameObject, "BottomLight");
-                clerk.arrowGo = WorldTests.Part(clerk.gameObject, "Arrow");
-                clerk.skillEffect = WorldTests.Part(clerk.gameObject, "Skill").AddComponent<Anim2DController>();
-                clerk.energyEffect = WorldTests.Part(clerk.gameObject, "Energy").AddComponent<Anim2DController>();
+                clerk.dragPointTip = GameHost.Child(clerk.gameObject, "DragTip").AddComponent<Image>();
+                clerk.dragPointRedTip = GameHost.Child(clerk.gameObject, "DragRedTip").AddComponent<Image>();
+                clerk.bottomLight = GameHost.Child(clerk.gameObject, "BottomLight");
+                clerk.arrowGo = GameHost.Child(clerk.gameObject, "Arrow");
+                clerk.skillEffect = GameHost.Child(clerk.gameObject, "Skill").AddComponent<Anim2DController>();
+                clerk.energyEffect = GameHost.Child(clerk.gameObject, "Energy").AddComponent<Anim2DController>();
             }
         }
         // The person HUD prefab (state icons over a clerk's head).
-        var personHud = Resources.Load<GameObject>("QuavaNixObj/Others/PersonHud");
-        if (personHud.GetComponent<PersonHudController>() == null)
-        {
-            BuildingJobTests.Fill(personHud.AddComponent<PersonHudController>());
-        }
-        // The tip panel a server's cost or reward shows.
-        if (Resources.Load<GameObject>("GuiPrefab/Tip/TipPanel").GetComponent<WeakTip>() == null)
-        {
-            GameObject tip = MoneyJobTests.AuthorPrefab("GuiPrefab/Tip/TipPanel", typeof(UIPanel), typeof(WeakTip));
-            tip.GetComponent<WeakTip>().mOffsetTop.AddComponent<UIGrid>();
-        }
+        GameHost.AuthorPrefab("QuavaNixObj/Others/PersonHud", typeof(PersonHudController));
+        GameHost.Scene(server);
         ClerkManager.GetInstance().InitNetInfo();
         EngineLoop.RunFrames(2);
         return player;
     }
 
     /// <summary>A worker row as the server keeps it, with its state fields.</summary>
-    static JObject OnDuty(string id, int configId)
+    JObject OnDuty(string id, int configId)
     {
         JObject worker = Worker(id, configId, 0);
         worker["status"] = 1;
         worker["energy"] = 100;
         worker["mood"] = 100;
         worker["lastAddTime"] = 0;
-        worker["lastMinusTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        worker["lastMinusTime"] = now;
         return worker;
     }
 
@@ -241,18 +235,18 @@ public class StaffJobTests : IDisposable
         tired.UpdateState(QuavaNixObjState.Work);
         moody.UpdateState(QuavaNixObjState.Work);
 
-        ResearchJobTests.RunGameTimeUntil(() => tired.currentState != QuavaNixObjState.Work);
+        GameHost.RunGameTimeUntil(() => tired.currentState != QuavaNixObjState.Work);
         Assert.Equal(QuavaNixObjState.Tied, tired.currentState);
         Assert.Equal(rest - 1, tired.energy);
         Assert.Equal(QuavaNixObjState.Work, moody.currentState);
 
-        ResearchJobTests.RunGameTimeUntil(() => moody.currentState != QuavaNixObjState.Work);
+        GameHost.RunGameTimeUntil(() => moody.currentState != QuavaNixObjState.Work);
         Assert.Equal(QuavaNixObjState.Strike, moody.currentState);
         Assert.True(moody.isStrike);
-        ResearchJobTests.Await(() => (int)player.workers[1]["status"] == 4);
+        GameHost.Await(() => (int)player.workers[1]["status"] == 4);
 
         Assert.True(ClerkManager.GetInstance().PrizeClerk(moody));
-        ResearchJobTests.Await(() => moody.currentState == QuavaNixObjState.Normal);
+        GameHost.Await(() => moody.currentState == QuavaNixObjState.Normal);
         Assert.False(moody.isStrike);
         Assert.Equal(moody.config.maxMood, moody.mood.current);
         Assert.Equal(5000 - PlayerInfo.GetInstance().GetCurrentWorkerReward(), KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
@@ -273,7 +267,7 @@ public class StaffJobTests : IDisposable
         ClerkManager.GetInstance().StopWork(info.clerk);
         Assert.Equal(QuavaNixObjState.Move, info.currentState);
         Assert.Equal(string.Empty, info.myBuildId);
-        ResearchJobTests.Await(() => (string)player.workers[0]["buildId"] == "");
+        GameHost.Await(() => (string)player.workers[0]["buildId"] == "");
     }
 
     /// <summary>
@@ -290,12 +284,12 @@ public class StaffJobTests : IDisposable
         var panel = new GameObject("Panel_Recruit");
         panel.AddComponent<UIComponent>();
         var template = new GameObject("Item");
-        BuildingJobTests.Fill(template.AddComponent<RecruitItemController>());
+        GameHost.Fill(template.AddComponent<RecruitItemController>());
         RecruitItemController item = RecruitItemController.Create(template, panel, panel.AddComponent<PanelRecruitController>(),
             new PanelRecruitController.RecruitData(JsonValue.Parse(offer.ToString())));
 
         item.OnRecruitClick(null);
-        ResearchJobTests.Await(() => ClerkManager.GetInstance().GetMyTotalClerkNum() == 1);
+        GameHost.Await(() => ClerkManager.GetInstance().GetMyTotalClerkNum() == 1);
         ClerkInfo info = ClerkManager.GetInstance().GetClerkInfo("w9");
         Assert.NotNull(info.clerk);
         Assert.Equal(5000 - 300, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
@@ -310,7 +304,6 @@ public class StaffJobTests : IDisposable
     [Fact]
     public void AStudyComesBackFromTheServersTimesCappedAtItsLength()
     {
-        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         JArray skills = JArray.Parse("[{buildId:11001,exp:0},{buildId:11002,exp:0}]");
         JObject running = OnDuty("w1", 21001), over = OnDuty("w2", 21001);
         running["skillInfo"] = skills;
@@ -332,11 +325,11 @@ public class StaffJobTests : IDisposable
     [Fact]
     public void ARuneRunningAtLoginIsInForceUntilItEnds()
     {
-        long end = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 120;
+        long end = now + 120;
         EnterMapWith(new JObject { ["runeInfo"] = new JArray(new JObject { ["id"] = 43001, ["expireAt"] = end }) }, new JObject[0]);
         Assert.True(RuneManager.instance.HasRune(GoodsEffectType.CureCoinAdd));
 
-        ResearchJobTests.RunGameTimeUntil(() => !RuneManager.instance.HasRune(GoodsEffectType.CureCoinAdd));
+        GameHost.RunGameTimeUntil(() => !RuneManager.instance.HasRune(GoodsEffectType.CureCoinAdd));
         Assert.True(GameManager.GetInstance().GetCurrentTime() >= end);
     }
 }

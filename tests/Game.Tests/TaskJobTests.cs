@@ -161,7 +161,10 @@ public class TaskJobTests
         GameServer.Player player = TaskScene.Enter();
         GameServer.TaskHandlers.State(player)["signInCount"] = 3;
         TaskScene.GiveProfile("'isSigned':0,'signInCount':3");
-        List<DailySignConfig> month = DailySignManager.GetInstance().GetDailySignConfigByMonth(DateTime.UtcNow.Month);
+        // The server's calendar month, on a clock that stands still for the test.
+        long now = GameServer.Server.Now();
+        GameServer.Server.Clock = () => now;
+        List<DailySignConfig> month = DailySignManager.GetInstance().GetDailySignConfigByMonth(DateTimeOffset.FromUnixTimeSeconds(now).Month);
         DailySignItem day4 = SceneContent.Build<DailySignItem>(typeof(SphereCollider));
         day4.Init(month[3]);
         DailySignItem day5 = SceneContent.Build<DailySignItem>(typeof(SphereCollider));
@@ -169,7 +172,7 @@ public class TaskJobTests
 
         SceneContent.Click(day5.gameObject);
         SceneContent.Click(day4.gameObject);
-        SceneContent.RunUntil(() => DailySignManager.GetInstance().isSigned);
+        GameHost.RunUntil(() => DailySignManager.GetInstance().isSigned);
         Assert.Equal(4, DailySignManager.GetInstance().signInCount);
         Assert.Equal(month[3].rewardInfo.GetItems()[0].num, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
 
@@ -184,7 +187,7 @@ public class TaskJobTests
         // Task 1 (upgrade rooms twice, 500 coins) is done; one skip a day.
         Login("'mainlineId':1,'mainlineValue':2,'skipTimes':0");
         SceneContent.AuthorDialogPrefab();
-        AuthorPanel<MainLinePanelController>("GuiPrefab/MainLine/Panel_MainLine");
+        GameHost.AuthorPanel<MainLinePanelController>("GuiPrefab/MainLine/Panel_MainLine");
         MainLinePanelController panel = MainLinePanelController.Create();
 
         SceneContent.Click(panel.mConfimBtn);
@@ -205,8 +208,8 @@ public class TaskJobTests
     public void AnInvalidRedeemCodeIsToldAndStaysToBeCorrected()
     {
         Login("'bagInfo':[]");
-        AuthorTipLine();
-        AuthorPanel<RedeemCodePanelCtrl>("GuiPrefab/Panel_RedeemCode");
+        GameHost.AuthorTipLine();
+        GameHost.AuthorPanel<RedeemCodePanelCtrl>("GuiPrefab/Panel_RedeemCode");
         RedeemCodePanelCtrl panel = RedeemCodePanelCtrl.Create();
         panel.input.value = " NOPE1 ";
 
@@ -226,7 +229,7 @@ public class TaskJobTests
         TaskScene.GiveProfile("'bagInfo':[]");
         GameManager.GetInstance().SetCurrentTime(now);
         GameHost.RunUntil(() => ShopManager.GetInstance().IsHaveGift());
-        AuthorPanel<UpdateGiftController>("GuiPrefab/Panel_UpdateGift");
+        GameHost.AuthorPanel<UpdateGiftController>("GuiPrefab/Panel_UpdateGift");
 
         UpdateGiftController panel = UpdateGiftController.Create();
         Assert.Equal("v2", panel.tips.text);
@@ -263,7 +266,7 @@ public class TaskJobTests
             .Invoke(ClerkManager.GetInstance(), null);
         ClerkManager.GetInstance().CreateAClerk(info);
         GameObject template = new GameObject("ExpBoxItem");
-        Fill(template.AddComponent<ExpBoxItemController>(), template);
+        GameHost.Fill(template.AddComponent<ExpBoxItemController>(), 0, true);
         template.GetComponent<ExpBoxItemController>().addBt.AddComponent<BoxCollider>();
 
         ExpBoxItemController row = ExpBoxItemController.Create(template, new GameObject("Grid"), info);
@@ -273,55 +276,6 @@ public class TaskJobTests
         Assert.Equal(3, ClerkManager.GetInstance().GetClerkInfo("xb1").level);
         Assert.Equal(80, ClerkManager.GetInstance().GetClerkInfo("xb1").exp);
         Assert.StartsWith("80/", row.expLab.text);
-    }
-
-    /// <summary>
-    /// A panel prefab (an engine asset, not in the project) as the code expects it: the script on the
-    /// root with its UIComponent and its parts.
-    /// </summary>
-    static T AuthorPanel<T>(string path) where T : MonoBehaviour
-    {
-        var prefab = (GameObject)Resources.Load(path);
-        T panel = prefab.GetComponent<T>();
-        if (panel == null)
-        {
-            prefab.AddComponent<UIComponent>();
-            panel = prefab.AddComponent<T>();
-            Fill(panel, prefab);
-        }
-        return panel;
-    }
-
-    /// <summary>Each object field a child carrying a label, each widget field a child with it.</summary>
-    static void Fill(Component owner, GameObject go)
-    {
-        foreach (System.Reflection.FieldInfo field in owner.GetType().GetFields())
-        {
-            var child = new GameObject(field.Name);
-            child.transform.SetParent(go.transform);
-            if (field.FieldType == typeof(GameObject))
-            {
-                child.AddComponent<UILabel>();
-                field.SetValue(owner, child);
-            }
-            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
-            {
-                field.SetValue(owner, child.AddComponent(field.FieldType));
-            }
-        }
-    }
-
-    /// <summary>The line a weak tip shows, as its prefab holds it.</summary>
-    static void AuthorTipLine()
-    {
-        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
-        GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
-        TipChildController line = GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild");
-        if (line.mContent == null)
-        {
-            line.mContent = new GameObject("Content").AddComponent<UILabel>();
-            line.mContent.transform.SetParent(line.transform);
-        }
     }
 
     /// <summary>The main scene's box bars (ExpBoxTimerManager with its two bars and fill images).</summary>
@@ -362,52 +316,12 @@ public static class TaskScene
         modules.Clear(true);
         // The same player as the last run, known before this run's first request goes out.
         PlayerInfo.GetInstance().RefreshData(JsonValue.Parse("{\"gpId\":\"p1\",\"name\":\"Dr\",\"nextResetTime\":" + Tomorrow() + "}"));
-        var mask = (GameObject)Resources.Load("Prefab/LoadingMaskLayer");
-        if (mask.GetComponent<LoadingMaskLayerController>() == null)
-        {
-            mask.AddComponent<UIPanel>();
-            mask.AddComponent<LoadingMaskLayerController>();
-        }
-        if (SeekletManager.GetInstance() == null)
-        {
-            var seeklets = new GameObject("SeekletManager");
-            seeklets.SetActive(false);
-            seeklets.AddComponent<SeekletManager>().ysArray = new[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "test" } };
-            seeklets.SetActive(true);
-        }
-        var tips = (GameObject)Resources.Load("GuiPrefab/Tip/TipPanel");
-        if (tips.GetComponent<WeakTip>() == null)
-        {
-            // The reward tip panel a server reward shows.
-            tips.AddComponent<UIPanel>();
-            WeakTip tip = tips.AddComponent<WeakTip>();
-            tip.mOffsetTop = Part(tips, "Top");
-            tip.mOffsetTop.AddComponent<UIGrid>();
-            tip.mOffsetBottom = Part(tips, "Bottom");
-            tip.mOffsetCenter = Part(tips, "Center");
-            tip.mRewardParent = Part(tips, "Reward");
-        }
-        if (TipManager.GetInstance() == null)
-        {
-            new GameObject("TipManager").AddComponent<TipManager>();
-        }
-        if (GameObject.Find("KnapsackTools") == null)
-        {
-            // The main scene's item-group ranges (inspector data): equipment ids 5xxxx as in GameConfigEquip.
-            var tools = new GameObject("KnapsackTools");
-            tools.SetActive(false);
-            tools.AddComponent<KnapsackTools>().Group = new List<KnapsackGroup>
-            {
-                new KnapsackGroup { type = KnapGroup.Equip, id = 50000, maxId = 59999 },
-            };
-            tools.SetActive(true);
-        }
         GameHost.LoadConfigs();
         server = new GameServer.Server(0);
         server.Start();
+        GameHost.Scene(server);
         var player = new GameServer.Player { gpId = "p1", name = "Dr" };
         server.players[player.gpId] = player;
-        PlatformMetaData.Instance.topSLBPort = server.Port;
         SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
         return player;
     }
@@ -418,13 +332,6 @@ public static class TaskScene
         return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 24 * 3600;
     }
 
-
-    static GameObject Part(GameObject parent, string name)
-    {
-        var part = new GameObject(name);
-        part.transform.SetParent(parent.transform);
-        return part;
-    }
 
     /// <summary>The player's data as "fetch_player_info" carries the gameProfile (quotes written as ').</summary>
     public static void GiveProfile(string profile)

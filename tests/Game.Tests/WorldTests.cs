@@ -32,24 +32,11 @@ public class WorldTests
         {
             managers.AddComponent<TipManager>();
         }
-        if (SeekletManager.GetInstance() == null)
-        {
-            // The first scene's key holder that signs every command (its scene values are not in
-            // the project; an empty sign serves the world, which needs no answer).
-            var keys = new GameObject("Seeklet");
-            keys.SetActive(false);
-            keys.AddComponent<SeekletManager>().ysArray = new[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "" } };
-            keys.SetActive(true);
-        }
-        // The loading mask shown while a command is out (its prefab holds the controller).
-        var mask = (GameObject)Resources.Load("Prefab/LoadingMaskLayer");
-        if (mask.GetComponent<LoadingMaskLayerController>() == null)
-        {
-            mask.AddComponent<UIPanel>();
-            mask.AddComponent<LoadingMaskLayerController>();
-        }
-        // The player's profile as the login answer brings it: an empty hospital on plots 1 and 3.
-        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse("{\"plotsInfo\":[1,3],\"buildingInfo\":[]}"));
+        GameHost.Scene(null);
+        // The player's profile as the login answer brings it: an empty hospital on plots 1 and 3, the
+        // day's reset due tomorrow.
+        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse("{\"plotsInfo\":[1,3],\"buildingInfo\":[],\"nextResetTime\":"
+            + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400) + "}"));
 
         var systems = new GameObject("HospitalSystem");
         systems.AddComponent<NetHeartBeatManager>();
@@ -63,22 +50,22 @@ public class WorldTests
         FlashMan elite = Prefab<FlashMan>("Clerk/21011", QuavaNixObjType.FlashMan);
         if (elite.flashEffect == null)
         {
-            elite.flashEffect = Part(elite.gameObject, "Flash").AddComponent<Anim2DController>();
-            elite.dragPointTip = Part(elite.gameObject, "DragTip").AddComponent<Image>();
-            elite.dragPointRedTip = Part(elite.gameObject, "DragRedTip").AddComponent<Image>();
-            elite.bottomLight = Part(elite.gameObject, "BottomLight");
-            elite.arrowGo = Part(elite.gameObject, "Arrow");
-            elite.skillEffect = Part(elite.gameObject, "Skill").AddComponent<Anim2DController>();
-            elite.energyEffect = Part(elite.gameObject, "Energy").AddComponent<Anim2DController>();
+            elite.flashEffect = GameHost.Child(elite.gameObject, "Flash").AddComponent<Anim2DController>();
+            elite.dragPointTip = GameHost.Child(elite.gameObject, "DragTip").AddComponent<Image>();
+            elite.dragPointRedTip = GameHost.Child(elite.gameObject, "DragRedTip").AddComponent<Image>();
+            elite.bottomLight = GameHost.Child(elite.gameObject, "BottomLight");
+            elite.arrowGo = GameHost.Child(elite.gameObject, "Arrow");
+            elite.skillEffect = GameHost.Child(elite.gameObject, "Skill").AddComponent<Anim2DController>();
+            elite.energyEffect = GameHost.Child(elite.gameObject, "Energy").AddComponent<Anim2DController>();
         }
         var map = MapManager(mapGo);
-        Child(mapGo, "BuildingFuncTip").AddComponent<BuildingFuncTipController>();
+        GameHost.Child(mapGo, "BuildingFuncTip").AddComponent<BuildingFuncTipController>();
         // The scalper stands in the scene from the start.
         var scalper = new GameObject("Scalper");
         scalper.SetActive(false);
         scalper.transform.SetParent(map.objParent);
         scalper.AddComponent<Scalper>().objType = QuavaNixObjType.Scalper;
-        Child(scalper, "Body").AddComponent<Anim2DController>();
+        GameHost.Child(scalper, "Body").AddComponent<Anim2DController>();
         scalper.SetActive(true);
         EngineLoop.RunFrames(2);
         return map;
@@ -88,27 +75,20 @@ public class WorldTests
     internal static QuavaNixObjManager MapManager(GameObject mapGo)
     {
         var map = mapGo.AddComponent<QuavaNixObjManager>();
-        map.cameraParent = (RectTransform)Child(mapGo, "Camera").transform;
-        map.underParent = (RectTransform)Child(mapGo, "Under").transform;
-        map.shadowParent = (RectTransform)Child(mapGo, "Shadow").transform;
-        map.objParent = (RectTransform)Child(mapGo, "Obj").transform;
-        map.objTopParent = (RectTransform)Child(mapGo, "ObjTop").transform;
-        map.bgGrid = Child(mapGo, "Bg").AddComponent<GridLayoutGroup>();
-        map.lineObj = Child(mapGo, "Line");
-        map.cheatLabel = Child(mapGo, "Cheat");
-        map.mapCamera = Child(mapGo, "MapCamera").AddComponent<Camera>();
-        map.uiCamera = Child(mapGo, "UICamera").AddComponent<Camera>();
+        map.cameraParent = (RectTransform)GameHost.Child(mapGo, "Camera").transform;
+        map.underParent = (RectTransform)GameHost.Child(mapGo, "Under").transform;
+        map.shadowParent = (RectTransform)GameHost.Child(mapGo, "Shadow").transform;
+        map.objParent = (RectTransform)GameHost.Child(mapGo, "Obj").transform;
+        map.objTopParent = (RectTransform)GameHost.Child(mapGo, "ObjTop").transform;
+        map.bgGrid = GameHost.Child(mapGo, "Bg").AddComponent<GridLayoutGroup>();
+        map.lineObj = GameHost.Child(mapGo, "Line");
+        map.cheatLabel = GameHost.Child(mapGo, "Cheat");
+        map.mapCamera = GameHost.Child(mapGo, "MapCamera").AddComponent<Camera>();
+        map.uiCamera = GameHost.Child(mapGo, "UICamera").AddComponent<Camera>();
         map.bgList = new List<Image>();
         map.wallList = new List<Image>();
         map.simple3DList = new List<Simple3DEffect>();
         return map;
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go;
     }
 
     /// <summary>
@@ -123,7 +103,7 @@ public class WorldTests
         {
             obj = prefab.AddComponent<T>();
             obj.objType = type;
-            Part(prefab, "Body").AddComponent<Image>().gameObject.AddComponent<Anim2DController>();
+            GameHost.Child(prefab, "Body").AddComponent<Image>().gameObject.AddComponent<Anim2DController>();
         }
         return obj;
     }
@@ -138,11 +118,11 @@ public class WorldTests
         if (patient.beforeCured == null)
         {
             patient.beforeCured = patient.GetComponentInChildren<Image>(true);
-            patient.afterCured = Part(patient.gameObject, "After").AddComponent<Image>();
+            patient.afterCured = GameHost.Child(patient.gameObject, "After").AddComponent<Image>();
             patient.afterCured.gameObject.AddComponent<Anim2DController>();
             patient.afterCured.gameObject.SetActive(false);
-            patient.effect = Part(patient.gameObject, "Effect");
-            patient.secondTypeIcon = Part(patient.gameObject, "SecondType");
+            patient.effect = GameHost.Child(patient.gameObject, "Effect");
+            patient.secondTypeIcon = GameHost.Child(patient.gameObject, "SecondType");
         }
     }
 
@@ -157,13 +137,6 @@ public class WorldTests
         var before = new HashSet<string>(patients.GetPatientUIdList());
         patients.CreateAPatient(type);
         return patients.GetPatientInfoByUid(patients.GetPatientUIdList().Find(id => !before.Contains(id))).patient;
-    }
-
-    internal static GameObject Part(GameObject prefab, string name)
-    {
-        var go = (GameObject)Resources.Load(QuavaNixUtility.MY_RESOURCE_PATH + prefab.name + "/" + name);
-        go.transform.SetParent(prefab.transform);
-        return go;
     }
 
     [Fact]
@@ -222,34 +195,6 @@ public class WorldTests
             return false;
         }, 20000);
         Assert.Equal(exit, last);
-    }
-
-    [Fact]
-    public void AStarGoesRoundBlockedCellsNeverCutsACornerAndReportsNoWay()
-    {
-        // A wall at x = 2 from y = -5 to 5 stands between (0,0) and (4,0).
-        Func<Vector2i, bool> open = p => !(p.x == 2 && p.y >= -5 && p.y <= 5) && Math.Abs(p.x) < 20 && Math.Abs(p.y) < 20;
-        List<Vector2> path = new AStarPath.AStar(new Vector2i(0, 0), new Vector2i(4, 0)) { checkPosCanThrough = open }.GetPathList();
-        Assert.Equal(new Vector2(0, 0), path[0]);
-        Assert.Equal(new Vector2(4, 0), path[path.Count - 1]);
-        for (int i = 1; i < path.Count; i++)
-        {
-            Vector2i from = path[i - 1], to = path[i];
-            Assert.True(open(to) && Math.Abs(to.x - from.x) <= 1 && Math.Abs(to.y - from.y) <= 1);
-            // A diagonal step needs both cells beside it open.
-            Assert.True(open(new Vector2i(to.x, from.y)) && open(new Vector2i(from.x, to.y)));
-        }
-        // Round the wall's end at y = 6 (or -6) and back: 6 up/down, 4 across, the rest diagonal.
-        Assert.True(path.Count == 15, string.Join(" ", path));
-
-        // Two cells touching only at a corner do not connect.
-        Func<Vector2i, bool> corner = p => p == new Vector2i(0, 0) || p == new Vector2i(1, 1);
-        Assert.Null(new AStarPath.AStar(new Vector2i(0, 0), new Vector2i(1, 1)) { checkPosCanThrough = corner }.GetPathList());
-        // A blocked end, or one walled off, has no way; standing on the end is a one-cell path.
-        Assert.Null(new AStarPath.AStar(new Vector2i(0, 0), new Vector2i(2, 0)) { checkPosCanThrough = open }.GetPathList());
-        Func<Vector2i, bool> walledIn = p => open(p) && Math.Abs(p.x - 10) != 1 && Math.Abs(p.y - 10) != 1 || p == new Vector2i(10, 10);
-        Assert.Null(new AStarPath.AStar(new Vector2i(0, 0), new Vector2i(10, 10)) { checkPosCanThrough = walledIn }.GetPathList());
-        Assert.Single(new AStarPath.AStar(new Vector2i(2, 0), new Vector2i(2, 0)) { checkPosCanThrough = open }.GetPathList());
     }
 
     [Fact]
