@@ -15,21 +15,6 @@ public class BuildingJobTests
     /// </summary>
     static Player Login(JArray buildings, int warehouseCapacity)
     {
-        GameHost.StartAndLoadConfigs();
-        // The managers hold the previous session's player until the return to the login clears them.
-        GameModuleManager.GetInstance().ClearData();
-        // What each building prefab holds for its info (prefabs are engine assets, not in the project).
-        foreach (int id in new[] { 13001, 13004 })
-        {
-            var prefab = Resources.Load<GameObject>("QuavaNixObj/Building/" + id);
-            if (prefab.GetComponent<QuavaNixBuilding>() == null)
-            {
-                prefab.AddComponent<QuavaNixBuilding>().objType = (QuavaNixObjType)id;
-            }
-        }
-        var server = new Server(0);
-        server.Start();
-        GameHost.Scene(server);
         var player = new Player { gpId = "p1", name = "Doctor", warehouseCapacity = warehouseCapacity };
         player.Add(Player.COIN, 5000);
         player.Add(Player.EXP, 300);
@@ -37,12 +22,16 @@ public class BuildingJobTests
         {
             player.buildings.Add(building.DeepClone());
         }
-        server.players[player.gpId] = player;
-        SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
-        // The login's replies set the game clock to the server's time.
-        GameManager.GetInstance().SetCurrentTime(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
-        JObject profile = player.Profile();
-        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(profile.ToString()));
+        GameHost.LogIn(player, null, server =>
+        {
+            // What each building prefab holds for its info (prefabs are engine assets, not in the project).
+            foreach (int id in new[] { 13001, 13004 })
+            {
+                GameHost.AuthorPrefab<QuavaNixBuilding>("QuavaNixObj/Building/" + id).objType = (QuavaNixObjType)id;
+            }
+            // The login's replies set the game clock to the server's time.
+            GameManager.GetInstance().SetCurrentTime(GameServer.Server.Now());
+        });
         return player;
     }
 

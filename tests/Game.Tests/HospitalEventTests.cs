@@ -439,6 +439,7 @@ public class HospitalEventTests
             server.Start();
             SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
             GameManager.GetInstance().SetCurrentTime(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            GameServer.Server.Clock = () => GameManager.GetInstance().GetCurrentTime();
         });
         GameHost.AuthorPrefab("QuavaNixObj/Others/PersonHud", typeof(PersonHudController));
         Scalper scalper = Scalper.instance;

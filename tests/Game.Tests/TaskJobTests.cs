@@ -114,6 +114,8 @@ public class TaskJobTests
         TaskScene.GiveProfile("'bagInfo':[{'type':100003,'num':150}],'donateCoinBoxInfo':" + box.ToString(Formatting.None)
             + ",'donateExpBoxInfo':{'level':1,'produceExp':0,'lastProduceExpTime':" + now + "}");
         GameManager.GetInstance().SetCurrentTime(now);
+        // The server reads the game's clock, so the box fills by game time on both sides.
+        GameServer.Server.Clock = () => GameManager.GetInstance().GetCurrentTime();
         ExpBoxTimerManager bars = BuildBars();
 
         EngineLoop.RunFrames(40);
@@ -260,6 +262,7 @@ public class TaskJobTests
         GameServer.TaskHandlers.State(player)["donateExpBoxInfo"] = box;
         TaskScene.GiveProfile("'donateExpBoxInfo':" + box.ToString(Formatting.None));
         GameManager.GetInstance().SetCurrentTime(now);
+        GameServer.Server.Clock = () => GameManager.GetInstance().GetCurrentTime();
         ClerkInfo info = new ClerkInfo(JsonValue.Parse(worker.ToString()));
         // The map's build (ClerkManager.InitNetInfo) groups the clerk types before it adds the clerks.
         typeof(ClerkManager).GetMethod("InitTypeGroupClerk", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
