@@ -199,7 +199,6 @@ public class StaffJobTests : IDisposable
         }
         // The person HUD prefab (state icons over a clerk's head).
         GameHost.AuthorPrefab("QuavaNixObj/Others/PersonHud", typeof(PersonHudController));
-        GameHost.Scene(server);
         ClerkManager.GetInstance().InitNetInfo();
         EngineLoop.RunFrames(2);
         return player;
