@@ -4,13 +4,27 @@ using Xunit;
 
 public class AdsJobTests
 {
+    /// <summary>
+    /// The AppLovin listener object, made once per run by its static constructor and kept across
+    /// scenes, as the engine would keep it (the ad networks' state outlives a test's engine).
+    /// </summary>
+    static void AppLovinListener()
+    {
+        AppLovinManager.noop();
+        if (GameObject.Find("AppLovinManager") == null)
+        {
+            new GameObject("AppLovinManager").AddComponent<AppLovinManager>();
+        }
+    }
+
     [Fact]
     public void AnOfflineAdPlaysTheFirstReadyRewardedVideoAndEndsOnce()
     {
         GameHost.StartAndLoadConfigs();
+        AppLovinListener();
         int ended = 0;
         AdsManager.GetInstance().ShowAd(AdsManager.ADType.Offline, () => ended++);
-        GameHost.RunUntil(() => ended > 0, 10);
+        GameHost.RunUntil(() => ended > 0);
         EngineLoop.RunFrames(3);
         Assert.Equal(1, ended);
     }
@@ -20,36 +34,24 @@ public class AdsJobTests
     {
         GameHost.StartAndLoadConfigs();
         JobScene.GiveProfile("{\"gpId\":\"p1\",\"watchedAdvCount\":0}");
-        // The AppLovin listener object, made once per run by its static constructor and kept
-        // across scenes, as the engine would keep it.
-        AppLovinManager.noop();
-        if (GameObject.Find("AppLovinManager") == null)
-        {
-            new GameObject("AppLovinManager").AddComponent<AppLovinManager>();
-        }
+        AppLovinListener();
         GameServer.AdsHandlers.weights = new[] { 0, 100, 0, 0 };
         SocketManager.GetInstance().SetSLBIPAddress("127.0.0.1", JobScene.server.Port);
         try
         {
             AdsManager ads = AdsManager.GetInstance();
             ads.UpdateSortWeight();
-            // The reply comes over the socket in real time; frames run far faster.
-            var waited = System.Diagnostics.Stopwatch.StartNew();
-            while (UnityAdsHelper.GetInstance().SortWeight != 0 && waited.Elapsed.TotalSeconds < 10)
-            {
-                EngineLoop.RunFrame();
-                System.Threading.Thread.Sleep(2);
-            }
+            GameHost.Await(() => UnityAdsHelper.GetInstance().SortWeight == 0);
             Assert.Equal(0, UnityAdsHelper.GetInstance().SortWeight);
             Assert.False(UnityAdsHelper.GetInstance().IsRewardVideoReady());
             ads.LoadAds();
-            GameHost.RunUntil(() => ads.IsRewardVideoReady(), 10);
+            GameHost.RunUntil(() => ads.IsRewardVideoReady());
 
             bool ended = false;
             ads.ShowAd(AdsManager.ADType.GetDiamond, () => ended = true);
             // The shown video is used up: nothing is ready until AppLovin reports its reload.
             Assert.False(ads.IsRewardVideoReady());
-            GameHost.RunUntil(() => ended, 10);
+            GameHost.RunUntil(() => ended);
         }
         finally
         {
@@ -65,7 +67,7 @@ public class AdsJobTests
     {
         GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
         GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
-        SocietyJobTests.Fill(GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild"), 1);
+        GameHost.Fill(GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild"), 1);
     }
 
     [Fact]
@@ -79,20 +81,20 @@ public class AdsJobTests
             var go = new GameObject("AdvertisingVehicles");
             go.SetActive(false);
             QuavaNix.AdvertisingVehicles car = go.AddComponent<QuavaNix.AdvertisingVehicles>();
-            car.hasTip = ChallengeJobTests.Part(go, "Tip");
-            car.hasDiamond = ChallengeJobTests.Part(go, "Diamond");
-            car.hasMoney = ChallengeJobTests.Part(go, "Money");
+            car.hasTip = GameHost.Child(go, "Tip");
+            car.hasDiamond = GameHost.Child(go, "Diamond");
+            car.hasMoney = GameHost.Child(go, "Money");
             go.SetActive(true);
             AdsManager ads = AdsManager.GetInstance();
             GameServer.Player player = server.players["p1"];
             for (int i = 0; i < 2; i++)
             {
                 car.WhatchADEnd();
-                SceneContent.RunUntil(() => ads.watchedAdv);
+                GameHost.RunUntil(() => ads.watchedAdv);
                 Assert.Equal(i == 0, car.hasDiamond.activeSelf);
                 Assert.Equal(i == 1, car.hasMoney.activeSelf);
                 car.OnEventClick(go);
-                SceneContent.RunUntil(() => !ads.watchedAdv);
+                GameHost.RunUntil(() => !ads.watchedAdv);
             }
             Assert.True(ads.IsMax());
             Assert.Equal(GlobalConfig.GetInstance().maxAdvCount, (int)GameServer.AdsHandlers.State(player)["watchedAdvCount"]);

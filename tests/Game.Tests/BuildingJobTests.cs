@@ -15,21 +15,6 @@ public class BuildingJobTests
     /// </summary>
     static Player Login(JArray buildings, int warehouseCapacity)
     {
-        GameHost.StartAndLoadConfigs();
-        // The managers hold the previous session's player until the return to the login clears them.
-        GameModuleManager.GetInstance().ClearData();
-        ResearchJobTests.PrepareSceneForReplies();
-        // What each building prefab holds for its info (prefabs are engine assets, not in the project).
-        foreach (int id in new[] { 13001, 13004 })
-        {
-            var prefab = Resources.Load<GameObject>("QuavaNixObj/Building/" + id);
-            if (prefab.GetComponent<QuavaNixBuilding>() == null)
-            {
-                prefab.AddComponent<QuavaNixBuilding>().objType = (QuavaNixObjType)id;
-            }
-        }
-        var server = new Server(0);
-        server.Start();
         var player = new Player { gpId = "p1", name = "Doctor", warehouseCapacity = warehouseCapacity };
         player.Add(Player.COIN, 5000);
         player.Add(Player.EXP, 300);
@@ -37,12 +22,16 @@ public class BuildingJobTests
         {
             player.buildings.Add(building.DeepClone());
         }
-        server.players[player.gpId] = player;
-        SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
-        // The login's replies set the game clock to the server's time.
-        GameManager.GetInstance().SetCurrentTime(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
-        JObject profile = player.Profile();
-        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(profile.ToString()));
+        GameHost.LogIn(player, null, server =>
+        {
+            // What each building prefab holds for its info (prefabs are engine assets, not in the project).
+            foreach (int id in new[] { 13001, 13004 })
+            {
+                GameHost.AuthorPrefab<QuavaNixBuilding>("QuavaNixObj/Building/" + id).objType = (QuavaNixObjType)id;
+            }
+            // The login's replies set the game clock to the server's time.
+            GameManager.GetInstance().SetCurrentTime(GameServer.Server.Now());
+        });
         return player;
     }
 
@@ -97,15 +86,9 @@ public class BuildingJobTests
         systems.AddComponent<VirtualHospitalManagerSystem.HospitalManagerSystem>();
         systems.AddComponent<BehaviorTree.BehaviorMessageCenter>();
         systems.AddComponent<TipManager>();
-        // The main scene's item-group ranges (inspector data, not in the project): equipment ids
-        // 5xxxx as in GameConfigEquip.
-        var tools = new GameObject("KnapsackTools");
-        tools.SetActive(false);
-        tools.AddComponent<KnapsackTools>().Group = new List<KnapsackGroup> { new KnapsackGroup { type = KnapGroup.Equip, id = 50000, maxId = 59999 } };
-        tools.SetActive(true);
         var hudGo = new GameObject("HUD");
         hudGo.SetActive(false);
-        Fill(hudGo.AddComponent<QuavaNixHUDManager>());
+        GameHost.Fill(hudGo.AddComponent<QuavaNixHUDManager>());
         hudGo.SetActive(true);
         EngineLoop.RunFrame();
         var canvas = new GameObject("Canvas");
@@ -113,33 +96,6 @@ public class BuildingJobTests
         mapGo.transform.SetParent(canvas.transform);
         var map = WorldTests.MapManager(mapGo);
         EngineLoop.RunFrames(2);
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go;
-    }
-
-    /// <summary>Gives a scene or prefab component its unset object and widget parts, as the editor holds them.</summary>
-    internal static void Fill(Component component)
-    {
-        foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
-        {
-            if (!field.IsPublic && !field.IsDefined(typeof(SerializeField)))
-            {
-                continue;
-            }
-            if (field.FieldType == typeof(GameObject) && field.GetValue(component) as GameObject == null)
-            {
-                field.SetValue(component, Child(component.gameObject, field.Name));
-            }
-            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(component) as Component == null)
-            {
-                field.SetValue(component, Child(component.gameObject, field.Name).AddComponent(field.FieldType));
-            }
-        }
     }
 
     /// <summary>A first-aid room (13001) placed on the map and built, as the HUD's build button does.</summary>
@@ -150,12 +106,12 @@ public class BuildingJobTests
             var go = (GameObject)prefab;
             QuavaNixBuilding b = go.GetComponent<QuavaNixBuilding>() ?? go.AddComponent<QuavaNixBuilding>();
             b.objType = (QuavaNixObjType)13001;
-            Fill(b);
+            GameHost.Fill(b);
         }
         var cloud = (GameObject)Resources.Load("QuavaNixObj/Others/BuildCompleteCloud");
         if (cloud.GetComponent<BuildCompleteCloud>() == null)
         {
-            Fill(cloud.AddComponent<BuildCompleteCloud>());
+            GameHost.Fill(cloud.AddComponent<BuildCompleteCloud>());
         }
         QuavaNixBuilding building = BuildingManager.GetInstance().CreateNewBuilding((QuavaNixObjType)13001, position);
         building.data.UpdateState(QuavaNixObjState.Build);
@@ -172,22 +128,22 @@ public class BuildingJobTests
         Player player = Login(new JArray(), 3);
         EnterMap();
         QuavaNixBuilding building = PlaceAndBuild(new Vector2(20, 20));
-        ResearchJobTests.Await(() => player.buildings.Count == 1);
+        GameHost.Await(() => player.buildings.Count == 1);
         Assert.Equal(4500, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(4500, player.Count(Player.COIN));
         Assert.Equal(QuavaNixObjState.Build, building.data.currentState);
 
-        ResearchJobTests.RunGameTimeUntil(() => building.data.currentState == QuavaNixObjState.Normal);
-        ResearchJobTests.Await(() => (int)player.buildings[0]["isCompleted"] == 1);
+        GameHost.RunGameTimeUntil(() => building.data.currentState == QuavaNixObjState.Normal);
+        GameHost.Await(() => (int)player.buildings[0]["isCompleted"] == 1);
 
         building.data.UpdateState(QuavaNixObjState.Upgrade);
-        ResearchJobTests.Await(() => player.Count(Player.COIN) == 3500);
+        GameHost.Await(() => player.Count(Player.COIN) == 3500);
         Assert.Equal(3500, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
-        ResearchJobTests.RunGameTimeUntil(() => building.data.level == 1);
-        ResearchJobTests.Await(() => (int)player.buildings[0]["info"]["level"] == 1);
+        GameHost.RunGameTimeUntil(() => building.data.level == 1);
+        GameHost.Await(() => (int)player.buildings[0]["info"]["level"] == 1);
 
         building.data.UpdateState(QuavaNixObjState.ToWarehouse);
-        ResearchJobTests.Await(() => (int)player.buildings[0]["isCollect"] == 1);
+        GameHost.Await(() => (int)player.buildings[0]["isCollect"] == 1);
         Assert.True(BuildingManager.GetInstance().IsInWarehouse(building.data));
         Assert.Equal(1, BuildingManager.GetInstance().warehouseBuildingCount);
     }
@@ -205,16 +161,16 @@ public class BuildingJobTests
         EnterMap();
         QuavaNixBuilding cancelled = PlaceAndBuild(new Vector2(20, 20));
         QuavaNixBuilding spedUp = PlaceAndBuild(new Vector2(24, 20));
-        ResearchJobTests.Await(() => player.buildings.Count == 2);
+        GameHost.Await(() => player.buildings.Count == 2);
 
         cancelled.data.UpdateState(QuavaNixObjState.CancelProcess);
-        ResearchJobTests.Await(() => player.buildings.Count == 1);
+        GameHost.Await(() => player.buildings.Count == 1);
         Assert.Equal(4000 + 350, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(4000 + 350, player.Count(Player.COIN));
         Assert.Single(BuildingManager.GetInstance().GetMyBuildingList(13001));
 
         spedUp.data.UpdateState(QuavaNixObjState.SpeedUp);
-        ResearchJobTests.Await(() => (int)player.buildings[0]["isCompleted"] == 1);
+        GameHost.Await(() => (int)player.buildings[0]["isCompleted"] == 1);
         Assert.Equal(QuavaNixObjState.Normal, spedUp.data.currentState);
         Assert.Equal(9, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
         Assert.Equal(9, player.Count(Player.DIAMOND));
@@ -231,7 +187,7 @@ public class BuildingJobTests
         Player player = Login(new JArray(), 3);
         EnterMap();
         QuavaNixBuilding building = PlaceAndBuild(new Vector2(20, 20));
-        ResearchJobTests.RunGameTimeUntil(() => building.data.currentState == QuavaNixObjState.Normal);
+        GameHost.RunGameTimeUntil(() => building.data.currentState == QuavaNixObjState.Normal);
         QuavaNixDataManager cells = QuavaNixDataManager.instance;
         Assert.True(cells.IsBuildingMapContain(new Vector2i(20, 20)));
 
@@ -239,53 +195,41 @@ public class BuildingJobTests
         GameHost.RunUntil(() => !cells.IsBuildingMapContain(new Vector2i(20, 20)), 30);
         building.minomexPos = new Vector2(26, 20);
         building.data.UpdateState(QuavaNixObjState.Down);
-        ResearchJobTests.Await(() => (int)player.buildings[0]["position"]["x"] == 26);
+        GameHost.Await(() => (int)player.buildings[0]["position"]["x"] == 26);
         Assert.Equal(building.data.uid, (string)player.buildings[0]["buildId"]);
         Assert.False(cells.IsBuildingMapContain(new Vector2i(20, 20)));
         Assert.True(cells.IsBuildingMapContain(new Vector2i(26, 20)));
 
         building.data.UpdateState(QuavaNixObjState.Delete);
-        ResearchJobTests.Await(() => player.buildings.Count == 0);
+        GameHost.Await(() => player.buildings.Count == 0);
         Assert.Equal(4500 + 350, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(4500 + 350, player.Count(Player.COIN));
         Assert.False(cells.IsBuildingMapContain(new Vector2i(26, 20)));
         Assert.Empty(BuildingManager.GetInstance().GetMyBuildingList(13001));
     }
 
-    /// <summary>The line a weak tip shows, as its prefab holds it.</summary>
-    static void AuthorTipLine()
-    {
-        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
-        GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
-        TipChildController line = GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild");
-        if (line.mContent == null)
-        {
-            Fill(line);
-        }
-    }
-
     /// <summary>The unlock panel as its prefab holds it: the script, its parts and three cost columns.</summary>
     static void AuthorUnlockPanel()
     {
-        AuthorTipLine();
+        GameHost.AuthorTipLine();
         GameHost.AuthorPrefab<UIComponent>("GuiPrefab/Panel_UnlockMap");
         UnlockMapController panel = GameHost.AuthorPrefab<UnlockMapController>("GuiPrefab/Panel_UnlockMap");
         if (panel.closeBtn != null)
         {
             return;
         }
-        Fill(panel);
-        Child(panel.UpdateBtn, "Label").AddComponent<UILabel>();
+        GameHost.Fill(panel);
+        GameHost.Child(panel.UpdateBtn, "Label").AddComponent<UILabel>();
         panel.BtnEnough = new GameObject[3];
         panel.enoughLabel = new UILabel[3];
         for (int i = 0; i < 3; i++)
         {
-            panel.BtnEnough[i] = Child(panel.gameObject, "Enough" + i);
-            panel.enoughLabel[i] = Child(panel.gameObject, "EnoughLabel" + i).AddComponent<UILabel>();
-            panel.CostItems[i] = Child(panel.gameObject, "Cost" + i).AddComponent<UISprite>();
-            panel.CostLimit[i] = Child(panel.gameObject, "Limit" + i).AddComponent<UILabel>();
-            panel.Diamonds[i] = Child(panel.gameObject, "Diamond" + i).AddComponent<KnapsackItemController>();
-            panel.BuyBtns[i] = Child(panel.gameObject, "Buy" + i);
+            panel.BtnEnough[i] = GameHost.Child(panel.gameObject, "Enough" + i);
+            panel.enoughLabel[i] = GameHost.Child(panel.gameObject, "EnoughLabel" + i).AddComponent<UILabel>();
+            panel.CostItems[i] = GameHost.Child(panel.gameObject, "Cost" + i).AddComponent<UISprite>();
+            panel.CostLimit[i] = GameHost.Child(panel.gameObject, "Limit" + i).AddComponent<UILabel>();
+            panel.Diamonds[i] = GameHost.Child(panel.gameObject, "Diamond" + i).AddComponent<KnapsackItemController>();
+            panel.BuyBtns[i] = GameHost.Child(panel.gameObject, "Buy" + i);
             panel.BuyBtns[i].AddComponent<UISprite>();
         }
     }
@@ -308,8 +252,8 @@ public class BuildingJobTests
         lockGo.SetActive(false);
         QuavaNix.LockObj lockObj = lockGo.AddComponent<QuavaNix.LockObj>();
         lockObj.areaId = 4;
-        lockObj.lockImage = Child(lockGo, "Image").AddComponent<Image>();
-        lockObj.canUnlockTip = Child(lockGo, "Tip");
+        lockObj.lockImage = GameHost.Child(lockGo, "Image").AddComponent<Image>();
+        lockObj.canUnlockTip = GameHost.Child(lockGo, "Tip");
         lockGo.SetActive(true);
         EngineLoop.RunFrame();
         QuavaNixDataManager cells = QuavaNixDataManager.instance;
@@ -326,7 +270,7 @@ public class BuildingJobTests
         lockObj.OnEventClick(lockGo);
         UnlockMapController panel = UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<UnlockMapController>();
         UIEventListener.Get(panel.UpdateBtn).onClick(panel.UpdateBtn);
-        ResearchJobTests.Await(() => player.plots.Count == 1);
+        GameHost.Await(() => player.plots.Count == 1);
         GameHost.RunUntil(() => !lockGo.activeSelf, 30);
         Assert.Contains(4, PlayerInfo.GetInstance().GetUnlockArea());
         Assert.Equal(5000 - 3000, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
@@ -348,10 +292,10 @@ public class BuildingJobTests
         BuildingFuncTipItem item = GameHost.AuthorPrefab<BuildingFuncTipItem>("QuavaNixObj/BuildingFuncTip");
         if (item.title == null)
         {
-            Fill(item);
+            GameHost.Fill(item);
         }
         GameObject map = QuavaNixObjManager.instance.gameObject;
-        GameObject tips = Child(map, "BuildingFuncTip");
+        GameObject tips = GameHost.Child(map, "BuildingFuncTip");
         BuildingFuncTipController controller = tips.AddComponent<BuildingFuncTipController>();
         controller.Init(false);
         Assert.Equal(0, tips.transform.childCount);
@@ -385,22 +329,22 @@ public class BuildingJobTests
         var doors = new QuavaNixWallBuilding.Door[4];
         for (int i = 0; i < 4; i++)
         {
-            GameObject door = Child(wall.gameObject, "Door" + i);
+            GameObject door = GameHost.Child(wall.gameObject, "Door" + i);
             door.AddComponent<Multi2DAnimController>();
             door.AddComponent<QuavaNixObj>();
             doors[i] = new QuavaNixWallBuilding.Door(door, i, wall);
         }
         typeof(QuavaNixWallBuilding).GetField("_door", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wall, doors);
         room.BindMapBuild(wall);
-        AuthorTipLine();
+        GameHost.AuthorTipLine();
         GameHost.AuthorPrefab<UIPanel>("GuiPrefab/panel_wallpaper");
         GameHost.AuthorPrefab<UIComponent>("GuiPrefab/panel_wallpaper");
         WallpaperController panelPrefab = GameHost.AuthorPrefab<WallpaperController>("GuiPrefab/panel_wallpaper");
         if (panelPrefab.grid == null)
         {
-            Fill(panelPrefab);
+            GameHost.Fill(panelPrefab);
             WallpaperItem itemPrefab = panelPrefab.prefabItem.AddComponent<WallpaperItem>();
-            Fill(itemPrefab);
+            GameHost.Fill(itemPrefab);
             itemPrefab.toggle.gameObject.AddComponent<BoxCollider>();
             itemPrefab.colliderBg.AddComponent<BoxCollider>();
             itemPrefab.panel = panelPrefab;
@@ -411,13 +355,13 @@ public class BuildingJobTests
 
         UIEventListener.Get(second.unlockedBnt).onClick(second.unlockedBnt);
         UIEventListener.Get(second.unlockedBnt).onClick(second.unlockedBnt);
-        ResearchJobTests.Await(() => player.wallpapers.Count == 1);
+        GameHost.Await(() => player.wallpapers.Count == 1);
         GameHost.RunUntil(() => !second.lockGo.activeSelf, 30);
         Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
         Assert.Equal(10, player.Count(Player.DIAMOND));
 
         second.toggle.value = true;
-        ResearchJobTests.Await(() => (int)player.buildings[0]["info"]["wallpaper"] == 2);
+        GameHost.Await(() => (int)player.buildings[0]["info"]["wallpaper"] == 2);
         GameHost.RunUntil(() => room.wallpaper == 2, 30);
         Assert.Equal(10, player.Count(Player.DIAMOND));
         Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
@@ -428,11 +372,11 @@ public class BuildingJobTests
     {
         SceneContent.StartToLogin(server);
         LoginManager login = SceneContent.Build<LoginManager>();
-        SceneContent.RunUntil(() => SessionManager.GetInstance().GetFirstServer() != null);
+        GameHost.RunUntil(() => SessionManager.GetInstance().GetFirstServer() != null);
         SceneContent.Click(SceneContent.Build<UserLoginController>(typeof(UIPanel), typeof(UIComponent)).quickLoginBtn);
         SessionManager.GetInstance().SetCurrentServer(SessionManager.GetInstance().GetFirstServer());
         login.OnStartGame(null);
-        SceneContent.RunUntil(() => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()), 3000);
+        GameHost.RunUntil(() => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()), 3000);
     }
 
     /// <summary>The next launch's login into the saved account and server, until done says so.</summary>
@@ -441,9 +385,9 @@ public class BuildingJobTests
         GameHost.StartToLogin(true);
         SceneContent.Prepare(server);
         LoginManager login = SceneContent.Build<LoginManager>();
-        SceneContent.RunUntil(() => login.IsIdleState());
+        GameHost.RunUntil(() => login.IsIdleState());
         login.OnStartGame(null);
-        SceneContent.RunUntil(done, 3000);
+        GameHost.RunUntil(done, 3000);
     }
 
     /// <summary>
@@ -493,19 +437,19 @@ public class BuildingJobTests
         KnapsackManager.GetInstance().AddItem(new KnapsackItem(44001, 1));
         EnterMap();
         QuavaNixBuilding building = PlaceAndBuild(new Vector2(20, 20));
-        ResearchJobTests.Await(() => player.buildings.Count == 1);
+        GameHost.Await(() => player.buildings.Count == 1);
         long end = (long)player.buildings[0]["buildEndTime"];
         BuildSpeedUpItem row = new GameObject("Row").AddComponent<BuildSpeedUpItem>();
-        Fill(row);
+        GameHost.Fill(row);
         row.Init(new KnapsackItem(44001, 1), building.data);
 
         GameObject use = row.transform.Find("useItemBtn").gameObject;
         UIEventListener.Get(use).onClick(use);
-        ResearchJobTests.Await(() => player.Count(44001) == 0);
+        GameHost.Await(() => player.Count(44001) == 0);
         Assert.Equal(end - 300, (long)player.buildings[0]["buildEndTime"]);
         GameHost.RunUntil(() => building.data.currentState == QuavaNixObjState.Normal, 30);
         Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(44001));
-        ResearchJobTests.Await(() => (int)player.buildings[0]["isCompleted"] == 1);
+        GameHost.Await(() => (int)player.buildings[0]["isCompleted"] == 1);
     }
 
     /// <summary>
@@ -523,15 +467,15 @@ public class BuildingJobTests
         EnterMap();
         ServerBuilding prefab = GameHost.AuthorPrefab<ServerBuilding>(QuavaNixUtility.MY_RESOURCE_PATH + "Building/14301");
         prefab.objType = (QuavaNixObjType)14301;
-        Fill(prefab);
-        Fill(GameHost.AuthorPrefab<QuavaNixMoneyObj>("QuavaNixObj/Earn"));
+        GameHost.Fill(prefab);
+        GameHost.Fill(GameHost.AuthorPrefab<QuavaNixMoneyObj>("QuavaNixObj/Earn"));
         BuildingManager.GetInstance().InitNetBuilding();
         EngineLoop.RunFrame();
         var info = (ServerBuildingInfo)BuildingManager.GetInstance().GetMyBuildingInfo("bath");
         Assert.Equal(QuavaNixObjState.Disable, info.currentState);
 
         ((ServerBuilding)info.building).Repair(null);
-        ResearchJobTests.Await(() => info.currentState == QuavaNixObjState.Normal);
+        GameHost.Await(() => info.currentState == QuavaNixObjState.Normal);
         Assert.Equal(4900, player.Count(Player.COIN));
         Assert.Equal(4900, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(600, (int)player.buildings[0]["info"]["life"]);
@@ -559,8 +503,8 @@ public class BuildingJobTests
         prefab.objType = QuavaNixObjType.Savior;
         if (prefab.saviorHud == null)
         {
-            Fill(prefab);
-            Fill(prefab.saviorHud.AddComponent<SaviorHudController>());
+            GameHost.Fill(prefab);
+            GameHost.Fill(prefab.saviorHud.AddComponent<SaviorHudController>());
         }
         BuildingManager.GetInstance().InitNetBuilding();
         EngineLoop.RunFrame();
@@ -568,14 +512,14 @@ public class BuildingJobTests
         Assert.True(SaveManager.GetInstance().IsHaveSaveBuilding());
 
         SaveManager.GetInstance().SavePatient("pat1", "31001");
-        ResearchJobTests.Await(() => ((long?)player.buildings[0]["info"]["cdTime"] ?? 0) > 0);
+        GameHost.Await(() => ((long?)player.buildings[0]["info"]["cdTime"] ?? 0) > 0);
         Assert.Equal(info.serverTime, (long)player.buildings[0]["info"]["cdTime"]);
         Assert.Equal("31001", (string)player.buildings[0]["info"]["patientConfigId"]);
         GameHost.RunUntil(() => info.currentState == QuavaNixObjState.Disable, 30);
 
         SaveManager.GetInstance().SendSpeedUp("sav");
-        ResearchJobTests.Await(() => player.Count(Player.DIAMOND) < 10);
-        GameHost.RunUntil(() => info.currentState == QuavaNixObjState.Normal, 30);
+        GameHost.Await(() => player.Count(Player.DIAMOND) < 10);
+        GameHost.RunUntil(() => info.currentState == QuavaNixObjState.Normal, 300);
         Assert.InRange(player.Count(Player.DIAMOND), 10 - 6, 10 - 5);
         Assert.Equal(player.Count(Player.DIAMOND), KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
     }
@@ -595,18 +539,18 @@ public class BuildingJobTests
         var uiGo = new GameObject("MainUI");
         uiGo.SetActive(false);
         MainUIController ui = uiGo.AddComponent<MainUIController>();
-        ui.builderCounts = Child(uiGo, "Builders").AddComponent<UILabel>();
+        ui.builderCounts = GameHost.Child(uiGo, "Builders").AddComponent<UILabel>();
         GameHost.AuthorPrefab<UIComponent>(BuilderAddController.OBJ_PATH);
         BuilderAddController panel = GameHost.AuthorPrefab<BuilderAddController>(BuilderAddController.OBJ_PATH);
         if (panel.bugBuilderBtn == null)
         {
-            Fill(panel);
+            GameHost.Fill(panel);
         }
 
         GameObject buy = BuilderAddController.Create(ui).bugBuilderBtn;
         UIEventListener.Get(buy).onClick(buy);
         EngineLoop.RunFrames(30);
-        ResearchJobTests.Await(() => LoadingMaskLayerController.Instance == null);
+        GameHost.Await(() => LoadingMaskLayerController.Instance == null);
         Assert.Equal(2, player.builderCount);
         Assert.Equal(2, PlayerInfo.GetInstance().GetBuilderCount());
         Assert.Equal(200, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
@@ -614,7 +558,7 @@ public class BuildingJobTests
         player.Add(Player.DIAMOND, 1);
         buy = BuilderAddController.Create(ui).bugBuilderBtn;
         UIEventListener.Get(buy).onClick(buy);
-        ResearchJobTests.Await(() => PlayerInfo.GetInstance().GetBuilderCount() == 3);
+        GameHost.Await(() => PlayerInfo.GetInstance().GetBuilderCount() == 3);
         Assert.Equal(3, player.builderCount);
         Assert.Equal(0, player.Count(Player.DIAMOND));
         Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));

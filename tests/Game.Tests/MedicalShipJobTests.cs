@@ -104,12 +104,12 @@ public class MedicalShipJobTests : IDisposable
 
         complete(lordA, 1);
         ship.RefreshMatchInfo(() => refreshed++);
-        SocietyJobTests.Await(() => refreshed == 1);
+        GameHost.Await(() => refreshed == 1);
         Assert.Equal(new[] { a, b }, match.Keys);
 
         complete(lordB, 3);
         ship.RefreshMatchInfo(() => refreshed++);
-        SocietyJobTests.Await(() => refreshed == 2);
+        GameHost.Await(() => refreshed == 2);
         Assert.Equal(new[] { b, a }, match.Keys);
         Assert.Equal(0, match[b].lastScore);
         Assert.Equal(200, match[b].score);
@@ -167,7 +167,7 @@ public class MedicalShipJobTests : IDisposable
         MedicalShipRewardInfo first = panel.rewardItemGird.GetComponentsInChildren<MedicalShipRewardInfo>()[0];
         UIEventListener.Get(first.rewardTwo).OnClick();
         UIEventListener.Get(panel.getRewardBtn).OnClick();
-        SocietyJobTests.Await(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond) == 5);
+        GameHost.Await(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond) == 5);
         Assert.True(ship.isGotRewardValue(0));
         Assert.Equal(5, me.Count(GameServer.Player.DIAMOND));
     }

@@ -132,9 +132,9 @@ public class MessageJobTests
         MsgThanks prefab = GameHost.AuthorPrefab<MsgThanks>("GuiPrefab/MsgCenter/MsgThanks");
         if (prefab.mCoinBtn == null)
         {
-            BuildingJobTests.Fill(prefab);
-            BuildingJobTests.Fill(prefab.mCoinBtn.AddComponent<KnapsackItemController>());
-            BuildingJobTests.Fill(prefab.mExpBtn.AddComponent<KnapsackItemController>());
+            GameHost.Fill(prefab);
+            GameHost.Fill(prefab.mCoinBtn.AddComponent<KnapsackItemController>());
+            GameHost.Fill(prefab.mExpBtn.AddComponent<KnapsackItemController>());
         }
 
         MsgThanks panel = MsgThanks.Create(letter, 0);

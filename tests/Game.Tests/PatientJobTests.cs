@@ -28,29 +28,15 @@ public class PatientJobTests
         });
         // The player's id, which the login's profile brings (the map's own profile has none).
         PlayerInfo.GetInstance().SetGpId(player.gpId);
-        ResearchJobTests.PrepareSceneForReplies();
-        // The main scene's item-group ranges (inspector data): equipment ids 5xxxx as in GameConfigEquip.
-        var tools = new GameObject("KnapsackTools");
-        tools.SetActive(false);
-        tools.AddComponent<KnapsackTools>().Group = new List<KnapsackGroup> { new KnapsackGroup { type = KnapGroup.Equip, id = 50000, maxId = 59999 } };
-        tools.SetActive(true);
+        GameHost.Scene(server);
         // The map's HUD, which takes each new building (its parts filled in, as the scene holds them).
         var hud = new GameObject("HUD");
         hud.SetActive(false);
-        BuildingJobTests.Fill(hud.AddComponent<QuavaNixHUDManager>());
+        GameHost.Fill(hud.AddComponent<QuavaNixHUDManager>());
         hud.SetActive(true);
-        // The person HUD prefab (state icons over a patient's head).
-        var personHud = Resources.Load<GameObject>("QuavaNixObj/Others/PersonHud");
-        if (personHud.GetComponent<PersonHudController>() == null)
-        {
-            BuildingJobTests.Fill(personHud.AddComponent<PersonHudController>());
-        }
-        // The ghost rising from a patient who dies.
-        var ghost = Resources.Load<GameObject>("QuavaNixObj/Ghost");
-        if (ghost.GetComponent<Ghost>() == null)
-        {
-            BuildingJobTests.Fill(ghost.AddComponent<Ghost>());
-        }
+        // The person HUD prefab (state icons over a patient's head) and the ghost rising from a patient who dies.
+        GameHost.AuthorPrefab("QuavaNixObj/Others/PersonHud", typeof(PersonHudController));
+        GameHost.AuthorPrefab("QuavaNixObj/Ghost", typeof(Ghost));
         return player;
     }
 
@@ -61,7 +47,7 @@ public class PatientJobTests
         if (prefab.GetComponent<QuavaNixUsefulBuilding>() == null)
         {
             prefab.AddComponent<QuavaNixUsefulBuilding>().objType = (QuavaNixObjType)type;
-            BuildingJobTests.Fill(prefab.GetComponent<QuavaNixUsefulBuilding>());
+            GameHost.Fill(prefab.GetComponent<QuavaNixUsefulBuilding>());
         }
         var room = (QuavaNixUsefulBuilding)BuildingManager.GetInstance().CreateNewBuilding((QuavaNixObjType)type, position);
         // Put down where it stands, as the HUD's confirm does.
@@ -80,7 +66,7 @@ public class PatientJobTests
         Player player = EnterHospital();
         QuavaNixUsefulBuilding room = Department(11002, new Vector2(20, 20));
         QuavaNixPatient patient = WorldTests.NewPatient((QuavaNixObjType)31001);
-        ResearchJobTests.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).ContainsKey(patient.data.uId));
+        GameHost.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).ContainsKey(patient.data.uId));
         Assert.Equal((QuavaNixObjType)11002, patient.currentProcess);
         int coins = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin);
 
@@ -91,7 +77,7 @@ public class PatientJobTests
         Assert.Equal(coins + 50 * 60 / 100 + 50, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(QuavaNixObjState.CureSuccess, patient.data.currentState);
         Assert.DoesNotContain(patient.data.uId, PatientManager.GetInstance().GetPatientUIdList());
-        ResearchJobTests.Await(() => ((JObject)player.data["patients"]).Count == 0);
+        GameHost.Await(() => ((JObject)player.data["patients"]).Count == 0);
     }
 
     /// <summary>Cures the patient's last step in the room with the given progress, as the room's operation ends it.</summary>
@@ -141,14 +127,14 @@ public class PatientJobTests
         EventNotificationCenter.GetInstance().AddListener<LeaveReason, int>(MsgType.PatientLeave.ToString(), (reason, id) => leaves.Add(reason));
 
         QuavaNixPatient noScience = WorldTests.NewPatient((QuavaNixObjType)31002);
-        ResearchJobTests.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).Count == 1);
+        GameHost.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).Count == 1);
         int coins = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin);
         EndCure(noScience, room, noScience.data.value);
         Assert.Equal(QuavaNixObjState.CureFailed, noScience.data.currentState);
         Assert.Equal(PatientInfo.CureFailedReason.Technology, noScience.data.GetCureFailedReason());
         Assert.Equal(new[] { LeaveReason.CureFailByScience }, leaves);
         Assert.Equal(coins + 50 * 60 / 100 + 50, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
-        ResearchJobTests.Await(() => ((JObject)player.data["patients"]).Count == 0);
+        GameHost.Await(() => ((JObject)player.data["patients"]).Count == 0);
 
         QuavaNixPatient angry = WorldTests.NewPatient((QuavaNixObjType)31001);
         GameHost.RunUntil(() => angry.data.currentState == QuavaNixObjState.Stroll, 20);
@@ -253,7 +239,7 @@ public class PatientJobTests
         Player player = EnterHospital();
         PatientManager patients = PatientManager.GetInstance();
         patients.CreateSpecialPatientMsg();
-        ResearchJobTests.Await(() => patients.GetBuffNoticeDic().Count == 1);
+        GameHost.Await(() => patients.GetBuffNoticeDic().Count == 1);
         // Level 1 allows one offer at a time.
         patients.CreateSpecialPatientMsg();
         EngineLoop.RunFrames(30);
@@ -267,13 +253,13 @@ public class PatientJobTests
         var buffIcon = Resources.Load<GameObject>("QuavaNixObj/Buff");
         if (buffIcon.GetComponent<QuavaNixBuffObj>() == null)
         {
-            BuildingJobTests.Fill(buffIcon.AddComponent<QuavaNixBuffObj>());
+            GameHost.Fill(buffIcon.AddComponent<QuavaNixBuffObj>());
         }
         var before = new HashSet<string>(patients.GetPatientUIdList()) { WorldTests.NewPatient(offer.patientType_).data.uId };
         patients.CreateSpecialPatient(offer);
         PatientInfo arrived = patients.GetPatientInfoByUid(patients.GetPatientUIdList().Find(id => !before.Contains(id)));
         Assert.Same(offer, arrived._specialInfo);
-        ResearchJobTests.Await(() => ((JObject)player.data["specialPatients"]).Count == 0);
+        GameHost.Await(() => ((JObject)player.data["specialPatients"]).Count == 0);
 
         // An offer kept from before (the login's notices) with serious illness (factor 50).
         EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse("{\"specialPatientCount\":1,\"buffNoticeInfo\":[{\"noticeId\":\"n1\",\"patientId\":31001,\"buffInfo\":[{\"type\":1,\"level\":1}]}],\"buffRewardInfo\":[]}"));
@@ -337,7 +323,7 @@ public class PatientJobTests
         QuavaNixPatient patient = WorldTests.NewPatient((QuavaNixObjType)31001);
         // The room as the server keeps it (a wall room is sent once its door is chosen).
         player.buildings.Add(new JObject { ["buildId"] = room.data.uid, ["configId"] = 11002, ["info"] = new JObject { ["level"] = 0 } });
-        ResearchJobTests.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).ContainsKey(patient.data.uId));
+        GameHost.Await(() => player.data["patients"] != null && ((JObject)player.data["patients"]).ContainsKey(patient.data.uId));
         var doctor = new GameObject("Doctor").AddComponent<QuavaNixClerk>();
         doctor.data = new ClerkInfo(JsonValue.Parse("{\"workerId\":\"w1\",\"configId\":21001,\"name\":1}"));
         var operators = typeof(QuavaNixUsefulBuilding).GetField("_operators", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
@@ -350,13 +336,13 @@ public class PatientJobTests
         foreach (Component part in new Component[] { GameHost.AuthorPrefab<QuavaNixCureObj>("QuavaNixObj/CureObj"),
             GameHost.AuthorPrefab<QuavaNixMoneyObj>("QuavaNixObj/Earn"), GameHost.AuthorPrefab<QuavaNixGoodsObj>("QuavaNixObj/GoodsObj") })
         {
-            BuildingJobTests.Fill(part);
+            GameHost.Fill(part);
         }
         long client = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin), server = player.Count(Player.COIN);
 
         BehaviorTree.BehaviorMessageCenter.instance.SendMessage(patient, new BehaviorTree.BehaviorMessageData(BehaviorTree.BehaviorMsgType.CURE_END, 1, patient.data.value, 0, 0UL, 100), true);
         Assert.Equal(QuavaNixObjState.CureSuccess, patient.data.currentState);
-        ResearchJobTests.Await(() => ((JObject)player.data["patients"]).Count == 0);
+        GameHost.Await(() => ((JObject)player.data["patients"]).Count == 0);
         Settle();
         Assert.InRange(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - client, 50 * 60 / 100 + 50, 50 * 60 / 100 + 150);
         Assert.Equal(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - client, player.Count(Player.COIN) - server);
@@ -373,7 +359,7 @@ public class PatientJobTests
     {
         Server server = ChallengeJobTests.Login();
         Player player = server.players["p1"];
-        BuildingJobTests.Fill(GameHost.AuthorPrefab<DailyReportController>(DailyReportController.OBJ_PATH));
+        GameHost.Fill(GameHost.AuthorPrefab<DailyReportController>(DailyReportController.OBJ_PATH));
         DailyReportController report = DailyReportController.Create();
         SceneContent.Click(report.norAddBtn);
         GameHost.Await(() => OverviewManager.GetInstance().totalAddedPatientCount_ == 1);
@@ -420,22 +406,22 @@ public class PatientJobTests
         var wave = SceneContent.Build<RescueTaskItemController>();
         wave.Init(patients.emergencyInfo.listInfo[0]);
         SceneContent.Click(wave.startBtn);
-        ResearchJobTests.Await(() => patients.emergencyInfo.currentInfo.patientId == 31001);
+        GameHost.Await(() => patients.emergencyInfo.currentInfo.patientId == 31001);
         Assert.Equal(3, patients.emergencyInfo.currentInfo.restCount);
 
         patients.CreateEmergencyPatient();
         PatientInfo sick = patients.GetEmergencyPatient()[0];
-        ResearchJobTests.Await(() => ((JObject)player.data["patients"]).ContainsKey(sick.uId));
+        GameHost.Await(() => ((JObject)player.data["patients"]).ContainsKey(sick.uId));
         EndCure(sick.patient, room, 100000);
-        ResearchJobTests.Await(() => (int)player.data["emergency"]["current"]["cureCount"] == 1);
+        GameHost.Await(() => (int)player.data["emergency"]["current"]["cureCount"] == 1);
         Settle();
         long coins = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin), serverCoins = player.Count(Player.COIN);
         GameHost.AuthorPrefab<UIComponent>(RescueTaskOverPanelController.OBJ_PATH);
-        BuildingJobTests.Fill(GameHost.AuthorPrefab<RescueTaskOverPanelController>(RescueTaskOverPanelController.OBJ_PATH));
+        GameHost.Fill(GameHost.AuthorPrefab<RescueTaskOverPanelController>(RescueTaskOverPanelController.OBJ_PATH));
         patients.OpenEmergencyEndPanel();
         var end = GameObject.Find(Resources.Load(RescueTaskOverPanelController.OBJ_PATH).name + "(Clone)").GetComponent<RescueTaskOverPanelController>();
         SceneContent.Click(end.confirmBtn);
-        ResearchJobTests.Await(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Exp) == 10);
+        GameHost.Await(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Exp) == 10);
         Assert.Equal(coins + 100, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
         Assert.Equal(serverCoins + 100, player.Count(Player.COIN));
         Assert.Equal(10, player.Count(Player.EXP));
@@ -452,12 +438,12 @@ public class PatientJobTests
         Server server = ChallengeJobTests.Login(p => p.Add(Player.EXP, 300));
         Player player = server.players["p1"];
         PatientMapInfoController prefab = GameHost.AuthorPrefab<PatientMapInfoController>(PatientMapInfoController.GUI_PATH);
-        BuildingJobTests.Fill(prefab);
+        GameHost.Fill(prefab);
         if (prefab.conditionItemPre.GetComponent<PatientUnlockItem>() == null)
         {
-            BuildingJobTests.Fill(prefab.conditionItemPre.AddComponent<PatientUnlockItem>());
+            GameHost.Fill(prefab.conditionItemPre.AddComponent<PatientUnlockItem>());
             prefab.departementItemPre.AddComponent<UISprite>();
-            ChallengeJobTests.Part(prefab.departementItemPre, "New").AddComponent<UILabel>();
+            GameHost.Child(prefab.departementItemPre, "New").AddComponent<UILabel>();
         }
         var influenza = (QuavaNixObjType)31002;
         PatientMapInfoController map = PatientMapInfoController.Create(PatientManager.GetInstance().GetPatientConfig(influenza, 1));

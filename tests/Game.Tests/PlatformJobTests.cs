@@ -48,7 +48,7 @@ public class PlatformJobTests
             for (int i = 0; i < 2; i++)
             {
                 sdk.kResultNotification("{\"cmd\":" + SdkType.CMD_SHARE_SUCCESS + ",\"scene\":1}");
-                SceneContent.RunUntil(() => SocialManager.GetInstance().ShareCount == 1);
+                GameHost.RunUntil(() => SocialManager.GetInstance().ShareCount == 1);
             }
             EngineLoop.RunFrames(30);
             // GameConfigValues' shareReward: 5 diamonds.

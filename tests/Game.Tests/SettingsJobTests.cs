@@ -1,51 +1,9 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class SettingsJobTests
 {
-    /// <summary>
-    /// What the panel prefab at <paramref name="path"/> holds (prefabs are engine assets, not in the
-    /// project): the panel script on the root with its UIComponent, each object field a child
-    /// (carrying a label, as the buttons do) and each widget field a child with that widget.
-    /// </summary>
-    static T AuthorPanel<T>(string path) where T : MonoBehaviour
-    {
-        var prefab = (GameObject)Resources.Load(path);
-        T panel = prefab.GetComponent<T>();
-        if (panel == null)
-        {
-            prefab.AddComponent<UIComponent>();
-            panel = prefab.AddComponent<T>();
-            Fill(panel, prefab);
-        }
-        return panel;
-    }
-
-    static void Fill(object owner, GameObject go)
-    {
-        foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            object value = field.GetValue(owner);
-            if (value is UnityEngine.Object && (UnityEngine.Object)value)
-            {
-                continue;
-            }
-            var child = new GameObject(field.Name);
-            child.transform.SetParent(go.transform);
-            if (field.FieldType == typeof(GameObject))
-            {
-                child.AddComponent<UILabel>();
-                field.SetValue(owner, child);
-            }
-            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
-            {
-                field.SetValue(owner, child.AddComponent(field.FieldType));
-            }
-        }
-    }
-
     static void Click(GameObject button)
     {
         UIEventListener.Get(button).onClick(button);
@@ -54,11 +12,11 @@ public class SettingsJobTests
     /// <summary>The language panel opened, the language shown as display chosen and confirmed.</summary>
     static void ChooseLanguage(string display)
     {
-        LanguageSettingPanelController prefab = AuthorPanel<LanguageSettingPanelController>("GuiPrefab/Setting/Panel_Language");
+        LanguageSettingPanelController prefab = GameHost.AuthorPanel<LanguageSettingPanelController>("GuiPrefab/Setting/Panel_Language");
         if (prefab.mLanguageItem.GetComponent<LanguageSettingItem>() == null)
         {
             var item = prefab.mLanguageItem.AddComponent<LanguageSettingItem>();
-            Fill(item, prefab.mLanguageItem);
+            GameHost.Fill(item, 0, true);
             item.mToggle.AddComponent<UIToggle>();
         }
 
@@ -86,7 +44,7 @@ public class SettingsJobTests
     public void MusicAndSoundSwitchesMuteAtOnceAndStayOffAtTheNextLaunch()
     {
         GameHost.StartToLogin();
-        AuthorPanel<SettingPanelController>("GuiPrefab/Setting/Panel_Setting");
+        GameHost.AuthorPanel<SettingPanelController>("GuiPrefab/Setting/Panel_Setting");
         SettingPanelController panel = SettingPanelController.Create();
         Assert.True(panel.mMusicSprite.activeSelf);
         Click(panel.mMusic);
@@ -105,7 +63,7 @@ public class SettingsJobTests
     public void TheResetButtonShowsOnlyOnceTheConfirmationWordIsTyped()
     {
         GameHost.StartToLogin();
-        ResetPanelController prefab = AuthorPanel<ResetPanelController>("GuiPrefab/Setting/Panel_Reset");
+        ResetPanelController prefab = GameHost.AuthorPanel<ResetPanelController>("GuiPrefab/Setting/Panel_Reset");
         prefab.mUIInput.label = prefab.mInputValue;
         ResetPanelController panel = ResetPanelController.Create();
         Assert.False(panel.mConfirmBtn.activeSelf);
@@ -142,7 +100,7 @@ public class SettingsJobTests
         {
             Assert.Equal(5, PlayerInfo.GetInstance().GetLevel());
             SceneContent.AuthorDialogPrefab();
-            ResetPanelController prefab = AuthorPanel<ResetPanelController>("GuiPrefab/Setting/Panel_Reset");
+            ResetPanelController prefab = GameHost.AuthorPanel<ResetPanelController>("GuiPrefab/Setting/Panel_Reset");
             prefab.mUIInput.label = prefab.mInputValue;
             ResetPanelController panel = ResetPanelController.Create();
             panel.mUIInput.value = "yes";
@@ -151,7 +109,7 @@ public class SettingsJobTests
             Click(panel.mConfirmBtn);
             SceneContent.Click(Dialog().mConfirmBtn);
             string done = LanguageManager.GetInstance().GetText("reset_success");
-            SceneContent.RunUntil(() => Dialog() != null && Dialog().mContent.text == done);
+            GameHost.RunUntil(() => Dialog() != null && Dialog().mContent.text == done);
             SceneContent.Click(Dialog().mConfirmBtn);
             GameServer.Player fresh = server.players["p1"];
             Assert.Equal("jc", fresh.loginId);
@@ -159,7 +117,7 @@ public class SettingsJobTests
             Assert.Equal(GameServer.Handlers.START_COIN, fresh.Count(GameServer.Player.COIN));
 
             // The reset ends in the logout; the next login loads the configs and the player's data again.
-            SceneContent.RunUntil(() => loggedOut && !HTSceneManager.GetInstance().IsLoadingScene());
+            GameHost.RunUntil(() => loggedOut && !HTSceneManager.GetInstance().IsLoadingScene());
             GameHost.LoadConfigs();
             Newtonsoft.Json.Linq.JObject reply = server.handlers[20002](null, new Newtonsoft.Json.Linq.JObject { ["loginId"] = "jc", ["areaId"] = 0 });
             EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(reply["gameProfile"].ToString()));

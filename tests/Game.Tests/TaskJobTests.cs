@@ -115,6 +115,8 @@ public class TaskJobTests
         TaskScene.GiveProfile("'bagInfo':[{'type':100003,'num':150}],'donateCoinBoxInfo':" + box.ToString(Formatting.None)
             + ",'donateExpBoxInfo':{'level':1,'produceExp':0,'lastProduceExpTime':" + now + "}");
         GameManager.GetInstance().SetCurrentTime(now);
+        // The server reads the game's clock, so the box fills by game time on both sides.
+        GameServer.Server.Clock = () => GameManager.GetInstance().GetCurrentTime();
         ExpBoxTimerManager bars = BuildBars();
 
         EngineLoop.RunFrames(40);
@@ -162,7 +164,10 @@ public class TaskJobTests
         GameServer.Player player = TaskScene.Enter();
         GameServer.TaskHandlers.State(player)["signInCount"] = 3;
         TaskScene.GiveProfile("'isSigned':0,'signInCount':3");
-        List<DailySignConfig> month = DailySignManager.GetInstance().GetDailySignConfigByMonth(DateTime.UtcNow.Month);
+        // The server's calendar month, on a clock that stands still for the test.
+        long now = GameServer.Server.Now();
+        GameServer.Server.Clock = () => now;
+        List<DailySignConfig> month = DailySignManager.GetInstance().GetDailySignConfigByMonth(DateTimeOffset.FromUnixTimeSeconds(now).Month);
         DailySignItem day4 = SceneContent.Build<DailySignItem>(typeof(SphereCollider));
         day4.Init(month[3]);
         DailySignItem day5 = SceneContent.Build<DailySignItem>(typeof(SphereCollider));
@@ -170,7 +175,7 @@ public class TaskJobTests
 
         SceneContent.Click(day5.gameObject);
         SceneContent.Click(day4.gameObject);
-        SceneContent.RunUntil(() => DailySignManager.GetInstance().isSigned);
+        GameHost.RunUntil(() => DailySignManager.GetInstance().isSigned);
         Assert.Equal(4, DailySignManager.GetInstance().signInCount);
         Assert.Equal(month[3].rewardInfo.GetItems()[0].num, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
 
@@ -185,7 +190,7 @@ public class TaskJobTests
         // Task 1 (upgrade rooms twice, 500 coins) is done; one skip a day.
         Login("'mainlineId':1,'mainlineValue':2,'skipTimes':0");
         SceneContent.AuthorDialogPrefab();
-        AuthorPanel<MainLinePanelController>("GuiPrefab/MainLine/Panel_MainLine");
+        GameHost.AuthorPanel<MainLinePanelController>("GuiPrefab/MainLine/Panel_MainLine");
         MainLinePanelController panel = MainLinePanelController.Create();
 
         SceneContent.Click(panel.mConfimBtn);
@@ -206,8 +211,8 @@ public class TaskJobTests
     public void AnInvalidRedeemCodeIsToldAndStaysToBeCorrected()
     {
         Login("'bagInfo':[]");
-        AuthorTipLine();
-        AuthorPanel<RedeemCodePanelCtrl>("GuiPrefab/Panel_RedeemCode");
+        GameHost.AuthorTipLine();
+        GameHost.AuthorPanel<RedeemCodePanelCtrl>("GuiPrefab/Panel_RedeemCode");
         RedeemCodePanelCtrl panel = RedeemCodePanelCtrl.Create();
         panel.input.value = " NOPE1 ";
 
@@ -227,7 +232,7 @@ public class TaskJobTests
         TaskScene.GiveProfile("'bagInfo':[]");
         GameManager.GetInstance().SetCurrentTime(now);
         GameHost.RunUntil(() => ShopManager.GetInstance().IsHaveGift());
-        AuthorPanel<UpdateGiftController>("GuiPrefab/Panel_UpdateGift");
+        GameHost.AuthorPanel<UpdateGiftController>("GuiPrefab/Panel_UpdateGift");
 
         UpdateGiftController panel = UpdateGiftController.Create();
         Assert.Equal("v2", panel.tips.text);
@@ -258,13 +263,14 @@ public class TaskJobTests
         GameServer.TaskHandlers.State(player)["donateExpBoxInfo"] = box;
         TaskScene.GiveProfile("'donateExpBoxInfo':" + box.ToString(Formatting.None));
         GameManager.GetInstance().SetCurrentTime(now);
+        GameServer.Server.Clock = () => GameManager.GetInstance().GetCurrentTime();
         ClerkInfo info = new ClerkInfo(JsonValue.Parse(worker.ToString()));
         // The map's build (ClerkManager.InitNetInfo) groups the clerk types before it adds the clerks.
         typeof(ClerkManager).GetMethod("InitTypeGroupClerk", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
             .Invoke(ClerkManager.GetInstance(), null);
         ClerkManager.GetInstance().CreateAClerk(info);
         GameObject template = new GameObject("ExpBoxItem");
-        Fill(template.AddComponent<ExpBoxItemController>(), template);
+        GameHost.Fill(template.AddComponent<ExpBoxItemController>(), 0, true);
         template.GetComponent<ExpBoxItemController>().addBt.AddComponent<BoxCollider>();
 
         ExpBoxItemController row = ExpBoxItemController.Create(template, new GameObject("Grid"), info);
@@ -274,55 +280,6 @@ public class TaskJobTests
         Assert.Equal(3, ClerkManager.GetInstance().GetClerkInfo("xb1").level);
         Assert.Equal(80, ClerkManager.GetInstance().GetClerkInfo("xb1").exp);
         Assert.StartsWith("80/", row.expLab.text);
-    }
-
-    /// <summary>
-    /// A panel prefab (an engine asset, not in the project) as the code expects it: the script on the
-    /// root with its UIComponent and its parts.
-    /// </summary>
-    static T AuthorPanel<T>(string path) where T : MonoBehaviour
-    {
-        var prefab = (GameObject)Resources.Load(path);
-        T panel = prefab.GetComponent<T>();
-        if (panel == null)
-        {
-            prefab.AddComponent<UIComponent>();
-            panel = prefab.AddComponent<T>();
-            Fill(panel, prefab);
-        }
-        return panel;
-    }
-
-    /// <summary>Each object field a child carrying a label, each widget field a child with it.</summary>
-    static void Fill(Component owner, GameObject go)
-    {
-        foreach (System.Reflection.FieldInfo field in owner.GetType().GetFields())
-        {
-            var child = new GameObject(field.Name);
-            child.transform.SetParent(go.transform);
-            if (field.FieldType == typeof(GameObject))
-            {
-                child.AddComponent<UILabel>();
-                field.SetValue(owner, child);
-            }
-            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
-            {
-                field.SetValue(owner, child.AddComponent(field.FieldType));
-            }
-        }
-    }
-
-    /// <summary>The line a weak tip shows, as its prefab holds it.</summary>
-    static void AuthorTipLine()
-    {
-        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
-        GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
-        TipChildController line = GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild");
-        if (line.mContent == null)
-        {
-            line.mContent = new GameObject("Content").AddComponent<UILabel>();
-            line.mContent.transform.SetParent(line.transform);
-        }
     }
 
     /// <summary>The main scene's box bars (ExpBoxTimerManager with its two bars and fill images).</summary>
@@ -539,20 +496,20 @@ public class TaskJobTests
         {
             new GameObject("BuildingFuncTip").AddComponent<BuildingFuncTipController>();
         }
-        LotteryPanelController panel = AuthorPanel<LotteryPanelController>("GuiPrefab/Lottery/Panel_Lottery");
+        LotteryPanelController panel = GameHost.AuthorPanel<LotteryPanelController>("GuiPrefab/Lottery/Panel_Lottery");
         if (panel.mStartLab[0] == null)
         {
-            Func<string, GameObject> part = name => ChallengeJobTests.Part(panel.gameObject, name);
+            Func<string, GameObject> part = name => GameHost.Child(panel.gameObject, name);
             panel.mStartLab = new[] { part("s0").AddComponent<UILabel>(), part("s1").AddComponent<UILabel>() };
             panel.mResetLab = new[] { part("r0").AddComponent<UILabel>(), part("r1").AddComponent<UILabel>() };
             panel.mStartCost = new[] { part("c0").AddComponent<KnapsackItemController>(), part("c1").AddComponent<KnapsackItemController>() };
             panel.mScrollingLabs = new[] { part("l0").AddComponent<UILabel>(), part("l1").AddComponent<UILabel>(), part("l2").AddComponent<UILabel>() };
             panel.mTwinkle = new[] { part("t0"), part("t1") };
-            for (int i = 0; i < 3; i++) ChallengeJobTests.Part(panel.mTwinkle[0], "light" + i).AddComponent<UISprite>();
+            for (int i = 0; i < 3; i++) GameHost.Child(panel.mTwinkle[0], "light" + i).AddComponent<UISprite>();
             panel.mLigiht = new[] { part("g0"), part("g1"), part("g2") };
             panel.mKnapChild.AddComponent<KnapsackItemController>();
             panel.mKnapChild.AddComponent<UIToggle>();
-            panel.mKnapChild.AddComponent<UIToggledObjects>().activate.Add(ChallengeJobTests.Part(panel.mKnapChild, "on"));
+            panel.mKnapChild.AddComponent<UIToggledObjects>().activate.Add(GameHost.Child(panel.mKnapChild, "on"));
             panel.mListParent.AddComponent<UIGrid>();
             panel.mRewardItem.gameObject.AddComponent<TweenPosition>();
             panel.energyFillSprite.AddComponent<TweenFillAmount>();
@@ -585,52 +542,12 @@ public static class TaskScene
         modules.Clear(true);
         // The same player as the last run, known before this run's first request goes out.
         PlayerInfo.GetInstance().RefreshData(JsonValue.Parse("{\"gpId\":\"p1\",\"name\":\"Dr\",\"nextResetTime\":" + Tomorrow() + "}"));
-        var mask = (GameObject)Resources.Load("Prefab/LoadingMaskLayer");
-        if (mask.GetComponent<LoadingMaskLayerController>() == null)
-        {
-            mask.AddComponent<UIPanel>();
-            mask.AddComponent<LoadingMaskLayerController>();
-        }
-        if (SeekletManager.GetInstance() == null)
-        {
-            var seeklets = new GameObject("SeekletManager");
-            seeklets.SetActive(false);
-            seeklets.AddComponent<SeekletManager>().ysArray = new[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "test" } };
-            seeklets.SetActive(true);
-        }
-        var tips = (GameObject)Resources.Load("GuiPrefab/Tip/TipPanel");
-        if (tips.GetComponent<WeakTip>() == null)
-        {
-            // The reward tip panel a server reward shows.
-            tips.AddComponent<UIPanel>();
-            WeakTip tip = tips.AddComponent<WeakTip>();
-            tip.mOffsetTop = Part(tips, "Top");
-            tip.mOffsetTop.AddComponent<UIGrid>();
-            tip.mOffsetBottom = Part(tips, "Bottom");
-            tip.mOffsetCenter = Part(tips, "Center");
-            tip.mRewardParent = Part(tips, "Reward");
-        }
-        if (TipManager.GetInstance() == null)
-        {
-            new GameObject("TipManager").AddComponent<TipManager>();
-        }
-        if (GameObject.Find("KnapsackTools") == null)
-        {
-            // The main scene's item-group ranges (inspector data): equipment ids 5xxxx as in GameConfigEquip.
-            var tools = new GameObject("KnapsackTools");
-            tools.SetActive(false);
-            tools.AddComponent<KnapsackTools>().Group = new List<KnapsackGroup>
-            {
-                new KnapsackGroup { type = KnapGroup.Equip, id = 50000, maxId = 59999 },
-            };
-            tools.SetActive(true);
-        }
         GameHost.LoadConfigs();
         server = new GameServer.Server(0);
         server.Start();
+        GameHost.Scene(server);
         var player = new GameServer.Player { gpId = "p1", name = "Dr" };
         server.players[player.gpId] = player;
-        PlatformMetaData.Instance.topSLBPort = server.Port;
         SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
         return player;
     }
@@ -641,13 +558,6 @@ public static class TaskScene
         return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 24 * 3600;
     }
 
-
-    static GameObject Part(GameObject parent, string name)
-    {
-        var part = new GameObject(name);
-        part.transform.SetParent(parent.transform);
-        return part;
-    }
 
     /// <summary>The player's data as "fetch_player_info" carries the gameProfile (quotes written as ').</summary>
     public static void GiveProfile(string profile)
