@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the player's clerks (workers). Each is kept in player.workers as the
 // client reads it from "workerInfo": {workerId, configId, name, exp, equipInfo, buildId, status, mood, energy,
-// isLocked, studyInfo}; status 4 is a strike. The recruit list (player.data["clerk"]: offers and the next
+// isLocked, studyInfo, skillInfo}; status 4 is a strike. The recruit list (player.data["clerk"]: offers and the next
 // refresh time) is drawn from the shipped GameConfigWorker's plain rows, three a kind, and renewed every
 // workerRecruitRefreshTime minutes or for workerRecruitRefreshCost diamonds; hire prices are the rows'
 // costInfo, elite (famous) clerks are hired by their row's id; a study is charged its GameConfigStudyHour row.
@@ -133,6 +133,20 @@ namespace GameServer
                 worker["energy"] = request["energy"] ?? worker["energy"];
                 return new JObject();
             };
+            // 22112 a worker forgets a mastery ("skillId", its building type): its skillInfo ([{buildId, exp}], the
+            // row's initSkillInfo until first changed) without it; refused while it studies that mastery.
+            server.handlers[22112] = Handlers.ForPlayer((player, request) =>
+            {
+                JObject worker = Find(player, (string)request["workerId"]);
+                int skillId = (int?)request["skillId"] ?? 0;
+                if (worker == null || (int?)worker["studyInfo"]?["skillId"] == skillId) return Handlers.Status(-2);
+                JArray skills = worker["skillInfo"] as JArray ?? JArray.Parse((string)Row((int)worker["configId"])?["initSkillInfo"] ?? "[]");
+                JArray kept = new JArray();
+                foreach (JToken skill in skills) if ((int)skill["buildId"] != skillId) kept.Add(skill);
+                if (kept.Count == skills.Count) return Handlers.Status(-2);
+                worker["skillInfo"] = kept;
+                return new JObject();
+            });
             // 22106 a worker is fired: what it wore goes back to the bag.
             server.handlers[22106] = (player, request) =>
             {

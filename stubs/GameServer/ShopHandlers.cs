@@ -2,6 +2,7 @@
 // only recorded, unpaid; no store payment ever reaches this stand-in, so nothing is credited for it.
 // Elite-worker offers (22113) open the asked worker's pack for a day. The coin shop (23000) sells the packs of
 // the shipped GameConfigShop table for diamonds, the shop centre (23003) the goods of GameConfigShopCenter at their cost.
+// Bag items (GameConfigResource) are bought for diamonds at their buyMoney (22700) and sold at their price (23002).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -10,6 +11,9 @@ namespace GameServer
 {
     public static class ShopHandlers
     {
+        /// <summary>The elite workers sold as cash packs and offered by 22113.</summary>
+        private static readonly int[] elites = { 21010, 21011, 21012, 21013, 22016, 23023 };
+
         /// <summary>
         /// The cash goods as the client reads them (CashGoodsInfo): a diamond pack, and the elite
         /// workers' packs, typed by the worker's id and rewarding item 400000 + that id.
@@ -21,7 +25,6 @@ namespace GameServer
                 new JObject { ["id"] = 1, ["name"] = "diamond_60", ["type"] = 1, ["price"] = 0.99, ["money"] = 60, ["iapId"] = "diamond_60",
                     ["rewardInfo"] = new JArray(new JObject { ["type"] = Player.DIAMOND, ["num"] = 60 }) },
             };
-            int[] elites = { 21010, 21011, 21012, 21013, 22016, 23023 };
             for (int i = 0; i < elites.Length; i++)
             {
                 goods.Add(new JObject { ["id"] = 100 + i, ["name"] = "elite_" + elites[i], ["type"] = elites[i], ["price"] = 4.99, ["iapId"] = "elite_" + elites[i],
@@ -88,13 +91,65 @@ namespace GameServer
                 return new JObject { ["rewardInfo"] = Handlers.Items(rewards), ["costInfo"] = Handlers.Items(costs) };
             };
 
-            // 22113 open an elite worker's offer ("type" is the worker's id) for one day.
-            server.handlers[22113] = (player, request) =>
+            // 22113 open an elite worker's offer ("type" is the worker's id) for one day, kept for the login.
+            server.handlers[22113] = Handlers.ForPlayer((player, request) =>
             {
                 int type = (int?)request["type"] ?? 0;
-                long end = Server.Now() + 86400;
-                return new JObject { ["updateEliteWorkerPromotion"] = new JObject { ["type"] = type, ["endTime"] = end } };
-            };
+                if (Array.IndexOf(elites, type) < 0) return Handlers.Status(-2);
+                JObject offer = new JObject { ["type"] = type, ["endTime"] = Server.Now() + 86400 };
+                player.data["eliteWorkerPromotion"] = offer;
+                return new JObject { ["updateEliteWorkerPromotion"] = offer.DeepClone() };
+            });
+            Handlers.AddToLogin(server, (player, reply) =>
+            {
+                if (player.data["eliteWorkerPromotion"] != null) reply["gameProfile"]["eliteWorkerPromotion"] = player.data["eliteWorkerPromotion"].DeepClone();
+            });
+
+            // 22700 buy the bag items asked ("buyInfo": [{type, num}]) for diamonds, each at its buyMoney.
+            server.handlers[22700] = Handlers.ForPlayer((player, request) =>
+            {
+                JToken asked = request["buyInfo"];
+                JArray items = asked is JArray ? (JArray)asked : JArray.Parse((string)asked ?? "[]");
+                long diamonds = 0;
+                foreach (JToken item in items)
+                {
+                    JObject row = Resource((int)item["type"]);
+                    if (row == null || (long)item["num"] <= 0) return Handlers.Status(-2);
+                    diamonds += (int)row["buyMoney"] * (long)item["num"];
+                }
+                int sc = player.Pay(Handlers.One(Player.DIAMOND, diamonds));
+                if (sc != 0) return Handlers.Status(sc);
+                foreach (JToken item in items) player.Add((int)item["type"], (long)item["num"]);
+                return new JObject { ["rewardInfo"] = items.DeepClone(), ["costInfo"] = Handlers.Items(Handlers.One(Player.DIAMOND, diamonds)) };
+            });
+
+            // 23002 sell "num" of a bag item ("resourceId") at its price.
+            server.handlers[23002] = Handlers.ForPlayer((player, request) =>
+            {
+                int type = (int?)request["resourceId"] ?? 0;
+                long num = (long?)request["num"] ?? 0;
+                JObject row = Resource(type);
+                if (row == null || num <= 0) return Handlers.Status(-2);
+                int sc = player.Pay(Handlers.One(type, num));
+                if (sc != 0) return Handlers.Status(sc);
+                JArray price = JArray.Parse((string)row["price"]);
+                foreach (JToken item in price)
+                {
+                    item["num"] = (long)item["num"] * num;
+                    player.Add((int)item["type"], (long)item["num"]);
+                }
+                return new JObject { ["rewardInfo"] = price, ["costInfo"] = Handlers.Items(Handlers.One(type, num)) };
+            });
+        }
+
+        /// <summary>A bag item's row of GameConfigResource, or null.</summary>
+        private static JObject Resource(int id)
+        {
+            foreach (JObject row in Tables.Rows("GameConfigResource"))
+            {
+                if ((int)row["id"] == id) return row;
+            }
+            return null;
         }
     }
 }

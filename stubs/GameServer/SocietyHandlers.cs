@@ -1,5 +1,5 @@
 // Stand-in for the game's server: societies (found, edit, recommend, seek, apply, cancel, applications, audit,
-// expel, leave, detail) and the world and society chat (send, fetch). Societies are shared by every player of
+// expel, leave, detail, duties, impeachment) and the world and society chat (send, fetch). Societies are shared by every player of
 // this server; each player's inbox of chat and society messages is kept until the next fetch (21250).
 using System;
 using System.Collections.Generic;
@@ -250,6 +250,35 @@ namespace GameServer
                 ((JArray)society["viceLords"]).Drop(player.gpId);
                 if (list.Count == 0) societies.Remove((string)society["id"]);
                 return new JObject { ["societyCoolDownTime"] = Tables.Value("societyCoolDownTime", 300) };
+            });
+
+            // 22813 / 22811 / 22812 the lord hands over the lordship to a member, or makes one a vice lord or a plain member.
+            Func<int, CommandHandler> duty = code => Handlers.ForPlayer((player, request) =>
+            {
+                JObject society = societyOf(player);
+                string memberId = (string)request["memberId"];
+                if (society == null || (string)society["lord"] != player.gpId) return Handlers.Status(1205);
+                JArray vices = (JArray)society["viceLords"];
+                if (memberId == null || memberId == player.gpId || !((JArray)society["members"]).Any(memberId) || (code != 22813 && vices.Any(memberId) != (code == 22812))) return Handlers.Status(1213);
+                vices.Drop(memberId);
+                if (code == 22813) society["lord"] = memberId;
+                if (code == 22811) vices.Add(memberId);
+                return new JObject();
+            });
+            foreach (int code in new[] { 22811, 22812, 22813 }) server.handlers[code] = duty(code);
+
+            // 22815 impeach: a member takes the lordship, once an impeachCdTime after the society's last impeachment
+            // (the lord's offline days are not kept here: every lord counts as long away).
+            server.handlers[22815] = Handlers.ForPlayer((player, request) =>
+            {
+                JObject society = societyOf(player);
+                if (society == null || (string)society["lord"] == player.gpId) return Handlers.Status(1205);
+                long now = Server.Now();
+                if (now - ((long?)society["impeachCdTime"] ?? 0) < Tables.Value("impeachCdTime", 3600)) return Handlers.Status(-2);
+                ((JArray)society["viceLords"]).Drop(player.gpId);
+                society["lord"] = player.gpId;
+                society["impeachCdTime"] = now;
+                return new JObject { ["societyDetail"] = detail(society, player) };
             });
 
             // 21242 world chat / 21244 society chat: to every other player, or to the other members.

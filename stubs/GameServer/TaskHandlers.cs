@@ -2,7 +2,8 @@
 // events and donate boxes are kept as the client reads them from the profile ("mainlineId", "mainlineValue",
 // "skipTimes", "isSigned", "signInCount", "dailyTaskInfo", "eventInfo", "donateCoinBoxInfo", "donateExpBoxInfo")
 // and sent back at each login; a new player starts at the tables' first main line task and box levels, and the
-// daily fields start again each day (the sign-in count each month). Rewards and limits come from the shipped tables.
+// daily fields start again each day (the sign-in count each month). Rewards, limits and the boxes' upgrade costs come
+// from the shipped tables.
 // The update gifts a player may claim ("gifts": [{id, title, desc, begin, end, rewardInfo}]) and the running
 // events ("eventInfo": [{eventId, beginTime, endTime}]) are set by whoever runs the server.
 using System;
@@ -251,6 +252,33 @@ namespace GameServer
                 box["lastProduceExpTime"] = now;
                 return new JObject { ["donateExpBoxInfo"] = box.DeepClone(), ["updateWorker"] = worker.DeepClone() };
             };
+
+            // 22602 / 22603 raise the donate / exp box a level: the next level's unlock level and cost, what the box
+            // made so far kept at the old level's rate.
+            foreach (int code in new[] { 22602, 22603 })
+            {
+                int type = code == 22602 ? 1 : 2;
+                string field = type == 1 ? "donateCoinBoxInfo" : "donateExpBoxInfo", made = type == 1 ? "produceCoin" : "produceExp";
+                server.handlers[code] = Handlers.ForPlayer((player, request) =>
+                {
+                    JObject box = (JObject)State(player)[field];
+                    JObject row = null, next = null;
+                    foreach (JObject r in Tables.Rows("GameConfigDonateBox"))
+                    {
+                        if ((int)r["type"] == type && (int)r["level"] == (int)box["level"]) row = r;
+                        if ((int)r["type"] == type && (int)r["level"] == (int)box["level"] + 1) next = r;
+                    }
+                    if (row == null || next == null || player.Level() < (int)next["unlockLevel"]) return Handlers.Status(-2);
+                    int sc = player.Pay(Tables.Costs(next));
+                    if (sc != 0) return Handlers.Status(sc);
+                    long now = Server.Now();
+                    string time = type == 1 ? "lastProduceCoinTime" : "lastProduceExpTime";
+                    box[made] = Math.Min((long)box[made] + (now - (long)box[time]) / (int)row["produceUnit"] * (int)row["produceSpeed"], (long)row["produceLimit"]);
+                    box[time] = now;
+                    box["level"] = next["level"];
+                    return new JObject { ["costInfo"] = Handlers.Items(Tables.Costs(next)), [field] = box.DeepClone() };
+                });
+            }
 
             // 21803 redeem code: the stand-in issues no codes, so every code is invalid (8501).
             server.handlers[21803] = (player, request) => Handlers.Status(8501);
