@@ -262,4 +262,44 @@ public class MoneyJobTests : IDisposable
         Assert.False(ShopCenterManager.GetInstance().isExistSceneSkinOfId(1));
         Assert.Equal(0, ShopCenterManager.GetInstance().GetCurrentUseSceneSkinId());
     }
+    /// <summary>
+    /// Items the player lacks are bought from the need-item dialog at their diamonds, and sold from the
+    /// sale panel at their price, on both sides; a purchase the server finds unaffordable gives nothing.
+    /// </summary>
+    [Fact]
+    public void BagItemsAreBoughtForDiamondsAndSoldForTheirPrice()
+    {
+        var player = new Player { gpId = "p1", name = "Doctor" };
+        player.Add(Player.DIAMOND, 10);
+        server = Enter(player);
+        ConfirmDlg dlg = AuthorPrefab("GuiPrefab/panel_ConfirmDlg", typeof(UIPanel), typeof(UIComponent), typeof(MaskLayerProducer), typeof(ConfirmDlg)).GetComponent<ConfirmDlg>();
+        BuildingJobTests.Fill(dlg.mRewardChild.AddComponent<KnapsackItemController>());
+        SalePanelController sale = AuthorPrefab("GuiPrefab/Bag/Panel_Sale", typeof(UIPanel), typeof(UIComponent), typeof(SalePanelController)).GetComponent<SalePanelController>();
+        BuildingJobTests.Fill(sale.mSingel.AddComponent<KnapsackItemController>());
+        Func<int, ConfirmDlg> need = num =>
+        {
+            var items = new RewardInfo();
+            items.AddRewardItem(new KnapsackItem(44001, num));
+            return ConfirmDlg.CreateNeedItem(items, null).GetComponent<ConfirmDlg>();
+        };
+
+        // Three at 2 diamonds each.
+        Click(need(3).mBuyItemBtn);
+        GameHost.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(44001) == 3, 20000);
+        Assert.Equal(4, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+        Assert.Equal(4, player.Count(Player.DIAMOND));
+
+        // The diamonds spent elsewhere: the server refuses the next one.
+        player.Add(Player.DIAMOND, -4);
+        Click(need(1).mBuyItemBtn);
+        // All three sold at 20 coins each.
+        SalePanelController panel = SalePanelController.Create(new KnapsackItem(44001, 3));
+        Click(panel.mMaxBtn);
+        Click(panel.mConfirmBtn);
+        GameHost.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) == 60, 20000);
+        Assert.Equal(60, player.Count(Player.COIN));
+        Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(44001));
+        Assert.Equal(0, player.Count(44001));
+        Assert.Equal(4, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+    }
 }
