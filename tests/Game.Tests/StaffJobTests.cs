@@ -45,7 +45,7 @@ public class StaffJobTests : IDisposable
     /// Runs frames until the server has answered everything sent so far: the connection answers
     /// in order, so a last command's answer comes after theirs.
     /// </summary>
-    static void Settle()
+    internal static void Settle()
     {
         bool answered = false;
         SocketDelayManager.Instance.SendDelay(new SocketNetCommand(20007, json => answered = true, json => answered = true));

@@ -560,6 +560,43 @@ public class TaskJobTests
         }
         return LotteryPanelController.Create();
     }
+    /// <summary>
+    /// The upgrade tab raises the donate box a level for its cost on both sides; an upgrade the
+    /// server finds unaffordable leaves the exp box where it was.
+    /// </summary>
+    [Fact]
+    public void ABoxIsUpgradedForItsCostAndAnUnaffordableUpgradeIsRefused()
+    {
+        // Level 8 (exp 2800) opens both boxes' second levels, for 5000 and 8000 coins.
+        GameServer.Server server = ChallengeJobTests.Login(p =>
+        {
+            p.Add(GameServer.Player.EXP, 2800);
+            p.Add(GameServer.Player.COIN, 12000);
+        });
+        try
+        {
+            GameServer.Player player = server.players["p1"];
+            UpgradeItem tab = SceneContent.Build<UpgradeItem>();
+            tab.Refresh(1);
+            SceneContent.Click(tab.upgradeBt);
+            GameHost.RunUntil(() => DonateExpManager.GetInstance().GetCurDonateLevel() == 2, 20000);
+            Assert.Equal(8000, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+            Assert.Equal(8000, player.Count(GameServer.Player.COIN));
+
+            // A coin spent elsewhere: the server refuses the exp box's 8000.
+            player.Add(GameServer.Player.COIN, -1);
+            tab.Refresh(2);
+            SceneContent.Click(tab.upgradeBt);
+            StaffJobTests.Settle();
+            Assert.Equal(1, DonateExpManager.GetInstance().GetCurExpBoxLevel());
+            Assert.Equal(8000, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+            Assert.Equal(7999, player.Count(GameServer.Player.COIN));
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
 }
 
 /// <summary>
