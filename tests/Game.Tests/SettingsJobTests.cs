@@ -192,4 +192,56 @@ public class SettingsJobTests
             ChallengeJobTests.Logout(server);
         }
     }
+    /// <summary>
+    /// Past the guide a new hospital name costs its diamonds on both sides and is the server's too;
+    /// one the server finds unaffordable keeps the old name.
+    /// </summary>
+    [Fact]
+    public void TheHospitalIsRenamedForItsDiamondsAndAnUnaffordableNameIsRefused()
+    {
+        GameServer.Server server = ChallengeJobTests.Login(p =>
+        {
+            p.Add(GameServer.Player.DIAMOND, 25);
+            foreach (int id in new[] { 1, 2, 3 })
+            {
+                GameServer.GuideHandlers.guides.GetOrCreateValue(p).Add(new Newtonsoft.Json.Linq.JObject { ["guideId"] = id, ["guideIsEnd"] = 1 });
+            }
+        });
+        try
+        {
+            GameServer.Player player = server.players["p1"];
+            SceneContent.AuthorDialogPrefab();
+            HospitalNameController prefab = AuthorPanel<HospitalNameController>("GuiPrefab/Panel_HospitalName");
+            if (prefab.mConfirmBtn.GetComponent<BoxCollider>() == null)
+            {
+                prefab.mConfirmBtn.AddComponent<UISprite>();
+                prefab.mConfirmBtn.AddComponent<BoxCollider>();
+            }
+            Action<string> rename = name =>
+            {
+                HospitalNameController panel = HospitalNameController.Create();
+                panel.mNameValue.value = name;
+                Click(panel.mConfirmBtn);
+                Click(UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<ConfirmDlg>().mBuyItemBtn);
+            };
+
+            rename("Clinic One");
+            GameHost.RunUntil(() => PlayerInfo.GetInstance().GetName() == "Clinic One", 20000);
+            Assert.Equal("Clinic One", player.name);
+            Assert.Equal(15, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+            Assert.Equal(15, player.Count(GameServer.Player.DIAMOND));
+
+            // Diamonds spent elsewhere: the server refuses the next name.
+            player.Add(GameServer.Player.DIAMOND, -10);
+            rename("Clinic Two");
+            StaffJobTests.Settle();
+            Assert.Equal("Clinic One", PlayerInfo.GetInstance().GetName());
+            Assert.Equal("Clinic One", player.name);
+            Assert.Equal(15, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+        }
+        finally
+        {
+            ChallengeJobTests.Logout(server);
+        }
+    }
 }
