@@ -511,4 +511,36 @@ public class StaffJobTests : IDisposable
         Assert.Empty(EquipManager.GetEquipInfosByQuality(Quality.D));
         Assert.All(new[] { "e1", "e2", "e3" }, id => Assert.Null(EquipManager.GetEquipInfo(id)));
     }
+    /// <summary>
+    /// A mastery removed from its panel (a second tap confirms) is gone from the worker on both sides.
+    /// </summary>
+    [Fact]
+    public void AMasteryRemovedFromItsPanelIsGoneOnTheServerToo()
+    {
+        JObject worker = Worker("w1", 21001, 0);
+        worker["skillInfo"] = new JArray(new JObject { ["buildId"] = 13001, ["exp"] = 150 }, new JObject { ["buildId"] = 13004, ["exp"] = 0 });
+        Login(new JArray(worker), new JArray());
+        var info = new ClerkInfo(JsonValue.Parse(worker.ToString()));
+        // The first tap's tip: the tip panel and its line.
+        if (Resources.Load<GameObject>("GuiPrefab/Tip/TipPanel").GetComponent<WeakTip>() == null)
+        {
+            MoneyJobTests.AuthorPrefab("GuiPrefab/Tip/TipPanel", typeof(UIPanel), typeof(WeakTip)).GetComponent<WeakTip>().mOffsetTop.AddComponent<UIGrid>();
+        }
+        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Tip/TipChild");
+        GameHost.AuthorPrefab<TipOpenAnim>("GuiPrefab/Tip/TipChild");
+        TipChildController line = GameHost.AuthorPrefab<TipChildController>("GuiPrefab/Tip/TipChild");
+        if (line.mContent == null)
+        {
+            BuildingJobTests.Fill(line);
+        }
+        Prefab("GuiPrefab/Panel_MasteryInfo", typeof(UIPanel), typeof(UIComponent), typeof(MasteryInfoController));
+        bool removed = false;
+        MasteryInfoController panel = MasteryInfoController.Create(0, info, () => removed = true);
+        Click(panel.buttonGo);
+        Click(panel.buttonGo);
+        GameHost.Await(() => removed);
+
+        Assert.Equal(13004, (int)Assert.Single(info.skillInfo.GetMasteryInfoIsArr()).buildId);
+        Assert.Equal(13004, (int)Assert.Single((JArray)server.players["p1"].workers[0]["skillInfo"])["buildId"]);
+    }
 }
