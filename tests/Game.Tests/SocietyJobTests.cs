@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -307,5 +308,47 @@ public class SocietyJobTests : IDisposable
         ChatManager chat = ChatManager.GetInstance();
         Await(() => chat.GetWorldChatList().Count > 0);
         Assert.Equal("Is anyone hiring a nurse today?", Assert.Single(chat.GetWorldChatList()).message_);
+    }
+    /// <summary>
+    /// From a member's menu the lord makes them a vice lord, then hands them the lordship (asked
+    /// first); the server's society changes with the client's.
+    /// </summary>
+    [Fact]
+    public void TheLordMakesAMemberViceLordThenHandsThemTheLordship()
+    {
+        server = Login(out me, (s, p, extra) =>
+        {
+            string id = (string)Command(s, NetProtocol.SOCIETY_FOUND, p, new JObject { ["name"] = "Healers", ["type"] = (int)SocietyType.Open, ["joinLevel"] = 1 })["societyId"];
+            Command(s, NetProtocol.SOCIETY_APPLY_JOIN, AddPlayer(s, "p2"), new JObject { ["societyId"] = id });
+            extra["societyDetail"] = Command(s, NetProtocol.LOAD_MEMBER_SCOCIETY, p, new JObject())["societyDetail"];
+        });
+        SocietyPanelController window;
+        SocietyWindow(out window);
+        SceneContent.AuthorDialogPrefab();
+        BtnGridPanel menu = GameHost.AuthorPrefab<BtnGridPanel>("GuiPrefab/BtnGrid/BtnGridPanel");
+        if (menu.mGrid == null)
+        {
+            Fill(menu, 1);
+            menu.mChild.AddComponent<UILabel>();
+            menu.mTitlePanel.AddComponent<UILabel>();
+        }
+        // The UI camera the menu is placed by (scene content).
+        UICamera.currentCamera = UIManager.GetInstance().camera2D = new GameObject("Camera2D").AddComponent<Camera>();
+        var member = new MemberInfo(JsonValue.Parse("{\"gpId\":\"p2\",\"name\":\"Doctorp2\",\"duty\":3}"));
+        Func<JArray> duties = () => (JArray)Command(server, NetProtocol.LOAD_MEMBER_SCOCIETY, me, new JObject())["memberInfo"];
+
+        // A member's menu: lordship, vice lord, ...
+        SocietyMemberBtnGrid.Create(member, Vector3.zero, (lord, impeach) => { });
+        Click(SocietyMemberBtnGrid.btnPanel.mGrid.transform.GetChild(1).gameObject);
+        Await(() => member.duty_ == SocietyDuty.vice_lord);
+        Assert.Equal(2, (int)duties()[1]["duty"]);
+
+        // A vice lord's menu: lordship first.
+        SocietyMemberBtnGrid.Create(member, Vector3.zero, (lord, impeach) => { });
+        Click(SocietyMemberBtnGrid.btnPanel.mGrid.transform.GetChild(0).gameObject);
+        Click(UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<ConfirmDlg>().mConfirmBtn);
+        Await(() => member.duty_ == SocietyDuty.lord);
+        Assert.Equal(SocietyDuty.member, SocietyManager.GetInstance().GetMyMemberInfo().duty_);
+        Assert.Equal(new[] { 3, 1 }, duties().Select(m => (int)m["duty"]));
     }
 }
