@@ -1,5 +1,5 @@
 // Stand-in for the game's server: friends (request list, recommend, add, delete, gifts), the thief (targets, send,
-// speed up its cooldown, reports), visits and likes, and the player ranking; the daily counts start again each day
+// speed up its cooldown, reports, the guards, the security record and the thief ranking), visits and likes, and the player ranking; the daily counts start again each day
 // (UTC). Friendships and requests are shared by the players of this server; a player's friends, gift counts, likes
 // and thief state come back at login.
 using System;
@@ -77,6 +77,16 @@ namespace GameServer
             };
             Func<string, int> count = gpId => sent.ContainsKey(gpId) ? sent[gpId] : 0;
             Func<string, long> cdOf = gpId => thiefCd.ContainsKey(gpId) ? thiefCd[gpId] : 0;
+            // gpId -> the thefts at their hospital (the security record), their guards' end of duty, how often they called
+            // the guards and how many thieves they caught; and the thefts each thief brought off (the thief ranking).
+            Dictionary<string, JArray> thiefLog = new Dictionary<string, JArray>();
+            Dictionary<string, long> guards = new Dictionary<string, long>();
+            Dictionary<string, int> calls = new Dictionary<string, int>();
+            Dictionary<string, int> caught = new Dictionary<string, int>();
+            Dictionary<string, int> thefts = new Dictionary<string, int>();
+            Func<string, JArray> logOf = gpId => thiefLog.ContainsKey(gpId) ? thiefLog[gpId] : thiefLog[gpId] = new JArray();
+            Func<Dictionary<string, int>, string, int> countOf = (counts, gpId) => counts.ContainsKey(gpId) ? counts[gpId] : 0;
+            Random chance = new Random();
 
             Handlers.AddToLogin(server, (player, reply) =>
             {
@@ -90,6 +100,12 @@ namespace GameServer
                 profile["ratKingInfo"] = new JObject { ["cdTime"] = cdOf(player.gpId), ["rewardInfo"] = new JArray() };
                 profile["mischiefCount"] = mischief.ContainsKey(player.gpId) ? mischief[player.gpId] : 0;
                 profile["mischiefStolenInfo"] = stolenFrom(player.gpId).DeepClone();
+                profile["securityCdTime"] = guards.ContainsKey(player.gpId) ? guards[player.gpId] : 0;
+                profile["securityData"] = new JObject
+                {
+                    ["catchSuccessRate"] = Rate("catchThiefRate", 0.3).ToString(), ["redeemLossRate"] = Rate("thiefEscapeDropRate", 0.5).ToString(),
+                    ["stolenCount"] = logOf(player.gpId).Count, ["onDutyCount"] = countOf(calls, player.gpId), ["catchCount"] = countOf(caught, player.gpId),
+                };
             });
 
             // 25409 the players asking to be friends.
@@ -188,6 +204,21 @@ namespace GameServer
                 }
                 Player target = server.players[id];
                 long loot = target.Count(Player.COIN) / 100;
+                // The target's guards on duty catch the thief at catchThiefRate; one that escapes them drops
+                // thiefEscapeDropRate of the coins (result 1: no guards, 2: escaped, 3: caught).
+                int result = 1;
+                if (guards.ContainsKey(id) && guards[id] >= now)
+                {
+                    result = chance.NextDouble() < Rate("catchThiefRate", 0.3) ? 3 : 2;
+                    loot = result == 3 ? 0 : (long)(loot * (1 - Rate("thiefEscapeDropRate", 0.5)));
+                    if (result == 3) caught[id] = countOf(caught, id) + 1;
+                }
+                if (result != 3) thefts[player.gpId] = countOf(thefts, player.gpId) + 1;
+                logOf(id).Add(new JObject
+                {
+                    ["time"] = now, ["level"] = player.Level().ToString(),
+                    ["stealInfo"] = new JObject { ["gpId"] = player.gpId, ["name"] = player.name, ["coins"] = loot, ["mischiefResult"] = result },
+                });
                 target.Add(Player.COIN, -loot);
                 player.Add(Player.COIN, loot);
                 stolenFrom(id).Add(new JObject
@@ -195,7 +226,7 @@ namespace GameServer
                     ["logId"] = Guid.NewGuid().ToString("N"),
                     ["stealInfo"] = new JObject
                     {
-                        ["gpId"] = player.gpId, ["name"] = player.name, ["level"] = player.Level().ToString(), ["coins"] = loot, ["time"] = now, ["mischiefResult"] = 1,
+                        ["gpId"] = player.gpId, ["name"] = player.name, ["level"] = player.Level().ToString(), ["coins"] = loot, ["time"] = now, ["mischiefResult"] = result,
                     },
                 });
                 thiefCd[player.gpId] = now + Tables.Value("thiefCoolDownTime", 3600);
@@ -206,6 +237,34 @@ namespace GameServer
                     ["mischiefCount"] = mischief[player.gpId],
                     ["rewardInfo"] = new JArray(new JObject { ["type"] = Player.COIN, ["num"] = loot }),
                     ["costInfo"] = costs,
+                };
+            });
+
+            // 25503 call the guards: on duty for securityWorkHours, not again while on duty.
+            server.handlers[25503] = Handlers.ForPlayer((player, request) =>
+            {
+                long now = Server.Now();
+                if (guards.ContainsKey(player.gpId) && guards[player.gpId] >= now) return Handlers.Status(-2);
+                guards[player.gpId] = now + Tables.Value("securityWorkHours", 8) * 3600;
+                calls[player.gpId] = countOf(calls, player.gpId) + 1;
+                return new JObject { ["securityCdTime"] = guards[player.gpId] };
+            });
+
+            // 25504 the security record: the thefts at the player's hospital since "lastLoadTime".
+            server.handlers[25504] = Handlers.ForPlayer((player, request) =>
+                new JObject { ["logInfo"] = new JArray(logOf(player.gpId).Where(e => (long)e["time"] >= ((long?)request["lastLoadTime"] ?? 0)).Select(e => e.DeepClone())) });
+
+            // 25506 the thief ranking: the players by the thefts they brought off, with the asker's place (from 0; null unranked).
+            server.handlers[25506] = Handlers.ForPlayer((player, request) =>
+            {
+                List<string> ranked = thefts.Keys.OrderByDescending(id => thefts[id]).ThenBy(id => id).ToList();
+                return new JObject
+                {
+                    ["rankInfo"] = new JArray(ranked.Where(server.players.ContainsKey).Select(id => new JObject
+                    {
+                        ["gpId"] = id, ["name"] = server.players[id].name, ["level"] = server.players[id].Level().ToString(), ["count"] = thefts[id],
+                    })),
+                    ["myRank"] = ranked.Contains(player.gpId) ? (JToken)ranked.IndexOf(player.gpId) : JValue.CreateNull(),
                 };
             });
 
@@ -308,6 +367,14 @@ namespace GameServer
         }
 
         /// <summary>A player's data as their login gives it (every area's fields).</summary>
+        /// <summary>A fraction of GameConfigValues, or the fallback the client uses.</summary>
+        private static double Rate(string key, double fallback)
+        {
+            JToken row = Tables.Rows("GameConfigValues").FirstOrDefault(r => (string)r["key"] == key);
+            double rate;
+            return row != null && double.TryParse((string)row["value"], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out rate) ? rate : fallback;
+        }
+
         public static JObject LoginProfile(Server server, Player player)
         {
             return (JObject)server.handlers[20018](player, new JObject())["gameProfile"];

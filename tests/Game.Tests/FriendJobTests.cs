@@ -262,4 +262,46 @@ public class FriendJobTests : IDisposable
         SocietyJobTests.Await(() => TrickyManager.GetInstance().mischiefCount == 1);
         Assert.Equal(49500, server.players["p3"].Count(GameServer.Player.COIN));
     }
+    /// <summary>
+    /// The thief office's panel lists the thefts at the hospital and the thieves' ranking; guards
+    /// called from it are on duty on both sides, and the next thief brings off less.
+    /// </summary>
+    [Fact]
+    public void TheThiefOfficeListsTheTheftsAndItsGuardsCutTheNextOnesLoot()
+    {
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            // The thief's office opens at level 7.
+            p.Add(GameServer.Player.EXP, 2100);
+            foreach (string thief in new[] { "p2", "p3", "p4" })
+            {
+                SocietyJobTests.AddPlayer(s, thief);
+            }
+            foreach (string thief in new[] { "p2", "p3" })
+            {
+                SocietyJobTests.Command(s, 25500, s.players[thief], new JObject { ["targetGpId"] = "p1" });
+            }
+            profile["securityData"] = new JObject();
+        });
+        TrickyPanelController prefab = GameHost.AuthorPrefab<TrickyPanelController>("GuiPrefab/Panel_Tricky");
+        if (prefab.mRecordGrid == null)
+        {
+            GameHost.AuthorPrefab<UIComponent>("GuiPrefab/Panel_Tricky");
+            SocietyJobTests.Fill(prefab, 3);
+            prefab.mRecordItem = SocietyJobTests.Author<TrickyRecordItem>().gameObject;
+            prefab.mTrickyRankItem = SocietyJobTests.Author<TrickyRankItem>().gameObject;
+        }
+        GameManager.GetInstance().SetCurrentTime(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        TrickyPanelController panel = TrickyPanelController.Create();
+        SocietyJobTests.Await(() => panel.mRecordGrid.GetComponentsInChildren<TrickyRecordItem>().Length == 2
+            && panel.mTrickyRankGrid.GetComponentsInChildren<TrickyRankItem>().Length == 2);
+        Assert.Equal("p2", panel.mRecordGrid.GetComponentsInChildren<TrickyRecordItem>()[0].gpId);
+
+        UIEventListener.Get(panel.mCallSecurityBtn).OnClick();
+        SocietyJobTests.Await(() => TrickyManager.GetInstance().securityCdTime > GameManager.GetInstance().GetCurrentTime());
+        // Unguarded, a thief brings off a hundredth of the coins.
+        long unguarded = server.players["p1"].Count(GameServer.Player.COIN) / 100;
+        JObject theft = SocietyJobTests.Command(server, 25500, server.players["p4"], new JObject { ["targetGpId"] = "p1" });
+        Assert.True((long)theft["rewardInfo"][0]["num"] < unguarded);
+    }
 }
