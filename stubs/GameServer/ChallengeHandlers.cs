@@ -1,4 +1,4 @@
-// Stand-in for the game's server: challenge mode (start, start of the clock, result) and the hospital gates
+// Stand-in for the game's server: challenge mode (start, start of the clock, result, a level's ranking) and the hospital gates
 // (claiming a gate's reward). Per player: the challenge attempts used today, the best record of each level
 // cleared and the running attempt; the current gate and its tasks. Levels, pass conditions, star times and
 // rewards come from the shipped GameConfigChallangeTask table, gates from GameConfigGate/GameConfigGateItem
@@ -102,6 +102,21 @@ namespace GameServer
                     reply["rewardInfo"] = new JArray(rewards[stars - 1]);
                 }
                 return reply;
+            };
+
+            // 25004 a level's ranking: each player's best clear of it ({name, clearTime}), fastest first.
+            server.handlers[25004] = (player, request) =>
+            {
+                List<JObject> ranks = new List<JObject>();
+                foreach (Player one in server.players.Values)
+                {
+                    foreach (JObject level in (JArray)Challenge(one)["levels"])
+                    {
+                        if ((int)level["id"] == ((int?)request["id"] ?? 0)) ranks.Add(new JObject { ["name"] = one.name, ["clearTime"] = level["clearTime"] });
+                    }
+                }
+                ranks.Sort((a, b) => ((int)a["clearTime"]).CompareTo((int)b["clearTime"]));
+                return new JObject { ["rankList"] = new JArray(ranks) };
             };
 
             Handlers.After(server, 22320, (player, request, reply) =>

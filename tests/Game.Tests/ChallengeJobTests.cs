@@ -201,4 +201,24 @@ public class ChallengeJobTests : IDisposable
         Assert.Equal(5, gates.GetGateItemValue(202));
         Assert.True(gates.IsGateComplete());
     }
+    /// <summary>A level's panel ranks the players' best clears of it, fastest first.</summary>
+    [Fact]
+    public void ALevelsPanelRanksThePlayersBestClears()
+    {
+        server = Login(player => ChallengeHandlers.challenges.GetOrCreateValue(player).Merge(JObject.Parse(
+            "{\"levels\":[{\"id\":1,\"clearTime\":250,\"rank\":2}]}")));
+        var other = new Player { gpId = "p2", name = "Nurse" };
+        server.players[other.gpId] = other;
+        ChallengeHandlers.challenges.GetOrCreateValue(other).Merge(JObject.Parse("{\"levels\":[{\"id\":1,\"clearTime\":90,\"rank\":1}]}"));
+        ChallengeInfoPanelControl prefab = GameHost.AuthorPrefab<ChallengeInfoPanelControl>("GuiPrefab/Challenge/Panel_ChallengeInfo");
+        if (prefab.rankGrid == null)
+        {
+            SocietyJobTests.Fill(prefab, 1);
+            prefab.rankItem = SocietyJobTests.Author<ChallengeRankingItem>().gameObject;
+        }
+
+        ChallengeInfoPanelControl panel = ChallengeInfoPanelControl.Create(1, null);
+        GameHost.Await(() => panel.rankGrid.GetComponentsInChildren<ChallengeRankingItem>().Length == 2);
+        Assert.Equal(new[] { "Nurse", "Doctor" }, panel.rankGrid.GetComponentsInChildren<ChallengeRankingItem>().Select(r => r.playerName.text));
+    }
 }
