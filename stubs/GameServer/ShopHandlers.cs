@@ -1,7 +1,8 @@
 // Stand-in for the game's server: the shops. The cash shop's goods (301) and its orders (302): an order is
 // only recorded, unpaid; no store payment ever reaches this stand-in, so nothing is credited for it.
 // Elite-worker offers (22113) open the asked worker's pack for a day. The coin shop (23000) sells the packs of
-// the shipped GameConfigShop table for diamonds, the shop centre (23003) the goods of GameConfigShopCenter at their cost.
+// the shipped GameConfigShop table for diamonds, the shop centre (23003) the goods of GameConfigShopCenter at their cost
+// (a skin row's skin is kept, and used by 22019; a guest row's guest is kept).
 // Bag items (GameConfigResource) are bought for diamonds at their buyMoney (22700) and sold at their price (23002).
 using System;
 using System.Collections.Generic;
@@ -11,6 +12,9 @@ namespace GameServer
 {
     public static class ShopHandlers
     {
+        /// <summary>The scene skins by their shop-centre row id, as the client maps them (TransformSceneSkinClientToServer).</summary>
+        private static readonly Dictionary<int, int> skins = new Dictionary<int, int> { { 3, 1 }, { 4, 3 }, { 5, 4 } };
+
         /// <summary>The elite workers sold as cash packs and offered by 22113.</summary>
         private static readonly int[] elites = { 21010, 21011, 21012, 21013, 22016, 23023 };
 
@@ -87,6 +91,10 @@ namespace GameServer
                 if (sc != 0) return Handlers.Status(sc);
                 List<KeyValuePair<int, long>> rewards = new List<KeyValuePair<int, long>>();
                 if ((int)good["shopType"] != 0) rewards.Add(new KeyValuePair<int, long>((int)good["shopType"], 1));
+                // A skin row (tab 2) is the player's from now on, a guest row (tab 3) adds its guest.
+                int skin;
+                if ((int)good["tab"] == 2 && skins.TryGetValue((int)good["id"], out skin)) ((JArray)(player.data["sceneInfo"] ?? (player.data["sceneInfo"] = new JArray()))).Add(skin);
+                if ((int)good["tab"] == 3) player.data["specialGuest"] = ((int?)player.data["specialGuest"] ?? 0) | (int)good["guestId"];
                 foreach (KeyValuePair<int, long> item in rewards) player.Add(item.Key, item.Value);
                 return new JObject { ["rewardInfo"] = Handlers.Items(rewards), ["costInfo"] = Handlers.Items(costs) };
             };
@@ -103,6 +111,24 @@ namespace GameServer
             Handlers.AddToLogin(server, (player, reply) =>
             {
                 if (player.data["eliteWorkerPromotion"] != null) reply["gameProfile"]["eliteWorkerPromotion"] = player.data["eliteWorkerPromotion"].DeepClone();
+            });
+
+            // 22019 use an owned scene skin ("sceneId"; 0 the plain scene), kept for the login with the skins and guests.
+            server.handlers[22019] = Handlers.ForPlayer((player, request) =>
+            {
+                int id = (int?)request["sceneId"] ?? -1;
+                bool owned = id == 0;
+                foreach (JToken one in (JArray)player.data["sceneInfo"] ?? new JArray()) owned |= (int)one == id;
+                if (!owned) return Handlers.Status(-2);
+                player.data["sceneId"] = id;
+                return new JObject();
+            });
+            Handlers.AddToLogin(server, (player, reply) =>
+            {
+                foreach (string field in new[] { "sceneInfo", "sceneId", "specialGuest" })
+                {
+                    if (player.data[field] != null) reply["gameProfile"][field] = player.data[field].DeepClone();
+                }
             });
 
             // 22700 buy the bag items asked ("buyInfo": [{type, num}]) for diamonds, each at its buyMoney.

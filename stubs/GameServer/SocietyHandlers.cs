@@ -1,5 +1,5 @@
 // Stand-in for the game's server: societies (found, edit, recommend, seek, apply, cancel, applications, audit,
-// expel, leave, detail, duties, impeachment) and the world and society chat (send, fetch). Societies are shared by every player of
+// expel, leave, detail, duties, impeachment) and the world and society chat (send, fetch, shield a player). Societies are shared by every player of
 // this server; each player's inbox of chat and society messages is kept until the next fetch (21250).
 using System;
 using System.Collections.Generic;
@@ -281,6 +281,17 @@ namespace GameServer
                 return new JObject { ["societyDetail"] = detail(society, player) };
             });
 
+            // 21246 shield a player: their chat no longer reaches the player.
+            Dictionary<string, HashSet<string>> shielded = new Dictionary<string, HashSet<string>>();
+            server.handlers[21246] = Handlers.ForPlayer((player, request) =>
+            {
+                string target = (string)request["targetGpId"];
+                if (target == null || !server.players.ContainsKey(target)) return Handlers.Status(-2);
+                if (!shielded.ContainsKey(player.gpId)) shielded[player.gpId] = new HashSet<string>();
+                shielded[player.gpId].Add(target);
+                return new JObject();
+            });
+
             // 21242 world chat / 21244 society chat: to every other player, or to the other members.
             Func<int, CommandHandler> chat = type => Handlers.ForPlayer((player, request) =>
             {
@@ -296,7 +307,7 @@ namespace GameServer
                 IEnumerable<string> to = type == SOCIETY_CHAT ? ((JArray)society["members"]).Values<string>() : server.players.Keys;
                 foreach (string gpId in to)
                 {
-                    if (gpId != player.gpId) post(gpId, (JObject)message.DeepClone());
+                    if (gpId != player.gpId && !(shielded.ContainsKey(gpId) && shielded[gpId].Contains(player.gpId))) post(gpId, (JObject)message.DeepClone());
                 }
                 string text;
                 try { text = Encoding.UTF8.GetString(Convert.FromBase64String(msg)); }

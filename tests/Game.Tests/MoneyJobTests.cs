@@ -302,4 +302,23 @@ public class MoneyJobTests : IDisposable
         Assert.Equal(0, player.Count(44001));
         Assert.Equal(4, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
     }
+    /// <summary>
+    /// A skin bought in the shop centre is the player's on the server, as the next resync of the
+    /// player's data shows.
+    /// </summary>
+    [Fact]
+    public void ABoughtSkinComesBackWithThePlayersData()
+    {
+        Player player = Login(0, 60, 0);
+        int bought = 0;
+        SystemDelegate.IntDelegate onBuy = id => bought = id;
+        ShopCenterManager.GetInstance().OnBuyEvent += onBuy;
+        ShopCenterManager.GetInstance().BuyShop(3);
+        GameHost.RunUntil(() => bought == 3, 20000);
+        ShopCenterManager.GetInstance().OnBuyEvent -= onBuy;
+        Assert.Equal(10, player.Count(Player.DIAMOND));
+
+        HTSceneManager.GetInstance().SyncBasicData();
+        GameHost.Await(() => ShopCenterManager.GetInstance().isExistSceneSkinOfId(1));
+    }
 }
