@@ -104,6 +104,14 @@ namespace GameServer
                 return reply;
             };
 
+            // 25002 a challenge patient arrives: kept with the player's patients by id and config id, as 22300 keeps them.
+            server.handlers[25002] = Handlers.ForPlayer((player, request) =>
+            {
+                if (request["patientId"] == null) return Handlers.Status(-2);
+                ((JObject)(player.data["patients"] ?? (player.data["patients"] = new JObject())))[(string)request["patientId"]] = (int?)request["configId"] ?? 0;
+                return new JObject();
+            });
+
             // 25004 a level's ranking: each player's best clear of it ({name, clearTime}), fastest first.
             server.handlers[25004] = (player, request) =>
             {

@@ -243,6 +243,20 @@ namespace GameServer
             server.handlers[22017] = ForBuilding((player, building, request) => { building["isCompleted"] = 1; return null; });
             server.handlers[22020] = ForBuilding((player, building, request) => { FinishUpgrade(building); return null; });
 
+            // 22023 the store rating asked at a build: an answer is kept ("markTimes" at login: not asked again), and a
+            // yes ("mark" 5) finishes that build free, as the client skips it.
+            server.handlers[22023] = ForBuilding((player, building, request) =>
+            {
+                player.data["markTimes"] = ((int?)player.data["markTimes"] ?? 0) + 1;
+                if ((int?)request["mark"] == 5)
+                {
+                    building["buildEndTime"] = 0;
+                    building["isCompleted"] = 1;
+                }
+                return null;
+            });
+            AddToLogin(server, (player, reply) => reply["gameProfile"]["markTimes"] = player.data["markTimes"] ?? 0);
+
             // 22006 / 22007 finish a build / an upgrade now for diamonds.
             server.handlers[22006] = ForBuilding((player, building, request) =>
             {

@@ -1,6 +1,6 @@
 // Stand-in for the game's server: hospital events. The inspector's visit starts (25303) and ends with the
 // score it gave (25304); the score, rounded, is added to the hospital's extra score ("extraScore" in the
-// player data under "inspector"), which the reply carries. The scalper is hired (22321) for the patient
+// player data under "inspector"), which the reply carries. A cleaner clearing garbage (22111) gains its exp and spends its energy. The scalper is hired (22321) for the patient
 // types asked until operaTime + hours, and stopped (22322); his state ("scalperInfo") is kept under "scalper".
 using System;
 using Newtonsoft.Json.Linq;
@@ -12,6 +12,15 @@ namespace GameServer
         public static void Register(Server server)
         {
             server.handlers[25303] = (player, request) => new JObject();
+            // 22111 a cleaner has cleared a heap of garbage: its rubbishCleanExp gained, its rubbishCleanEnergyCost spent.
+            server.handlers[22111] = Handlers.ForPlayer((player, request) =>
+            {
+                JObject worker = ClerkHandlers.Find(player, (string)request["workerId"]);
+                if (worker == null) return Handlers.Status(-2);
+                worker["exp"] = ((long?)worker["exp"] ?? 0) + Tables.Value("rubbishCleanExp", 10);
+                worker["energy"] = Math.Max(0, ((int?)worker["energy"] ?? 0) - Tables.Value("rubbishCleanEnergyCost", 5));
+                return new JObject();
+            });
             server.handlers[25304] = (player, request) =>
             {
                 int extra = (int)Math.Round((double)request["score"]);
