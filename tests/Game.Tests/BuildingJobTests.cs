@@ -619,4 +619,32 @@ public class BuildingJobTests
         Assert.Equal(0, player.Count(Player.DIAMOND));
         Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
     }
+    /// <summary>
+    /// A yes to the store rating asked at a build finishes that build free on the server, which
+    /// keeps the answer; back in the game the build is skipped.
+    /// </summary>
+    [Fact]
+    public void AYesToTheStoreRatingFinishesTheBuildFree()
+    {
+        Player player = Login(new JArray(), 3);
+        EnterMap();
+        QuavaNixBuilding building = PlaceAndBuild(new Vector2(20, 20));
+        ResearchJobTests.Await(() => player.buildings.Count == 1);
+        var prefab = (GameObject)Resources.Load(TapPraisePanelController.GUI_PATH);
+        if (prefab.GetComponent<TapPraisePanelController>() == null)
+        {
+            prefab.AddComponent<UIComponent>();
+            Fill(prefab.AddComponent<TapPraisePanelController>());
+        }
+
+        TapPraisePanelController panel = TapPraisePanelController.Create(building.data);
+        UIEventListener.Get(panel.confirmBtn).onClick(panel.confirmBtn);
+        StaffJobTests.Settle();
+        Assert.Equal(1, (int)player.data["markTimes"]);
+        Assert.Equal(1, (int)player.buildings[0]["isCompleted"]);
+        Assert.Equal(QuavaNixObjState.Build, building.data.currentState);
+        panel.OnApplicationPause(false);
+        Assert.Equal(QuavaNixObjState.Normal, building.data.currentState);
+        Assert.Equal(4500, player.Count(Player.COIN));
+    }
 }
