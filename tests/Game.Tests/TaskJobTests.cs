@@ -400,15 +400,17 @@ public class TaskJobTests
             foreach (int spin in new[] { 1, 2 })
             {
                 SceneContent.Click(panel.mStartBtn);
-                // The won slot holds the replacement prize (4000 coins) on both sides once the wheel stops.
-                GameHost.RunUntil(() => LotteryManager.GetLotteryItems().Values.Count(item => item.num == 4000 && item.type == KnapsackType.Coin) == spin, 6000);
-                Assert.Equal(spin, ((JArray)GameServer.LotteryHandlers.State(me)["lotteryInfo"]).Count(slot => (int)slot["num"] == 4000));
+                // The won slot holds the replacement prize (4000 coins) on both sides once the wheel stops
+                // (a slot already won may be drawn again: the count is the server's).
+                GameHost.RunUntil(() => LotteryManager.GetLotteryCount() == spin
+                    && LotteryManager.GetLotteryItems().Values.Count(item => item.num == 4000 && item.type == KnapsackType.Coin)
+                        == ((JArray)GameServer.LotteryHandlers.State(me)["lotteryInfo"]).Count(slot => (int)slot["num"] == 4000), 6000);
                 // The prize, taken from the reward item once it has flown in, leaves both bags the same.
                 GameHost.RunUntil(() =>
                 {
                     SceneContent.Click(panel.mRewardItem.gameObject);
                     return new[] { KnapsackType.Coin, KnapsackType.Diamond, KnapsackType.Exp }.All(type => me.Count((int)type) == KnapsackManager.GetInstance().GetItemNum(type))
-                        && EquipManager.GetEquipInfos().Count == ((JArray)me.data["equipInfo"] ?? new JArray()).Count;
+                        && EquipManager.GetEquipInfos().Count == GameServer.EquipHandlers.Bag(me).Count;
                 });
             }
 
