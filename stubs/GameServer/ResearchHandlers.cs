@@ -11,6 +11,7 @@ namespace GameServer
     {
         public static void Register(Server server)
         {
+            Handlers.AddToLogin(server, (player, reply) => reply["gameProfile"]["technologyInfo"] = Sciences(player).DeepClone());
             // 22400 unlock: level 1 of a science the player's level has reached, given at once.
             server.handlers[22400] = (player, request) =>
             {

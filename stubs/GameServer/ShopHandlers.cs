@@ -123,8 +123,12 @@ namespace GameServer
                 player.data["sceneId"] = id;
                 return new JObject();
             });
+            // The goods bought for real money (month and week cards, store orders) come with the guests: none, as no
+            // payment reaches the stand-in.
             Handlers.AddToLogin(server, (player, reply) =>
             {
+                reply["gameProfile"]["boughtGoodInfo"] = new JArray();
+                reply["gameProfile"]["boughtIapInfo"] = new JArray();
                 foreach (string field in new[] { "sceneInfo", "sceneId", "specialGuest" })
                 {
                     if (player.data[field] != null) reply["gameProfile"][field] = player.data[field].DeepClone();

@@ -58,6 +58,12 @@ namespace GameServer
                 shown["isApply"] = viewer != null && ((JArray)society["applicants"]).Any(viewer.gpId) ? 1 : 0;
                 return shown;
             };
+            // The login gives the player's society, as SocietyManager reads it at login ("societyDetail").
+            Handlers.AddToLogin(server, (player, reply) =>
+            {
+                JObject society = societyOf(player);
+                if (society != null) reply["gameProfile"]["societyDetail"] = detail(society, player);
+            });
             Func<string, string, int, JObject> member = (gpId, lord, duty) =>
             {
                 Player p;

@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +53,16 @@ public class LoginTests
         }
     }
 
+    /// <summary>The intro video's prefab, which the stand-in's player ends at once.</summary>
+    static void AuthorVideo()
+    {
+        VideoController video = GameHost.AuthorPrefab<VideoController>(VideoController.SOURCE_PATH);
+        video.player = video.gameObject.AddComponent<UnityEngine.Video.VideoPlayer>();
+        video.loadingBg = new GameObject("loadingBg");
+        video.skipSpr = new GameObject("skipSpr");
+        video.skipBtn = new GameObject("skipBtn");
+    }
+
     /// <summary>
     /// A first launch: the login states from the start to the new player's data loaded.
     /// </summary>
@@ -88,17 +99,71 @@ public class LoginTests
             server.players[PlayerInfo.GetInstance().GetGpId()].profileVersion = 1;
             GameHost.StartToLogin(true);
             SceneContent.Prepare(server);
-            VideoController video = GameHost.AuthorPrefab<VideoController>(VideoController.SOURCE_PATH);
-            video.player = video.gameObject.AddComponent<UnityEngine.Video.VideoPlayer>();
-            video.loadingBg = new GameObject("loadingBg");
-            video.skipSpr = new GameObject("skipSpr");
-            video.skipBtn = new GameObject("skipBtn");
+            AuthorVideo();
             LoginManager login = SceneContent.Build<LoginManager>();
             GameHost.RunUntil(() => login.IsIdleState());
             login.OnStartGame(null);
 
             GameHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == HTSceneManager.sceneMain, 3000);
             Assert.True(GameManager.GetInstance().isPlayNewMapGuide);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    /// <summary>
+    /// A returning player's state, changed on the server by its own commands after the first login (a
+    /// friend made, a patient cured, a science unlocked, the first main-line task claimed), comes back through the second launch's login:
+    /// the main scene is reached, its main UI starts, and each area's manager shows what the server kept.
+    /// </summary>
+    [Fact]
+    public void AReturningPlayersStateInEachAreaComesBackThroughTheLogin()
+    {
+        GameServer.Server server = SceneContent.StartServer();
+        try
+        {
+            FirstLogin(server);
+            GameServer.Player me = server.players[PlayerInfo.GetInstance().GetGpId()];
+            string friendId = (string)server.handlers[20003](null, new JObject { ["loginId"] = "friend", ["areaId"] = me.areaId }).SelectToken("gameProfile.gpId");
+            server.handlers[25404](me, new JObject { ["friendId"] = friendId });
+            server.handlers[25404](server.players[friendId], new JObject { ["friendId"] = me.gpId });
+            server.handlers[22300](me, new JObject { ["patientId"] = "x1", ["configId"] = 31001 });
+            server.handlers[22320](me, new JObject { ["patientId"] = "x1", ["status"] = 3 });
+            server.handlers[22400](me, new JObject { ["configId"] = 1 });
+            server.handlers[21303](me, new JObject { ["id"] = 1 });
+
+            // The second launch, with the main scene's content as the scene and its prefabs hold it.
+            GameHost.StartToLogin(true);
+            SceneContent.Prepare(server);
+            AuthorVideo();
+            GameHost.AuthorPrefab<QuavaNix.ClosedSign>(QuavaNix.QuavaNixUtility.MY_RESOURCE_PATH + "ClosedSign");
+            GameObject.Find("GameManager").AddComponent<RuneManager>();
+            LoginManager login = SceneContent.Build<LoginManager>();
+            GameHost.RunUntil(() => login.IsIdleState());
+            login.OnStartGame(null);
+            GameHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == HTSceneManager.sceneMain, 3000);
+            WorldTests.MainSceneContent();
+            SceneContent.Build<TechnologyTipController>(1);
+            var thrown = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) =>
+            {
+                if (type == LogType.Exception && stack.Contains("MainUIController")) thrown.Add(message + stack);
+            };
+            MainUIController ui = SceneContent.Build<MainUIController>(1);
+            ui.taskBt.AddComponent<DailyAnim>();
+            EngineLoop.RunFrame();
+            Assert.Same(ui, MainUIController.instance);
+            Assert.Empty(thrown);
+
+            Assert.True(FriendPanelManager.GetInstance().GetFriendDicByType(FriendType.friend).ContainsKey(friendId));
+            Assert.Equal(1, OverviewManager.GetInstance().GetOverviewInfo().totalCureCount_);
+            Assert.Equal(1, OverviewManager.GetInstance().GetPatientCureCount(31001));
+            Assert.True(TechnologyManager.GetInstance().mTechInfo.configDic.ContainsKey((ScienceType)1));
+            Assert.Equal(31001, PatientManager.GetInstance().emergencyInfo.listInfo[0].patientId);
+            Assert.Equal(8, LotteryManager.GetLotteryItems().Count);
+            Assert.Equal(2, MainLineManager.GetCurConfig().mId);
         }
         finally
         {
@@ -169,6 +234,12 @@ public static class SceneContent
     /// </summary>
     public static T Build<T>(params Type[] requires) where T : MonoBehaviour
     {
+        return Build<T>(0, requires);
+    }
+
+    /// <summary>Build, with the game's own scripts in its fields made and filled depth levels down.</summary>
+    public static T Build<T>(int depth, params Type[] requires) where T : MonoBehaviour
+    {
         GameObject go = new GameObject(typeof(T).Name);
         go.SetActive(false);
         foreach (Type type in requires)
@@ -176,7 +247,7 @@ public static class SceneContent
             go.AddComponent(type);
         }
         T script = go.AddComponent<T>();
-        GameHost.Fill(script, go, 0);
+        GameHost.Fill(script, go, depth);
         go.SetActive(true);
         return script;
     }

@@ -37,7 +37,15 @@ public class WorldTests
         // day's reset due tomorrow.
         EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse("{\"plotsInfo\":[1,3],\"buildingInfo\":[],\"nextResetTime\":"
             + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400) + "}"));
+        return MainSceneContent();
+    }
 
+    /// <summary>
+    /// The main scene's own objects, once the player's data has come: the hospital system, the map
+    /// with its layers, the elites' prefabs and the scalper.
+    /// </summary>
+    internal static QuavaNixObjManager MainSceneContent()
+    {
         var systems = new GameObject("HospitalSystem");
         systems.AddComponent<NetHeartBeatManager>();
         systems.AddComponent<HospitalManagerSystem>();
