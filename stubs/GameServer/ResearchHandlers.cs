@@ -1,6 +1,6 @@
 // Stand-in for the game's server: research (sciences). Each science the player owns is kept as the client
 // reads it from "technologyInfo": {id, level, levelUpEndTime}; a level being researched is stored at its
-// target level with the time it ends. Prices and times come from the shipped GameConfigTechnology table.
+// target level with the time it ends, and they come back at login. Prices and times come from the shipped GameConfigTechnology table.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;

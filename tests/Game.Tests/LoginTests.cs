@@ -115,8 +115,9 @@ public class LoginTests
 
     /// <summary>
     /// A returning player's state, changed on the server by its own commands after the first login (a
-    /// friend made, a patient cured, a science unlocked, the first main-line task claimed), comes back through the second launch's login:
-    /// the main scene is reached, its main UI starts, and each area's manager shows what the server kept.
+    /// friend made, a patient cured, a science unlocked, the first main-line task claimed), comes back
+    /// through the second launch's login: the main scene is reached, its main UI starts without an
+    /// exception, and each area's manager shows what the server kept.
     /// </summary>
     [Fact]
     public void AReturningPlayersStateInEachAreaComesBackThroughTheLogin()
