@@ -1,6 +1,6 @@
 // Stand-in for the game's server: research (sciences). Each science the player owns is kept as the client
 // reads it from "technologyInfo": {id, level, levelUpEndTime}; a level being researched is stored at its
-// target level with the time it ends. Prices and times come from the shipped GameConfigTechnology table.
+// target level with the time it ends, and they come back at login. Prices and times come from the shipped GameConfigTechnology table.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -11,6 +11,7 @@ namespace GameServer
     {
         public static void Register(Server server)
         {
+            Handlers.AddToLogin(server, (player, reply) => reply["gameProfile"]["technologyInfo"] = Sciences(player).DeepClone());
             // 22400 unlock: level 1 of a science the player's level has reached, given at once.
             server.handlers[22400] = (player, request) =>
             {
