@@ -55,11 +55,7 @@ namespace GameServer
             {
                 JObject state = State(player);
                 if ((int)state["shareAppCount"] > 0) return Handlers.Status(-2);
-                JArray reward = new JArray();
-                foreach (JObject row in Tables.Rows("GameConfigValues"))
-                {
-                    if ((string)row["key"] == "shareReward") reward = JArray.Parse((string)row["value"]);
-                }
+                JArray reward = JArray.Parse(Tables.Text("shareReward", "[]"));
                 foreach (JToken item in reward) player.Add((int)item["type"], (long)item["num"]);
                 state["shareAppCount"] = 1;
                 return new JObject { ["rewardInfo"] = reward };

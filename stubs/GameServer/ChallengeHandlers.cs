@@ -38,7 +38,7 @@ namespace GameServer
             server.handlers[25000] = (player, request) =>
             {
                 if (player == null) return Handlers.Status(-2);
-                JObject row = Row("GameConfigChallangeTask", (int?)request["id"] ?? 0);
+                JObject row = Tables.Row("GameConfigChallangeTask", "id", (int?)request["id"] ?? 0);
                 if (row == null) return Handlers.Status(-2);
                 JObject challenge = Challenge(player);
                 JObject reply = new JObject();
@@ -71,7 +71,7 @@ namespace GameServer
                 JObject current = challenge == null ? null : challenge["current"] as JObject;
                 if (current == null) return Handlers.Status(-2);
                 challenge["current"] = null;
-                JObject row = Row("GameConfigChallangeTask", (int)current["id"]);
+                JObject row = Tables.Row("GameConfigChallangeTask", "id", (int)current["id"]);
                 if (!Passed((string)row["condition1"], (int?)request["value1"] ?? 0) || !Passed((string)row["condition2"], (int?)request["value2"] ?? 0))
                 {
                     JArray patients = new JArray();
@@ -149,9 +149,9 @@ namespace GameServer
                 Reach(player, 10, player.Level());
                 foreach (JObject item in (JArray)gate["info"])
                 {
-                    if ((int)item["value"] < (int)Row("GameConfigGateItem", (int)item["id"])["targetValue"]) return Handlers.Status(TASK_NOT_COMPLETED);
+                    if ((int)item["value"] < (int)Tables.Row("GameConfigGateItem", "id", (int)item["id"])["targetValue"]) return Handlers.Status(TASK_NOT_COMPLETED);
                 }
-                JObject row = Row("GameConfigGate", (int)gate["id"]);
+                JObject row = Tables.Row("GameConfigGate", "id", (int)gate["id"]);
                 JArray rewards = JArray.Parse((string)row["rewardInfo"]);
                 foreach (JToken one in rewards) player.Add((int)one["type"], (long)one["num"]);
                 int next = Next((int)gate["id"]);
@@ -166,7 +166,7 @@ namespace GameServer
         {
             foreach (JObject item in (JArray)Gate(player)["info"])
             {
-                if ((int)Row("GameConfigGateItem", (int)item["id"])["taskId"] == taskId) item["value"] = (int)item["value"] + 1;
+                if ((int)Tables.Row("GameConfigGateItem", "id", (int)item["id"])["taskId"] == taskId) item["value"] = (int)item["value"] + 1;
             }
         }
 
@@ -175,7 +175,7 @@ namespace GameServer
         {
             foreach (JObject item in (JArray)Gate(player)["info"])
             {
-                JObject row = Row("GameConfigGateItem", (int)item["id"]);
+                JObject row = Tables.Row("GameConfigGateItem", "id", (int)item["id"]);
                 if ((int)row["taskId"] == taskId && ((int?)row["isCount"] != 1 || (int)item["value"] < value)) item["value"] = (int)Math.Min(value, int.MaxValue);
             }
         }
@@ -216,15 +216,6 @@ namespace GameServer
                 if ((int?)row["preId"] == preId) return (int)row["id"];
             }
             return 0;
-        }
-
-        private static JObject Row(string table, int id)
-        {
-            foreach (JObject row in Tables.Rows(table))
-            {
-                if ((int)row["id"] == id) return row;
-            }
-            return null;
         }
 
         /// <summary>A pass condition ({conditionType, num}): cures, cure rate and profit must reach num; deaths and leaves stay within it.</summary>

@@ -62,7 +62,7 @@ namespace GameServer
                     if ((string)worker["workerId"] == id) offer = worker;
                 }
                 if (offer == null || (int?)offer["isRecruited"] > 0 || Find(player, id) != null) return Handlers.Status(-2);
-                List<KeyValuePair<int, long>> cost = Tables.Costs(Row((int)offer["configId"]));
+                List<KeyValuePair<int, long>> cost = Tables.Costs(Tables.Row("GameConfigWorker", "id", (int)offer["configId"]));
                 int sc = player.Pay(cost);
                 if (sc != 0) return Handlers.Status(sc);
                 offer["isRecruited"] = 1;
@@ -74,7 +74,7 @@ namespace GameServer
             server.handlers[22103] = Handlers.ForPlayer((player, request) =>
             {
                 int configId = (int?)request["configId"] ?? 0;
-                JObject row = Row(configId);
+                JObject row = Tables.Row("GameConfigWorker", "id", configId);
                 if (row == null || (int)row["isElite"] <= 0) return Handlers.Status(-2);
                 foreach (JObject owned in player.workers)
                 {
@@ -140,7 +140,7 @@ namespace GameServer
                 JObject worker = Find(player, (string)request["workerId"]);
                 int skillId = (int?)request["skillId"] ?? 0;
                 if (worker == null || (int?)worker["studyInfo"]?["skillId"] == skillId) return Handlers.Status(-2);
-                JArray skills = worker["skillInfo"] as JArray ?? JArray.Parse((string)Row((int)worker["configId"])?["initSkillInfo"] ?? "[]");
+                JArray skills = worker["skillInfo"] as JArray ?? JArray.Parse((string)Tables.Row("GameConfigWorker", "id", (int)worker["configId"])?["initSkillInfo"] ?? "[]");
                 JArray kept = new JArray();
                 foreach (JToken skill in skills) if ((int)skill["buildId"] != skillId) kept.Add(skill);
                 if (kept.Count == skills.Count) return Handlers.Status(-2);
@@ -176,7 +176,7 @@ namespace GameServer
                 int sc = player.Pay(cost);
                 if (sc != 0) return Handlers.Status(sc);
                 worker["status"] = 1;
-                worker["mood"] = (int?)Row((int)worker["configId"])["maxMood"] ?? 100;
+                worker["mood"] = (int?)Tables.Row("GameConfigWorker", "id", (int)worker["configId"])["maxMood"] ?? 100;
                 return new JObject { ["costInfo"] = Handlers.Items(cost), ["updateWorker"] = Worker(worker) };
             };
         }
@@ -240,7 +240,7 @@ namespace GameServer
         /// <summary>The worker as an "updateWorker" answer carries it; energy and mood are its row's full values until told.</summary>
         public static JObject Worker(JObject worker)
         {
-            JObject row = Row((int)worker["configId"]);
+            JObject row = Tables.Row("GameConfigWorker", "id", (int)worker["configId"]);
             if (worker["energy"] == null) worker["energy"] = row == null ? 100 : row["maxEnergy"];
             if (worker["mood"] == null) worker["mood"] = row == null ? 100 : row["maxMood"];
             return (JObject)worker.DeepClone();
@@ -270,15 +270,6 @@ namespace GameServer
             foreach (JObject worker in player.workers)
             {
                 if ((string)worker["workerId"] == id) return worker;
-            }
-            return null;
-        }
-
-        public static JObject Row(int configId)
-        {
-            foreach (JObject row in Tables.Rows("GameConfigWorker"))
-            {
-                if ((int)row["id"] == configId) return row;
             }
             return null;
         }

@@ -29,14 +29,14 @@ namespace GameServer
             {
                 JObject worker = ClerkHandlers.Find(player, (string)request["workerId"]);
                 JObject equip = Take(Bag(player), (string)request["equipId"], false);
-                JObject row = equip == null ? null : Row((int)equip["configId"]);
+                JObject row = equip == null ? null : Tables.Row("GameConfigEquip", "id", (int)equip["configId"]);
                 if (worker == null || row == null) return Handlers.Status(-2);
                 int kind = (int)row["limitWorkerType"];
                 if (kind != 0 && kind != (int)worker["configId"] / 1000 - 20) return Handlers.Status(-2);
                 JArray worn = (JArray)(worker["equipInfo"] ?? (worker["equipInfo"] = new JArray()));
                 foreach (JToken each in worn)
                 {
-                    if ((int)Row((int)each["configId"])["wearPos"] == (int)row["wearPos"]) return Handlers.Status(-2);
+                    if ((int)Tables.Row("GameConfigEquip", "id", (int)each["configId"])["wearPos"] == (int)row["wearPos"]) return Handlers.Status(-2);
                 }
                 worn.Add(Take(Bag(player), (string)equip["equipId"], true));
                 return new JObject { ["removeEquip"] = new JObject { ["equipId"] = equip["equipId"] }, ["updateWorker"] = ClerkHandlers.Worker(worker) };
@@ -59,14 +59,11 @@ namespace GameServer
                 JObject worker = ClerkHandlers.Find(player, (string)request["workerId"]);
                 JObject equip = worker == null ? null : Take((JArray)worker["equipInfo"], (string)request["equipId"], false);
                 int index = (int?)request["index"] ?? -1;
-                if (equip == null || (int)Row((int)equip["configId"])["attrChangable"] == 0 || index < 0 || index >= ((JArray)equip["attrInfo"]).Count) return Handlers.Status(-2);
-                int quality = (int)Row((int)equip["configId"])["quality"];
+                if (equip == null || (int)Tables.Row("GameConfigEquip", "id", (int)equip["configId"])["attrChangable"] == 0 || index < 0 || index >= ((JArray)equip["attrInfo"]).Count) return Handlers.Status(-2);
+                int quality = (int)Tables.Row("GameConfigEquip", "id", (int)equip["configId"])["quality"];
                 int used = (int?)player.data["equipRefreshed"] ?? 0;
-                long price = 0;
-                foreach (JObject value in Tables.Rows("GameConfigValues"))
-                {
-                    if ((string)value["key"] == "refreshEquipAttrCoinCost" && used >= Tables.Value("refreshEquipAttrFreeCount", 2)) price = (long)JArray.Parse((string)value["value"])[quality - 1];
-                }
+                string prices = Tables.Text("refreshEquipAttrCoinCost", null);
+                long price = prices != null && used >= Tables.Value("refreshEquipAttrFreeCount", 2) ? (long)JArray.Parse(prices)[quality - 1] : 0;
                 var cost = Handlers.One(Player.COIN, price);
                 int sc = player.Pay(cost);
                 if (sc != 0) return Handlers.Status(sc);
@@ -81,7 +78,7 @@ namespace GameServer
             {
                 JObject worker = ClerkHandlers.Find(player, (string)request["workerId"]);
                 JObject equip = worker == null ? null : Take((JArray)worker["equipInfo"], (string)request["equipId"], false);
-                JObject row = equip == null ? null : Row((int)equip["configId"]);
+                JObject row = equip == null ? null : Tables.Row("GameConfigEquip", "id", (int)equip["configId"]);
                 JArray lines = equip == null ? null : (JArray)(equip["attrInfo"] ?? (equip["attrInfo"] = new JArray()));
                 if (row == null || lines.Count >= (int)row["attrMaxCount"]) return Handlers.Status(-2);
                 foreach (JObject range in Tables.Rows("GameConfigEquipAttrRandom"))
@@ -105,7 +102,7 @@ namespace GameServer
                 List<JObject> sold = new List<JObject>();
                 foreach (JObject equip in Bag(player))
                 {
-                    if ((int?)Row((int)equip["configId"])["quality"] == (int?)request["quality"]) sold.Add(equip);
+                    if ((int?)Tables.Row("GameConfigEquip", "id", (int)equip["configId"])["quality"] == (int?)request["quality"]) sold.Add(equip);
                 }
                 foreach (JObject equip in sold) equip.Remove();
                 return new JObject { ["rewardInfo"] = Sell(player, sold) };
@@ -116,16 +113,12 @@ namespace GameServer
             server.handlers[23001] = Handlers.ForPlayer((player, request) =>
             {
                 int type = (int?)request["type"] ?? 0;
-                JObject good = null;
-                foreach (JObject row in Tables.Rows("GameConfigResource"))
-                {
-                    if ((int)row["id"] == type) good = row;
-                }
+                JObject good = Tables.Row("GameConfigResource", "id", type);
                 if (good == null) return Handlers.Status(-2);
                 int effect = (int)good["effectType"];
                 foreach (JObject rune in Runes(player))
                 {
-                    if ((int)Good((int)rune["id"])["effectType"] == effect) return Handlers.Status(-2);
+                    if ((int)(Tables.Row("GameConfigResource", "id", (int)rune["id"]) ?? new JObject { ["effectType"] = 0 })["effectType"] == effect) return Handlers.Status(-2);
                 }
                 var cost = Handlers.One(type, 1);
                 int sc = player.Pay(cost);
@@ -181,7 +174,7 @@ namespace GameServer
             Dictionary<int, long> price = new Dictionary<int, long>();
             foreach (JObject equip in sold)
             {
-                foreach (JToken item in JArray.Parse((string)Row((int)equip["configId"])["price"]))
+                foreach (JToken item in JArray.Parse((string)Tables.Row("GameConfigEquip", "id", (int)equip["configId"])["price"]))
                 {
                     long n;
                     price.TryGetValue((int)item["type"], out n);
@@ -200,24 +193,6 @@ namespace GameServer
                 if ((int)range["attrType"] == attrType && (int)range["quality"] == quality) return random.Next((int)range["attrMinValue"], (int)range["attrMaxValue"] + 1);
             }
             return 1;
-        }
-
-        private static JObject Row(int configId)
-        {
-            foreach (JObject row in Tables.Rows("GameConfigEquip"))
-            {
-                if ((int)row["id"] == configId) return row;
-            }
-            return null;
-        }
-
-        private static JObject Good(int id)
-        {
-            foreach (JObject row in Tables.Rows("GameConfigResource"))
-            {
-                if ((int)row["id"] == id) return row;
-            }
-            return new JObject { ["effectType"] = 0 };
         }
     }
 }

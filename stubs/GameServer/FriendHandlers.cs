@@ -197,8 +197,7 @@ namespace GameServer
                 if ((mischief.ContainsKey(player.gpId) ? mischief[player.gpId] : 0) >= Tables.Value("mischiefDailyCount", 3))
                 {
                     // Past the day's free sends, each costs mischiefExtraCost.
-                    JToken row = Tables.Rows("GameConfigValues").FirstOrDefault(r => (string)r["key"] == "mischiefExtraCost");
-                    costs = JArray.Parse(row == null ? "[{\"type\":102,\"num\":5}]" : (string)row["value"]);
+                    costs = JArray.Parse(Tables.Text("mischiefExtraCost", "[{\"type\":102,\"num\":5}]"));
                     int sc = player.Pay(costs.Select(c => new KeyValuePair<int, long>((int)c["type"], (long)c["num"])));
                     if (sc != 0) return Handlers.Status(sc);
                 }
@@ -367,12 +366,11 @@ namespace GameServer
         }
 
         /// <summary>A player's data as their login gives it (every area's fields).</summary>
-        /// <summary>A fraction of GameConfigValues, or the fallback the client uses.</summary>
+        /// <summary>A number of GameConfigValues (a rate or a score factor), or the fallback the client uses.</summary>
         private static double Rate(string key, double fallback)
         {
-            JToken row = Tables.Rows("GameConfigValues").FirstOrDefault(r => (string)r["key"] == key);
             double rate;
-            return row != null && double.TryParse((string)row["value"], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out rate) ? rate : fallback;
+            return double.TryParse(Tables.Text(key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out rate) ? rate : fallback;
         }
 
         public static JObject LoginProfile(Server server, Player player)
@@ -388,15 +386,9 @@ namespace GameServer
         {
             long? kept = (long?)profile.SelectToken("overviewInfo.score");
             if (kept != null) return kept.Value;
-            long score = (long)Math.Floor(Factor("hospitalLevelScoreFactor", 5) * player.Level())
-                + (long)Math.Floor(Factor("workerCountScoreFactor", 1.2) * player.workers.Count) + ((long?)player.data.SelectToken("inspector.extraScore") ?? 0);
+            long score = (long)Math.Floor(Rate("hospitalLevelScoreFactor", 5) * player.Level())
+                + (long)Math.Floor(Rate("workerCountScoreFactor", 1.2) * player.workers.Count) + ((long?)player.data.SelectToken("inspector.extraScore") ?? 0);
             return Math.Max(0, score);
-        }
-
-        private static double Factor(string key, double fallback)
-        {
-            JToken row = Tables.Rows("GameConfigValues").FirstOrDefault(r => (string)r["key"] == key);
-            return row == null ? fallback : double.Parse((string)row["value"], System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }

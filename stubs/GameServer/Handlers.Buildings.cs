@@ -56,7 +56,7 @@ namespace GameServer
 
         private static JObject BuildingInfoRow(JObject building)
         {
-            return Tables.Rows("GameConfigBuildingInfo").Children<JObject>().FirstOrDefault(r => (int)r["id"] == (int)building["configId"]);
+            return Tables.Row("GameConfigBuildingInfo", "id", (int)building["configId"]);
         }
 
         /// <summary>A repaired server building: its service time again from now, as updateBuilding carries it.</summary>
@@ -83,7 +83,7 @@ namespace GameServer
         {
             int type = (int?)request["resId"] ?? 0;
             int num = (int?)request["num"] ?? 0;
-            JObject row = Tables.Rows("GameConfigResource").Children<JObject>().FirstOrDefault(r => (int)r["id"] == type);
+            JObject row = Tables.Row("GameConfigResource", "id", type);
             long end = (long?)owner[endKey] ?? 0;
             if (row == null || num < 1 || end <= Server.Now()) return Status(-2);
             int sc = player.Pay(One(type, num));
@@ -209,8 +209,7 @@ namespace GameServer
             // 22013 one more builder, for buyBuilderCostMoney's entry for the builders held (the last one repeats).
             server.handlers[22013] = ForPlayer((player, request) =>
             {
-                JObject values = Tables.Rows("GameConfigValues").Children<JObject>().FirstOrDefault(r => (string)r["key"] == "buyBuilderCostMoney");
-                JArray prices = values == null ? new JArray() : JArray.Parse((string)values["value"]);
+                JArray prices = JArray.Parse(Tables.Text("buyBuilderCostMoney", "[]"));
                 if (prices.Count == 0 || player.builderCount < 1) return Status(-2);
                 List<KeyValuePair<int, long>> cost = One(Player.DIAMOND, (long)prices[Math.Min(player.builderCount, prices.Count) - 1]).ToList();
                 int sc = player.Pay(cost);
@@ -295,12 +294,8 @@ namespace GameServer
             {
                 int init = Tables.Value("warehouseInitCapacity", 2);
                 int capacity = Math.Max(player.warehouseCapacity, init);
-                JArray prices = null;
-                foreach (JObject row in Tables.Rows("GameConfigValues"))
-                {
-                    if ((string)row["key"] == "warehouseUnlockMoney") prices = JArray.Parse((string)row["value"]);
-                }
-                if (prices == null || prices.Count == 0) return Status(-10);
+                JArray prices = JArray.Parse(Tables.Text("warehouseUnlockMoney", "[]"));
+                if (prices.Count == 0) return Status(-10);
                 long price = (long)prices[Math.Min(capacity - init, prices.Count - 1)];
                 int sc = player.Pay(One(Player.DIAMOND, price));
                 if (sc != 0) return Status(sc);
@@ -335,8 +330,7 @@ namespace GameServer
         private static JObject UnlockPlot(Player player, JObject request)
         {
             int id = (int?)request["plotId"] ?? 0;
-            JObject row = null;
-            foreach (JObject one in Tables.Rows("GameConfigPlots")) if ((int)one["id"] == id) row = one;
+            JObject row = Tables.Row("GameConfigPlots", "id", id);
             if (row == null || player.plots.Any(p => (int)p == id)) return Status(-2);
             if (player.Level() < (int)row["unlockLevel"]) return Status(-2);
             List<KeyValuePair<int, long>> costs = Tables.Costs(row);
@@ -350,8 +344,7 @@ namespace GameServer
         private static JObject BuyWallpaper(Player player, JObject request)
         {
             int id = (int?)request["paperId"] ?? 0;
-            JObject row = null;
-            foreach (JObject one in Tables.Rows("GameConfigWallpaper")) if ((int)one["id"] == id) row = one;
+            JObject row = Tables.Row("GameConfigWallpaper", "id", id);
             if (row == null || player.wallpapers.Any(p => (int)p == id)) return Status(-2);
             List<KeyValuePair<int, long>> costs = Tables.Costs(row);
             int sc = player.Pay(costs);

@@ -28,10 +28,8 @@ namespace GameServer
             // lotteryReplaceRewardInfo until the next reset.
             server.handlers[22500] = Handlers.ForPlayer((player, request) =>
             {
-                foreach (JObject row in Tables.Rows("GameConfigBuildingInit"))
-                {
-                    if ((int)row["id"] == -1 && player.Level() < (int)row["openLevel"]) return Handlers.Status(1005);
-                }
+                JObject open = Tables.Row("GameConfigBuildingInit", "id", -1);
+                if (open != null && player.Level() < (int)open["openLevel"]) return Handlers.Status(1005);
                 JObject state = State(player);
                 JArray slots = (JArray)state["lotteryInfo"];
                 int count = (int)state["lotteryCount"];
@@ -56,7 +54,7 @@ namespace GameServer
                     player.Add(type, (long)slot["num"]);
                     reply["rewardInfo"] = Handlers.Items(Handlers.One(type, (long)slot["num"]));
                 }
-                JObject replacement = JObject.Parse(Text("lotteryReplaceRewardInfo", "{\"type\":101,\"num\":4000,\"weight\":1}"));
+                JObject replacement = JObject.Parse(Tables.Text("lotteryReplaceRewardInfo", "{\"type\":101,\"num\":4000,\"weight\":1}"));
                 replacement["id"] = slot["id"];
                 slots[pick] = replacement;
                 state["lotteryCount"] = count + 1;
@@ -118,21 +116,7 @@ namespace GameServer
 
         private static bool IsEquip(int type)
         {
-            foreach (JObject row in Tables.Rows("GameConfigEquip"))
-            {
-                if ((int)row["id"] == type) return true;
-            }
-            return false;
-        }
-
-        /// <summary>A text of GameConfigValues, or the client's fallback when the key is absent.</summary>
-        private static string Text(string key, string fallback)
-        {
-            foreach (JObject row in Tables.Rows("GameConfigValues"))
-            {
-                if ((string)row["key"] == key) return (string)row["value"];
-            }
-            return fallback;
+            return Tables.Row("GameConfigEquip", "id", type) != null;
         }
     }
 }

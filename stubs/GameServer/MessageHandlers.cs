@@ -40,11 +40,8 @@ namespace GameServer
             JObject messages = Messages(player);
             if ((int)messages["today"] >= Tables.Value("letterOfThanksCountPerDay", 5)) return;
             messages["today"] = (int)messages["today"] + 1;
-            JArray reward = new JArray();
-            foreach (JObject row in Tables.Rows("GameConfigPlayerLevel"))
-            {
-                if ((int)row["level"] == player.Level()) reward = JArray.Parse((string)row["thankReward"]);
-            }
+            JObject row = Tables.Row("GameConfigPlayerLevel", "level", player.Level());
+            JArray reward = row == null ? new JArray() : JArray.Parse((string)row["thankReward"]);
             messages["letters"][letterId] = new JObject { ["letterId"] = letterId, ["patientId"] = patientId, ["rewardInfo"] = reward };
         }
 

@@ -153,7 +153,7 @@ namespace GameServer
             // A patient or room the server never heard of earns nothing here (the client is not stopped).
             if (patient == null || building == null) return new JObject();
             JObject row = Row((int)patient["configId"], (int)patient["level"]);
-            JObject room = Find("GameConfigBuildingInfo", "id", (int)building["configId"]);
+            JObject room = Tables.Row("GameConfigBuildingInfo", "id", (int)building["configId"]);
             JObject level = Tables.BuildingLevel((int)building["configId"], (int?)building["info"]["level"] ?? 0);
             if (row == null || room == null || level == null) return Handlers.Status(-2);
             long income = (long)((double)room["serviceValue"] * (double)row["coin"] / (double)row["totalWeight"]) + (long)level["solveEarn"];
@@ -200,10 +200,10 @@ namespace GameServer
         private static JObject BuyPatients(Player player, JObject request)
         {
             int id = (int?)request["id"] ?? 0;
-            JObject row = Find("GameConfigPatientAdd", "id", id);
+            JObject row = Tables.Row("GameConfigPatientAdd", "id", id);
             if (row == null) return Handlers.Status(-2);
             List<KeyValuePair<int, long>> costs = id == 3 ? Tables.Costs(row)
-                : new List<KeyValuePair<int, long>>(Handlers.One(Player.COIN, (long)Find("GameConfigPlayerLevel", "level", player.Level())["patientAddCoinCost" + id]));
+                : new List<KeyValuePair<int, long>>(Handlers.One(Player.COIN, (long)Tables.Row("GameConfigPlayerLevel", "level", player.Level())["patientAddCoinCost" + id]));
             int sc = player.Pay(costs);
             if (sc != 0) return Handlers.Status(sc);
             int count = random_.Next((int)row["minAddCount"], (int)row["maxAddCount"] + 1);
@@ -280,7 +280,7 @@ namespace GameServer
             JObject emergency = Emergency(player);
             JObject current = (JObject)emergency["current"];
             if (current["patientId"] == null) return Handlers.Status(-2);
-            JObject level = Find("GameConfigPlayerLevel", "level", player.Level());
+            JObject level = Tables.Row("GameConfigPlayerLevel", "level", player.Level());
             int cured = (int)current["cureCount"];
             var rewards = new List<KeyValuePair<int, long>>
             {
@@ -308,13 +308,7 @@ namespace GameServer
         /// <summary>A patient type's row at a level (GameConfigPatient, GameConfigPatient2 for the second).</summary>
         private static JObject Row(int id, int level)
         {
-            return Find(level == 2 ? "GameConfigPatient2" : "GameConfigPatient", "id", id);
-        }
-
-        private static JObject Find(string table, string key, int value)
-        {
-            foreach (JObject row in Tables.Rows(table)) if ((int)row[key] == value) return row;
-            return null;
+            return Tables.Row(level == 2 ? "GameConfigPatient2" : "GameConfigPatient", "id", id);
         }
 
         private static JObject Area(Player player, string name, Func<JObject> init)

@@ -59,11 +59,7 @@ namespace GameServer
             server.handlers[23000] = (player, request) =>
             {
                 if (player == null) return Handlers.Status(-2);
-                JObject pack = null;
-                foreach (JObject row in Tables.Rows("GameConfigShop"))
-                {
-                    if ((int)row["id"] == ((int?)request["id"] ?? 0)) pack = row;
-                }
+                JObject pack = Tables.Row("GameConfigShop", "id", (int?)request["id"] ?? 0);
                 if (pack == null) return Handlers.Status(-2);
                 int cost = (int)pack["costMoney"];
                 int sc = player.Pay(new[] { new KeyValuePair<int, long>(Player.DIAMOND, cost) });
@@ -80,11 +76,7 @@ namespace GameServer
             server.handlers[23003] = (player, request) =>
             {
                 if (player == null) return Handlers.Status(-2);
-                JObject good = null;
-                foreach (JObject row in Tables.Rows("GameConfigShopCenter"))
-                {
-                    if ((int)row["id"] == ((int?)request["id"] ?? 0)) good = row;
-                }
+                JObject good = Tables.Row("GameConfigShopCenter", "id", (int?)request["id"] ?? 0);
                 if (good == null) return Handlers.Status(-2);
                 List<KeyValuePair<int, long>> costs = Tables.Costs(good);
                 int sc = player.Pay(costs);
@@ -143,7 +135,7 @@ namespace GameServer
                 long diamonds = 0;
                 foreach (JToken item in items)
                 {
-                    JObject row = Resource((int)item["type"]);
+                    JObject row = Tables.Row("GameConfigResource", "id", (int)item["type"]);
                     if (row == null || (long)item["num"] <= 0) return Handlers.Status(-2);
                     diamonds += (int)row["buyMoney"] * (long)item["num"];
                 }
@@ -158,7 +150,7 @@ namespace GameServer
             {
                 int type = (int?)request["resourceId"] ?? 0;
                 long num = (long?)request["num"] ?? 0;
-                JObject row = Resource(type);
+                JObject row = Tables.Row("GameConfigResource", "id", type);
                 if (row == null || num <= 0) return Handlers.Status(-2);
                 int sc = player.Pay(Handlers.One(type, num));
                 if (sc != 0) return Handlers.Status(sc);
@@ -170,16 +162,6 @@ namespace GameServer
                 }
                 return new JObject { ["rewardInfo"] = price, ["costInfo"] = Handlers.Items(Handlers.One(type, num)) };
             });
-        }
-
-        /// <summary>A bag item's row of GameConfigResource, or null.</summary>
-        private static JObject Resource(int id)
-        {
-            foreach (JObject row in Tables.Rows("GameConfigResource"))
-            {
-                if ((int)row["id"] == id) return row;
-            }
-            return null;
         }
     }
 }

@@ -46,15 +46,31 @@ namespace GameServer
             return costs;
         }
 
-        /// <summary>An integer of GameConfigValues, or the fallback the client uses when the key is absent.</summary>
-        public static int Value(string key, int fallback)
+        /// <summary>The first row of a table whose field key holds value, or null.</summary>
+        public static JObject Row(string table, string key, int value)
+        {
+            foreach (JObject row in Rows(table))
+            {
+                if ((int)row[key] == value) return row;
+            }
+            return null;
+        }
+
+        /// <summary>A text of GameConfigValues, or the fallback the client uses when the key is absent.</summary>
+        public static string Text(string key, string fallback)
         {
             foreach (JObject row in Rows("GameConfigValues"))
             {
-                int value;
-                if ((string)row["key"] == key && int.TryParse((string)row["value"], out value)) return value;
+                if ((string)row["key"] == key) return (string)row["value"];
             }
             return fallback;
+        }
+
+        /// <summary>An integer of GameConfigValues, or the fallback the client uses when the key is absent.</summary>
+        public static int Value(string key, int fallback)
+        {
+            int value;
+            return int.TryParse(Text(key, null), out value) ? value : fallback;
         }
 
         private static string Find(string name)

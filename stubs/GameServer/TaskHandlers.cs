@@ -28,7 +28,7 @@ namespace GameServer
             JObject state = states.GetValue(player, p => new JObject
             {
                 ["day"] = Server.Now() / 86400,
-                ["mainlineId"] = (int)Row("GameConfigMainlineTask", "preId", 0)["id"],
+                ["mainlineId"] = (int)Tables.Row("GameConfigMainlineTask", "preId", 0)["id"],
                 ["mainlineValue"] = 0,
                 ["skipTimes"] = 0,
                 ["isSigned"] = 0,
@@ -84,7 +84,7 @@ namespace GameServer
                 if (player == null) return Handlers.Status(-2);
                 JObject state = State(player);
                 int id = (int?)request["id"] ?? 0;
-                JObject row = Row("GameConfigMainlineTask", "id", id);
+                JObject row = Tables.Row("GameConfigMainlineTask", "id", id);
                 if (row == null || id != (int)state["mainlineId"]) return Handlers.Status(-2);
                 JObject reply = new JObject();
                 if ((int?)request["isSkip"] == 1)
@@ -96,7 +96,7 @@ namespace GameServer
                 {
                     reply["rewardInfo"] = Give(player, (string)row["rewardInfo"]);
                 }
-                JObject next = Row("GameConfigMainlineTask", "preId", id);
+                JObject next = Tables.Row("GameConfigMainlineTask", "preId", id);
                 state["mainlineId"] = next != null ? (int)next["id"] : id + 1;
                 state["mainlineValue"] = 0;
                 reply["mainlineId"] = state["mainlineId"];
@@ -196,10 +196,10 @@ namespace GameServer
             CommandHandler cureEnd = server.handlers[22320];
             server.handlers[22320] = (player, request) =>
             {
-                if (player != null && player.Level() >= (int)Row("GameConfigBuildingInit", "id", -9)["openLevel"])
+                if (player != null && player.Level() >= (int)Tables.Row("GameConfigBuildingInit", "id", -9)["openLevel"])
                 {
                     JToken onMap = PatientHandlers.Patients(player)[(string)request["patientId"] ?? ""];
-                    JObject patient = onMap == null ? null : Row("GameConfigPatient", "id", (int)onMap["configId"]);
+                    JObject patient = onMap == null ? null : Tables.Row("GameConfigPatient", "id", (int)onMap["configId"]);
                     Progress(player, 2, 1);
                     if ((int?)request["status"] == 3)
                     {
@@ -320,15 +320,6 @@ namespace GameServer
         private static int Month(long day)
         {
             return DateTimeOffset.FromUnixTimeSeconds(day * 86400).Month;
-        }
-
-        private static JObject Row(string table, string key, int value)
-        {
-            foreach (JObject row in Tables.Rows(table))
-            {
-                if ((int)row[key] == value) return row;
-            }
-            return null;
         }
 
         /// <summary>A table's reward text ([{type, num}]) added to the bag, as the reply's rewardInfo.</summary>
