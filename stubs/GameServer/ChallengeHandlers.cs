@@ -144,7 +144,7 @@ namespace GameServer
                 JObject gate = Gate(player);
                 if ((int?)request["missionId"] != (int)gate["id"] || ((JArray)gate["info"]).Count == 0) return Handlers.Status(TASK_NOT_COMPLETED);
                 Reach(player, 3, player.Count(Player.COIN));
-                Reach(player, 7, FriendHandlers.Score(player, FriendHandlers.LoginProfile(server, player)));
+                Reach(player, 7, FriendHandlers.Score(player, Handlers.LoginProfile(server, player)));
                 Reach(player, 9, player.workers.Count);
                 Reach(player, 10, player.Level());
                 foreach (JObject item in (JArray)gate["info"])

@@ -298,7 +298,7 @@ namespace GameServer
             {
                 int type = (int?)request["type"] ?? 1;
                 Dictionary<Player, long> scores = server.players.Values.ToDictionary(p => p, p =>
-                    type == 1 ? p.Count(Player.EXP) : type == 2 ? p.Count(Player.COIN) : Score(p, LoginProfile(server, p)));
+                    type == 1 ? p.Count(Player.EXP) : type == 2 ? p.Count(Player.COIN) : Score(p, Handlers.LoginProfile(server, p)));
                 List<Player> ranked = server.players.Values.OrderByDescending(p => scores[p]).ThenBy(p => p.gpId).ToList();
                 return new JObject
                 {
@@ -344,7 +344,7 @@ namespace GameServer
             {
                 Player target;
                 if (!server.players.TryGetValue((string)request["targetGpId"] ?? string.Empty, out target)) return Handlers.Status(-2);
-                JObject shown = LoginProfile(server, target);
+                JObject shown = Handlers.LoginProfile(server, target);
                 shown["moneyTotal"] = target.Count(Player.COIN);
                 shown["exp"] = target.Count(Player.EXP);
                 shown["score"] = Score(target, shown);
@@ -371,11 +371,6 @@ namespace GameServer
         {
             double rate;
             return double.TryParse(Tables.Text(key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out rate) ? rate : fallback;
-        }
-
-        public static JObject LoginProfile(Server server, Player player)
-        {
-            return (JObject)server.handlers[20018](player, new JObject())["gameProfile"];
         }
 
         /// <summary>

@@ -71,6 +71,12 @@ namespace GameServer
             }
         }
 
+        /// <summary>The player's whole profile as the login gives it, every area's fields filled.</summary>
+        public static JObject LoginProfile(Server server, Player player)
+        {
+            return (JObject)server.handlers[20018](player, new JObject())["gameProfile"];
+        }
+
         /// <summary>A failure answer with the status code the client's handlers look for.</summary>
         public static JObject Status(int sc)
         {

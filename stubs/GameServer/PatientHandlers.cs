@@ -91,7 +91,7 @@ namespace GameServer
             {
                 JObject reply = reset == null ? new JObject() : reset(player, request);
                 if (player == null) return reply;
-                JObject profile = (JObject)server.handlers[20002](player, new JObject())["gameProfile"];
+                JObject profile = Handlers.LoginProfile(server, player);
                 foreach (string key in new[] { "nextResetTime", "recruitedPatientCount", "emergencyInfo", "specialPatientCount", "addedPatientCount", "todayTreatInfo", "letterOfThanksCount" })
                 {
                     if (reply[key] == null) reply[key] = profile[key];
