@@ -99,7 +99,6 @@ namespace GameServer
                 ["plotsInfo"] = plots.DeepClone(),
                 ["bagInfo"] = BagInfo(),
                 ["buildingInfo"] = buildings.DeepClone(),
-                ["tempWarehouse"] = new JArray(),
                 ["warehouseCapacity"] = warehouseCapacity,
                 ["wallpaperInfo"] = wallpapers.DeepClone(),
                 ["workerInfo"] = workers.DeepClone(),
