@@ -14,7 +14,6 @@ namespace GameServer
         {
             RegisterLogin(server);
             RegisterBuildings(server);
-            RegisterGame(server);
             // Each other area's answers: a static class named <Area>Handlers with Register(Server).
             foreach (Type type in typeof(Handlers).Assembly.GetTypes())
             {
