@@ -36,6 +36,9 @@ public static class Program
         managers.AddComponent<KnapsackManager>();
         managers.AddComponent<PlayerInfo>();
         managers.AddComponent<MessageManager>();
+        managers.AddComponent<RuneManager>();
+        managers.AddComponent<TipManager>();
+        managers.AddComponent<HttpManager>();
         // The holder of the platform SDK's message handlers (keeps itself across scene loads in Awake).
         new GameObject("MobileSDKPlatformMsgHandler").AddComponent<MobileSDKPlatformMsgHandler>();
         new GameObject("SystemStartup").AddComponent<SystemStartup>();

@@ -4,7 +4,7 @@
 // rewards come from the shipped GameConfigChallangeTask table, gates from GameConfigGate/GameConfigGateItem
 // (an item's "gateId" says which gate it belongs to). A gate's tasks follow what the server sees: cures and
 // visits (outside a challenge) and three-star clears as they come, the hospital's score, staff, level and
-// coins when its reward is claimed; the reward is paid only when every task has reached its target.
+// coins at login and when its reward is claimed; the reward is paid only when every task has reached its target.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -30,6 +30,7 @@ namespace GameServer
                 profile["challangeTaskCount"] = challenge["count"];
                 profile["challangeTaskInfo"] = challenge["levels"].DeepClone();
                 JObject gate = Gate(player);
+                Measure(player);
                 profile["missionId"] = gate["id"];
                 profile["missionInfo"] = gate["info"].DeepClone();
             });
@@ -143,10 +144,7 @@ namespace GameServer
                 if (player == null) return Handlers.Status(-2);
                 JObject gate = Gate(player);
                 if ((int?)request["missionId"] != (int)gate["id"] || ((JArray)gate["info"]).Count == 0) return Handlers.Status(TASK_NOT_COMPLETED);
-                Reach(player, 3, player.Count(Player.COIN));
-                Reach(player, 7, FriendHandlers.Score(player, Handlers.LoginProfile(server, player)));
-                Reach(player, 9, player.workers.Count);
-                Reach(player, 10, player.Level());
+                Measure(player);
                 foreach (JObject item in (JArray)gate["info"])
                 {
                     if ((int)item["value"] < (int)Tables.Row("GameConfigGateItem", "id", (int)item["id"])["targetValue"]) return Handlers.Status(TASK_NOT_COMPLETED);
@@ -168,6 +166,15 @@ namespace GameServer
             {
                 if ((int)Tables.Row("GameConfigGateItem", "id", (int)item["id"])["taskId"] == taskId) item["value"] = (int)item["value"] + 1;
             }
+        }
+
+        /// <summary>The tasks the server measures rather than counts: coins, the hospital's score, staff and level.</summary>
+        private static void Measure(Player player)
+        {
+            Reach(player, 3, player.Count(Player.COIN));
+            Reach(player, 7, OverviewHandlers.Score(player));
+            Reach(player, 9, player.workers.Count);
+            Reach(player, 10, player.Level());
         }
 
         /// <summary>A level reached for each task counting taskId: a cumulative task (isCount 1) keeps the best, others the latest.</summary>

@@ -14,6 +14,8 @@ namespace GameServer
     public static class ClerkHandlers
     {
         const int LOCK = 100004;
+        /// <summary>The attribute types (AttType) that raise a worker's maximum energy and mood.</summary>
+        const int MAX_ENERGY = 4, MAX_MOOD = 5;
         static readonly string[] KINDS = { "doctorInfo", "nurseInfo", "cleanerInfo" };
         static readonly Random random = new Random();
 
@@ -66,7 +68,7 @@ namespace GameServer
                 int sc = player.Pay(cost);
                 if (sc != 0) return Handlers.Status(sc);
                 offer["isRecruited"] = 1;
-                player.workers.Add(Hired(offer));
+                player.workers.Add(Hired(player, offer));
                 return new JObject { ["costInfo"] = Handlers.Items(cost) };
             };
 
@@ -83,7 +85,7 @@ namespace GameServer
                 List<KeyValuePair<int, long>> cost = Tables.Costs(row);
                 int sc = player.Pay(cost);
                 if (sc != 0) return Handlers.Status(sc);
-                JObject worker = Hired(new JObject
+                JObject worker = Hired(player, new JObject
                 {
                     ["workerId"] = Guid.NewGuid().ToString("N"), ["configId"] = configId,
                     ["name"] = JArray.Parse((string)row["nameRand"])[0], ["equipInfo"] = new JArray(),
@@ -99,6 +101,8 @@ namespace GameServer
             {
                 JObject worker = player == null ? null : Find(player, (string)request["workerId"]);
                 if (worker == null) return Handlers.Status(-2);
+                long at = (long?)request["operaTime"] ?? Server.Now();
+                Drain(player, worker, at);
                 if (request["skillId"] != null)
                 {
                     int hours = (int)request["studyHour"];
@@ -110,8 +114,7 @@ namespace GameServer
                     if (row == null) return Handlers.Status(-2);
                     int sc = player.Pay(Tables.Costs(row));
                     if (sc != 0) return Handlers.Status(sc);
-                    long begin = (long?)request["operaTime"] ?? Server.Now();
-                    worker["studyInfo"] = new JObject { ["skillId"] = request["skillId"], ["studyBeginTime"] = begin, ["studyEndTime"] = begin + hours * 3600 };
+                    worker["studyInfo"] = new JObject { ["skillId"] = request["skillId"], ["studyBeginTime"] = at, ["studyEndTime"] = at + hours * 3600 };
                 }
                 worker["buildId"] = request["buildId"];
                 worker["energy"] = request["energy"] ?? worker["energy"];
@@ -121,6 +124,11 @@ namespace GameServer
             {
                 JObject worker = player == null ? null : Find(player, (string)request["workerId"]);
                 if (worker == null) return Handlers.Status(-2);
+                long at = (long?)request["operaTime"] ?? Server.Now();
+                Drain(player, worker, at);
+                // The client counts the intervals again from the end of a rest, and on from where they stopped after a study.
+                if (Resting(player, worker)) worker["lastMinusTime"] = at;
+                else if (worker["studyInfo"] != null) worker["lastMinusTime"] = ((long?)worker["lastMinusTime"] ?? at) + at - (long)worker["studyInfo"]["studyBeginTime"];
                 JToken study = worker["studyInfo"];
                 if (study != null && (int?)request["speedUp"] > 0)
                 {
@@ -175,9 +183,10 @@ namespace GameServer
                 var cost = new[] { new KeyValuePair<int, long>(Player.COIN, price) };
                 int sc = player.Pay(cost);
                 if (sc != 0) return Handlers.Status(sc);
+                Drain(player, worker, Server.Now());
                 worker["status"] = 1;
                 worker["mood"] = (int?)Tables.Row("GameConfigWorker", "id", (int)worker["configId"])["maxMood"] ?? 100;
-                return new JObject { ["costInfo"] = Handlers.Items(cost), ["updateWorker"] = Worker(worker) };
+                return new JObject { ["costInfo"] = Handlers.Items(cost), ["updateWorker"] = Worker(player, worker) };
             };
         }
 
@@ -225,7 +234,7 @@ namespace GameServer
         }
 
         /// <summary>A hired worker as the server keeps it: full energy and mood of its row, in no building.</summary>
-        private static JObject Hired(JObject offer)
+        private static JObject Hired(Player player, JObject offer)
         {
             JObject worker = (JObject)offer.DeepClone();
             worker.Remove("isRecruited");
@@ -234,16 +243,56 @@ namespace GameServer
             worker["status"] = 1;
             worker["lastAddTime"] = now;
             worker["lastMinusTime"] = now;
-            return Worker(worker);
+            return Worker(player, worker);
         }
 
-        /// <summary>The worker as an "updateWorker" answer carries it; energy and mood are its row's full values until told.</summary>
-        public static JObject Worker(JObject worker)
+        /// <summary>The worker as an "updateWorker" answer carries it, its energy and mood as they stand now (Drain).</summary>
+        public static JObject Worker(Player player, JObject worker)
+        {
+            Drain(player, worker, Server.Now());
+            return (JObject)worker.DeepClone();
+        }
+
+        /// <summary>
+        /// Brings a worker's energy and mood to a time as the client counts them down (ClerkInfo.ReduceUpdate): from the
+        /// last values told (full ones until then), each reduce interval since lastMinusTime (medicalStaffReduceSpace
+        /// seconds, stateReduceSpace for a cleaner) takes workerEnergyDownSpeed and, unless the worker is locked,
+        /// workerMoodDownSpeed, within 0 and the worker's maxima (its row's and its equipment's); lastMinusTime moves on
+        /// by the intervals counted. A worker resting or studying is not drained.
+        /// </summary>
+        public static void Drain(Player player, JObject worker, long at)
         {
             JObject row = Tables.Row("GameConfigWorker", "id", (int)worker["configId"]);
-            if (worker["energy"] == null) worker["energy"] = row == null ? 100 : row["maxEnergy"];
-            if (worker["mood"] == null) worker["mood"] = row == null ? 100 : row["maxMood"];
-            return (JObject)worker.DeepClone();
+            double maxEnergy = (row == null ? 100 : (int)row["maxEnergy"]) + Extra(worker, MAX_ENERGY);
+            double maxMood = (row == null ? 100 : (int)row["maxMood"]) + Extra(worker, MAX_MOOD);
+            if (worker["energy"] == null) worker["energy"] = maxEnergy;
+            if (worker["mood"] == null) worker["mood"] = maxMood;
+            long last = (long?)worker["lastMinusTime"] ?? at;
+            if (Resting(player, worker) || worker["studyInfo"] != null || at < last) return;
+            int space = (int)worker["configId"] / 1000 == 23 ? Tables.Value("stateReduceSpace", 20) : Tables.Value("medicalStaffReduceSpace", 30);
+            long intervals = (at - last) / space;
+            worker["lastMinusTime"] = last + intervals * space;
+            worker["energy"] = Math.Min(maxEnergy, Math.Max(0, (double)worker["energy"] - intervals * Tables.Value("workerEnergyDownSpeed", 1)));
+            if ((int?)worker["isLocked"] != 1) worker["mood"] = Math.Min(maxMood, Math.Max(0, (double)worker["mood"] - intervals * Tables.Value("workerMoodDownSpeed", 1)));
+        }
+
+        /// <summary>True while the worker is in a room that restores energy (its level's energyUpSpeed).</summary>
+        private static bool Resting(Player player, JObject worker)
+        {
+            JObject building = player.FindBuilding((string)worker["buildId"] ?? "");
+            JObject level = building == null ? null : Tables.BuildingLevel((int)building["configId"], (int?)building["info"]?["level"] ?? 0);
+            return level != null && ((double?)level["energyUpSpeed"] ?? 0) > 0;
+        }
+
+        /// <summary>The sum of an attribute (AttType) over what the worker wears.</summary>
+        private static int Extra(JObject worker, int attrType)
+        {
+            int sum = 0;
+            foreach (JToken equip in (JArray)worker["equipInfo"] ?? new JArray())
+            {
+                foreach (JToken line in (JArray)equip["attrInfo"] ?? new JArray()) if ((int)line["attrType"] == attrType) sum += (int)line["attrValue"];
+            }
+            return sum;
         }
 
         private static JObject Lock(Player player, JObject request, bool locked)
@@ -253,8 +302,9 @@ namespace GameServer
             var cost = locked ? Handlers.One(LOCK, 1) : new KeyValuePair<int, long>[0];
             int sc = player.Pay(cost);
             if (sc != 0) return Handlers.Status(sc);
+            Drain(player, worker, Server.Now());
             worker["isLocked"] = locked ? 1 : 0;
-            return new JObject { ["costInfo"] = Handlers.Items(cost), ["updateWorker"] = Worker(worker) };
+            return new JObject { ["costInfo"] = Handlers.Items(cost), ["updateWorker"] = Worker(player, worker) };
         }
 
         private static JObject Update(Player player, JObject request, Action<JObject> change)

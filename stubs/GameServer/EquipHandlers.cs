@@ -39,7 +39,7 @@ namespace GameServer
                     if ((int)Tables.Row("GameConfigEquip", "id", (int)each["configId"])["wearPos"] == (int)row["wearPos"]) return Handlers.Status(-2);
                 }
                 worn.Add(Take(Bag(player), (string)equip["equipId"], true));
-                return new JObject { ["removeEquip"] = new JObject { ["equipId"] = equip["equipId"] }, ["updateWorker"] = ClerkHandlers.Worker(worker) };
+                return new JObject { ["removeEquip"] = new JObject { ["equipId"] = equip["equipId"] }, ["updateWorker"] = ClerkHandlers.Worker(player, worker) };
             });
 
             // 22203 take an item off: back to the bag.
@@ -49,7 +49,7 @@ namespace GameServer
                 JObject equip = worker == null ? null : Take((JArray)worker["equipInfo"], (string)request["equipId"], true);
                 if (equip == null) return Handlers.Status(-2);
                 Bag(player).Add(equip);
-                return new JObject { ["addEquip"] = equip.DeepClone(), ["updateWorker"] = ClerkHandlers.Worker(worker) };
+                return new JObject { ["addEquip"] = equip.DeepClone(), ["updateWorker"] = ClerkHandlers.Worker(player, worker) };
             });
 
             // 22201 draw a worn item's attribute line again within its GameConfigEquipAttrRandom range (an item whose
@@ -70,7 +70,7 @@ namespace GameServer
                 player.data["equipRefreshed"] = used + 1;
                 JObject line = (JObject)equip["attrInfo"][index];
                 line["attrValue"] = Draw((int)line["attrType"], quality);
-                return new JObject { ["costInfo"] = Handlers.Items(cost), ["refreshedEquipAttrFreeCount"] = used + 1, ["updateWorker"] = ClerkHandlers.Worker(worker) };
+                return new JObject { ["costInfo"] = Handlers.Items(cost), ["refreshedEquipAttrFreeCount"] = used + 1, ["updateWorker"] = ClerkHandlers.Worker(player, worker) };
             });
 
             // 22202 open a worn item's next attribute line (up to attrMaxCount): a type it lacks, drawn in its range.
@@ -85,7 +85,7 @@ namespace GameServer
                 {
                     if ((int)range["quality"] != (int)row["quality"] || lines.Any(l => (int)l["attrType"] == (int)range["attrType"])) continue;
                     lines.Add(new JObject { ["attrType"] = range["attrType"], ["attrValue"] = Draw((int)range["attrType"], (int)row["quality"]) });
-                    return new JObject { ["updateWorker"] = ClerkHandlers.Worker(worker) };
+                    return new JObject { ["updateWorker"] = ClerkHandlers.Worker(player, worker) };
                 }
                 return Handlers.Status(-2);
             });
@@ -131,9 +131,10 @@ namespace GameServer
                 {
                     foreach (JObject worker in player.workers)
                     {
+                        ClerkHandlers.Drain(player, worker, Server.Now());
                         worker.Remove("energy");
                         worker.Remove("mood");
-                        ClerkHandlers.Worker(worker);
+                        ClerkHandlers.Drain(player, worker, Server.Now());
                     }
                 }
                 return new JObject { ["costInfo"] = Handlers.Items(cost) };

@@ -298,7 +298,7 @@ namespace GameServer
             {
                 int type = (int?)request["type"] ?? 1;
                 Dictionary<Player, long> scores = server.players.Values.ToDictionary(p => p, p =>
-                    type == 1 ? p.Count(Player.EXP) : type == 2 ? p.Count(Player.COIN) : Score(p, Handlers.LoginProfile(server, p)));
+                    type == 1 ? p.Count(Player.EXP) : type == 2 ? p.Count(Player.COIN) : OverviewHandlers.Score(p));
                 List<Player> ranked = server.players.Values.OrderByDescending(p => scores[p]).ThenBy(p => p.gpId).ToList();
                 return new JObject
                 {
@@ -347,7 +347,7 @@ namespace GameServer
                 JObject shown = Handlers.LoginProfile(server, target);
                 shown["moneyTotal"] = target.Count(Player.COIN);
                 shown["exp"] = target.Count(Player.EXP);
-                shown["score"] = Score(target, shown);
+                shown["score"] = OverviewHandlers.Score(target);
                 shown["likeCount"] = likesOf(target.gpId);
                 daily(player.gpId);
                 shown["myLikedCount"] = liked[player.gpId].Contains(target.gpId) ? 1 : 0;
@@ -365,25 +365,11 @@ namespace GameServer
             });
         }
 
-        /// <summary>A player's data as their login gives it (every area's fields).</summary>
-        /// <summary>A number of GameConfigValues (a rate or a score factor), or the fallback the client uses.</summary>
+        /// <summary>A rate of GameConfigValues, or the fallback the client uses.</summary>
         private static double Rate(string key, double fallback)
         {
             double rate;
             return double.TryParse(Tables.Text(key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out rate) ? rate : fallback;
-        }
-
-        /// <summary>
-        /// The hospital's score as the player's overview holds it; without one, the parts of the client's
-        /// rule (OverviewInfo.RefreshScore) that the server keeps: level, staff and the inspector's extra score.
-        /// </summary>
-        public static long Score(Player player, JObject profile)
-        {
-            long? kept = (long?)profile.SelectToken("overviewInfo.score");
-            if (kept != null) return kept.Value;
-            long score = (long)Math.Floor(Rate("hospitalLevelScoreFactor", 5) * player.Level())
-                + (long)Math.Floor(Rate("workerCountScoreFactor", 1.2) * player.workers.Count) + ((long?)player.data.SelectToken("inspector.extraScore") ?? 0);
-            return Math.Max(0, score);
         }
     }
 }

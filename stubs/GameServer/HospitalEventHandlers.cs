@@ -40,7 +40,8 @@ namespace GameServer
                 JObject worker = ClerkHandlers.Find(player, (string)request["workerId"]);
                 if (worker == null) return Handlers.Status(-2);
                 worker["exp"] = ((long?)worker["exp"] ?? 0) + Tables.Value("rubbishCleanExp", 10);
-                worker["energy"] = Math.Max(0, ((int?)worker["energy"] ?? 0) - Tables.Value("rubbishCleanEnergyCost", 5));
+                ClerkHandlers.Drain(player, worker, Server.Now());
+                worker["energy"] = Math.Max(0, (double)worker["energy"] - Tables.Value("rubbishCleanEnergyCost", 5));
                 return new JObject();
             });
             server.handlers[25304] = (player, request) =>

@@ -3,7 +3,9 @@
 // patient type's statistics, as the client's OverviewManager counts them; the departments and workers are
 // counted from the player's buildings and workers; staff changes are recorded as workers come and go between
 // logins. All go back at login.
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -19,6 +21,7 @@ namespace GameServer
                 info["workerCount"] = player.workers.Count;
                 info["departmentCount"] = Departments(player);
                 info["totalCureRate"] = Rate((int?)info["totalCureCount"] ?? 0, (int?)info["patientVisitCount"] ?? 0);
+                info["score"] = Score(player);
                 JObject profile = (JObject)reply["gameProfile"];
                 profile["overviewInfo"] = info;
                 profile["todayTreatInfo"] = overview["todayTreatInfo"].DeepClone();
@@ -29,6 +32,29 @@ namespace GameServer
                 profile["staffChangeInfo"] = Staff(player);
                 profile["extraScore"] = player.data.SelectToken("inspector.extraScore") ?? 0;
             });
+        }
+
+        /// <summary>
+        /// The hospital's score by the client's rule (OverviewInfo.RefreshScore, in its float arithmetic): the level,
+        /// departments and workers by their factors, each outcome count raised to its factor (visits and cures add,
+        /// deaths, leaves and kick-outs take away), plus the inspector's extra score; never below 0.
+        /// </summary>
+        public static int Score(Player player)
+        {
+            JObject info = (JObject)Overview(player)["overviewInfo"];
+            Func<string, float, float> factor = (key, fallback) =>
+            {
+                float value;
+                return float.TryParse(Tables.Text(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : fallback;
+            };
+            Func<string, string, float, int> power = (count, key, fallback) => (int)Math.Floor((float)Math.Pow((int?)info[count] ?? 0, factor(key, fallback)));
+            int score = (int)Math.Floor(factor("hospitalLevelScoreFactor", 5f) * player.Level())
+                + (int)Math.Floor(factor("departmentScoreFactor", 2.6f) * Departments(player))
+                + (int)Math.Floor(factor("workerCountScoreFactor", 1.2f) * player.workers.Count)
+                + power("patientVisitCount", "patientVisitScoreFactor", 0.2f) + power("totalCureCount", "patientCureScoreFactor", 0.39f)
+                - power("deadCount", "patientDeadScoreFactor", 0.65f) - power("leaveCount", "goAwayScoreFactor", 0.2f)
+                - power("kickOutCount", "kickOutScoreFactor", 0.1f) + ((int?)player.data.SelectToken("inspector.extraScore") ?? 0);
+            return Math.Max(0, score);
         }
 
         /// <summary>A cure step's income, for the overview, today and the patient type.</summary>

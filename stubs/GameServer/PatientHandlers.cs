@@ -16,6 +16,8 @@ namespace GameServer
     public static class PatientHandlers
     {
         private static readonly Random random_ = new Random();
+        /// <summary>The rune's effectType (GoodsEffectType) and the event's id (ActivityEffectType) that raise a cure's income.</summary>
+        private const int CURE_COIN_ADD = 1, CURE_EXTRA_INCOME = 1008;
 
         public static void Register(Server server)
         {
@@ -144,7 +146,8 @@ namespace GameServer
 
         /// <summary>
         /// 22319 one cure step in a room: the room's serviceValue times the patient's coin over its
-        /// totalWeight, plus the room level's solveEarn (the client's CureEndState rule, without runes and activities).
+        /// totalWeight, plus the room level's solveEarn, times a CureCoinAdd rune's effectValue (1 without one) plus a
+        /// running CureExtraIncome event's effectValue less one (the client's CureEndState rule).
         /// </summary>
         private static JObject CureStep(Player player, JObject request)
         {
@@ -157,6 +160,18 @@ namespace GameServer
             JObject level = Tables.BuildingLevel((int)building["configId"], (int?)building["info"]["level"] ?? 0);
             if (row == null || room == null || level == null) return Handlers.Status(-2);
             long income = (long)((double)room["serviceValue"] * (double)row["coin"] / (double)row["totalWeight"]) + (long)level["solveEarn"];
+            float rate = 1f;
+            foreach (JObject rune in EquipHandlers.Runes(player))
+            {
+                JObject good = Tables.Row("GameConfigResource", "id", (int)rune["id"]);
+                if (good != null && (int)good["effectType"] == CURE_COIN_ADD) rate = (float)good["effectValue"];
+            }
+            foreach (JObject running in TaskHandlers.State(player)["eventInfo"])
+            {
+                JObject effect = Tables.Row("GameConfigActivity", "id", CURE_EXTRA_INCOME);
+                if ((int)running["eventId"] == CURE_EXTRA_INCOME && (long)running["endTime"] > Server.Now() && effect != null) rate += (float)effect["effectValue"] - 1f;
+            }
+            income = (long)(income * rate);
             player.Add(Player.COIN, income);
             OverviewHandlers.Income(player, (int)patient["configId"], income);
             return new JObject();

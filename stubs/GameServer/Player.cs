@@ -36,9 +36,15 @@ namespace GameServer
             return bag.TryGetValue(type, out n) ? n : 0;
         }
 
+        /// <summary>Adds to an item; exp that reaches a new level pays that level's rewardInfo, as the client pays it on the level's change.</summary>
         public void Add(int type, long num)
         {
+            int level = type == EXP ? Level() : 0;
             bag[type] = Count(type) + num;
+            if (type == EXP && Level() > level)
+            {
+                foreach (KeyValuePair<int, long> reward in Tables.Costs(new JObject { ["costInfo"] = Tables.Row("GameConfigPlayerLevel", "level", Level())["rewardInfo"] })) Add(reward.Key, reward.Value);
+            }
         }
 
         /// <summary>Takes every cost, or none when one is short; returns the short item's status code (0 when paid).</summary>

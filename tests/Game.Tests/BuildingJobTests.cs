@@ -17,7 +17,7 @@ public class BuildingJobTests
     {
         var player = new Player { gpId = "p1", name = "Doctor", warehouseCapacity = warehouseCapacity };
         player.Add(Player.COIN, 5000);
-        player.Add(Player.EXP, 300);
+        player.bag[Player.EXP] = 300;
         foreach (JToken building in buildings)
         {
             player.buildings.Add(building.DeepClone());
@@ -85,7 +85,6 @@ public class BuildingJobTests
         systems.AddComponent<NetHeartBeatManager>();
         systems.AddComponent<VirtualHospitalManagerSystem.HospitalManagerSystem>();
         systems.AddComponent<BehaviorTree.BehaviorMessageCenter>();
-        systems.AddComponent<TipManager>();
         var hudGo = new GameObject("HUD");
         hudGo.SetActive(false);
         GameHost.Fill(hudGo.AddComponent<QuavaNixHUDManager>());
@@ -264,7 +263,7 @@ public class BuildingJobTests
         lockObj.OnEventClick(lockGo);
         Assert.Null(UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<UnlockMapController>());
 
-        player.Add(Player.EXP, 300);
+        player.bag[Player.EXP] += 300;
         KnapsackManager.GetInstance().AddItem(new KnapsackItem(KnapsackType.Exp, 300));
         Assert.True(lockObj.canUnlockTip.activeSelf);
         lockObj.OnEventClick(lockGo);
@@ -289,11 +288,7 @@ public class BuildingJobTests
     {
         Login(new JArray(), 3);
         EnterMap();
-        BuildingFuncTipItem item = GameHost.AuthorPrefab<BuildingFuncTipItem>("QuavaNixObj/BuildingFuncTip");
-        if (item.title == null)
-        {
-            GameHost.Fill(item);
-        }
+        WorldTests.FuncTipPrefab();
         GameObject map = QuavaNixObjManager.instance.gameObject;
         GameObject tips = GameHost.Child(map, "BuildingFuncTip");
         BuildingFuncTipController controller = tips.AddComponent<BuildingFuncTipController>();
@@ -445,7 +440,8 @@ public class BuildingJobTests
 
         GameObject use = row.transform.Find("useItemBtn").gameObject;
         UIEventListener.Get(use).onClick(use);
-        GameHost.Await(() => player.Count(44001) == 0);
+        StaffJobTests.Settle();
+        Assert.Equal(0, player.Count(44001));
         Assert.Equal(end - 300, (long)player.buildings[0]["buildEndTime"]);
         GameHost.RunUntil(() => building.data.currentState == QuavaNixObjState.Normal, 30);
         Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(44001));

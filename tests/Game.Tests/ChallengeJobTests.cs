@@ -128,17 +128,30 @@ public class ChallengeJobTests : IDisposable
         Assert.Equal(2, level.star);
     }
 
+    /// <summary>
+    /// Gate 1 of a level-8 hospital with four rooms: the login brings the hospital's score as the client
+    /// counts it (50) and task 101 (score 50) at it; the gate is claimed only once the server has seen a
+    /// three-star clear of challenge level 1 (task 102), for its 500 coins on both sides; then the next
+    /// gate comes, and the score ranking shows the same 50.
+    /// </summary>
     [Fact]
     public void AGateIsClaimedOnlyOnceTheServerHasSeenItsTasksDoneThenTheNextGateComes()
     {
-        // Task 101, hospital score 50, was reached in an earlier session.
-        server = Login(player => ChallengeHandlers.gates.GetOrCreateValue(player).Merge(JObject.Parse(
-            "{\"id\":1,\"info\":[{\"id\":101,\"value\":60},{\"id\":102,\"value\":0}]}")));
+        server = Login(player =>
+        {
+            player.bag[Player.EXP] = 2800;
+            foreach (string id in new[] { "b1", "b2", "b3", "b4" })
+            {
+                player.buildings.Add(new JObject { ["buildId"] = id, ["configId"] = 11002, ["isCollect"] = 0, ["isCompleted"] = 1, ["info"] = new JObject { ["level"] = 0 } });
+            }
+        });
         GateManager gates = GateManager.GetInstance();
         Assert.Equal(new[] { 101, 102 }, gates.GetGateItemIds().OrderBy(id => id));
+        Assert.Equal(50, OverviewManager.GetInstance().GetOverviewInfo().score_);
+        Assert.Equal(50, gates.GetGateItemValue(101));
         // Task 101 is cumulative: it keeps the best score seen.
         gates.AddGateValue(GateType.BuildingScore, 40);
-        Assert.Equal(60, gates.GetGateItemValue(101));
+        Assert.Equal(50, gates.GetGateItemValue(101));
 
         // Task 102 (three stars on challenge level 1) counted by the client alone: the server refuses.
         int asked = 0;
@@ -163,9 +176,15 @@ public class ChallengeJobTests : IDisposable
         GameHost.RunUntil(() => claimed, 3000);
 
         Assert.Equal(1500, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(1500, server.players["p1"].Count(Player.COIN));
         Assert.Equal(2, gates.GetGateId());
         Assert.Equal(new[] { 201, 202 }, gates.GetGateItemIds().OrderBy(id => id));
         Assert.False(gates.IsGateComplete());
+
+        FriendJobTests.AuthorRankingPrefab();
+        RankingController ranking = RankingController.Create();
+        GameHost.Await(() => ranking.mEndLess.moreContainer.GetComponentsInChildren<RankingItem>().Length == 1);
+        Assert.Equal("50", ranking.mEndLess.moreContainer.GetComponentsInChildren<RankingItem>()[0].gradeNumLab.text);
     }
 
     [Fact]

@@ -116,7 +116,7 @@ public class FriendJobTests : IDisposable
     }
 
     /// <summary>The ranking panel as its prefab holds it: its tabs and the list of ranking rows.</summary>
-    static void AuthorRankingPrefab()
+    internal static void AuthorRankingPrefab()
     {
         RankingController prefab = GameHost.AuthorPrefab<RankingController>("GuiPrefab/Panel_Ranking");
         if (prefab.mEndLess != null)
@@ -148,7 +148,7 @@ public class FriendJobTests : IDisposable
         server = SocietyJobTests.Login(out me, (s, p, profile) =>
         {
             SocietyJobTests.AddPlayer(s, "p2").Add(GameServer.Player.COIN, 40000);
-            p.Add(GameServer.Player.EXP, 500);
+            p.bag[GameServer.Player.EXP] = 500;
         });
         AuthorRankingPrefab();
         RankingController ranking = RankingController.Create();
@@ -202,7 +202,7 @@ public class FriendJobTests : IDisposable
     {
         server = SocietyJobTests.Login(out me, (s, p, profile) =>
         {
-            SocietyJobTests.AddPlayer(s, "p2").Add(GameServer.Player.EXP, 300);
+            SocietyJobTests.AddPlayer(s, "p2").bag[GameServer.Player.EXP] = 300;
             SocietyJobTests.Command(s, NetProtocol.ON_LIKE_HOSPITAL, p, new JObject { ["targetGpId"] = "p2" });
         });
         // The cloud transition's prefab (an engine asset) before the visit scene loads.
@@ -223,7 +223,7 @@ public class FriendJobTests : IDisposable
     [Fact]
     public void TheScoreRankingPutsTheBestHospitalFirst()
     {
-        server = SocietyJobTests.Login(out me, (s, p, profile) => SocietyJobTests.AddPlayer(s, "p2").Add(GameServer.Player.EXP, 300));
+        server = SocietyJobTests.Login(out me, (s, p, profile) => SocietyJobTests.AddPlayer(s, "p2").bag[GameServer.Player.EXP] = 300);
         AuthorRankingPrefab();
         // The first tab is the hospitals' score: level 3 gives p2 15, level 1 gives p1 5.
         RankingController ranking = RankingController.Create();
@@ -238,7 +238,7 @@ public class FriendJobTests : IDisposable
         server = SocietyJobTests.Login(out me, (s, p, profile) =>
         {
             // The thief's office opens at level 7.
-            p.Add(GameServer.Player.EXP, 2100);
+            p.bag[GameServer.Player.EXP] = 2100;
             // Players who uploaded no picture.
             SocietyJobTests.AddPlayer(s, "p2").icon = string.Empty;
             SocietyJobTests.AddPlayer(s, "p3").icon = string.Empty;
@@ -272,7 +272,7 @@ public class FriendJobTests : IDisposable
         server = SocietyJobTests.Login(out me, (s, p, profile) =>
         {
             // The thief's office opens at level 7.
-            p.Add(GameServer.Player.EXP, 2100);
+            p.bag[GameServer.Player.EXP] = 2100;
             foreach (string thief in new[] { "p2", "p3", "p4" })
             {
                 SocietyJobTests.AddPlayer(s, thief);

@@ -53,9 +53,9 @@ public static class GameHost
                 Debug.LogException(e);
             }
         }
-        // PlayerInfo lives on the GameManager object for the game's whole run; the fresh start here
-        // destroys it, and a new process would not hear its listeners either.
-        PlayerInfo last = PlayerInfo.GetInstance();
+        // The managers on the GameManager object (PlayerInfo, RuneManager, TipManager) live for the
+        // game's whole run; the fresh start here destroys them, and a new process would not hear
+        // their listeners either.
         EngineLoop.Reset();
         // A fresh start is a fresh process: the native messages' receiver is made again at the start.
         typeof(MobileUMPSDKManager).GetField("_initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
@@ -64,7 +64,8 @@ public static class GameHost
         {
             foreach (Delegate listener in events[name].GetInvocationList())
             {
-                if ((object)last != null && ReferenceEquals(listener.Target, last))
+                UnityEngine.Object owner = listener.Target as UnityEngine.Object;
+                if ((object)owner != null && owner == null)
                 {
                     events[name] = Delegate.Remove(events[name], listener);
                 }
@@ -139,7 +140,7 @@ public static class GameHost
     /// <summary>
     /// What the scenes hold for commands and rewards, and the game's server address (the SLB's)
     /// pointing at the stand-in: the first scene's signing keys (scene data; the stand-in does not
-    /// check the sign), the main scene's item-group ranges and tip manager, the loading mask, the
+    /// check the sign), the main scene's item-group ranges, the loading mask, the
     /// reward tip panel and its line.
     /// </summary>
     public static void Scene(GameServer.Server server)
@@ -164,10 +165,6 @@ public static class GameHost
             };
             UnityEngine.Object.DontDestroyOnLoad(tools);
             tools.SetActive(true);
-        }
-        if (TipManager.GetInstance() == null)
-        {
-            new GameObject("TipManager").AddComponent<TipManager>();
         }
         AuthorPrefab<UIPanel>("Prefab/LoadingMaskLayer");
         AuthorPrefab<LoadingMaskLayerController>("Prefab/LoadingMaskLayer");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -87,6 +88,45 @@ public class LoginTests
         GameHost.RunUntil(() => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()), 3000);
     }
 
+    /// <summary>
+    /// The second launch of the player the first login made: the saved account logged in and the main
+    /// scene reached after the video, with its content as the scene and its prefabs hold it (the map,
+    /// a doctor's, the person HUD's and the building tip's prefabs, the main UI with its message
+    /// centre's entry).
+    /// </summary>
+    internal static MainUIController SecondLaunch(GameServer.Server server)
+    {
+        GameHost.StartToLogin(true);
+        SceneContent.Prepare(server);
+        AuthorVideo();
+        GameHost.AuthorPrefab<QuavaNix.ClosedSign>(QuavaNix.QuavaNixUtility.MY_RESOURCE_PATH + "ClosedSign");
+        LoginManager login = SceneContent.Build<LoginManager>();
+        GameHost.RunUntil(() => login.IsIdleState());
+        login.OnStartGame(null);
+        GameHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == HTSceneManager.sceneMain, 3000);
+        WorldTests.ClerkPrefab<QuavaNix.QuavaNixClerk>(21001);
+        GameHost.AuthorPrefab("QuavaNixObj/Others/PersonHud", typeof(QuavaNix.PersonHudController));
+        WorldTests.FuncTipPrefab();
+        WorldTests.MainSceneContent();
+        SceneContent.Build<TechnologyTipController>(1);
+        MainUIController ui = SceneContent.Build<MainUIController>(1);
+        ui.taskBt.AddComponent<DailyAnim>();
+        GameHost.Fill(ui.msgCenter.mChild.AddComponent<MsgItemControl>());
+        EngineLoop.RunFrame();
+        return ui;
+    }
+
+    /// <summary>The exceptions the game logs from now on whose stack passes through the given code.</summary>
+    internal static List<string> Thrown(string through)
+    {
+        var thrown = new List<string>();
+        Application.logMessageReceived += (message, stack, type) =>
+        {
+            if (type == LogType.Exception && stack.Contains(through)) thrown.Add(message + stack);
+        };
+        return thrown;
+    }
+
     [Fact]
     public void APlayerWhoseOldProfileHasEveryBuildingCollectedReachesTheMainSceneAfterTheVideo()
     {
@@ -135,26 +175,8 @@ public class LoginTests
             server.handlers[22400](me, new JObject { ["configId"] = 1 });
             server.handlers[21303](me, new JObject { ["id"] = 1 });
 
-            // The second launch, with the main scene's content as the scene and its prefabs hold it.
-            GameHost.StartToLogin(true);
-            SceneContent.Prepare(server);
-            AuthorVideo();
-            GameHost.AuthorPrefab<QuavaNix.ClosedSign>(QuavaNix.QuavaNixUtility.MY_RESOURCE_PATH + "ClosedSign");
-            GameObject.Find("GameManager").AddComponent<RuneManager>();
-            LoginManager login = SceneContent.Build<LoginManager>();
-            GameHost.RunUntil(() => login.IsIdleState());
-            login.OnStartGame(null);
-            GameHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == HTSceneManager.sceneMain, 3000);
-            WorldTests.MainSceneContent();
-            SceneContent.Build<TechnologyTipController>(1);
-            var thrown = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) =>
-            {
-                if (type == LogType.Exception && stack.Contains("MainUIController")) thrown.Add(message + stack);
-            };
-            MainUIController ui = SceneContent.Build<MainUIController>(1);
-            ui.taskBt.AddComponent<DailyAnim>();
-            EngineLoop.RunFrame();
+            var thrown = Thrown("MainUIController");
+            MainUIController ui = SecondLaunch(server);
             Assert.Same(ui, MainUIController.instance);
             Assert.Empty(thrown);
 

@@ -89,7 +89,7 @@ public class MedicalShipJobTests : IDisposable
         GameServer.Player lordB = SocietyJobTests.AddPlayer(server, "p3");
         string a = (string)SocietyJobTests.Command(server, NetProtocol.SOCIETY_FOUND, lordA, new JObject { ["name"] = "Alpha" })["societyId"];
         string b = (string)SocietyJobTests.Command(server, NetProtocol.SOCIETY_FOUND, lordB, new JObject { ["name"] = "Bravo" })["societyId"];
-        lordB.Add(GameServer.Player.EXP, 300);
+        lordB.bag[GameServer.Player.EXP] = 300;
         Action<GameServer.Player, int> complete = (lord, taskId) =>
         {
             // A task of the society's board, named by its table id and creation time.

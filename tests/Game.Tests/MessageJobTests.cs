@@ -114,6 +114,19 @@ public class MessageJobTests
         }
     }
 
+    /// <summary>A thank-you letter's panel, as its prefab holds it.</summary>
+    internal static void AuthorThanksPanel()
+    {
+        GameHost.AuthorPrefab<UIComponent>("GuiPrefab/MsgCenter/MsgThanks");
+        MsgThanks prefab = GameHost.AuthorPrefab<MsgThanks>("GuiPrefab/MsgCenter/MsgThanks");
+        if (prefab.mCoinBtn == null)
+        {
+            GameHost.Fill(prefab);
+            GameHost.Fill(prefab.mCoinBtn.AddComponent<KnapsackItemController>());
+            GameHost.Fill(prefab.mExpBtn.AddComponent<KnapsackItemController>());
+        }
+    }
+
     /// <summary>
     /// A letter the server kept from a cure comes with the login; its coin button (22311) pays the
     /// letter's coins on the server as on the client, and the same letter taken again is refused.
@@ -128,14 +141,7 @@ public class MessageJobTests
         EventNotificationCenter.GetInstance().AddListener(MsgEvent.LetterOfThans, onLetter);
         MsgCenter.GetInstance().CallSaveThanks();
         EventNotificationCenter.GetInstance().RemoveListener(MsgEvent.LetterOfThans, onLetter);
-        GameHost.AuthorPrefab<UIComponent>("GuiPrefab/MsgCenter/MsgThanks");
-        MsgThanks prefab = GameHost.AuthorPrefab<MsgThanks>("GuiPrefab/MsgCenter/MsgThanks");
-        if (prefab.mCoinBtn == null)
-        {
-            GameHost.Fill(prefab);
-            GameHost.Fill(prefab.mCoinBtn.AddComponent<KnapsackItemController>());
-            GameHost.Fill(prefab.mExpBtn.AddComponent<KnapsackItemController>());
-        }
+        AuthorThanksPanel();
 
         MsgThanks panel = MsgThanks.Create(letter, 0);
         SceneContent.Click(panel.mCoinBtn);

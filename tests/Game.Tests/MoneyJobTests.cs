@@ -27,7 +27,7 @@ public class MoneyJobTests : IDisposable
         {
             if (counts[i] > 0)
             {
-                player.Add(types[i], counts[i]);
+                player.bag[types[i]] = counts[i];
             }
         }
         server = Enter(player);
@@ -59,12 +59,46 @@ public class MoneyJobTests : IDisposable
         Assert.Equal(50, PlayerInfo.GetInstance().GetCurrentStepExp());
     }
 
+    /// <summary>
+    /// After a real login, a letter's exp (its entry in the main UI's message centre, paid by the
+    /// server, 22311) takes the player past level 2:
+    /// the client pays level 2's reward as the main UI shows the level-up, and the server pays the same.
+    /// </summary>
+    [Fact]
+    public void ServerPaidExpThatReachesALevelPaysItsRewardOnBothSides()
+    {
+        server = SceneContent.StartServer();
+        LoginTests.FirstLogin(server);
+        Player player = server.players[PlayerInfo.GetInstance().GetGpId()];
+        player.bag[Player.EXP] = 95;
+        MessageHandlers.AddLetter(player, "L1", 31001);
+        MainUIController ui = LoginTests.SecondLaunch(server);
+        MessageJobTests.AuthorThanksPanel();
+        GameHost.AuthorPrefab<UIPanel>(HospitalLevelUpRewardPanelController.GUI_PATH);
+        HospitalLevelUpRewardPanelController panel = GameHost.AuthorPanel<HospitalLevelUpRewardPanelController>(HospitalLevelUpRewardPanelController.GUI_PATH);
+        panel.levelUpContent.AddComponent<NormalOpenAnim>();
+        GameHost.Fill(panel.rewardPre.AddComponent<KnapsackItemController>());
+        GameHost.Fill(panel.buildingPre.AddComponent<BuildItemControl>());
+        GameHost.Fill(panel.technologyPre.AddComponent<UnlockTechnologyItemControl>());
+        long coins = player.Count(Player.COIN), diamonds = player.Count(Player.DIAMOND);
+
+        // The letter's entry in the main UI's message centre opens the letter.
+        SceneContent.Click(ui.msgCenter.mParent.GetComponentInChildren<MsgItemControl>(true).gameObject);
+        SceneContent.Click(UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<MsgThanks>().mExpBtn);
+        GameHost.Await(() => PlayerInfo.GetInstance().GetLevel() == 2);
+        StaffJobTests.Settle();
+        Assert.Equal(coins + 400, player.Count(Player.COIN));
+        Assert.Equal(diamonds + 5, player.Count(Player.DIAMOND));
+        Assert.Equal(coins + 400, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin));
+        Assert.Equal(diamonds + 5, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
+    }
+
     [Fact]
     public void AConfigRewardKeepsItsCountOnceInTheBag()
     {
         Login(500, 0, 0);
         KnapsackManager bag = KnapsackManager.GetInstance();
-        // The level-up reward of level 2 (200 coins, 5 diamonds) into a bag holding no diamonds.
+        // The level-up reward of level 2 (400 coins, 5 diamonds) into a bag holding no diamonds.
         RewardInfo levelReward = PlayerInfo.GetInstance().GetLevelConfigByLevel(2).rewardInfo;
         bag.ProcessCurrency(levelReward);
         bag.CostItem(KnapsackType.Diamond, 3);

@@ -11,9 +11,9 @@ public class PatientJobTests
 
     /// <summary>
     /// The map as WorldTests enters it, the game pointed at the server stand-in with the player's
-    /// id as the login gives it.
+    /// id as the login gives it (and the profile's fields given).
     /// </summary>
-    static Player EnterHospital()
+    static Player EnterHospital(JObject profile = null)
     {
         var server = hospitalServer = new Server(0);
         server.Start();
@@ -25,7 +25,7 @@ public class PatientJobTests
             GameModuleManager.GetInstance().ClearData();
             PlatformMetaData.Instance.topSLBPort = server.Port;
             SocketManager.GetInstance().SetIPAddress("127.0.0.1", server.Port);
-        });
+        }, profile);
         // The player's id, which the login's profile brings (the map's own profile has none).
         PlayerInfo.GetInstance().SetGpId(player.gpId);
         GameHost.Scene(server);
@@ -311,14 +311,17 @@ public class PatientJobTests
     }
 
     /// <summary>
-    /// The room's doctor ends the last cure step as the clerk does (CURE_END to the patient): the
-    /// client is paid the room's share and the server, told of the step (22319) and the cure (22320),
-    /// pays the same, with the same drops; the player's numeric id seeds the cure's roll.
+    /// The room's doctor ends the last cure step as the clerk does (CURE_END to the patient), a
+    /// CureCoinAdd rune in force since the login: the client is paid the room's share times the rune's
+    /// effectValue and the server, told of the step (22319) and the cure (22320), pays the same, with
+    /// the same drops; the player's numeric id seeds the cure's roll.
     /// </summary>
     [Fact]
-    public void ACuresLastStepPaysTheServerAsItPaysTheClient()
+    public void ACuresLastStepUnderARunePaysTheServerAsItPaysTheClient()
     {
-        Player player = EnterHospital();
+        JArray runes = new JArray(new JObject { ["id"] = 43001, ["expireAt"] = Server.Now() + 3600 });
+        Player player = EnterHospital(new JObject { ["runeInfo"] = runes });
+        player.data["rune"] = runes;
         QuavaNixUsefulBuilding room = Department(11002, new Vector2(20, 20));
         QuavaNixPatient patient = WorldTests.NewPatient((QuavaNixObjType)31001);
         // The room as the server keeps it (a wall room is sent once its door is chosen).
@@ -344,7 +347,7 @@ public class PatientJobTests
         Assert.Equal(QuavaNixObjState.CureSuccess, patient.data.currentState);
         GameHost.Await(() => ((JObject)player.data["patients"]).Count == 0);
         Settle();
-        Assert.InRange(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - client, 50 * 60 / 100 + 50, 50 * 60 / 100 + 150);
+        Assert.InRange(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - client, (50 * 60 / 100 + 50) * 3 / 2, (50 * 60 / 100 + 50) * 3 / 2 + 100);
         Assert.Equal(KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) - client, player.Count(Player.COIN) - server);
         Assert.Equal(1, (int)player.data["overview"]["overviewInfo"]["totalCureCount"]);
     }
@@ -435,7 +438,7 @@ public class PatientJobTests
     [Fact]
     public void ThePatientMapUnlocksASecondLevelOnTheServerAndActivatesIt()
     {
-        Server server = ChallengeJobTests.Login(p => p.Add(Player.EXP, 300));
+        Server server = ChallengeJobTests.Login(p => p.bag[Player.EXP] = 300);
         Player player = server.players["p1"];
         PatientMapInfoController prefab = GameHost.AuthorPrefab<PatientMapInfoController>(PatientMapInfoController.GUI_PATH);
         GameHost.Fill(prefab);

@@ -15,7 +15,7 @@ public class ResearchJobTests
         var player = new Player { gpId = "p1", name = "Doctor" };
         player.Add(Player.COIN, coins);
         player.Add(Player.DIAMOND, 50);
-        player.Add(Player.EXP, exp);
+        player.bag[Player.EXP] = exp;
         player.data["research"] = technologyInfo.DeepClone();
         GameHost.LogIn(player, new JObject { ["technologyInfo"] = technologyInfo });
         return player;

@@ -95,7 +95,7 @@ public class SettingsJobTests
     [Fact]
     public void AResetMakesThePlayerNewOnTheServerAndAtTheNextLogin()
     {
-        GameServer.Server server = ChallengeJobTests.Login(p => p.Add(GameServer.Player.EXP, 1000));
+        GameServer.Server server = ChallengeJobTests.Login(p => p.bag[GameServer.Player.EXP] = 1000);
         try
         {
             Assert.Equal(5, PlayerInfo.GetInstance().GetLevel());

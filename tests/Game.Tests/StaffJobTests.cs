@@ -23,7 +23,7 @@ public class StaffJobTests : IDisposable
         player.Add(Player.COIN, 5000);
         if (exp > 0)
         {
-            player.Add(Player.EXP, exp);
+            player.bag[Player.EXP] = exp;
         }
         foreach (JToken worker in workers)
         {
@@ -404,17 +404,30 @@ public class StaffJobTests : IDisposable
     }
 
     /// <summary>
-    /// A clerk's empty slot wears the bag's item (the server moves it onto the worker and gives back
-    /// his energy and mood); the rest of the bag is sold by quality for the table's price on both sides.
+    /// After a real login, a doctor at work tires on the client (the scene-held RuneManager read at each
+    /// drain, no exception) as the server counts it: the item his empty slot then wears from the bag
+    /// (the server moves it onto the worker) leaves his energy and mood as they were. The rest of the
+    /// bag is sold by quality for the table's price on both sides.
     /// </summary>
     [Fact]
-    public void EquipmentIsWornFromTheBagAndTheRestSoldByQuality()
+    public void AfterTheLoginATiredDoctorWearsAnItemWithHisEnergyAndMoodAndTheRestIsSoldByQuality()
     {
-        JArray bag = new JArray(Equip("e1", 50001, 3), Equip("e2", 50001, 4));
-        Player player = EnterMapWith(new JObject { ["equipInfo"] = bag }, new[] { OnDuty("w1", 21001) });
-        EquipHandlers.Bag(player).Merge(bag);
+        server = SceneContent.StartServer();
+        LoginTests.FirstLogin(server);
+        Player player = server.players[PlayerInfo.GetInstance().GetGpId()];
+        JObject doctor = OnDuty("w1", 21001);
+        doctor["lastMinusTime"] = Server.Now();
+        player.workers.Add(doctor);
+        EquipHandlers.Bag(player).Merge(new JArray(Equip("e1", 50001, 3), Equip("e2", 50001, 4)));
+        long coins = player.Count(Player.COIN);
+        var thrown = LoginTests.Thrown("ClerkInfo");
+        LoginTests.SecondLaunch(server);
         ClerkInfo info = ClerkManager.GetInstance().GetClerkInfo("w1");
-        info.energy = 60;
+        info.UpdateState(QuavaNixObjState.Work);
+        GameHost.RunGameTimeUntil(() => info.energy <= 97);
+        Assert.Empty(thrown);
+        float energy = info.energy, mood = info.mood.current;
+        Assert.True(mood < 100);
         var slot = new GameObject("Slot").AddComponent<ClerkEquipEnter>();
         GameHost.Fill(slot);
         slot.Refresh(WearPos.Neck, info);
@@ -425,7 +438,8 @@ public class StaffJobTests : IDisposable
         Assert.Equal(worn, (string)player.workers[0]["equipInfo"][0]["equipId"]);
         Assert.Null(EquipManager.GetEquipInfo(worn));
         Assert.Single(EquipHandlers.Bag(player));
-        Assert.Equal(100, info.energy);
+        Assert.Equal(energy, info.energy);
+        Assert.Equal(mood, info.mood.current);
         // The next login's profile brings the bag as the server keeps it.
         EquipManager.GetInstance().ClearData();
         HTSceneManager.GetInstance().SyncBasicData();
@@ -437,8 +451,8 @@ public class StaffJobTests : IDisposable
         sale.mNormalTick.SetActive(false);
         Click(sale.mNormal);
         Click(sale.mConfirmBtn);
-        GameHost.Await(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) == 5100);
-        Assert.Equal(5100, player.Count(Player.COIN));
+        GameHost.Await(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.Coin) == coins + 100);
+        Assert.Equal(coins + 100, player.Count(Player.COIN));
         Assert.Empty(EquipHandlers.Bag(player));
         Assert.Empty(EquipManager.GetEquipInfos());
     }

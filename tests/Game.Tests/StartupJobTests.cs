@@ -19,6 +19,8 @@ public class StartupJobTests
         Assert.Null(GameObject.Find("SystemStartup"));
         Assert.False(GameManager.GetInstance().IsModelFinished());
         Assert.True(GamePlatform.GetInstance().IsInitSDK());
+        // The managers the first scene holds on the GameManager object, kept across scenes.
+        Assert.True(RuneManager.instance && TipManager.GetInstance() && HttpManager.Instance);
 
         GameHost.StartToLogin(true);
         Assert.Equal(PlatformMetaData.Instance.versionCode, SessionManager.GetInstance().GetConfigVersion());

@@ -350,7 +350,7 @@ public class TaskJobTests
         // Level 2 (exp 150) opens the daily tasks; 4 of the 5 cures are counted; patient x1 comes to the map before its cure.
         GameServer.Server server = ChallengeJobTests.Login(player =>
         {
-            player.Add(GameServer.Player.EXP, 150);
+            player.bag[GameServer.Player.EXP] = 150;
             GameServer.TaskHandlers.State(player)["dailyTaskInfo"]["taskInfo"][2]["curValue"] = 4;
         });
         try
@@ -389,7 +389,7 @@ public class TaskJobTests
         // each spin; the server holds 7.
         GameServer.Server server = ChallengeJobTests.Login(player =>
         {
-            player.Add(GameServer.Player.EXP, 350);
+            player.bag[GameServer.Player.EXP] = 350;
             player.Add(GameServer.Player.DIAMOND, 7);
         });
         GameServer.Player me = server.players["p1"];
@@ -438,7 +438,7 @@ public class TaskJobTests
         // Level 2 (exp 150) opens the box, which holds 20 coins.
         GameServer.Server server = ChallengeJobTests.Login(player =>
         {
-            player.Add(GameServer.Player.EXP, 150);
+            player.bag[GameServer.Player.EXP] = 150;
             GameServer.TaskHandlers.State(player)["donateCoinBoxInfo"]["produceCoin"] = 20;
         });
         try
@@ -529,7 +529,7 @@ public class TaskJobTests
         // Level 8 (exp 2800) opens both boxes' second levels, for 5000 and 8000 coins.
         GameServer.Server server = ChallengeJobTests.Login(p =>
         {
-            p.Add(GameServer.Player.EXP, 2800);
+            p.bag[GameServer.Player.EXP] = 2800;
             p.Add(GameServer.Player.COIN, 12000);
         });
         try

@@ -12,9 +12,10 @@ public class WorldTests
     /// <summary>
     /// The main scene's map as the scene holds it: the canvas object "Canvas/QuavaNix" with the
     /// map manager and its layer nodes, the hospital system and the behaviour message centre,
-    /// entered after the configs are loaded and the player's data has come (plots 1 and 3 open).
+    /// entered after the configs are loaded and the player's data has come (plots 1 and 3 open, with
+    /// the profile's fields given).
     /// </summary>
-    internal static QuavaNixObjManager EnterMap(Action loggedIn = null)
+    internal static QuavaNixObjManager EnterMap(Action loggedIn = null, Newtonsoft.Json.Linq.JObject profile = null)
     {
         GameHost.StartAndLoadConfigs();
         // What the login sets before the map is entered (a test's server address).
@@ -22,21 +23,15 @@ public class WorldTests
         {
             loggedIn();
         }
-        // Managers the scenes hold beside the game's managers, kept across scenes with them.
-        GameObject managers = GameObject.Find("GameManager");
-        if (RuneManager.instance == null)
-        {
-            managers.AddComponent<RuneManager>();
-        }
-        if (TipManager.GetInstance() == null)
-        {
-            managers.AddComponent<TipManager>();
-        }
         GameHost.Scene(null);
         // The player's profile as the login answer brings it: an empty hospital on plots 1 and 3, the
         // day's reset due tomorrow.
-        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse("{\"plotsInfo\":[1,3],\"buildingInfo\":[],\"nextResetTime\":"
-            + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400) + "}"));
+        var data = Newtonsoft.Json.Linq.JObject.Parse("{\"plotsInfo\":[1,3],\"buildingInfo\":[],\"nextResetTime\":" + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400) + "}");
+        if (profile != null)
+        {
+            data.Merge(profile);
+        }
+        EventNotificationCenter.GetInstance().Broadcast("fetch_player_info", JsonValue.Parse(data.ToString()));
         return MainSceneContent();
     }
 
@@ -98,6 +93,16 @@ public class WorldTests
         map.wallList = new List<Image>();
         map.simple3DList = new List<Simple3DEffect>();
         return map;
+    }
+
+    /// <summary>The bubble a fixed building's tip shows once its level is reached, as its prefab holds it.</summary>
+    internal static void FuncTipPrefab()
+    {
+        BuildingFuncTipItem item = GameHost.AuthorPrefab<BuildingFuncTipItem>("QuavaNixObj/BuildingFuncTip");
+        if (item.title == null)
+        {
+            GameHost.Fill(item);
+        }
     }
 
     /// <summary>
