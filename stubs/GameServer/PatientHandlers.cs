@@ -166,9 +166,9 @@ namespace GameServer
                 JObject good = Tables.Row("GameConfigResource", "id", (int)rune["id"]);
                 if (good != null && (int)good["effectType"] == CURE_COIN_ADD) rate = (float)good["effectValue"];
             }
+            JObject effect = Tables.Row("GameConfigActivity", "id", CURE_EXTRA_INCOME);
             foreach (JObject running in TaskHandlers.State(player)["eventInfo"])
             {
-                JObject effect = Tables.Row("GameConfigActivity", "id", CURE_EXTRA_INCOME);
                 if ((int)running["eventId"] == CURE_EXTRA_INCOME && (long)running["endTime"] > Server.Now() && effect != null) rate += (float)effect["effectValue"] - 1f;
             }
             income = (long)(income * rate);

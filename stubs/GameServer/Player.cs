@@ -41,9 +41,10 @@ namespace GameServer
         {
             int level = type == EXP ? Level() : 0;
             bag[type] = Count(type) + num;
-            if (type == EXP && Level() > level)
+            int reached = type == EXP ? Level() : 0;
+            if (reached > level)
             {
-                foreach (KeyValuePair<int, long> reward in Tables.Costs(new JObject { ["costInfo"] = Tables.Row("GameConfigPlayerLevel", "level", Level())["rewardInfo"] })) Add(reward.Key, reward.Value);
+                foreach (KeyValuePair<int, long> reward in Tables.Costs(new JObject { ["costInfo"] = Tables.Row("GameConfigPlayerLevel", "level", reached)["rewardInfo"] })) Add(reward.Key, reward.Value);
             }
         }
 

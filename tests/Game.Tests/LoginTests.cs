@@ -89,12 +89,9 @@ public class LoginTests
     }
 
     /// <summary>
-    /// The second launch of the player the first login made: the saved account logged in and the main
-    /// scene reached after the video, with its content as the scene and its prefabs hold it (the map,
-    /// a doctor's, the person HUD's and the building tip's prefabs, the main UI with its message
-    /// centre's entry).
+    /// A launch with the saved account: the login's states to the main scene, reached after the video.
     /// </summary>
-    internal static MainUIController SecondLaunch(GameServer.Server server)
+    static void LaunchToMainScene(GameServer.Server server)
     {
         GameHost.StartToLogin(true);
         SceneContent.Prepare(server);
@@ -104,6 +101,17 @@ public class LoginTests
         GameHost.RunUntil(() => login.IsIdleState());
         login.OnStartGame(null);
         GameHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == HTSceneManager.sceneMain, 3000);
+    }
+
+    /// <summary>
+    /// The second launch of the player the first login made: the saved account logged in and the main
+    /// scene reached after the video, with its content as the scene and its prefabs hold it (the map,
+    /// a doctor's, the person HUD's and the building tip's prefabs, the main UI with its message
+    /// centre's entry).
+    /// </summary>
+    internal static MainUIController SecondLaunch(GameServer.Server server)
+    {
+        LaunchToMainScene(server);
         WorldTests.ClerkPrefab<QuavaNix.QuavaNixClerk>(21001);
         GameHost.AuthorPrefab("QuavaNixObj/Others/PersonHud", typeof(QuavaNix.PersonHudController));
         WorldTests.FuncTipPrefab();
@@ -137,14 +145,7 @@ public class LoginTests
             // The server holds the player's profile at version 1, no building uncollected: the login
             // brings it up to date (20004) and plays the new-map video, which the stand-in ends at once.
             server.players[PlayerInfo.GetInstance().GetGpId()].profileVersion = 1;
-            GameHost.StartToLogin(true);
-            SceneContent.Prepare(server);
-            AuthorVideo();
-            LoginManager login = SceneContent.Build<LoginManager>();
-            GameHost.RunUntil(() => login.IsIdleState());
-            login.OnStartGame(null);
-
-            GameHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == HTSceneManager.sceneMain, 3000);
+            LaunchToMainScene(server);
             Assert.True(GameManager.GetInstance().isPlayNewMapGuide);
         }
         finally
