@@ -185,7 +185,8 @@ public class SocietyJobTests : IDisposable
 
         ChatManager chat = ChatManager.GetInstance();
         chat.CallRevChat();
-        GameHost.Await(() => notices > 0);
+        // Each notice may come with its own reply; a notice handled twice would show past the two.
+        GameHost.Await(() => notices >= 2);
         EngineLoop.RunFrames(5);
         Assert.True(joined);
         Assert.Equal(2, notices);
