@@ -24,7 +24,8 @@ public class ActivityPictureController : MonoBehaviour
             case 1013:
                 {
                     // Example: effectValue 1.25 gives +25%.
-                    num = (int)((ActivityManager.GetInstance().GetEffect((ActivityEffectType)evenId).effectValue - 1) * 100);
+                    var activityEffect = ActivityManager.GetInstance().GetEffect((ActivityEffectType)evenId);
+                    num = activityEffect == null ? -1 : (int)((activityEffect.effectValue - 1) * 100);
                     break;
                 }
             //金币减免后显示优惠提示
@@ -32,7 +33,13 @@ public class ActivityPictureController : MonoBehaviour
                 {
                     // The discount is computed in decimal so the truncation does not lose a point.
                     // Example: 0.8 gives 20%, shown without "+".
-                    decimal effect = (decimal)(1 - ActivityManager.GetInstance().GetEffect((ActivityEffectType)evenId).effectValue);
+                    var activityEffect = ActivityManager.GetInstance().GetEffect((ActivityEffectType)evenId);
+                    if (activityEffect == null)
+                    {
+                        num = -1;
+                        break;
+                    }
+                    decimal effect = (decimal)(1 - activityEffect.effectValue);
                     effect *= 100;
                     num = (int)effect;
                     break;
