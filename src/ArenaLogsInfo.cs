@@ -164,6 +164,6 @@ public class ArenaLogsInfo : IComparable<ArenaLogsInfo>
 
     public int CompareTo(ArenaLogsInfo other)
     {
-        return createdAt > other.createdAt ? -1 : 1;
+        return other.createdAt.CompareTo(createdAt);
     }
 }
