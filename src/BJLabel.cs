@@ -10,8 +10,9 @@ using UnityEngine;
 public class BJLabel : MonoBehaviour
 {
     /// <summary>
-    /// Both measuring labels are static, so all BJLabel instances share them and the last one to
-    /// run Init owns them. LabelType reads TEMP_LB, so Init must run before any text is parsed.
+    /// Both measuring labels are static and shared by all BJLabel instances; each label takes its
+    /// own back when its text is set. LabelType reads TEMP_LB, so Init must run before any text is
+    /// parsed.
     /// </summary>
     public static UILabel TEMP_LB;
     public static UILabel CLAMP_LB;
@@ -44,6 +45,8 @@ public class BJLabel : MonoBehaviour
     private int curLineCount_ = 0;
     private int lineSize_ = 0;
     private List<LabelType> list_ = new List<LabelType>();
+    private UILabel tempLb_;
+    private UILabel clampLb_;
 
     #region 编辑时功能
     /// <summary>
@@ -125,6 +128,7 @@ public class BJLabel : MonoBehaviour
     {
         GameObject lb_ = (GameObject)NGUITools.AddChild(staticObj, preLb);
         TEMP_LB = lb_.GetComponent<UILabel>();
+        tempLb_ = TEMP_LB;
         TEMP_LB.gameObject.gameObject.SetActive(true);
     }
 
@@ -132,6 +136,7 @@ public class BJLabel : MonoBehaviour
     {
         GameObject lb_ = (GameObject)NGUITools.AddChild(staticObj, preLb);
         CLAMP_LB= lb_.GetComponent<UILabel>();
+        clampLb_ = CLAMP_LB;
         CLAMP_LB.gameObject.gameObject.SetActive(true);
         CLAMP_LB.gameObject.name = "clampLB";
         CLAMP_LB.overflowMethod = UILabel.Overflow.ClampContent;
@@ -151,6 +156,11 @@ public class BJLabel : MonoBehaviour
             // Reset destroys the old pieces and zeroes the line counters, so Add starts again at
             // line 0.
             Reset();
+            if (tempLb_ != null && clampLb_ != null)
+            {
+                TEMP_LB = tempLb_;
+                CLAMP_LB = clampLb_;
+            }
             content = value;
             text_ = value;
             ParseSymbol(value);
@@ -214,6 +224,7 @@ public class BJLabel : MonoBehaviour
             }
             else
             {
+                lb.transform.parent = null;
                 Destroy(lb.gameObject);
             }
         }
@@ -417,6 +428,7 @@ public class BJLabel : MonoBehaviour
                 this.curLineCount_++;
                 lb.lineCount = this.curLineCount_;
                 this.curLineLength_ += lb.length;
+                this.curUsedLineLength_ = lb.length;
                 this.list_.Add(lb);
             }
 
