@@ -334,8 +334,8 @@ public class BagPanelController : MonoBehaviour {
 					OnSelect(g, control.mEquip);
 				};
 
-				if(realIndex ==0 && mSelectItem == null) {
-					OnSelect(go, control.mEquip);
+				if(realIndex ==0) {
+					if(mSelectItem == null) OnSelect(go, control.mEquip);
 					obj3 = go;
 					item3 = control;
 				}
