@@ -128,8 +128,8 @@ public class BatchUsePanelController : MonoBehaviour
         int remainSecond = mEndTime - (int)GameManager.GetInstance().GetCurrentTime();
         // Starts with as many whole items as fit in the remaining time, capped by the stock. For
         // example, 1000 s left with 300 s items gives 3. With under one item's worth left, this
-        // gives 0.
-        curNum = remainSecond / (int)mConfig.effectValue;
+        // gives 1.
+        curNum = Math.Max(1, remainSecond / (int)mConfig.effectValue);
         if (curNum > mItem.num)
         {
             curNum = mItem.num;
