@@ -168,6 +168,11 @@ namespace BehaviorTree
                 switch (children[_stepIndex].state)
                 {
                     case NodeState.Failed:
+                        if (_stepIndex == children.Count - 1)
+                        {
+                            state = NodeState.Failed;
+                            return false;
+                        }
                         return true;
                     case NodeState.Running:
                         return false;
