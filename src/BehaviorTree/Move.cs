@@ -33,6 +33,8 @@ namespace BehaviorTree
             base.ResetData();
             _pathList = null;
             _mover = null;
+            _operator = null;
+            _as = null;
         }
         public override void ClearData()
         {
@@ -94,6 +96,8 @@ namespace BehaviorTree
                     // building are taken without any change.
                     if (_operator.depthParent == null || _operator.depthParent != QuavaNixObjManager.instance)
                     {
+                        if (_as == null)
+                            isActivate = false;
                         return true;
                     }
                     //目的地障碍
