@@ -35,6 +35,8 @@ namespace BehaviorTree {
             base.ResetData();
             _pathList = null;
             _mover    = null;
+            _operator = null;
+            _as       = null;
         }
 
         public override void ClearData() { }
@@ -103,8 +105,11 @@ namespace BehaviorTree {
                     }
                     // Replans only while the operator stands in the world map; inside a wall
                     // building the message is taken and ignored.
-                    if (_operator.depthParent == null || _operator.depthParent != QuavaNix.QuavaNixObjManager.instance)
+                    if (_operator.depthParent == null || _operator.depthParent != QuavaNix.QuavaNixObjManager.instance) {
+                        if (_as == null)
+                            isActivate = false;
                         return true;
+                    }
                     // An end cell that is now blocked cannot be reached, so the step fails and the
                     // owner is told with CHANGE_PATH_FAILED.
                     if (!_operator.depthParent.IsCanThrough(_endPos)) {
