@@ -27,6 +27,8 @@ namespace BehaviorTree {
             base.ResetData();
             _pathList = null;
             _mover    = null;
+            _operator = null;
+            _as       = null;
         }
 
         public override void ClearData() { }
@@ -85,8 +87,11 @@ namespace BehaviorTree {
                         _animCtrl       = _operator.animCtrl;
                         isActivate      = true;
                     }
-                    if (_operator.depthParent == null || _operator.depthParent != QuavaNix.QuavaNixObjManager.instance)
+                    if (_operator.depthParent == null || _operator.depthParent != QuavaNix.QuavaNixObjManager.instance) {
+                        if (_as == null)
+                            isActivate = false;
                         return true;
+                    }
                     // A blocked end cell ends the step and sends CHANGE_PATH_FAILED to the
                     // operator.
                     if (!_operator.depthParent.IsCanThrough(_endPos)) {
