@@ -25,6 +25,8 @@ namespace BehaviorTree {
         public override void ResetData() {
             base.ResetData();
             _isSendCache = false;
+            _operator       = null;
+            _targetBuilding = null;
         }
 
         public override void ClearData() { }
