@@ -196,7 +196,15 @@ namespace BehaviorTree
             // PrepareRun or RunStep.
             if (parent != null && parent.ContainParm(ParmKey.SuccessSymbol) && parent.GetAParm<bool>(ParmKey.SuccessSymbol))
             {
-                state = NodeState.Success;
+                if (!isInterrupt && (_decoratorType == DecoratorType.RepeaterInfinite || _decoratorType == DecoratorType.RepeatUnitlFail))
+                {
+                    _state = NodeState.Success;
+                    parent._RunStop();
+                }
+                else
+                {
+                    state = NodeState.Success;
+                }
             }
             else
             {
@@ -221,6 +229,7 @@ namespace BehaviorTree
             // harmless.
             if (state == NodeState.Running)
             {
+                _definiteDecoratorCount = 0;
                 isInterrupt = true;
                 // isInterrupt is set first so _DecoratorState stores Interrupt directly, skipping
                 // decorator logic and the parent callback.
@@ -520,8 +529,8 @@ namespace BehaviorTree
                         else
                         {
                             // With times = 3 the node runs 4 times in all, the first run plus 3
-                            // repeats. The count resets to 0 on the final result so the node can
-                            // be used again.
+                            // repeats. The count resets to 0 on the final result, or when the node
+                            // is stopped, so the node can be used again.
                             if (_definiteDecoratorCount < _definiteDecoratorTimes)
                             {
                                 _definiteDecoratorCount++;
