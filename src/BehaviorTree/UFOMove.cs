@@ -108,6 +108,8 @@ namespace BehaviorTree
                     // path.
                     if (_ufo.depthParent == null || _ufo.depthParent != QuavaNixObjManager.instance)
                     {
+                        if (_as == null)
+                            isActivate = false;
                         return true;
                     }
                     // A blocked destination cannot be reached by any path, so fail at once and
