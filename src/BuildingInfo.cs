@@ -933,9 +933,10 @@ public class BuildingInfo : BaseObjInfo
                     upgradeNeedTime = Mathf.CeilToInt(upgradeNeedTime * ActivityManager.GetInstance().GetEffect(ActivityEffectType.BuidlingAccelerate).effectValue);
                 }
                 // A zero-time upgrade goes straight to Normal and skips the animation. The level
-                // is not raised on this path.
+                // is raised here, since no timer will do it.
                 if (upgradeNeedTime == 0)
                 {
+                    _parentInfo.level++;
                     _parentInfo.UpdateState(QuavaNixObjState.Normal);
                     return;
                 }
