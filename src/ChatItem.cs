@@ -190,6 +190,9 @@ public class ChatItem : ChatItemController
             mInfo.SetIsTranslated();
             mInfo.SetTSContent(content);
 
+            mTSLab.text = translatedTextStr;
+            isOnClickTranslate = false;
+
             ChatManager.GetInstance().SaveChatRecord();
             return;
         }
