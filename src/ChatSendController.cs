@@ -53,7 +53,7 @@ public class ChatSendController : MonoBehaviour
 
 
 
-        CallBack = del;
+        CallBack = SuccessDel = del;
 
         gameObject.SetActive(true);
 
