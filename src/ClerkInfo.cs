@@ -818,6 +818,8 @@ public class ClerkInfo : BaseObjInfo
         this.charm = this.config.charm;
         // Runs after mood exists because it resets mood.extraMax.
         this.InitExtraAtt();
+        // Stored energy is applied again now that the equipment bonus is known.
+        if (json.HasKey("status")) this.energy = json.Get("energy").GetInt();
 
         // A status of 4 from the server marks a worker already on strike.
         if (json.HasKey("status")) isStrike = json.Get("status").GetInt() == 4 ? true : false;
