@@ -505,7 +505,7 @@ public class ClerkInfoController : MonoBehaviour
 
   /// <summary>
   /// Detaches item and mood/energy listeners before ending the panel so callbacks do not reach a
-  /// destroyed UI. The prize_person listener added in BindEvent is not removed here.
+  /// destroyed UI. The prize_person listener added in BindEvent is removed here too.
   /// </summary>
   public void ClosePanel()
   {
@@ -521,6 +521,7 @@ public class ClerkInfoController : MonoBehaviour
     }
 
     EventNotificationCenter.GetInstance().RemoveListener("mainline_complete_tip", this.ShowComplete);
+    EventNotificationCenter.GetInstance().RemoveListener<ClerkInfo>("prize_person", this.RefreshAllClerkInfo);
     GetComponent<UIComponent>().End();
   }
 
