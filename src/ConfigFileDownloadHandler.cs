@@ -81,6 +81,10 @@ public class ConfigFileDownloadHandler : DownloadHandlerScript
 	
 	protected override void CompleteContent()
     {
+        if (canceled)
+        {
+            return;
+        }
         if (crStream != null)
         {
             crStream.FlushFinalBlock();
