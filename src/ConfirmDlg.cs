@@ -38,11 +38,11 @@ public class ConfirmDlg : MonoBehaviour {
 
     private bool NetEvening;
     /// <summary>
-    /// The callbacks are static, so opening a second dialog replaces the handlers of one that is
-    /// still open.
+    /// Each dialog keeps its own callbacks, so opening a second dialog leaves the handlers of one
+    /// that is still open in place.
     /// </summary>
-    private static UIEventListener.VoidDelegate mCancelDel = null;
-    private static UIEventListener.VoidDelegate mConfirmDel = null;
+    private UIEventListener.VoidDelegate mCancelDel = null;
+    private UIEventListener.VoidDelegate mConfirmDel = null;
     private static KnapsackItem mDiamondCost;
 
     //显示类型
