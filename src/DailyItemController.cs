@@ -207,6 +207,7 @@ public class DailyItemController : MonoBehaviour {
         if (expScale != null) {
             animIsPlaying = false;
             expScale.enabled = false;
+            transform.localScale = Vector3.one;
             mExpSprite.transform.localScale = Vector3.one;
             mCoinSprite.transform.localScale = Vector3.one;
         }
