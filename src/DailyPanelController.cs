@@ -63,6 +63,9 @@ public class DailyPanelController : MonoBehaviour {
     /// Closing the panel makes the other listeners recount and redraw.
     /// </summary>
     void OnDestroy() {
+        EventNotificationCenter.GetInstance().RemoveListener<QuavaNix.QuavaNixPatient>("overview_cure_success", OnRefresh);
+        EventNotificationCenter.GetInstance().RemoveListener<int>("cure_income", OnRefresh);
+        EventNotificationCenter.GetInstance().RemoveListener<QuavaNix.QuavaNixPatient>("overview_visit", OnRefresh);
         EventNotificationCenter.GetInstance().Broadcast("overview_complete");
     }
 
