@@ -164,7 +164,7 @@ public class FindObjBJUtility
 		BJDebug.Log ("start UIEventListener called ");
 
         UIEventListener listener = obj.GetComponent<UIEventListener>();
-        if (listener != null)
+        if (listener != null && listener.onClick != null)
         {
 			BJDebug.Log ("UIEventListener called ");
             listener.onClick(listener.gameObject);
