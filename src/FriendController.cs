@@ -150,7 +150,7 @@ public class FriendController : MonoBehaviour
         // Any data change in the manager rebuilds the current tab. This is unsubscribed in
         // OnDestroy so a destroyed panel is not called back.
         FriendPanelManager.GetInstance().OnChange += Refrash;
-        curType = CurType.FBFriendTab;
+        curType = tab1.gameObject.activeSelf ? CurType.FBFriendTab : CurType.FriendTab;
     }
 
     /// <summary>
@@ -227,6 +227,11 @@ public class FriendController : MonoBehaviour
         pageNum = (listCount + 1) / 5;
         if ((listCount + 1) % 5 > 0)
             pageNum++;
+        if (curPageIndex > pageNum)
+        {
+            curPageIndex = pageNum;
+            Repostion(FriendSv, froriginPosition, new Vector3(-(curPageIndex - 1) * PAGEWIDTH, 0f, 0f));
+        }
         friendCountLab.text = GlobalFormat.GetComparison(FriendPanelManager.GetInstance().GetFriendCount(), FriendPanelManager.GetInstance().FriendMax);
         // Remaining gifts are the daily limit minus the gifts already sent.
         luckyCountLab.text = string.Format(LanguageManager.GetInstance().GetText("friend_can_send"), GlobalConfig.GetInstance().dailyGiftMaxCount - FriendPanelManager.GetInstance().SendGiftCount);
@@ -289,7 +294,7 @@ public class FriendController : MonoBehaviour
 
     public void OnPageFront(GameObject ob)
     {
-        if (curPageIndex == pageNum)
+        if (curPageIndex >= pageNum)
             return;
         curPageIndex++;
         Repostion(FriendSv, froriginPosition, new Vector3(-(curPageIndex - 1) * PAGEWIDTH, 0f, 0f));
