@@ -97,7 +97,7 @@ public class FriendItem : MonoBehaviour
         AlreadyGet.SetActive((curType == CurType.FBFriendTab || curType == CurType.FriendTab) && recvGift == 1);
         delFriend.SetActive(curType == CurType.FriendTab || curType == CurType.Request);
         alreadysendBtn.SetActive((curType == CurType.FBFriendTab || curType == CurType.FriendTab) && sendGift == 1);
-        lastOnlineLab.gameObject.SetActive(curType == CurType.Recommend);
+        lastOnlineLab.gameObject.SetActive(curType == CurType.Recommend || curType == CurType.FriendTab);
         alreadysendLab.text = LanguageManager.GetInstance().GetText("friend_already_send");
         if (curType == CurType.Recommend)
             friendBtnLab.text = LanguageManager.GetInstance().GetText("request_friend_btn");
