@@ -31,9 +31,10 @@ public class FriendPanelController : MonoBehaviour
   public void Start()
   {
     // The bar is kept between 0.066 and 0.926 of the slider; e.g. 50 of 100 exp into the level
-    // gives 0.86 * 0.5 + 0.066 = 0.496. At the top level _GetCurTotalExp returns 0, so the result
-    // is NaN or infinity.
-    progress.value = 0.86f * (FriendManager.instance.exp - PlayerInfo.GetInstance().GetLevelConfigByLevel(FriendManager.instance.level).totalExp) / _GetCurTotalExp() + 0.066f;
+    // gives 0.86 * 0.5 + 0.066 = 0.496. At the top level _GetCurTotalExp returns 0, so the bar is
+    // shown full.
+    int curTotalExp = _GetCurTotalExp();
+    progress.value = curTotalExp == 0 ? 0.926f : 0.86f * (FriendManager.instance.exp - PlayerInfo.GetInstance().GetLevelConfigByLevel(FriendManager.instance.level).totalExp) / curTotalExp + 0.066f;
     level.text = FriendManager.instance.level.ToString();
     score.text = FriendManager.instance.score.ToString();
     good.text = FriendManager.instance.likeCount.ToString();
@@ -74,7 +75,7 @@ public class FriendPanelController : MonoBehaviour
   /// <returns></returns>
   private int _GetCurTotalExp()
   {
-    // Returns 0 at the top level, which callers divide by.
+    // Returns 0 at the top level, where Start shows the bar full.
     if (FriendManager.instance.level + 1 > PlayerInfo.GetInstance().GetMaxLevel())
     {
       return 0;
