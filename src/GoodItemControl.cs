@@ -57,8 +57,8 @@ public class GoodItemControl : MonoBehaviour
 
         if (Name)
         {
-            // The key is shown as is, without a language lookup.
-            Name.text = "good_money_" + mInfo.id_;
+            // The key is looked up in the current language.
+            Name.text = GetText("good_money_" + mInfo.id_);
         }
 
         if (Price)
