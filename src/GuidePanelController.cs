@@ -269,7 +269,7 @@ public class GuidePanelController : MonoBehaviour
         bool needHideBG = CheckHideBG();
         // While map drag or map events are open, the dimming texture is hidden so the map stays
         // visible, but the mBG object remains active.
-        mBG.GetComponentInChildren<UITexture>().enabled = !needHideBG;
+        mBG.GetComponentInChildren<UITexture>(true).enabled = !needHideBG;
         #endregion
     }
 
@@ -688,6 +688,7 @@ public class GuidePanelController : MonoBehaviour
         TweenScale tween2 = targetPanel.GetComponent<TweenScale>();
         targetPanel.transform.localScale = tween2.from;
         Destroy(tween2);
+        targetPanel = null;
     }
 
     #endregion
