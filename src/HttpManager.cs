@@ -58,11 +58,11 @@ public class HttpManager : MonoBehaviour
         using (UnityWebRequest www = UnityWebRequest.Get(url + (string.IsNullOrEmpty(postDataStr) ? string.Empty : "?") + postDataStr))
         {
             yield return www.Send();
-            // On a network error the callback is never invoked, so callers get no failure notice
-            // for GET or POST.
+            // On a network error the callback is invoked with null, for GET and POST alike.
             if (www.isError)
             {
                 BJDebug.Log(www.error);
+                if (successFun != null) successFun(null);
             }
             else
             {
@@ -92,6 +92,7 @@ public class HttpManager : MonoBehaviour
             if (www.isError)
             {
                 BJDebug.Log(www.error);
+                if (successFun != null) successFun(null);
             }
             else
             {
