@@ -77,9 +77,9 @@ public class IniFile
 
     public bool GetBool(string key, bool def)
     {
-        // Unlike GetInt, an empty string is not treated as missing. Convert.ToBoolean accepts only
+        // As in GetInt, an empty string is treated as missing. Convert.ToBoolean accepts only
         // "True" or "False" in any case and throws on anything else.
-        if (this.Get(key) == null)
+        if (this.Get(key) == null || this.Get(key) == string.Empty)
         {
             return def;
         }
