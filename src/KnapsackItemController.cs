@@ -346,7 +346,10 @@ public class KnapsackItemController : MonoBehaviour
             {
                 numLabel.text = LanguageManager.GetInstance().GetText("number_view");
                 // A present numLabel forces the frame on, even for coin, diamond and exp.
-                FrameBG.gameObject.SetActive(true);
+                if (FrameBG)
+                {
+                    FrameBG.gameObject.SetActive(true);
+                }
             }
             // E.g. Sub with 5 gives "-5", and MiniX with 5 gives "x5".
             Num.text = numModStr + mItem.num.ToString() + string.Empty;
