@@ -54,8 +54,8 @@ public class LanguageSettingPanelController : MonoBehaviour {
         {
             JsonValue tempJson = lanJson.Get(i);
             isShow = false;
-            // If no entry matches the current suffix, mLanguageName stays null and Confirm will
-            // throw.
+            // If no entry matches the current suffix, mLanguageName stays null and Confirm only
+            // closes the panel.
             if(LanguageManager.GetInstance().GetLanguageSuffix() == tempJson.Get("language").GetString())
             {
                 mLanguageName = tempJson;
@@ -97,7 +97,7 @@ public class LanguageSettingPanelController : MonoBehaviour {
     {
         // The stored code may hold underscores while GetLanguage returns it without them, so
         // "zh_CN" is compared as "zhCN".
-        if(mLanguageName.Get("language").ToString().Replace("_",string.Empty) == LanguageManager.GetInstance().GetLanguage())
+        if(mLanguageName == null || mLanguageName.Get("language").ToString().Replace("_",string.Empty) == LanguageManager.GetInstance().GetLanguage())
         {
             OnClickClose(null);
             return;
