@@ -18,6 +18,11 @@ public class LotteryEffectController : MonoBehaviour {
         EventNotificationCenter.GetInstance().AddListener("upgrade_level", Refresh);
         Refresh();
     }
+
+	void OnDestroy () {
+        EventNotificationCenter.GetInstance().RemoveListener("upgrade_level", Refresh);
+	}
+
    public void Refresh()
    {
         int openLevel = BuildingManager.GetInstance().GetFixBuilding(FixBuildingType.Lottery).openLevel_;
