@@ -564,6 +564,7 @@ public class LotteryPanelController : MonoBehaviour {
 		mRewardItem.Refresh(LotteryManager.GetLotteryItems()[id], scale, false, KnapsackItemController.NumMod.MiniX);
 
 		LotteryManager.CallStart(id);
+		pickLotteryId = null;
 		mKnaps[id].RefreshLotteryItem(LotteryManager.GetLotteryItems()[id], 0);
 
         // AddLotteryCount has just made a reset available.
