@@ -609,7 +609,7 @@ public class MedicalShipTaskPanelController : MonoBehaviour
 		{
 		case 1:
 		case 5:
-			mTaskRightTopLab.text = string.Format(GetText("medical_ship_task_lab_"+type ),PatientManager.GetInstance().GetPatientConfig((QuavaNixObjType)MedicalShipManager.GetInstance().GetMedicakShipConfigById(mCurrentInfoNow.mTaskId).mSubType,1).name,MedicalShipManager.GetInstance().GetMedicakShipConfigById(mCurrentInfoNow.mTaskId).mNum,mCurrentInfoNow.mValue,MedicalShipManager.GetInstance().GetMedicakShipConfigById(mCurrentInfoNow.mTaskId).mNum );
+			mTaskRightTopLab.text = string.Format(GetText("medical_ship_task_lab_"+type ),MedicalShipManager.GetInstance().GetMedicakShipConfigById(mCurrentInfoNow.mTaskId).mNum,PatientManager.GetInstance().GetPatientConfig((QuavaNixObjType)MedicalShipManager.GetInstance().GetMedicakShipConfigById(mCurrentInfoNow.mTaskId).mSubType,1).name,mCurrentInfoNow.mValue,MedicalShipManager.GetInstance().GetMedicakShipConfigById(mCurrentInfoNow.mTaskId).mNum );
 			break;
 		case 2:
 		case 6:
@@ -689,6 +689,7 @@ public class MedicalShipTaskPanelController : MonoBehaviour
                 MedicalShipManager.GetInstance().UpdateedicakShipTaskInfAll();
                 RefreshItem(false);
                 ShowRightNull();
+                mTaskSelectKindInt = 0;
                 //关闭cd的任务 ...
                 WeakTip.CreateTip(GetText("medical_ship_task_has_cd_has_refresh"));
             }
@@ -795,7 +796,7 @@ public class MedicalShipTaskPanelController : MonoBehaviour
 						MedicalShipTopItemController expiredItem = mOtherTopItemList[i];
 						mOtherTopItemList.Remove(expiredItem);
 						MedicalShipManager.GetInstance().RemoveMedicakShipCurrentTaskInfoNow(expiredItem.GetCurrentInfo().mName);
-						RefreshItem(true);
+						RefreshItem(false);
 						ShowRightNull();
 						WeakTip.CreateTip(GetText("medical_ship_task_has_other_has_refresh"));
 					}
