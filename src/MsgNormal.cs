@@ -163,11 +163,16 @@ public class MsgNormal : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only the kick-out listener is removed here; the other five registered in Init stay hooked.
+	/// Removes every listener registered in Init.
 	/// </summary>
 	void OnDestroy ()
 	{
+		EventNotificationCenter.GetInstance ().RemoveListener<QuavaNix.QuavaNixPatient> ("overview_leave", CallLeave);
+		EventNotificationCenter.GetInstance ().RemoveListener<QuavaNix.QuavaNixPatient> ("overview_dead", CallLeave);
+		EventNotificationCenter.GetInstance ().RemoveListener<QuavaNix.QuavaNixPatient> ("overview_cure_success", CallLeave);
+		EventNotificationCenter.GetInstance ().RemoveListener<QuavaNix.QuavaNixPatient> ("overview_kick_out", CallLeave);
 		EventNotificationCenter.GetInstance ().RemoveListener<QuavaNix.QuavaNixPatient> ("kick_out_patient", CallKickOutPatient);
+		EventNotificationCenter.GetInstance ().RemoveListener<BuildingConfig> ("compelete_build", CallBuild);
 	}
 
 }
