@@ -93,9 +93,9 @@ public class MsgPanelController : MonoBehaviour
 	{
 		int pid = info.data.config.id;
 
-		// Unity's bool conversion also treats a destroyed patient as false. This is the patient
-		// passed in the last CreateOther call, which may not be the one that left.
-		if (mPatientInfo) {
+		// Unity's bool conversion also treats a destroyed patient as false. The patient passed in
+		// the last CreateOther call is told only when it is the one that left.
+		if (mPatientInfo && mPatientInfo == info) {
 			mPatientInfo.IHaveFoundMyTargetBuild ();
 		}
 
@@ -266,6 +266,7 @@ public class MsgPanelController : MonoBehaviour
 			// Keyed by building id, so all patients waiting on one department share a single
 			// alert.
 			if (HadSame (msgType, bulidId + string.Empty)) {
+				pInfo.WhereShouldIGo ();
 				return;
 			}
 
@@ -275,7 +276,7 @@ public class MsgPanelController : MonoBehaviour
 
 			ctr.CreateOther (type, pInfo, ctr.gameObject);
 
-			// Called after the alert exists so the patient picks a place to wait.
+			// Called after the alert exists; the patient shows that it is looking for its room.
 			pInfo.WhereShouldIGo ();
 
 		} else if (type == MsgEvent.NoScience) {
