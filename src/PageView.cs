@@ -35,6 +35,7 @@ public class PageView:MonoBehaviour
     private SpringPanel springPanel;
     private List<UISprite> pageIcons = new List<UISprite>();
     private Vector3 originPosition;
+    private Vector2 originClipOffset;
     private int lastIndex;
     void Awake()
     {
@@ -45,6 +46,7 @@ public class PageView:MonoBehaviour
         }
         springPanel.strength = dragSpeed;
         originPosition = this.transform.localPosition;
+        originClipOffset = this.GetComponent<UIPanel>().clipOffset;
         springPanel.target = originPosition;
     }
     /// <summary>
@@ -131,7 +133,7 @@ public class PageView:MonoBehaviour
         // clipOffset is moved the opposite way so the content stays visible.
         Vector3 pos = new Vector3(-(index - 1) * pageWidth, 0, 0) + originPosition;
         this.transform.localPosition = pos;
-        this.GetComponent<UIPanel>().clipOffset = -pos;
+        this.GetComponent<UIPanel>().clipOffset = originClipOffset + (Vector2)(originPosition - pos);
         springPanel.target = pos;
     }
     private void ResetPosition(int index)
