@@ -236,7 +236,7 @@ public class PanelRecruitController : MonoBehaviour {
     }
     /// <summary>
     /// This replaces every cached list with the server's lists. A category that comes back with
-    /// zero entries gets no key, and _RefreshItemByCurrentState then leaves its old rows on screen.
+    /// zero entries gets no key, and _RefreshItemByCurrentState then hides every row.
     /// </summary>
     void _NetSuccess(JsonValue json) {
         isEnd = false;
@@ -288,6 +288,8 @@ public class PanelRecruitController : MonoBehaviour {
     /// </summary>
     void _RefreshItemByCurrentState() {
         if(!_dataCache.ContainsKey(recruitCategory)) {
+            _cacheIndex = 0;
+            _HideUselessItem();
             return;
         }
         _cacheIndex = 0;
