@@ -272,8 +272,9 @@ public class SendThiefPanelController : MonoBehaviour
 			curTrickyPlayerList.Add(mInfo);
 		}
 		NGUITools.DestroyChildren (grid.transform);
+		curItem = null;
 
-		// An empty list leaves the grid empty, curItem unchanged and nothing selected.
+		// An empty list leaves the grid empty, curItem cleared and nothing selected.
 		if (curTrickyPlayerList.Count == 0) {
 			return;
 		}
@@ -330,6 +331,9 @@ public class SendThiefPanelController : MonoBehaviour
 	private void OnSendThief(GameObject go) {
 		// Sends to the item last picked in the grid, which DataRefreshSuccess sets to the first
 		// entry.
+		if (curItem == null) {
+			return;
+		}
 		TrickyManager.GetInstance ().SendThief (curItem.mInfo.gpId, SendDel);
 	}
 
