@@ -220,7 +220,10 @@ public class PatientInfoPanelController : MonoBehaviour
     {
         _info.RemoveMoodListener(_OnMoodChange);
         _info.RemoveProcessListener(_OnProcessChange);
-        _info.patient.RemoveProcessChanger(_OnCureProcessChange);
+        if (_info.patient != null)
+        {
+            _info.patient.RemoveProcessChanger(_OnCureProcessChange);
+        }
         _info.RemoveWarmthListener(_OnWarmthChange);
         _info.RemoveWaterListener(_OnWaterChange);
 
