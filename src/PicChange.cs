@@ -148,10 +148,23 @@ public class PicChange : MonoBehaviour
                     int key = int.Parse(spNameNow);
                     key++;
 
-                    // Ends only when a higher key exists; if the current key is the largest, this
-                    // loops without bound.
+                    int maxKey = int.MinValue;
+                    int minKey = int.MaxValue;
+                    foreach (int k in ActivityManager.GetInstance().GetConfigDic().Keys)
+                    {
+                        maxKey = Mathf.Max(maxKey, k);
+                        minKey = Mathf.Min(minKey, k);
+                    }
+
+                    // Ends when a higher key is found; if the current key is the largest, the
+                    // search wraps to the smallest key.
                     while (true)
                     {
+                        if (key > maxKey)
+                        {
+                            key = minKey;
+                            break;
+                        }
                         if (!ActivityManager.GetInstance().GetConfigDic().ContainsKey(key))
                         {
                             key++;
