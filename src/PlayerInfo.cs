@@ -247,17 +247,17 @@ public class PlayerInfo : MonoBehaviour , IBaseManager
     }
 
     /// <summary>
-    /// Exp earned inside the current level is counted from the total of the previous level. The
-    /// level-1 case returns 0, so the previous-level lookup never happens there.
+    /// Exp earned inside the current level is counted from the total of the current level. A level
+    /// with no config returns 0.
     /// </summary>
     public int GetCurExp()
     {
-        if (level_ == 1)
+        if (!_playerLevelDic.ContainsKey(level_))
         {
             return 0;
         }
         int exp = KnapsackManager.GetInstance().GetItemNum(KnapsackType.Exp);
-        int expSub = _playerLevelDic[level_ - 1].totalExp;
+        int expSub = _playerLevelDic[level_].totalExp;
         return exp - expSub;
     }
 
@@ -312,7 +312,7 @@ public class PlayerInfo : MonoBehaviour , IBaseManager
     }
 
     /// <summary>
-    /// Unlike GetCurExp, this subtracts the current level's own total.
+    /// As GetCurExp, but it throws if level_ has no config.
     /// </summary>
     public int GetCurrentStepExp()
     {
