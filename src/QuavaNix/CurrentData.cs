@@ -34,8 +34,8 @@ namespace QuavaNix
                 if (chars.Length != TimeImgs.Length)
                 {
                     BJDebug.LogWarning("chars count:" + chars.Length + "...TimeImgs count:" + TimeImgs.Length);
-                    // On a length mismatch the loop goes on without yielding, so it runs again in
-                    // the same frame and never gives control back until the lengths match.
+                    // On a length mismatch the loop waits a second and then reads the time again.
+                    yield return new WaitForSeconds(1f);
                     continue;
                 }
                 for (int i = 0; i < chars.Length; i++)
@@ -60,6 +60,7 @@ namespace QuavaNix
                 if (chars.Length != YearImgs.Length)
                 {
                     BJDebug.LogWarning("chars count:" + chars.Length + "...TimeImgs count:" + YearImgs.Length);
+                    yield return new WaitForSeconds(1f);
                     continue;
                 }
                 for(int i = 0; i < chars.Length; i++)
