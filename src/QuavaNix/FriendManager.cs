@@ -279,6 +279,7 @@ namespace QuavaNix
             if (_patientCache != null)
             {
                 _patientCache.Clear();
+                _patientCache = null;
             }
         }
 
@@ -424,9 +425,8 @@ namespace QuavaNix
                     tmpClerk.data.SetStudyTime(tmpStudyTime);
                     List<MasteryItem> tmpMasteryItemList = tmpClerk.data.skillInfo.GetMasteryInfoIsArr();
                     int index = 0;
-                    // skillId is read from the clerk object, not from studyInfo; the study index
-                    // is set only when it matches a mastery entry.
-                    int tmpStudySkillConfigId = tmpJson.Get("skillId").GetInt();
+                    // The study index is set only when studyInfo's skillId matches a mastery entry.
+                    int tmpStudySkillConfigId = tmpStudyJson.Get("skillId").GetInt();
                     for (; index < tmpMasteryItemList.Count; index++)
                     {
                         if (tmpStudySkillConfigId == (int)tmpMasteryItemList[index].buildId)
@@ -436,7 +436,7 @@ namespace QuavaNix
                     }
                     if (index != tmpMasteryItemList.Count)
                     {
-                        tmpClerk.data.SetStudyIndex(tmpStudySkillConfigId);
+                        tmpClerk.data.SetStudyIndex(index);
                     }
                 }
             }
