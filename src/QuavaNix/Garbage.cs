@@ -72,7 +72,7 @@ namespace QuavaNix {
 
         public override void ToServerState (BaseOperationCache.OnOperationComplete onServerStartOver = null) {
             // Recorded straight into the virtual manager system, with no server round trip.
-            VirtualHospitalManagerSystem.HospitalManagerSystem.instance.AddABuildingToData (this, null);
+            VirtualHospitalManagerSystem.HospitalManagerSystem.instance.AddABuildingToData (this, onServerStartOver);
         }
 
         public override void StopServerState (BaseOperationCache.OnOperationComplete onServerStopOver = null) {
