@@ -359,8 +359,8 @@ namespace QuavaNix
         /// </summary>
         public virtual void UnlockTheBuilding()
         {
-            // This calls Lock, the same as LockTheBuilding, and then shows and refreshes the HUD.
-            QuavaNixHUDManager.instance.Lock(this);
+            // This calls Unlock, releasing the lock from LockTheBuilding, and then shows and refreshes the HUD.
+            QuavaNixHUDManager.instance.Unlock(this);
             QuavaNixHUDManager.instance.DisplayHUD(this);
             QuavaNixHUDManager.instance.Refresh(this);
         }
