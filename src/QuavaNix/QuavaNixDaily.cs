@@ -25,6 +25,11 @@ namespace QuavaNix
 			OnComplete();
 		}
 
+		private void OnDestroy()
+		{
+			EventNotificationCenter.GetInstance().RemoveListener("overview_complete", OnComplete);
+		}
+
 		private void OnComplete()
 		{
 			// Waits one frame so the daily data has settled before it is read.
