@@ -218,6 +218,7 @@ namespace QuavaNix
         public void CreateNewBuild(QuavaNixBuilding build)
         {
             _currentTarget = build;
+            _processType = ProcessType.None;
             _PosBind(build);
 
             _ChangeState(HUDState.Create);
@@ -549,10 +550,10 @@ namespace QuavaNix
                     {
                         break;
                     }
+                    if (i == 8) emptyPos = new Vector2i(998, 998);
                 }
-                // The loop overwrites emptyPos on every pass, so after a pass that finds no break
-                // it holds the last direction's cell and not the marker. As written, this check is
-                // false only if that cell is 998,998.
+                // The loop overwrites emptyPos on every pass, and the last pass without a break
+                // puts the marker back, so this check is false only when no spot was found.
                 if ((Vector2)emptyPos != new Vector2(998, 998))
                 {
                     // While _banLineChange is set, the state changes made during the chained
@@ -686,6 +687,7 @@ namespace QuavaNix
                             {
                                 break;
                             }
+                            if (i == 8) emptyPos = new Vector2i(998, 998);
                         }
                         if ((Vector2)emptyPos != new Vector2(998, 998) && _buildingList.Count > 1)
                         {
@@ -735,6 +737,7 @@ namespace QuavaNix
                             {
                                 break;
                             }
+                            if (i == 8) emptyPos = new Vector2i(998, 998);
                         }
                         if (emptyPos != new Vector2i(998, 998) && _buildingList.Count > 1)
                         {
