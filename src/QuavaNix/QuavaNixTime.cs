@@ -33,8 +33,8 @@ namespace QuavaNix
                 if (chars.Length != TimeImgs.Length)
                 {
                     BJDebug.LogWarning("chars count:" + chars.Length + "...TimeImgs count:" + TimeImgs.Length);
-                    // This continue skips the one-second wait, so while the lengths differ the
-                    // loop spins within a single frame and never yields.
+                    // While the lengths differ, wait the usual second before checking again.
+                    yield return new WaitForSeconds(1);
                     continue;
                 }
                 for (int i = 0; i < chars.Length; i++)
