@@ -33,6 +33,7 @@ namespace QuavaNix
             public void NetInit(JsonValue json)
             {
                 targetType.Clear();
+                targetList.Clear();
 
                 var scalper = json.Get("scalperInfo");
                 var patientsInfo = scalper.Get("patientsInfo");
