@@ -217,6 +217,7 @@ public class RichDialogBaseNGUI : MonoBehaviour
                     {
                         label.bitmapFont = _nguiFont;
                     }
+                    RefreshText();
                 }
             }
         }
@@ -587,7 +588,7 @@ public class RichDialogBaseNGUI : MonoBehaviour
         lastWidth = currentLabel.width;
         // On overflow the last character is removed, the label is closed, a new line is started
         // and the same character is laid out again on it.
-        if (currentLineWidth > maxWidth)
+        if (currentLineWidth > maxWidth && currentLineWidth > addWidth)
         {
             currentLabel.text = currentLabel.text.Substring(0, currentLabel.text.Length - 1);
             CutLabel();
@@ -669,7 +670,7 @@ public class RichDialogBaseNGUI : MonoBehaviour
 
         if (heightDif >= 0)
         {
-            currentLineLabelYOffset = heightDif;
+            currentLineLabelYOffset = Math.Max(currentLineLabelYOffset, heightDif);
         }
         else
         {
