@@ -201,6 +201,7 @@ public class S_CreatePanelController : MonoBehaviour {
         // The reply may carry a currency change, such as the creation fee.
         KnapsackManager.GetInstance().ProcessCurrency(json, false);
         if (json.Get("societyId") != null) {
+            mInfo.societyDesc = mDescValue.text;
             if (!mIsCreate) {
                 SocietyManager.GetInstance().GetSocietyInfo().CallEdit(mInfo);
                 WeakTip.CreateTip(LanguageManager.GetInstance().GetText("society_edit_suceess"));
