@@ -41,7 +41,11 @@ public class ScienceInfoController : MonoBehaviour {
 		scienceDesc.text = GlobalFormat.GetScienceDesc((int)curConfig.id);
 		List<int> unlockPatients = TechnologyManager.GetInstance().GetPatientIds(curConfig.id,curConfig.level);
         // Existing rows are destroyed first, so calling Init again does not stack duplicate rows.
-        NGUITools.DestroyChildren(itemGrid.transform);
+        for (int c = itemGrid.transform.childCount - 1; c >= 0; c--)
+        {
+            GameObject child = itemGrid.transform.GetChild(c).gameObject;
+            if (child != Template) NGUITools.Destroy(child);
+        }
         for (int i = 0, cnt=unlockPatients.Count; i < cnt; i++)
         {
             // The template lives under the grid itself; SetActive(true) is needed because the
