@@ -41,6 +41,8 @@ public class ScienceItemController : MonoBehaviour {
 
 	private long cdTime;
 
+	private Coroutine clipRoutine;
+
 	void Awake(){
 		_Config = null;
 		UIEventListener.Get(gameObject).onClick = OnUpgradeClick;
@@ -164,7 +166,8 @@ public class ScienceItemController : MonoBehaviour {
 	private void OnStartUpgrade(){
 		blueCover.gameObject.SetActive(true);
 		//该协程启动入口
-		StartCoroutine(ClipPanel());
+		if (clipRoutine != null) StopCoroutine(clipRoutine);
+		clipRoutine = StartCoroutine(ClipPanel());
 	}
 
 	IEnumerator ClipPanel(){
