@@ -46,6 +46,7 @@ public class ShopCenterManager : BaseManager, IBaseManager
         if (!json.Get("sceneInfo").IsNull())
         {
             JsonValue _json = json.Get("sceneInfo");
+            mMySceneSkinId.Clear();
 
             for (int i = 0; i < _json.GetLength(); i++)
             {
