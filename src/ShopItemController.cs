@@ -73,6 +73,7 @@ public class ShopItemController : MonoBehaviour {
     /// </summary>
     CashGoodsInfo curGoodInfo;
     SystemDelegate.VoidDelegate _closeDel;
+    string buyBtnSpriteName;
     /// <summary>
     /// Subscribes to the shared buy event; OnDestroy must unsubscribe, or the manager keeps calling
     /// destroyed items.
@@ -90,6 +91,9 @@ public class ShopItemController : MonoBehaviour {
         // sets the visibility of the buttons it uses instead of relying on the prefab defaults.
         curconfig = config;
         _closeDel = closeDel;
+        if (buyBtnSpriteName == null) {
+            buyBtnSpriteName = buyBtn.GetComponent<UISprite>().spriteName;
+        }
         tab1.SetActive(curconfig.tab == 1);
         tab2.SetActive(curconfig.tab == 2);
         tab3.SetActive(curconfig.tab == 3);
@@ -146,6 +150,8 @@ public class ShopItemController : MonoBehaviour {
         else {
             selectBtn.gameObject.SetActive(false);
             useBtn.gameObject.SetActive(false);
+            buyBtn.gameObject.SetActive(true);
+            buyBtn.GetComponent<UISprite>().spriteName = buyBtnSpriteName;
             // Cash goods show a platform price text and return early, so the cost item stays
             // hidden.
             if (curconfig.IsCashGood) {
