@@ -216,8 +216,7 @@ public class SocietyPanelController : MonoBehaviour
         OtherPanelReset();
         mDisactiveObj.SetActive(false);
         mActiveObj.SetActive(true);
-        // Create and edit both show CreatePanel, but edit initialises EditPanel, which must hold
-        // its own S_CreatePanelController.
+        // Create and edit both show CreatePanel and initialise its S_CreatePanelController.
         CreatePanel.SetActive(CreateTog.value || EditTog.value);
         SearchPanel.SetActive(SearchTog.value);
         MainPanel.SetActive(MainTog.value);
@@ -236,7 +235,7 @@ public class SocietyPanelController : MonoBehaviour
         else if (EditTog.value)
         {
             // false marks edit mode, as opposed to the true passed for a new guild.
-            EditPanel.GetComponent<S_CreatePanelController>().Init(info, false, this);
+            CreatePanel.GetComponent<S_CreatePanelController>().Init(info, false, this);
             mSearchHideObj.SetActive(true);
         }
         else if (MainTog.value)
