@@ -352,17 +352,17 @@ public class SocketManager : MonoBehaviour
     #region API
 
     /// <summary>
-    /// Init calls this, and Start and InitConfig both call Init, so a second call makes
-    /// Dictionary.Add throw on a duplicate key.
+    /// Init calls this, and Start and InitConfig both call Init, so it may run more than once;
+    /// the error keys are assigned by index so a second call does not throw.
     /// </summary>
     private void InitGlobalStatusHandler()
     {
         //---绑定数值与枚举对象
         //-Error---------------------------------------------------------------
-        globalHandlerList.Add(NetStatusCode.PARAM_ERROR, LanguageErrorKey.net_param_error);
-        globalHandlerList.Add(NetStatusCode.LOGIN_IN_OTHER_PLACE, LanguageErrorKey.login_in_other_place);
-        globalHandlerList.Add(NetStatusCode.FORCE_RELOGIN, LanguageErrorKey.force_relogin);
-        globalHandlerList.Add(NetStatusCode.SERVER_MAINTAIN, LanguageErrorKey.dialog_server_maintain);
+        globalHandlerList[NetStatusCode.PARAM_ERROR] = LanguageErrorKey.net_param_error;
+        globalHandlerList[NetStatusCode.LOGIN_IN_OTHER_PLACE] = LanguageErrorKey.login_in_other_place;
+        globalHandlerList[NetStatusCode.FORCE_RELOGIN] = LanguageErrorKey.force_relogin;
+        globalHandlerList[NetStatusCode.SERVER_MAINTAIN] = LanguageErrorKey.dialog_server_maintain;
 
         //将满足int\LanguageErrorKey条件的加入
         foreach (KeyValuePair<int, LanguageErrorKey> kv in globalHandlerList)
