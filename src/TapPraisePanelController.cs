@@ -68,10 +68,15 @@ public class TapPraisePanelController : MonoBehaviour
             // Opens the store page; the panel closes only when the app resumes.
             GamePlatform.GetInstance().GoToURL(GlobalConfig.GetInstance().tapPraiseUrl);
         }
+        else
+        {
+            PlayerInfo.GetInstance().SetCanOpenTapPraise(false);
+            End(null);
+        }
     }
 
     /// <summary>
-    /// Runs on resume after the reply; refusals also end here and never come back.
+    /// Runs on resume after the reply; refusals end as soon as the reply arrives and never come back.
     /// </summary>
     public void OnApplicationPause(bool pause)
     {
