@@ -62,9 +62,7 @@ public class TaskInfo {
                 break;
         }
         // Stops a task that already arrived complete from broadcasting completion again.
-        if (mCompelete) {
-            mCompeleteSend = true;
-        }
+        mCompeleteSend = mCompelete;
     }
 
     private void OnValueUp(int num) {
