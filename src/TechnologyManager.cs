@@ -323,6 +323,7 @@ public class TechnologyManager : BaseManager, IBaseManager {
         SocketNetCommand command = new SocketNetCommand(22402,
             (JsonValue json) => {
                 KnapsackManager.GetInstance().ProcessCurrency(json, true);
+                mTechInfo.Load(json.Get("technologyInfo"));
                 if (OnSuccess != null) {
                     OnSuccess();
                 }
