@@ -61,8 +61,8 @@ public class UIComponent : MonoBehaviour
         eventCache_.SetGameObject(gameObject);
         if (isCloseUnderPanel)
         {
-            // don't close self
-            if (UIManager.GetInstance().GetUICount() > 1)
+            // don't close the base panel
+            if (!UIManager.GetInstance().IsBasePanel())
             {
                 UIComponent underPanel = UIManager.GetInstance().PeakUIComponent();
                 // Deferred one frame so the panel below is ended after this one finishes setting
@@ -86,7 +86,7 @@ public class UIComponent : MonoBehaviour
             }
         }
 
-        // Base panels are not pushed, so they never count toward the stack size checks above.
+        // Base panels are set rather than pushed; they stand on the stack too, at the lowest depth.
         if (!isBasePanel)
         {
             UIManager.GetInstance().PushUIComponent(this);
@@ -202,7 +202,10 @@ public class UIComponent : MonoBehaviour
             {
                 // With fade on, the 3D camera is turned off only after the fade-in finishes, so
                 // the scene stays visible behind the fading panel.
-                tweenAlpha.SetOnFinished(Close3DUI);
+                if (tweenAlpha.enabled)
+                    tweenAlpha.SetOnFinished(Close3DUI);
+                else
+                    Close3DUI();
             }
             else
             {
