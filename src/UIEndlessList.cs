@@ -53,8 +53,16 @@ public class UIEndlessList : MonoBehaviour
         
         // Vertical wrap indices run negative, e.g. 50 entries give minIndex -49 and maxIndex 0;
         // OnInitItem flips the sign back.
-        moreContainer.minIndex = - ( realCount_ - 1 );
-        moreContainer.maxIndex = 0;
+        if (isHorizontal_)
+        {
+            moreContainer.minIndex = 0;
+            moreContainer.maxIndex = realCount_ - 1;
+        }
+        else
+        {
+            moreContainer.minIndex = - ( realCount_ - 1 );
+            moreContainer.maxIndex = 0;
+        }
         // Here existing wrap items are kept; only the index range changes.
         moreContainer.SortAlphabetically();
         scrollView.ResetPosition();
