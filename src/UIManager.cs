@@ -611,7 +611,7 @@ public class UIManager : MonoBehaviour
 		// The mask sits directly under its panel, e.g. panel depth 25 gives mask depth 24. A
 		// second mask at the same depth is refused and null is returned.
 		int maskDepth = associatedPanel.depth - 1;
-		if (maskSortMap_.ContainsKey(maskDepth))
+		if (maskSortMap_.ContainsKey(-maskDepth))
 		{
 			BJDebug.LogError("the same depth of mask layer");
 			return null;
