@@ -52,11 +52,11 @@ public class UIMoveToItemAction : MonoBehaviour {
 		Init();
 		float offset = 0;
 		// pageItemCount_ is view size / item size, e.g. 600 / 100 = 6. Indexes below half a page
-		// (3) return without moving.
+		// (3) scroll back to the start.
 		if(itemIndex < pageItemCount_/2)
 		{
 			offset = 0;
-			return;
+			itemIndex = 1;
 		}
 		else if(itemIndex > listCount_ - pageItemCount_/2)
 		{
