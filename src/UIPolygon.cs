@@ -28,7 +28,7 @@ public class UIPolygon : Image
 
     override public bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)
     {
-        // Needs a camera. A screen-space overlay canvas passes null for eventCamera.
-        return polygon.OverlapPoint(eventCamera.ScreenToWorldPoint(screenPoint));
+        // A screen-space overlay canvas passes null for eventCamera; its world space matches screen space.
+        return polygon.OverlapPoint(eventCamera != null ? (Vector2)eventCamera.ScreenToWorldPoint(screenPoint) : screenPoint);
     }
 }
