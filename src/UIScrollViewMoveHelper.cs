@@ -8,6 +8,13 @@ public class UIScrollViewMoveHelper : MonoBehaviour {
 
 	private Vector3 initPos;
 
+	private bool initPosSet;
+
+	void Awake()
+	{
+		Init();
+	}
+
 	public void Init()
 	{
 		if(scrollView == null)
@@ -18,6 +25,20 @@ public class UIScrollViewMoveHelper : MonoBehaviour {
 		if(panel == null)
 		{
 			panel = gameObject.GetComponent<UIPanel>();
+		}
+
+		if(!initPosSet && scrollView != null)
+		{
+			initPosSet = true;
+			Vector3 startPos = scrollView.gameObject.transform.localPosition;
+			if(scrollView.movement == UIScrollView.Movement.Horizontal)
+			{
+				initPos.x = startPos.x;
+			}
+			else if(scrollView.movement == UIScrollView.Movement.Vertical)
+			{
+				initPos.y = startPos.y;
+			}
 		}
 	}
 
@@ -61,8 +82,10 @@ public class UIScrollViewMoveHelper : MonoBehaviour {
 			Vector2 co = panel.clipOffset;
 			// The clip offset moves opposite to the transform, so the clip region stays fixed on
 			// screen.
-			co.x = -mpos.x;
-			co.y = - mpos.y;
+			if(scrollView.movement == UIScrollView.Movement.Horizontal)
+				co.x = -mpos.x;
+			else if(scrollView.movement == UIScrollView.Movement.Vertical)
+				co.y = - mpos.y;
 			panel.clipOffset = co;
 			
 			scrollView.UpdateScrollbars(false);
