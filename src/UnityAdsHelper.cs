@@ -43,9 +43,12 @@ public class UnityAdsHelper : SimpleAdsHelper
         Debug.Log("Running precheck for Unity Ads initialization...");
 
         string gameId = null;
-        // The Android game id is always used, whatever the runtime platform. iosGameID is never
-        // read.
+        // The iOS game id is used on iOS; the Android game id is used otherwise.
+#if UNITY_IOS
+        gameId = iosGameID;
+#else
         gameId = androidGameID;
+#endif
 
         // Initialize is called only once, and only with a non-empty id on a supported platform.
         // Each check that fails just logs a message.
