@@ -177,9 +177,9 @@ public class UpdateMove
             }
             else if(ActivityManager.GetInstance().ContainActivity(ActivityEffectType.MoveIncrease))
             {
-                // Unlike the rune branches, this result is cut to a whole number, so 3 × 1.2 = 3.6
-                // becomes 3.
-                speed = (int)(_speed * (activityAdd + 1));
+                // As in the rune branches, this result is kept unrounded, so 3 × 1.2 = 3.6
+                // stays 3.6.
+                speed = _speed * (activityAdd + 1);
             }
             else
             {
