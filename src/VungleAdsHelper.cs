@@ -144,7 +144,10 @@ public class VungleAdsHelper : SimpleAdsHelper
             // The static callback is cleared after it runs so it fires once for each show.
             if (!object.ReferenceEquals(_handleFinished, null))
             {
-                _handleFinished();
+                if (!placementID.Equals(placementIdList[1]) || args.IsCompletedView)
+                {
+                    _handleFinished();
+                }
                 _handleFinished = null;
             }
 
