@@ -154,8 +154,9 @@ public class WeekMonthActPanelController : MonoBehaviour
         }
         else
         {
-            // When the card is not owned the grid shows the gift's cost items; this branch does
-            // not clear the grid first.
+            // When the card is not owned the grid shows the gift's cost items; old icons are
+            // cleared first.
+            BJUtility.PurgeChildren(weekGridRev.gameObject, true, false);
             if (weekGoods != null)
             {
                 List<KnapsackItem> itemList = weekGoods.giftInfo_.GetCostItems();
@@ -234,6 +235,7 @@ public class WeekMonthActPanelController : MonoBehaviour
         }
         else
         {
+            BJUtility.PurgeChildren(monthGridRev.gameObject, true, false);
             if (monthGoods != null)
             {
                 List<KnapsackItem> itemList = monthGoods.giftInfo_.GetCostItems();
