@@ -33,7 +33,12 @@ public class UIWidget : MonoBehaviour
 	}
 
 	protected void SetDimensions(int w, int h) { width = w; height = h; }
-	public virtual void MakePixelPerfect() { }
+	/// <summary>Resets the scale to ±1, as the widget kit does; sprites and textures then take their native size.</summary>
+	public virtual void MakePixelPerfect()
+	{
+		Vector3 ls = transform.localScale;
+		transform.localScale = new Vector3(Mathf.Sign(ls.x), Mathf.Sign(ls.y), 1f);
+	}
 	public void UpdateAnchors() { }
 }
 
@@ -151,6 +156,7 @@ public class UISprite : UIBasicSprite
 	/// <summary>Takes the sprite's size from the atlas, when the atlas knows the sprite.</summary>
 	public override void MakePixelPerfect()
 	{
+		base.MakePixelPerfect();
 		UISpriteData sp = atlas != null ? atlas.GetSprite(spriteName) : null;
 		if (sp != null && type != Type.Sliced && type != Type.Tiled) SetDimensions(sp.width, sp.height);
 	}
@@ -163,6 +169,7 @@ public class UITexture : UIBasicSprite
 
 	public override void MakePixelPerfect()
 	{
+		base.MakePixelPerfect();
 		if (mTexture != null) SetDimensions(mTexture.width, mTexture.height);
 	}
 }
