@@ -23,6 +23,7 @@ namespace BehaviorTree
         public override void ResetData()
         {
             base.ResetData();
+            _mover = null;
         }
         public override void ClearData()
         {
