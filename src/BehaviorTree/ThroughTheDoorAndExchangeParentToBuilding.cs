@@ -26,6 +26,8 @@ namespace BehaviorTree
         public override void ResetData()
         {
             base.ResetData();
+            _operator = null;
+            _targetBuilding = null;
         }
 
         public override void ClearData()
