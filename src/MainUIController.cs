@@ -222,8 +222,9 @@ public class MainUIController : MonoBehaviour {
 
         // The bar is mapped into the range 0.066 to 0.926 rather than 0 to 1, so the fill never
         // sits at either end of the sprite. For example, 50 of 200 experience gives 0.86 × 0.25 +
-        // 0.066 = 0.281. UpdateExp repeats this formula, so change both together.
-        progressBar.value = 0.86f * PlayerInfo.GetInstance().GetCurrentStepExp() / (float)PlayerInfo.GetInstance().GetCurTotalExp() + 0.066f;
+        // 0.066 = 0.281; at the top level the bar is full. UpdateExp repeats this formula, so change
+        // both together.
+        progressBar.value = PlayerInfo.GetInstance().IsLevelMax() ? 0.926f : 0.86f * PlayerInfo.GetInstance().GetCurrentStepExp() / (float)PlayerInfo.GetInstance().GetCurTotalExp() + 0.066f;
         flowerCounts.text = OverviewManager.GetInstance().GetOverviewInfo().score_ + "";
         extolCounts.text = PlayerInfo.GetInstance().GetLikeCount().ToString();
         
@@ -838,7 +839,7 @@ public class MainUIController : MonoBehaviour {
     #region data refresh
     void UpdateExp()
     {
-        progressBar.value = 0.86f * PlayerInfo.GetInstance().GetCurrentStepExp() / (float)PlayerInfo.GetInstance().GetCurTotalExp() + 0.066f;
+        progressBar.value = PlayerInfo.GetInstance().IsLevelMax() ? 0.926f : 0.86f * PlayerInfo.GetInstance().GetCurrentStepExp() / (float)PlayerInfo.GetInstance().GetCurTotalExp() + 0.066f;
     }
 
     void UpdateLv()
