@@ -57,8 +57,13 @@ public class VungleAdsHelper : SimpleAdsHelper
 
         string[] array = new string[placements.Keys.Count];
         placements.Keys.CopyTo(array, 0);
-        // The Android app id is always used. The iOS and Windows ids are never read.
+        // The iOS app id is used on iOS; the Android app id is used otherwise. The Windows id is
+        // never read.
+#if UNITY_IOS
+        string appId = iOSAppID;
+#else
         string appId = androidAppID;
+#endif
         VungleManager.noop();
         Vungle.init(appId, array);
 
