@@ -467,7 +467,7 @@ public class GuidePanelController : MonoBehaviour
         {
             if (targetIsNgui)
             {
-                if (targetBtn.GetComponent<UIEventListener>() != null)
+                if (targetBtn.GetComponent<UIEventListener>() != null && targetBtn.GetComponent<UIEventListener>().onClick != null)
                 {
                     targetBtn.GetComponent<UIEventListener>().onClick(targetBtn.gameObject);
                 }
