@@ -449,6 +449,38 @@ public class BuildingJobTests
     }
 
     /// <summary>
+    /// The batch-use dialog opened with less than one item's effect left on a build starts at one
+    /// item; used, it takes that one item on the client and the server and finishes the build.
+    /// </summary>
+    [Fact]
+    public void BatchUseWithUnderOneItemsTimeLeftSpendsOneItem()
+    {
+        Player player = Login(new JArray(), 3);
+        player.Add(44001, 2);
+        KnapsackManager.GetInstance().AddItem(new KnapsackItem(44001, 2));
+        EnterMap();
+        QuavaNixBuilding building = PlaceAndBuild(new Vector2(20, 20));
+        GameHost.Await(() => player.buildings.Count == 1);
+        long end = (long)player.buildings[0]["buildEndTime"];
+        GameHost.AuthorPanel<BatchUsePanelController>("GuiPrefab/Panel_BatchUse");
+        BuildSpeedUpItem row = new GameObject("Row").AddComponent<BuildSpeedUpItem>();
+        GameHost.Fill(row);
+        row.Init(KnapsackManager.GetInstance().GetItem(44001), building.data);
+
+        GameObject batch = row.transform.Find("batchUseBtn").gameObject;
+        UIEventListener.Get(batch).onClick(batch);
+        BatchUsePanelController panel = UIManager.GetInstance().GetUIAnchor().GetComponentInChildren<BatchUsePanelController>();
+        Assert.Equal("1", panel.transform.Find("numInput").GetComponent<UIInput>().value);
+        GameObject use = panel.transform.Find("useBtn").gameObject;
+        UIEventListener.Get(use).onClick(use);
+        StaffJobTests.Settle();
+        Assert.Equal(1, player.Count(44001));
+        Assert.Equal(end - 300, (long)player.buildings[0]["buildEndTime"]);
+        GameHost.RunUntil(() => building.data.currentState == QuavaNixObjState.Normal, 30);
+        Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum(44001));
+    }
+
+    /// <summary>
     /// A bath whose service time ran out, clicked, is repaired for its serviceValue: the coins go on
     /// the client and the server and both give it its service time again.
     /// </summary>
@@ -559,6 +591,24 @@ public class BuildingJobTests
         Assert.Equal(0, player.Count(Player.DIAMOND));
         Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.Diamond));
     }
+
+    /// <summary>The store rating's panel (as its prefab holds it) asked at a first-aid room's build.</summary>
+    static TapPraisePanelController RatingAskedAtABuild(out Player player, out QuavaNixBuilding building)
+    {
+        player = Login(new JArray(), 3);
+        EnterMap();
+        building = PlaceAndBuild(new Vector2(20, 20));
+        Player onServer = player;
+        GameHost.Await(() => onServer.buildings.Count == 1);
+        var prefab = (GameObject)Resources.Load(TapPraisePanelController.GUI_PATH);
+        if (prefab.GetComponent<TapPraisePanelController>() == null)
+        {
+            prefab.AddComponent<UIComponent>();
+            GameHost.Fill(prefab.AddComponent<TapPraisePanelController>());
+        }
+        return TapPraisePanelController.Create(building.data);
+    }
+
     /// <summary>
     /// A yes to the store rating asked at a build finishes that build free on the server, which
     /// keeps the answer; back in the game the build is skipped.
@@ -566,18 +616,7 @@ public class BuildingJobTests
     [Fact]
     public void AYesToTheStoreRatingFinishesTheBuildFree()
     {
-        Player player = Login(new JArray(), 3);
-        EnterMap();
-        QuavaNixBuilding building = PlaceAndBuild(new Vector2(20, 20));
-        GameHost.Await(() => player.buildings.Count == 1);
-        var prefab = (GameObject)Resources.Load(TapPraisePanelController.GUI_PATH);
-        if (prefab.GetComponent<TapPraisePanelController>() == null)
-        {
-            prefab.AddComponent<UIComponent>();
-            GameHost.Fill(prefab.AddComponent<TapPraisePanelController>());
-        }
-
-        TapPraisePanelController panel = TapPraisePanelController.Create(building.data);
+        TapPraisePanelController panel = RatingAskedAtABuild(out Player player, out QuavaNixBuilding building);
         UIEventListener.Get(panel.confirmBtn).onClick(panel.confirmBtn);
         StaffJobTests.Settle();
         Assert.Equal(1, (int)player.data["markTimes"]);
@@ -586,5 +625,21 @@ public class BuildingJobTests
         panel.OnApplicationPause(false);
         Assert.Equal(QuavaNixObjState.Normal, building.data.currentState);
         Assert.Equal(4500, player.Count(Player.COIN));
+    }
+
+    /// <summary>
+    /// A no to the store rating asked at a build closes the panel once the server has the answer,
+    /// and the build goes on at its own pace.
+    /// </summary>
+    [Fact]
+    public void ANoToTheStoreRatingClosesThePanelAndLeavesTheBuild()
+    {
+        TapPraisePanelController panel = RatingAskedAtABuild(out Player player, out QuavaNixBuilding building);
+        UIEventListener.Get(panel.refuseBtn).onClick(panel.refuseBtn);
+        StaffJobTests.Settle();
+        Assert.Equal(1, (int)player.data["markTimes"]);
+        Assert.True(panel == null);
+        Assert.Equal(0, (int)player.buildings[0]["isCompleted"]);
+        Assert.Equal(QuavaNixObjState.Build, building.data.currentState);
     }
 }

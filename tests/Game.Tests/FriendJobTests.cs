@@ -220,6 +220,74 @@ public class FriendJobTests : IDisposable
         Assert.Equal(1, host.myLikedCount);
     }
 
+    /// <summary>
+    /// In a visited hospital, a worker who is studying trains the mastery its study names: the
+    /// clerk's study index is that mastery's place in the worker's list.
+    /// </summary>
+    [Fact]
+    public void AVisitedFriendsStudyingWorkerTrainsTheMasteryItsStudyNames()
+    {
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        server = SocietyJobTests.Login(out me, (s, p, profile) =>
+        {
+            // Both hospitals on the map's plots 1 and 3.
+            GameServer.Player host = SocietyJobTests.AddPlayer(s, "p2");
+            p.plots.Add(1);
+            p.plots.Add(3);
+            host.plots.Merge(p.plots);
+            host.workers.Add(new JObject
+            {
+                ["workerId"] = "w1", ["configId"] = 21001, ["name"] = 1, ["exp"] = 0, ["equipInfo"] = new JArray(),
+                ["skillInfo"] = JArray.Parse("[{buildId:11001,exp:0},{buildId:11002,exp:0}]"),
+                ["studyInfo"] = new JObject { ["skillId"] = 11002, ["studyBeginTime"] = now - 600, ["studyEndTime"] = now + 3000 },
+            });
+        });
+        GameHost.AuthorPrefab<LoadCloudController>("GUI/Base/CloudAnimation");
+        WorldTests.ClerkPrefab<QuavaNix.QuavaNixClerk>(21001);
+        GameHost.AuthorPrefab<QuavaNix.ClosedSign>(QuavaNix.QuavaNixUtility.MY_RESOURCE_PATH + "ClosedSign");
+        QuavaNix.FriendManager.Visit("p2", 2);
+        GameHost.Await(() => QuavaNix.FriendManager.instance.IsVisiting() && !HTSceneManager.GetInstance().IsLoadingScene());
+        // The visit scene's map, which places the host's staff as it starts.
+        QuavaNix.QuavaNixObjManager map = WorldTests.MainSceneContent();
+        QuavaNix.FriendManager.instance.StopVisit();
+
+        QuavaNix.QuavaNixClerk clerk = Assert.Single(map.objParent.GetComponentsInChildren<QuavaNix.QuavaNixClerk>());
+        Assert.Equal("w1", clerk.data.uId);
+        Assert.Equal(1, clerk.data.GetStudyIndex());
+    }
+
+    /// <summary>The thief panel's prefab: its parts, with a row for each player.</summary>
+    static void AuthorThiefPanel()
+    {
+        SendThiefPanelController prefab = GameHost.AuthorPrefab<SendThiefPanelController>(SendThiefPanelController.GUI_PATH);
+        if (prefab.grid == null)
+        {
+            GameHost.Fill(prefab, 3);
+            prefab.descLab = new UILabel[0];
+            prefab.preItem = SocietyJobTests.Author<SendThiefItem>().gameObject;
+        }
+    }
+
+    /// <summary>
+    /// With no other player to rob, the thief panel lists nobody and its send button, pressed all the
+    /// same, sends no thief and raises nothing.
+    /// </summary>
+    [Fact]
+    public void WithNoOtherPlayersTheThiefPanelSendsNothing()
+    {
+        // The thief's office opens at level 7.
+        server = SocietyJobTests.Login(out me, (s, p, profile) => p.bag[GameServer.Player.EXP] = 2100);
+        AuthorThiefPanel();
+        GameManager.GetInstance().SetCurrentTime(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        SendThiefPanelController panel = SendThiefPanelController.Create();
+        StaffJobTests.Settle();
+        Assert.Empty(panel.grid.GetComponentsInChildren<SendThiefItem>());
+
+        Assert.Null(Record.Exception(() => UIEventListener.Get(panel.sendBtn).OnClick()));
+        StaffJobTests.Settle();
+        Assert.Equal(0, TrickyManager.GetInstance().mischiefCount);
+    }
+
     [Fact]
     public void TheScoreRankingPutsTheBestHospitalFirst()
     {
@@ -243,13 +311,7 @@ public class FriendJobTests : IDisposable
             SocietyJobTests.AddPlayer(s, "p2").icon = string.Empty;
             SocietyJobTests.AddPlayer(s, "p3").icon = string.Empty;
         });
-        SendThiefPanelController prefab = GameHost.AuthorPrefab<SendThiefPanelController>(SendThiefPanelController.GUI_PATH);
-        if (prefab.grid == null)
-        {
-            GameHost.Fill(prefab, 3);
-            prefab.descLab = new UILabel[0];
-            prefab.preItem = SocietyJobTests.Author<SendThiefItem>().gameObject;
-        }
+        AuthorThiefPanel();
         // The game's clock, as the login sets it from the server's.
         GameManager.GetInstance().SetCurrentTime(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
         SendThiefPanelController panel = SendThiefPanelController.Create("p3");

@@ -114,6 +114,27 @@ public class MessageJobTests
         }
     }
 
+    /// <summary>
+    /// A popup asking for a patient's missing department, once closed with its wait button, is done
+    /// with that patient: the patient leaving later raises nothing from the closed popup and the
+    /// leave is counted in the overview.
+    /// </summary>
+    [Fact]
+    public void APatientLeavingAfterItsDepartmentPopupIsClosedIsCountedWithoutError()
+    {
+        Login("'thanksInfo':[],'overviewInfo':{},'todayTreatInfo':{}");
+        QuavaNix.QuavaNixPatient patient = new UnityEngine.GameObject("Patient").AddComponent<QuavaNix.QuavaNixPatient>();
+        patient.objType = (QuavaNixObjType)31001;
+        patient.InitMyInfo(new IsOtherPatient { level = 1 }, null);
+        GameHost.AuthorPanel<MsgNormal>("GuiPrefab/MsgCenter/MsgNormal");
+
+        MsgNormal popup = MsgNormal.Create(MsgEvent.NoDepartment, patient);
+        SceneContent.Click(popup.mWaitBtn);
+        GameHost.RunUntil(() => popup == null);
+        OverviewManager.GetInstance().CallCure(PatientState.Leave, patient, false);
+        Assert.Equal(1, OverviewManager.GetInstance().GetOverviewInfo().leaveCount_);
+    }
+
     /// <summary>A thank-you letter's panel, as its prefab holds it.</summary>
     internal static void AuthorThanksPanel()
     {

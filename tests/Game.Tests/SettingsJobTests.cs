@@ -86,6 +86,60 @@ public class SettingsJobTests
         Assert.Equal("確定", LanguageManager.GetInstance().GetText("confirm_lab"));
     }
 
+    /// <summary>
+    /// A panel that closes the one under it spares the base panel it opens over, but ends an
+    /// ordinary panel open alone beneath it.
+    /// </summary>
+    [Fact]
+    public void APanelThatClosesTheOneUnderItSparesOnlyTheBasePanel()
+    {
+        GameHost.StartToLogin();
+        GameHost.AuthorPrefab<UIPanel>("GuiPrefab/Setting/Panel_Setting");
+        GameHost.AuthorPanel<SettingPanelController>("GuiPrefab/Setting/Panel_Setting");
+        Func<bool, bool, UIComponent> open = (isBase, closesUnder) =>
+        {
+            var go = new GameObject(isBase ? "BasePanel" : "Panel");
+            go.SetActive(false);
+            go.AddComponent<UIPanel>();
+            UIComponent panel = go.AddComponent<UIComponent>();
+            panel.isBasePanel = isBase;
+            panel.isCloseUnderPanel = closesUnder;
+            go.SetActive(true);
+            return panel;
+        };
+
+        UIComponent settings = SettingPanelController.Create().GetComponent<UIComponent>();
+        open(false, true);
+        EngineLoop.RunFrames(3);
+        Assert.True(settings.IsClose());
+
+        UIManager.GetInstance().CloseAllUI();
+        UIComponent basePanel = open(true, false);
+        open(false, true);
+        EngineLoop.RunFrames(3);
+        Assert.False(basePanel.IsClose());
+        Assert.Same(basePanel, UIManager.GetInstance().mBasePanel);
+    }
+
+    /// <summary>
+    /// Two confirmation dialogs open at once each keep their own action: confirming the first runs
+    /// the first's action, and the second still runs its own.
+    /// </summary>
+    [Fact]
+    public void TwoOpenConfirmationDialogsEachRunTheirOwnAction()
+    {
+        GameHost.StartToLogin();
+        SceneContent.AuthorDialogPrefab();
+        var confirmed = new System.Collections.Generic.List<string>();
+        GameObject first = BasicWidgetFactory.GetInstance().CreateConfirmDlg(go => confirmed.Add("first"), null, "First?");
+        GameObject second = BasicWidgetFactory.GetInstance().CreateConfirmDlg(go => confirmed.Add("second"), null, "Second?");
+
+        SceneContent.Click(first.GetComponent<ConfirmDlg>().mConfirmBtn);
+        Assert.Equal(new[] { "first" }, confirmed);
+        SceneContent.Click(second.GetComponent<ConfirmDlg>().mConfirmBtn);
+        Assert.Equal(new[] { "first", "second" }, confirmed);
+    }
+
     static ConfirmDlg Dialog()
     {
         GameObject dialog = GameObject.Find("panel_ConfirmDlg(Clone)");

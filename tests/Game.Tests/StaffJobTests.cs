@@ -206,6 +206,27 @@ public class StaffJobTests : IDisposable
     }
 
     /// <summary>
+    /// A worker the server keeps with more energy than its table's maximum, the surplus held up by
+    /// the max-energy bonus of an item it wears, comes to the map with that energy.
+    /// </summary>
+    [Fact]
+    public void AStoredWorkersEnergyAboveItsTableMaximumIsKeptWhileItsEquipmentRaisesTheMaximum()
+    {
+        JObject worker = OnDuty("w1", 21001);
+        worker["energy"] = 120;
+        worker["equipInfo"] = new JArray(new JObject
+        {
+            ["equipId"] = "e1", ["configId"] = 50001,
+            ["attrInfo"] = new JArray(new JObject { ["attrType"] = (int)AttType.enum_max_energy, ["attrValue"] = 30 }),
+        });
+        EnterMapWith(worker);
+
+        ClerkInfo info = ClerkManager.GetInstance().GetClerkInfo("w1");
+        Assert.Equal(130, info.config.maxEnergy + info.extraEnergy);
+        Assert.Equal(120, info.energy);
+    }
+
+    /// <summary>
     /// On the map, a working clerk's energy falls a point a drain period until it is under the rest
     /// level and must rest; one whose mood falls under the strike threshold strikes (the server told)
     /// until a bonus, charged as the server says, lifts its mood and sends it back to its duties.

@@ -158,6 +158,39 @@ public class TaskJobTests
         }
     }
 
+    /// <summary>
+    /// The daily panel, once closed, no longer follows the hospital's cures: a cure after the panel
+    /// was opened and closed raises nothing from the closed panel and counts for the cure task.
+    /// </summary>
+    [Fact]
+    public void ACureAfterTheDailyPanelIsClosedStillCountsForTheCureTask()
+    {
+        // Level 2 opens the daily tasks; the money and visitor tasks are claimed, no cure is counted yet.
+        Login("'bagInfo':[{'type':100003,'num':150}],'dailyTaskInfo':{'hasRecv':0,'rewardInfo':[{'type':102,'num':5}],"
+            + "'taskInfo':[{'id':1,'curValue':100,'targetValue':100,'hasRecv':1},{'id':2,'curValue':5,'targetValue':5,'hasRecv':1},"
+            + "{'id':3,'curValue':0,'targetValue':5,'hasRecv':0}]}");
+        new GameObject("BuildingFuncTip").AddComponent<BuildingFuncTipController>();
+        // The panel's prefab holds a row for each task and one for the day's total.
+        DailyPanelController prefab = GameHost.AuthorPanel<DailyPanelController>("GuiPrefab/Daily/DailyPanel");
+        if (prefab.mDailyItems == null)
+        {
+            prefab.mDailyItems = new List<DailyItemController>();
+            foreach (DailyType type in Enum.GetValues(typeof(DailyType)))
+            {
+                DailyItemController row = GameHost.Fill(GameHost.Child(prefab.gameObject, type.ToString()).AddComponent<DailyItemController>());
+                row.mType = type;
+                row.gameObject.AddComponent<BoxCollider>();
+                prefab.mDailyItems.Add(row);
+            }
+        }
+        DailyPanelController panel = DailyPanelController.Create();
+        panel.GetComponent<UIComponent>().End();
+        GameHost.RunUntil(() => panel == null);
+
+        EventNotificationCenter.GetInstance().Broadcast<QuavaNixPatient>("overview_cure_success", null);
+        Assert.Equal(1, DailyManager.GetDailyTaskInfo().mTaskInfos[DailyType.cure].mCurValue);
+    }
+
     [Fact]
     public void ADaySignsInOnlyAsTheNextDayAndOnlyOnceADay()
     {
