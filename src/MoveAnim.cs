@@ -44,7 +44,7 @@ public class MoveAnim : UIAniAction
 
         var tween = TweenPosition.Begin(target.gameObject, 0.15f, StartPos);
 
-        // AddOnFinished adds to any handlers already on a reused tween instead of replacing them.
+        // Begin has already cleared a reused tween's handlers, so this is the only one that runs.
         tween.AddOnFinished(() =>
         {
             if (finDel != null)
