@@ -51,8 +51,18 @@ public class UIEndlessList : MonoBehaviour
             return;
         }
         
-        // Vertical wrap indices run negative, e.g. 50 entries give minIndex -49 and maxIndex 0;
-        // OnInitItem flips the sign back.
+        SetWrapIndexRange();
+        // Here existing wrap items are kept; only the index range changes.
+        moreContainer.SortAlphabetically();
+        scrollView.ResetPosition();
+    }
+
+    /// <summary>
+    /// Vertical wrap indices run negative, e.g. 50 entries give minIndex -49 and maxIndex 0;
+    /// OnInitItem flips the sign back. Horizontal ones run from 0.
+    /// </summary>
+    void SetWrapIndexRange()
+    {
         if (isHorizontal_)
         {
             moreContainer.minIndex = 0;
@@ -60,12 +70,9 @@ public class UIEndlessList : MonoBehaviour
         }
         else
         {
-            moreContainer.minIndex = - ( realCount_ - 1 );
+            moreContainer.minIndex = -( realCount_ - 1 );
             moreContainer.maxIndex = 0;
         }
-        // Here existing wrap items are kept; only the index range changes.
-        moreContainer.SortAlphabetically();
-        scrollView.ResetPosition();
     }
 
     void RepositionNow()
@@ -75,16 +82,7 @@ public class UIEndlessList : MonoBehaviour
         {
             CreateWrapItems();
             //wrap content list
-            if (isHorizontal_)
-            {
-                moreContainer.minIndex = 0;
-                moreContainer.maxIndex = realCount_ - 1;
-            }
-            else
-            {
-                moreContainer.minIndex = -( realCount_ - 1 );
-                moreContainer.maxIndex = 0;
-            }
+            SetWrapIndexRange();
             fewContainer.enabled = false;
             moreContainer.enabled = true;
             moreContainer.onInitializeItem = OnInitItem;
