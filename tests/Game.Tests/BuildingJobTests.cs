@@ -421,22 +421,33 @@ public class BuildingJobTests
     }
 
     /// <summary>
+    /// A first-aid room's build under way and the speed-up panel's row for the given number of
+    /// speed-up items (44001, 300 s each) held on the client and the server.
+    /// </summary>
+    static BuildSpeedUpItem SpeedUpRowOnABuild(int items, out Player player, out QuavaNixBuilding building)
+    {
+        player = Login(new JArray(), 3);
+        player.Add(44001, items);
+        KnapsackManager.GetInstance().AddItem(new KnapsackItem(44001, items));
+        EnterMap();
+        building = PlaceAndBuild(new Vector2(20, 20));
+        Player onServer = player;
+        GameHost.Await(() => onServer.buildings.Count == 1);
+        BuildSpeedUpItem row = new GameObject("Row").AddComponent<BuildSpeedUpItem>();
+        GameHost.Fill(row);
+        row.Init(KnapsackManager.GetInstance().GetItem(44001), building.data);
+        return row;
+    }
+
+    /// <summary>
     /// A speed-up item used on a build in progress (the speed-up row's use button) is taken from the
     /// bag on the client and the server, and brings the build's end forward by its effect.
     /// </summary>
     [Fact]
     public void BuildIsSpedUpWithAnItemTakenFromTheBag()
     {
-        Player player = Login(new JArray(), 3);
-        player.Add(44001, 1);
-        KnapsackManager.GetInstance().AddItem(new KnapsackItem(44001, 1));
-        EnterMap();
-        QuavaNixBuilding building = PlaceAndBuild(new Vector2(20, 20));
-        GameHost.Await(() => player.buildings.Count == 1);
+        BuildSpeedUpItem row = SpeedUpRowOnABuild(1, out Player player, out QuavaNixBuilding building);
         long end = (long)player.buildings[0]["buildEndTime"];
-        BuildSpeedUpItem row = new GameObject("Row").AddComponent<BuildSpeedUpItem>();
-        GameHost.Fill(row);
-        row.Init(new KnapsackItem(44001, 1), building.data);
 
         GameObject use = row.transform.Find("useItemBtn").gameObject;
         UIEventListener.Get(use).onClick(use);
@@ -455,17 +466,9 @@ public class BuildingJobTests
     [Fact]
     public void BatchUseWithUnderOneItemsTimeLeftSpendsOneItem()
     {
-        Player player = Login(new JArray(), 3);
-        player.Add(44001, 2);
-        KnapsackManager.GetInstance().AddItem(new KnapsackItem(44001, 2));
-        EnterMap();
-        QuavaNixBuilding building = PlaceAndBuild(new Vector2(20, 20));
-        GameHost.Await(() => player.buildings.Count == 1);
-        long end = (long)player.buildings[0]["buildEndTime"];
+        BuildSpeedUpItem row = SpeedUpRowOnABuild(2, out Player player, out QuavaNixBuilding building);
         GameHost.AuthorPanel<BatchUsePanelController>("GuiPrefab/Panel_BatchUse");
-        BuildSpeedUpItem row = new GameObject("Row").AddComponent<BuildSpeedUpItem>();
-        GameHost.Fill(row);
-        row.Init(KnapsackManager.GetInstance().GetItem(44001), building.data);
+        long end = (long)player.buildings[0]["buildEndTime"];
 
         GameObject batch = row.transform.Find("batchUseBtn").gameObject;
         UIEventListener.Get(batch).onClick(batch);
