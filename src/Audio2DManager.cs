@@ -214,8 +214,10 @@ public class Audio2DManager : MonoBehaviour
     /// 停止背景音乐
     /// </summary>
 	public void StopBGM(){
-		// Emptying the list stops _BGMUpdate from starting another track.
-		_bgmList.Clear ();
+		// An empty list stops _BGMUpdate from starting another track; the caller's own list is left
+		// as it is, and a track still waiting out a fade is dropped.
+		_bgmList = new List<Audio2DData>();
+		StopAllCoroutines();
 		_mainSource.Stop ();
 	}
 

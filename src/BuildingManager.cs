@@ -495,7 +495,7 @@ public class BuildingManager : BaseManager, IBaseManager
                     SaveBuilding temp4 = temp3 as SaveBuilding;
                     temp4.mData.UpdateInfo(building);
                     // A save building whose server time has passed is usable; otherwise it stays
-                    // disabled. The timed build checks below may still override this state.
+                    // disabled. A build or upgrade still running below overrides this state.
                     if (temp4.mData.serverTime <= GameManager.GetInstance().GetCurrentTime())
                     {
                         temp1.UpdateState(QuavaNixObjState.Normal);
@@ -539,7 +539,9 @@ public class BuildingManager : BaseManager, IBaseManager
                 }
                 else
                 {
-                    temp1.UpdateState(QuavaNixObjState.Normal);
+                    // A save or server building left disabled above stays disabled.
+                    if (temp1.currentState != QuavaNixObjState.Disable)
+                        temp1.UpdateState(QuavaNixObjState.Normal);
                     // The timer has ended while the building was not yet marked complete, so the
                     // server is told: 22017 for a first build that had a build time, 22020 for a
                     // finished level-up, which also counts toward the main line.

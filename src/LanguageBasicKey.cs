@@ -106,13 +106,14 @@ public enum LanguageBasicKey
     modify_password_text,
     new_title_passward,
     /// <summary>
-    /// Explicit 186 matches the implicit count from title_xarea_recent at 179.
+    /// Explicit 187 follows new_title_passward, which the implicit count from title_xarea_recent at
+    /// 179 puts at 186.
     /// </summary>
-    confirm_modify_passward = 186,
+    confirm_modify_passward = 187,
     modify_passward_success,
     title_nohave_server,
     /// <summary>
-    /// Implicit value 189, since modify_passward_success is 187 and title_nohave_server is 188.
+    /// Implicit value 190, since modify_passward_success is 188 and title_nohave_server is 189.
     /// </summary>
     heath_game_lab_enter_game, //点击界面的game进游戏，显示。
     plcard_title,

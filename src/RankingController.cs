@@ -80,7 +80,8 @@ public class RankingController : MonoBehaviour
     private void SwitchQuestServer(TabType type)
     {
         // An empty list is stored before the request goes out, so switching back to this tab
-        // before the reply arrives shows an empty list and does not send again.
+        // before the reply arrives shows an empty list and does not send again; its rank is shown
+        // when the reply arrives.
         if (!mPlayerData.ContainsKey(type))
         {
             mPlayerData[type] = new List<RankingPlayerInfo>();
@@ -92,7 +93,8 @@ public class RankingController : MonoBehaviour
         {
             mEndLess.Reposition(mPlayerData[mSelectedTab].Count);
             // The server rank is zero-based; one is added for display, e.g. myRank 0 shows as 1.
-            myRankLab.text = string.Format(LanguageManager.GetInstance().GetText("my_rank"), mMyRank[mSelectedTab] + 1);
+            if (mMyRank.ContainsKey(mSelectedTab))
+                myRankLab.text = string.Format(LanguageManager.GetInstance().GetText("my_rank"), mMyRank[mSelectedTab] + 1);
         }
     }
 

@@ -422,10 +422,14 @@ public class SocketManager : MonoBehaviour
 
     private void ServerBreak(JsonValue json)
     {
-        // Outside debug mode no dialog is shown, so Logout is never reached from here.
+        // Debug mode shows one more dialog before the logout; outside it the logout follows at once.
         if (PlatformMetaData.Instance.isDebugMode)
         {
             BasicWidgetFactory.GetInstance().CreateInfoDlg(OnClick_Back, LanguageManager.GetInstance().GetText(LanguageErrorKey.dialog_server_unusual.ToString()));
+        }
+        else
+        {
+            Logout(json);
         }
         void OnClick_Back(GameObject gameObject)
         {

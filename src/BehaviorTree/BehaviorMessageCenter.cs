@@ -41,8 +41,8 @@ namespace BehaviorTree
             {
                 Msg m = _behaviorMsg.Dequeue();
                 // A creature marked for clearing has its next "target" messages dropped. Example:
-                // 3 messages are pending when it is marked, so 3 are skipped, the 4th is
-                // delivered, and the mark is removed.
+                // 3 of its messages are pending when it is marked, so those 3 are skipped, its 4th
+                // is delivered, and the mark is removed.
                 if (_clearDic.ContainsKey(m.target))
                 {
                     QueueIndex t = _clearDic[m.target];
@@ -77,12 +77,18 @@ namespace BehaviorTree
         }
 
         /// <summary>
-        /// Marking again overwrites the old skip count with the current queue length. Other
-        /// creatures' messages are counted in that number too.
+        /// Marking again overwrites the old skip count with the number of this creature's messages
+        /// now queued. Other creatures' messages are not counted.
         /// </summary>
         public void ClearSomePersonMsg(QuavaNix.QuavaNixCreature c)
         {
-            QueueIndex intt = new QueueIndex(_behaviorMsg.Count);
+            int count = 0;
+            foreach (Msg m in _behaviorMsg)
+            {
+                if (m.target == c)
+                    count++;
+            }
+            QueueIndex intt = new QueueIndex(count);
             _clearDic[c] = intt;
         }
 

@@ -64,8 +64,10 @@ namespace BehaviorTree {
         protected override bool CompositeHandleMessage(BehaviorMessageData data) {
             switch (data.type) {
                 case BehaviorMsgType.RE_QUEUE:
-                    // Drops the sitting steps and starts the standing queue steps.
+                    // Drops the sitting steps and starts the standing queue steps, aimed at the
+                    // queue building again rather than a stool.
                     TerminateNowAndRemoveAll();
+                    Parm["targetBuilding"] = _targetBuilding;
                     _ToStandWait();
                     return true;
                 default:

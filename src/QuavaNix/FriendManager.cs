@@ -362,7 +362,7 @@ namespace QuavaNix
                         tmpBuildingInfo.SetUpgradeCurrentProcess(tmpObjJson.Get("info").Get("levelUpEndTime").GetInt());
                         tmpBuildingInfo.UpdateState(QuavaNixObjState.Upgrade);
                     }
-                    else
+                    else if (tmpBuildingInfo.currentState != QuavaNixObjState.Disable)
                     {
                         tmpBuildingInfo.UpdateState(QuavaNixObjState.Normal);
                     }

@@ -47,6 +47,23 @@ public class AudioJobTests
     }
 
     [Fact]
+    public void StoppedMusicStaysStoppedAndLeavesTheCallersPlaylist()
+    {
+        GameHost.StartToLogin();
+        Audio2DManager audio = Audio2DManager.instance;
+        audio.PlayBGM(new Audio2DData(Clip("Audio/music/loginScene", 60f), false, false), false);
+        EngineLoop.RunFrames(2);
+        var playlist = new List<Audio2DData> { new Audio2DData(Clip("Audio/music/mainScene1", 10f), false), new Audio2DData(Clip("Audio/music/mainScene2", 10f), false) };
+        audio.PlayBGM(playlist, true);
+        EngineLoop.RunFrames(2);
+
+        audio.StopBGM();
+        Assert.Equal(2, playlist.Count);
+        EngineLoop.RunFrames(180);
+        Assert.False(MainSource().isPlaying);
+    }
+
+    [Fact]
     public void ARepeatedSoundRestartsItsSourceAndMuteReachesPlayingSounds()
     {
         GameHost.StartToLogin();

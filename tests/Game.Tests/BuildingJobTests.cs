@@ -501,8 +501,9 @@ public class BuildingJobTests
         GameHost.Fill(prefab);
         GameHost.Fill(GameHost.AuthorPrefab<QuavaNixMoneyObj>("QuavaNixObj/Earn"));
         BuildingManager.GetInstance().InitNetBuilding();
-        EngineLoop.RunFrame();
         var info = (ServerBuildingInfo)BuildingManager.GetInstance().GetMyBuildingInfo("bath");
+        Assert.Equal(QuavaNixObjState.Disable, info.currentState);
+        EngineLoop.RunFrame();
         Assert.Equal(QuavaNixObjState.Disable, info.currentState);
 
         ((ServerBuilding)info.building).Repair(null);

@@ -16,6 +16,15 @@ public class ConfigJobTests
     }
 
     [Fact]
+    public void EveryBasicTextLabelLooksUpItsOwnKey()
+    {
+        foreach (string key in System.Enum.GetNames(typeof(LanguageBasicKey)))
+        {
+            Assert.Equal(key, new LanguageBasicTextPair { basicKey = System.Enum.Parse<LanguageBasicKey>(key) }.GetKeyStr());
+        }
+    }
+
+    [Fact]
     public void ConfigSyncDownloadsOnlyTablesWhoseMd5Differs()
     {
         GameHost.StartAndLoadConfigs();

@@ -154,7 +154,10 @@ public class FriendJobTests : IDisposable
         RankingController ranking = RankingController.Create();
         GameHost.Await(() => Rows(ranking).Count == 2);
 
-        // The level tab, then the coin tab, both before either answer arrives.
+        // The level tab, back to the first and to the level tab again, then the coin tab, all
+        // before either answer arrives.
+        ranking.tab2.value = true;
+        ranking.tab1.value = true;
         ranking.tab2.value = true;
         ranking.tab3.value = true;
         GameHost.Await(() => Rows(ranking).IndexOf("Doctorp2") == 0);

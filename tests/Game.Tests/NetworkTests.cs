@@ -137,6 +137,34 @@ public class NetworkTests
         }
     }
 
+    [Fact]
+    public void AnUnknownServerErrorIsShownAndClosingItLogsOut()
+    {
+        GameServer.Server server = SceneContent.StartServer();
+        server.handlers[399] = (p, request) => GameServer.Handlers.Status(NetStatusCode.UNKNOW_ERROR);
+        bool loggedOut = false;
+        EventNotificationCenter.Callback onLogout = () => loggedOut = true;
+        try
+        {
+            LogIn(server);
+            SceneContent.AuthorDialogPrefab();
+            // The main scene's heartbeat, which the error stops.
+            new GameObject("HospitalSystem").AddComponent<NetHeartBeatManager>();
+            EngineLoop.RunFrame();
+            EventNotificationCenter.GetInstance().AddListener("logout", onLogout);
+            SocketManager.GetInstance().Send(new SocketNetCommand(399, json => { }, json => { }));
+
+            GameHost.RunUntil(() => Dialog() != null);
+            SceneContent.Click(Dialog().mConfirmBtn);
+            GameHost.RunUntil(() => loggedOut, 30);
+        }
+        finally
+        {
+            EventNotificationCenter.GetInstance().RemoveListener("logout", onLogout);
+            server.Stop();
+        }
+    }
+
     private static ConfirmDlg Dialog()
     {
         GameObject dialog = GameObject.Find("panel_ConfirmDlg(Clone)");

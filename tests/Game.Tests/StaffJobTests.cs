@@ -262,6 +262,27 @@ public class StaffJobTests : IDisposable
     }
 
     /// <summary>
+    /// A clerk asked to stop work drops only its own messages pending then; other clerks' messages in
+    /// the queue do not make it drop the ones sent to it afterwards.
+    /// </summary>
+    [Fact]
+    public void AClerkStoppedWhileOthersHaveMessagesQueuedTakesItsNextMessage()
+    {
+        EnterMapWith(OnDuty("w1", 21001), OnDuty("w2", 22001));
+        QuavaNixClerk stopped = ClerkManager.GetInstance().GetClerkInfo("w1").clerk;
+        QuavaNixClerk other = ClerkManager.GetInstance().GetClerkInfo("w2").clerk;
+        BehaviorTree.BehaviorMessageCenter center = BehaviorTree.BehaviorMessageCenter.instance;
+        center.SendMessage(other, new BehaviorTree.BehaviorMessageData(BehaviorTree.BehaviorMsgType.DO_NOTHING));
+        center.SendMessage(other, new BehaviorTree.BehaviorMessageData(BehaviorTree.BehaviorMsgType.DO_NOTHING));
+        VirtualHospitalManagerSystem.HospitalManagerSystem.instance.AskClerkStopWork(stopped);
+        EngineLoop.RunFrame();
+
+        center.SendMessage(stopped, new BehaviorTree.BehaviorMessageData(BehaviorTree.BehaviorMsgType.DO_NOTHING));
+        EngineLoop.RunFrame();
+        Assert.Equal(BehaviorTree.BehaviorType.NullBehavior, ((BehaviorTree.BehaviorComposite)stopped.mainAI).currentState);
+    }
+
+    /// <summary>
     /// A clerk taken out of its building to go to another stops working and walks (Move); the server
     /// is told it left that building, and it belongs to none until it is put in the next.
     /// </summary>
